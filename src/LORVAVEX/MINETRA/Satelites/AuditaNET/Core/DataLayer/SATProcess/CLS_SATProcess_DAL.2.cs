@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.Reflection;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATProcess;
+
+
+namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
+{
+    public partial class CLS_SATProcess_DAL
+    {
+        /// <summary>
+        /// Returns the public properties of the runtime type of MaestraProc, so a derived instance
+        /// also yields the derived type's properties. Reflection does not promise any particular
+        /// order in this array.
+        /// </summary>
+        private static PropertyInfo[] GetPropertyInfos(CLS_SATProcess_Info MaestraProc)
+        {
+            try
+            {
+                return MaestraProc.GetType().GetProperties();
+            }
+            catch
+            {
+                // A null MaestraProc makes GetType throw, and this catch turns that or any other
+                // failure into a null result that callers have to check for.
+                return null;
+            }
+        }
+        /// <summary>
+        /// Hands out the stored list itself rather than a copy, so changes made through the
+        /// returned list show up here. Assigning null stores null.
+        /// </summary>
+        public List<SATBooks> BooksList
+        {
+            get { return BookList; }
+            set { BookList = value; }
+        }
+
+        //SET AND GET PARA TABLAS
+        public int IdMaestra { get => BatchSize; set => BatchSize = value; }
+        /// <summary>
+        /// Each identifier is kept in the member named in its accessor, so writing IdComprobante
+        /// also changes BatchCount, and writing BatchCount changes what IdComprobante returns. No
+        /// two properties here share a member, so setting one never overwrites another.
+        /// </summary>
+        public int IdComprobante { get => BatchCount; set => BatchCount = value; }
+        public int IdImpuestoTras { get => PageSize; set => PageSize = value; }
+        public int IdImpuestoRet { get => PageIndex; set => PageIndex = value; }
+        public int IdPago { get => RowCount; set => RowCount = value; }
+        public int IdPagoDocto { get => ColumnCount; set => ColumnCount = value; }
+        public int IdPagoImpuesto { get => RetryDelay; set => RetryDelay = value; }
+        public int IdPagoTras { get => RetryLimit; set => RetryLimit = value; }
+        public int IdPagoRet { get => TimeoutSeconds; set => TimeoutSeconds = value; }
+        public int IdRecibo { get => MaxAttempts; set => MaxAttempts = value; }
+        public int IdBitacora { get => AttemptNumber; set => AttemptNumber = value; }
+        public int IdComercioExteriorSAT { get => SuccessCount; set => SuccessCount = value; }
+        public int IdComercioExteriorMercanciaSAT { get => FailureCount; set => FailureCount = value; }
+        public int IdMercanciaDescripcionEspecificaSAT { get => SkippedCount; set => SkippedCount = value; }
+        public int IdImpuestoProducto { get => InsertedCount; set => InsertedCount = value; }
+        public int IdDetalleComprobante { get => UpdatedCount; set => UpdatedCount = value; }
+        public int IdnumOrden { get => DeletedCount; set => DeletedCount = value; }
+        public int IdValesDeDespensa { get => ProgressPercent; set => ProgressPercent = value; }
+        public int IdValesDeDespensaDET { get => ItemsTotal; set => ItemsTotal = value; }
+
+        //SET AND GET COLUMNAS TABLAS
+        public int Cve_Maestra { get => ItemsDone; set => ItemsDone = value; }
+        /// <summary>
+        /// The key columns follow the same rule: Cve_Comprobante reads and writes QueueLength, and
+        /// any code that uses QueueLength sees this key.
+        /// </summary>
+        public int Cve_Comprobante { get => QueueLength; set => QueueLength = value; }
+        public int Cve_ImpuestoTras { get => WorkerCount; set => WorkerCount = value; }
+        public int Cve_ImpuestoRet { get => ThreadLimit; set => ThreadLimit = value; }
+        public int Cve_Pago { get => DelayMilliseconds; set => DelayMilliseconds = value; }
+        public int Cve_PagoDocto { get => IntervalSeconds; set => IntervalSeconds = value; }
+        public int Cve_PagoImpuesto { get => StartIndex; set => StartIndex = value; }
+        public int Cve_PagoTras { get => EndIndex; set => EndIndex = value; }
+        public int Cve_PagoRet { get => ChunkSize; set => ChunkSize = value; }
+        public int Cve_Recibo { get => ChunkIndex; set => ChunkIndex = value; }
+        public int Cve_Bitacora { get => RecordsRead; set => RecordsRead = value; }
+        public int Cve_ComercioExteriorSAT { get => RecordsWritten; set => RecordsWritten = value; }
+        public int Cve_ComercioExteriorMercanciaSAT { get => ErrorCount; set => ErrorCount = value; }
+        public int Cve_MercanciaDescripcionEspecificaSAT { get => WarningCount; set => WarningCount = value; }
+        public int Cve_ImpuestoProducto { get => ReadCount; set => ReadCount = value; }
+        public int Cve_numOrden { get => WriteCount; set => WriteCount = value; }
+        public int Cve_ValesDeDespensa { get => ProcessStep; set => ProcessStep = value; }
+        public int Cve_ValesDeDespensaDET { get => StepCount; set => StepCount = value; }
+
+        //SET AND GET NOMBRES TABLAS
+        public string MaestraTableName { get => CookieValue; set => CookieValue = value; }
+        /// <summary>
+        /// Table names live in string members such as StringTable, so any code that reads or
+        /// changes those members reads or changes the table name used here.
+        /// </summary>
+        public string ComprobanteTableName { get => StringTable; set => StringTable = value; }
+        public string ComprobanteDETTableName { get => StatusValue; set => StatusValue = value; }
+        public string ImpuestoTrasTableName { get => CommentsValue; set => CommentsValue = value; }
+        public string ImpuestoRetTableName { get => MessageValue; set => MessageValue = value; }
+        public string PagoTableName { get => SessionValue; set => SessionValue = value; }
+        public string PagoDoctoTableName { get => DestinationTable; set => DestinationTable = value; }
+        public string PagoImpuestoTableName { get => ConnectionText; set => ConnectionText = value; }
+        public string PagoTrasTableName { get => FilterText; set => FilterText = value; }
+        public string PagoRetTableName { get => SortText; set => SortText = value; }
+        public string ReciboTableName { get => SearchText; set => SearchText = value; }
+        public string BitacoraTableName { get => ExportPath; set => ExportPath = value; }
+        public string ComercioExteriorSATTableName { get => ImportPath; set => ImportPath = value; }
+        public string ComercioExteriorMercanciaSATTableName { get => TempPath; set => TempPath = value; }
+        public string MercanciaDescripcionEspecificaSATTableName { get => BackupPath; set => BackupPath = value; }
+        public string ImpuestoProductoTableName { get => LogPath; set => LogPath = value; }
+        public string numOrdenTableName { get => ErrorText; set => ErrorText = value; }
+        public string ValesDeDespensaTableName { get => StateText; set => StateText = value; }
+        public string ValesDeDespensaTableNameDET { get => ResultText; set => ResultText = value; }
+
+        //FOR MISATIX
+        public bool IsMISATIX { get => IsRunning; set => IsRunning = value; }
+    }
+}

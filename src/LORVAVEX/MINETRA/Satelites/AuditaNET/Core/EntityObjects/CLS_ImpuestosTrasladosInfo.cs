@@ -1,0 +1,105 @@
+namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
+{
+    /// <summary>
+    /// One transferred tax line, tied to its receipt by IdComprobante. It uses the same column
+    /// names as the withheld line, plus tasa and tipoFactor.
+    /// </summary>
+    public class CLS_ImpuestosTrasladosInfo
+    {
+        public class FieldNames
+        {
+            public const string Id = "NUM_DOC";
+            public const string IdComprobante = "IdComprobante";
+            public const string impuesto = "impuesto";
+            public const string tasa = "tasa";
+            public const string importe = "importe";
+            public const string tipoFactor = "tipoFactor";
+        }
+
+        public int Id
+        {
+            get
+            {
+                return this._Id;
+            }
+            set
+            {
+                this._Id = value;
+            }
+        }
+
+        public int IdComprobante
+        {
+            get
+            {
+                return this._IdComprobante;
+            }
+            set
+            {
+                this._IdComprobante = value;
+            }
+        }
+
+        public string impuesto
+        {
+            get
+            {
+                return this._impuesto;
+            }
+            set
+            {
+                this._impuesto = value;
+            }
+        }
+
+        /// <summary>
+        /// float cannot hold most decimal rates exactly. For example, 0.16 is stored as about
+        /// 0.1599999964, so compare with a tolerance, not ==.
+        /// </summary>
+        public float tasa
+        {
+            get
+            {
+                return this._tasa;
+            }
+            set
+            {
+                this._tasa = value;
+            }
+        }
+
+        /// <summary>
+        /// Same 7-digit limit as the withheld amount: 1234567.89 becomes 1234567.875.
+        /// </summary>
+        public float importe
+        {
+            get
+            {
+                return this._importe;
+            }
+            set
+            {
+                this._importe = value;
+            }
+        }
+
+        public string tipoFactor
+        {
+            get
+            {
+                return this._tipoFactor;
+            }
+            set
+            {
+                this._tipoFactor = value;
+            }
+        }
+
+        private int _Id;
+        private int _IdComprobante;
+        private string _impuesto;
+        private float _tasa;
+        private float _importe;
+        private string _tipoFactor;
+    }
+}
