@@ -9,7 +9,6 @@ using Org.BouncyCastle.Asn1.X509;
 
 internal sealed partial class BookNameFilters
 {
-    [System.Serializable]
     private sealed partial class PredicateCache
     {
         /// <summary>

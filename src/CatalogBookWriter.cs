@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ContabilidadElectronica.CLS_CatalogoCuentas_v1_3_Info;
+using static LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ContabilidadElectronica.CLS_CatalogoCuentas_v1_3_Info;
 using LORVAVEX.PROCNASA.DataAccess;
 using LORVAVEX.PROCNASA.GLOBAL;
 internal sealed class CatalogBookWriter

@@ -11,7 +11,7 @@ internal sealed class ReportRepository
     public
     ReportRepository()
     {
-        if (LORVAVEX.PROCNASA.GLOBAL.CONFIG != null && !string.IsNullOrEmpty(LORVAVEX.PROCNASA.GLOBAL.CONFIG.SystemConnectionString))
+        if (LORVAVEX.PROCNASA.GLOBAL.CONFIG.Current != null && !string.IsNullOrEmpty(LORVAVEX.PROCNASA.GLOBAL.CONFIG.SystemConnectionString))
         {
             this.SetConnectionString(LORVAVEX.PROCNASA.GLOBAL.CONFIG.SystemConnectionString);
         }

@@ -9,7 +9,7 @@ using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using static LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums;
 
 
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ContabilidadElectronica.CLS_BalanzaComprobacion_v1_3;
+using static LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ContabilidadElectronica.CLS_BalanzaComprobacion_v1_3;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core
 {

@@ -20,6 +20,7 @@ using gl = LORVAVEX.PROCNASA.GLOBAL;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 {
+    using Resources = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources;
     /// <summary>
     /// Sets up the customer configuration records. Every public method finds an existing record by
     /// a fixed key and otherwise creates one, so running the setup again does not duplicate buttons

@@ -249,7 +249,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     CLS_FileAttach oFAtt = new CLS_FileAttach();
                     // The layout file is attached under the cube name and the new cube id, which
                     // is how it is tied to this cube.
-                    CLS_FileAttachInfo FAttInfo = new CLS_FileAttachInfo() { ProgramSec = "CFDI IN/OUT (USD)", IdSec = NewId, AttachDate = DateTime.Now, FileName = "CFDI IN-OUT (USD).ANCube.xml", FileData = UTF8Encoding.UTF8.GetBytes(Resources.OlapCube20150804171813) };
+                    CLS_FileAttachInfo FAttInfo = new CLS_FileAttachInfo() { ProgramSec = "CFDI IN/OUT (USD)", IdSec = NewId, AttachDate = DateTime.Now, FileName = "CFDI IN-OUT (USD).ANCube.xml", FileData = UTF8Encoding.UTF8.GetBytes(Properties.Resources.OlapCube20150804171813) };
 
                     oFAtt.Save(FAttInfo);
                 }

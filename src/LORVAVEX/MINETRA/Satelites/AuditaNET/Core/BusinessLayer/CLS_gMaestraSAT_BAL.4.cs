@@ -15,6 +15,7 @@ using DevExpress.XtraSplashScreen;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 {
+    using Resources = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources;
     public partial class CLS_gMaestraSAT_BAL : CLS_gMaestraBAL
     {
         

@@ -41,7 +41,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
             objDashboardConfig.Name = DasbAluecCodeName;
             objDashboardConfig.Description = "[Kernel] Timbrados Statistict";
             objDashboardConfig.XMLName = "eDash_EmpresaVsSATAnual-1.0.0.xml";
-            objDashboardConfig.XMLContent = Resources.Dash_EmpresaVsSATAnual;
+            objDashboardConfig.XMLContent = Properties.Resources.Dash_EmpresaVsSATAnual;
             objDashboardConfig.DashboardType = CLS_DashboardInfo.eDashboardType.Statisctic;
 
             // Agregar las Configuraciones por Filtros

@@ -14,6 +14,7 @@ using System.Windows.Forms;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 {
+    using Resources = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources;
     /// <summary>
     /// SAT payroll employee business object. It registers the per-employee payroll report, its
     /// subset and buttons, and passes employee queries and export marks to the data layer.

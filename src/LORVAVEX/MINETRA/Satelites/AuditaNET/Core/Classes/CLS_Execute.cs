@@ -7,7 +7,7 @@ using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess;
 using LORVAVEX.PROCNASA.BusinessLayer;
 using System.Data;
 using LORVAVEX.MINETRA.CoreFoundation.Chk_Net.BusinessLayer;
-using static LORVAVEX.PROCNASA.GLOBAL;
+using LORVAVEX.PROCNASA.GLOBAL;
 using LORVAVEX.PROCNASA.Classes;
 using LORVAVEX.PROCNASA.DataAccess;
 using System.Text.RegularExpressions;
@@ -71,12 +71,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Classes
                 // The configuration file is read only when no usable configuration is loaded.
                 // Later calls in the same process reuse CONFIG as it stands, including changes
                 // made by GetParameterListWS.
-                if (LORVAVEX.PROCNASA.GLOBAL.CONFIG == null || string.IsNullOrEmpty(LORVAVEX.PROCNASA.GLOBAL.CONFIG.SystemConnectionString))
+                if (LORVAVEX.PROCNASA.GLOBAL.CONFIG.Current == null || string.IsNullOrEmpty(LORVAVEX.PROCNASA.GLOBAL.CONFIG.SystemConnectionString))
                 {
                     CLS_Config99 Config = new CLS_Config99(Consts.Config99Extension, Path);
 
 
-                    CONFIG = Config;
+                    CONFIG.Current = Config;
                     CONFIG.Read();
 
                     CONFIG.CONN_STRING_SIST = CONFIG.EstuderConnectionString;
@@ -94,7 +94,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Classes
                 {
                     if (CLS_USUARIO.ExistUsuario_(Parameters[0], Parameters[1]))
                     {
-                        gUsuario = CLS_USUARIO.GetUsuaurioByLogin_(Parameters[0]);
+                        gUsuario.Current = CLS_USUARIO.GetUsuaurioByLogin_(Parameters[0]);
                     }
                     else
                     {

@@ -43,7 +43,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
         /// </summary>
         public CLS_ImpuestoProductoDAL()
         {
-            if ((GLOBAL.CONFIG != null) && (!String.IsNullOrEmpty(GLOBAL.CONFIG.SystemConnectionString)))
+            if ((GLOBAL.CONFIG.Current != null) && (!String.IsNullOrEmpty(GLOBAL.CONFIG.SystemConnectionString)))
             {
                 ConnectionString = GLOBAL.CONFIG.SystemConnectionString;
             }

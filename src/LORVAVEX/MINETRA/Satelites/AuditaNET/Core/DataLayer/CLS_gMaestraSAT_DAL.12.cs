@@ -28,6 +28,7 @@ using Enums = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Enums;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 {
+    using Resources = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources;
     public partial class CLS_gMaestraSAT_DAL : CLS_gMaestraDAL
     {
         //******************************************************************************************

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer;
-using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums;
+using static LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.DataLayer;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
@@ -16,69 +16,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
     /// Master book of received tax invoices, with a field-by-field update and summary report
     /// queries.
     /// </summary>
-    public class CLS_gMaestraSAT_DAL : CLS_gMaestraDAL
+    public partial class CLS_gMaestraSAT_DAL : CLS_gMaestraDAL
     {
-        private string headerTableName = null;
-
-        public override string BookName
-        {
-            get
-            {
-                // This name is used both to look up the header table and as the book passed to
-                // UpdateinBook.
-                return "MAESTRA_SAT";
-            }
-        }
-
-        /// <summary>
-        /// A new mapping from entity properties to column names is built on each read.
-        /// CanceladoContabilizado maps to "CONTABILIZADO" and Año to "ANIO".
-        /// </summary>
-        public override CLS_gMaestraInfo.FieldNames FieldName
-        {
-            get
-            {
-                return new CLS_gMaestraInfo.FieldNames()
-                {
-                    FieldNameBook = BookName,
-                    FechaTimbrado = "FECHA_TIMBRADO",
-                    Folio = "FOLIO",
-                    Iva = "IVA",
-                    Origen = "ORIGEN",
-                    IdPDF = "ID_PDF",
-                    RazonSocialEmisor = "RAZON_SOCIAL_EMISOR",
-                    RazonSocialReceptor = "RAZON_SOCIAL_RECEPTOR",
-                    RFCEmisor = "RFC_EMISOR",
-                    RFCReceptor = "RFC_RECEPTOR",
-                    Serie = "SERIE",
-                    Subtotal = "SUBTOTAL",
-                    Total = "TOTAL",
-                    XML = "XML",
-                    ID = "ID",
-                    TipoComprobante = "TIPO_COMPROBANTE",
-                    AgrupacionId = "AGRUPACION_ID",
-                    Moneda = "MONEDA",
-                    TipoDeCambio = "TIPO_DE_CAMBIO",
-                    Informacion = "INFORMACION",
-                    IsValid = "IS_VALID",
-
-                    ClaveNomina = "CLAVE_NOMINA",
-                    TipoNomina = "TIPO_NOMINA",
-                    PeriodicidadPago = "PERIODICIDAD_PAGO",
-                    FechaPago = "FECHA_PAGO",
-                    Año = "ANIO",
-                    Mes = "MES",
-                    FechaFacturacion = "FECHA_FACTURACION",
-                    Cancelado = "CANCELADO",
-                    CanceladoContabilizado = "CONTABILIZADO",
-                    Descuento = "DESCUENTO",
-                    ISHPorcentaje = "ISH_PORCENTAJE",
-                    ISHImporte = "ISH_IMPORTE",
-                    LugarExpedicion = "LUGAR_EXPEDICION"
-                };
-            }
-        }
-
         /// <summary>
         /// Column names come from the FieldName argument, not from the FieldName property, so a
         /// caller can map the fields onto other columns.

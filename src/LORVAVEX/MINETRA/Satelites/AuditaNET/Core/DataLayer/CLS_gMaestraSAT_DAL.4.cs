@@ -12,7 +12,7 @@ using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Complementos.Pagos
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 {
-    public class CLS_gMaestraSAT_DAL : CLS_gMaestraDAL
+    public partial class CLS_gMaestraSAT_DAL : CLS_gMaestraDAL
     {
         private static string Literal(object valor)
         {

@@ -18,6 +18,7 @@ using System.Drawing.Imaging;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
 {
+    using Resources = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources;
     /// <summary>
     /// Setup for the audit add-on. It registers the data books, then the procedures, reports,
     /// e-mail templates, indexes and database function the module relies on.

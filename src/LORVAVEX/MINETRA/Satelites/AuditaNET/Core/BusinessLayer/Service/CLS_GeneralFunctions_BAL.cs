@@ -8,6 +8,7 @@ using LORVAVEX.PROCNASA.GLOBAL;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 {
+    using Resources = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources;
     /// <summary>
     /// Static helpers that control the audit service through elevated "cmd" calls and write to the
     /// Windows event log. Every service method builds the name as SolutionNamespace.ProjectCode, so

@@ -21,6 +21,7 @@ using LORVAVEX.PROCNASA.DataAccess;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 {
+    using Resources = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources;
     public partial class CLS_MonitorSolicitudesCFDI_BAL
     {
         MonitorSAT Monitor = null;
@@ -455,7 +456,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             // GLOBAL.CONFIG is shared static state and is overwritten on every call. Calls that
             // take no connection string act on whichever project was set last, so they must follow
             // this call for the right project.
-            GLOBAL.CONFIG = _projectBO.GetConnectionStringsObject(_projectInfo);
+            GLOBAL.CONFIG.Current = _projectBO.GetConnectionStringsObject(_projectInfo);
             GLOBAL.CONFIG.CONN_STRING_SIST = GLOBAL.CONFIG.EstuderConnectionString;
             GLOBAL.CONFIG.CONN_STRING_PASS = GLOBAL.CONFIG.PassConnectionString;
             GLOBAL.CONFIG.CONN_STRING_BOOK = GLOBAL.CONFIG.SystemConnectionString;

@@ -10,7 +10,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Articulo69
     using DevExpress.XtraSplashScreen;
     using LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer;
     using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
-    using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums;
+    using static LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums;
     using LORVAVEX.MINETRA.CoreFoundation.eBOOK.EntityObjects.DefaultBooks;
     using LORVAVEX.MINETRA.CoreFoundation.eBook.DataLayer.DefaultBooks;
     using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks;

@@ -17,6 +17,7 @@ using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
 {
+    using Resources = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources;
     public class CLS_PagoConciliado_DAL
     {
         private String _Tablename = String.Empty;

@@ -15,7 +15,7 @@ using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
 using LORVAVEX.PROCNASA.BackgroundTask;
 using LORVAVEX.MINETRA.CoreFoundation.CHK_NET.EntityObjects;
-using static LORVAVEX.PROCNASA.GLOBAL;
+using LORVAVEX.PROCNASA.GLOBAL;
 using LORVAVEX.PROCNASA.BusinessLayer;
 using LORVAVEX.PROCNASA.DataAccess;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP;

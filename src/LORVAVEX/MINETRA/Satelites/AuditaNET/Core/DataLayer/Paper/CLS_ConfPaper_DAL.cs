@@ -12,7 +12,7 @@ using LORVAVEX.MINETRA.CoreFoundation.Common;
 using LORVAVEX.MINETRA.CoreFoundation.Common.Exceptions;
 using LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.Common.DataAccessLayer;
-using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums;
+using static LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums;
 using LORVAVEX.MINETRA.CoreFoundation.Json;
 using LORVAVEX.MINETRA.CoreFoundation.eDOC;
 

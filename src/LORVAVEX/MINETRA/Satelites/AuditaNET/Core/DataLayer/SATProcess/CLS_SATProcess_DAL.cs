@@ -153,7 +153,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             }
             finally
             {
-                bulkCopy.Dispose();
+                ((IDisposable)bulkCopy).Dispose();
             }
         }
 
@@ -172,7 +172,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             }
             finally
             {
-                bulkCopy.Dispose();
+                ((IDisposable)bulkCopy).Dispose();
             }
         }
 
@@ -251,7 +251,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             }
             finally
             {
-                bulkCopy.Dispose();
+                ((IDisposable)bulkCopy).Dispose();
             }
         }
 

@@ -13,7 +13,7 @@ using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Paper.Catalogos;
 using LORVAVEX.MINETRA.CoreFoundation.Common;
 using LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
-using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums;
+using static LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums;
 #endregion
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper.Catalogos
 {
