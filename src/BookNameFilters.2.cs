@@ -697,53 +697,53 @@ internal sealed partial class BookNameFilters
                                             // A clone of the last maestra row is added and
                                             // IdMaestra is advanced, which makes Rows[IdMaestra -
                                             // 1] the clone for the updates that follow.
-                                            DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows.Add(this.CreateNumberedRow(DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent, DAL.IdMaestra - 1));
+                                            DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows.Add(this.CreateNumberedRow(DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent, DAL.IdMaestra - 1));
                                             ++DAL.IdMaestra;
-                                            DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows.Add(this.CreateNumberedRow(DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent, DAL.IdComprobante - 1));
+                                            DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows.Add(this.CreateNumberedRow(DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent, DAL.IdComprobante - 1));
                                             // Detail rows are selected with a filter built from
                                             // IdComprobante - 1, the comprobante being cloned,
                                             // before the counter moves.
-                                            foreach (DataRow partidaRow in DAL.BooksList.Find(b => b.BookName == StringResources.a(87579050)).DataContent.Select(string.Format(StringResources.a(87678334), DAL.IdComprobante - 1)))
+                                            foreach (DataRow partidaRow in DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Select(string.Format(StringResources.a(87678334), DAL.IdComprobante - 1)))
                                             {
-                                                DataRow partidaCopy = DAL.BooksList.Find(b => b.BookName == StringResources.a(87579059)).DataContent.NewRow();
-                                                foreach (DataColumn column in DAL.BooksList.Find(b => b.BookName == StringResources.a(87579059)).DataContent.Columns)
+                                                DataRow partidaCopy = DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.NewRow();
+                                                foreach (DataColumn column in DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.Columns)
                                                     partidaCopy[column.ColumnName] = partidaRow[column.ColumnName];
-                                                DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows.Add(partidaCopy);
-                                                DAL.BooksList.Find(b => b.BookName == StringResources.a(87579050)).DataContent.Rows[DAL.BooksList.Find(b => b.BookName == StringResources.a(87579050)).DataContent.Rows.Count - 1].BeginEdit();
-                                                DAL.BooksList.Find(b => b.BookName == StringResources.a(87579050)).DataContent.Rows[DAL.BooksList.Find(b => b.BookName == StringResources.a(87579050)).DataContent.Rows.Count - 1][StringResources.a(87609713)] = DAL.IdComprobante;
-                                                DAL.BooksList.Find(b => b.BookName == StringResources.a(87579050)).DataContent.Rows[DAL.BooksList.Find(b => b.BookName == StringResources.a(87579050)).DataContent.Rows.Count - 1].EndEdit();
+                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows.Add(partidaCopy);
+                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows[DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows.Count - 1].BeginEdit();
+                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows[DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows.Count - 1][StringResources.a(87609713)] = DAL.IdComprobante;
+                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows[DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows.Count - 1].EndEdit();
                                             }
                                             ++DAL.IdComprobante;
-                                            DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1].BeginEdit();
+                                            DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1].BeginEdit();
                                             // The cloned comprobante is linked to the cloned
                                             // maestra row and given the suffixed UUID.
-                                            DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1][StringResources.a(87616702)] = DAL.IdMaestra - 1;
-                                            DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1][StringResources.a(87609737)] = string.Format(StringResources.a(87678237), MaestraXML.uuid, contAdenda.ToString());
-                                            DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1].EndEdit();
+                                            DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1][StringResources.a(87616702)] = DAL.IdMaestra - 1;
+                                            DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1][StringResources.a(87609737)] = string.Format(StringResources.a(87678237), MaestraXML.uuid, contAdenda.ToString());
+                                            DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1].EndEdit();
                                         }
                                         // Rows are addressed by position: Rows[IdMaestra - 1] and
                                         // Rows[IdComprobante - 1] are taken to be the last rows
                                         // added to those books. This holds only while each Id
                                         // counter equals the number of rows its book table has
                                         // received in the current batch.
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1].BeginEdit();
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87572861)] = folio;
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1].BeginEdit();
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87572861)] = folio;
                                         // Conceptos[0] must exist; its description becomes the
                                         // maestra description.
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87572657)] = XMLDoto32.Conceptos[0].descripcion;
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87573636)] = fechaEmision;
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87574211)] = horaEmision;
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87572657)] = XMLDoto32.Conceptos[0].descripcion;
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87573636)] = fechaEmision;
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87574211)] = horaEmision;
                                         if (contAdenda > 0)
-                                            DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87609737)] = string.Format(StringResources.a(87678237), MaestraXML.uuid, contAdenda.ToString());
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87609832)] = subtotal;
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87614250)] = total;
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87609855)] = impuestos;
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1].EndEdit();
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1].BeginEdit();
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1][StringResources.a(87609832)] = subtotal;
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1][StringResources.a(87614250)] = total;
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1][StringResources.a(87609855)] = impuestos;
-                                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1].EndEdit();
+                                            DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87609737)] = string.Format(StringResources.a(87678237), MaestraXML.uuid, contAdenda.ToString());
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87609832)] = subtotal;
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87614250)] = total;
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1][StringResources.a(87609855)] = impuestos;
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87677430)).DataContent.Rows[DAL.IdMaestra - 1].EndEdit();
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1].BeginEdit();
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1][StringResources.a(87609832)] = subtotal;
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1][StringResources.a(87614250)] = total;
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1][StringResources.a(87609855)] = impuestos;
+                                        DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1].EndEdit();
 
                                         ++contAdenda;
                                     }
@@ -821,7 +821,7 @@ internal sealed partial class BookNameFilters
                         }
                         else this.InsertRecord(false, RespError, this.currentUuid);
                         // One audit row is added for every file attempted, whatever the outcome.
-                        DataRow AuditRow = DAL.BooksList.Find(b => b.BookName == StringResources.a(87597222)).DataContent.NewRow();
+                        DataRow AuditRow = DAL.BooksList.Find(b => b.Name == StringResources.a(87597222)).DataContent.NewRow();
                         AuditRow[StringResources.a(87609713)] = DAL.IdBitacora;
                         // The maestra link is set only when there was no error. It then points at
                         // the last maestra row built, which for a file producing several entries
@@ -842,7 +842,7 @@ internal sealed partial class BookNameFilters
                         AuditRow[StringResources.a(87616715)] = DateTime.Now.ToString(StringResources.a(87612144));
                         AuditRow[StringResources.a(87616572)] = LORVAVEX.PROCNASA.GLOBAL.gUsuario.Login;
                         AuditRow[StringResources.a(87616751)] = StringResources.a(87591688);
-                        DAL.BooksList.Find(b => b.BookName == StringResources.a(87597222)).DataContent.Rows.Add(AuditRow);
+                        DAL.BooksList.Find(b => b.Name == StringResources.a(87597222)).DataContent.Rows.Add(AuditRow);
                         ++DAL.IdBitacora;
                     }
                 }

@@ -221,7 +221,7 @@ internal sealed partial class BookNameFilters
 			string insertResult;
 			// The lookup runs at call time, so it always sees the BooksList rebuilt at the start
 			// of the current pass. A key missing from the list makes the access throw.
-			Func<string, DataTable> bookTable = cve => satProcessDal.BooksList.Find((CLS_SATProcess_DAL.SATBooks b) => b.BookName == cve).DataContent;
+			Func<string, DataTable> bookTable = cve => satProcessDal.BooksList.Find((CLS_SATProcess_DAL.SATBooks b) => b.Cve == cve).DataContent;
 			// A whole pass is repeated until InsertBooksSAT returns an empty string. Each pass
 			// rebuilds the book tables, resets every counter and reads the file again. A pass that
 			// loads nothing yields an empty result, so a failed file ends the loop after one pass.

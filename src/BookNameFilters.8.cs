@@ -586,29 +586,29 @@ internal sealed partial class BookNameFilters
                                             // made by CreateNumberedRow from the row at IdMaestra
                                             // - 1. Advancing IdMaestra afterwards makes the new
                                             // row the current one for the edits below.
-                                            daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows.Add(this.CreateNumberedRow(daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent, daoSatProceso.IdMaestra - 1));
+                                            daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows.Add(this.CreateNumberedRow(daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent, daoSatProceso.IdMaestra - 1));
                                             daoSatProceso.IdMaestra++;
 
-                                            daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent.Rows.Add(this.CreateNumberedRow(daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent, daoSatProceso.IdComprobante - 1));
+                                            daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent.Rows.Add(this.CreateNumberedRow(daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent, daoSatProceso.IdComprobante - 1));
 
                                             // The comprobante detail rows of the current
                                             // comprobante are copied, and each copy is re-keyed to
                                             // the clone's id. The filter is a DataTable.Select
                                             // expression, so the id is formatted into the string.
-                                            var drComprobantesDet = daoSatProceso.BooksList.Find(x => x.BookName == "comprobantedet").DataContent.Select(string.Format("cve_cfd = '{0}'", (daoSatProceso.IdComprobante - 1)));
+                                            var drComprobantesDet = daoSatProceso.BooksList.Find(x => x.Table == "comprobantedet").DataContent.Select(string.Format("cve_cfd = '{0}'", (daoSatProceso.IdComprobante - 1)));
                                             foreach (DataRow drComprobantesDetAux in drComprobantesDet)
                                             {
-                                                DataRow newDrComprobantesDet = daoSatProceso.BooksList.Find(x => x.BookName == "comprobantedet").DataContent.NewRow();
-                                                foreach (DataColumn item in daoSatProceso.BooksList.Find(x => x.BookName == "comprobantedet").DataContent.Columns)
+                                                DataRow newDrComprobantesDet = daoSatProceso.BooksList.Find(x => x.Table == "comprobantedet").DataContent.NewRow();
+                                                foreach (DataColumn item in daoSatProceso.BooksList.Find(x => x.Table == "comprobantedet").DataContent.Columns)
                                                 {
                                                     newDrComprobantesDet[item.ColumnName] = drComprobantesDetAux[item.ColumnName];
                                                 }
 
-                                                daoSatProceso.BooksList.Find(x => x.BookName == "comprobantedet").DataContent.Rows.Add(newDrComprobantesDet);
+                                                daoSatProceso.BooksList.Find(x => x.Table == "comprobantedet").DataContent.Rows.Add(newDrComprobantesDet);
 
-                                                daoSatProceso.BooksList.Find(x => x.BookName == "comprobantedet").DataContent.Rows[daoSatProceso.BooksList.Find(x => x.BookName == "comprobantedet").DataContent.Rows.Count - 1].BeginEdit();
-                                                daoSatProceso.BooksList.Find(x => x.BookName == "comprobantedet").DataContent.Rows[daoSatProceso.BooksList.Find(x => x.BookName == "comprobantedet").DataContent.Rows.Count - 1][StringResources.a(87609713)] = daoSatProceso.IdComprobante;
-                                                daoSatProceso.BooksList.Find(x => x.BookName == "comprobantedet").DataContent.Rows[daoSatProceso.BooksList.Find(x => x.BookName == "comprobantedet").DataContent.Rows.Count - 1].EndEdit();
+                                                daoSatProceso.BooksList.Find(x => x.Table == "comprobantedet").DataContent.Rows[daoSatProceso.BooksList.Find(x => x.Table == "comprobantedet").DataContent.Rows.Count - 1].BeginEdit();
+                                                daoSatProceso.BooksList.Find(x => x.Table == "comprobantedet").DataContent.Rows[daoSatProceso.BooksList.Find(x => x.Table == "comprobantedet").DataContent.Rows.Count - 1][StringResources.a(87609713)] = daoSatProceso.IdComprobante;
+                                                daoSatProceso.BooksList.Find(x => x.Table == "comprobantedet").DataContent.Rows[daoSatProceso.BooksList.Find(x => x.Table == "comprobantedet").DataContent.Rows.Count - 1].EndEdit();
                                             }
 
                                             daoSatProceso.IdComprobante++;
@@ -617,37 +617,37 @@ internal sealed partial class BookNameFilters
                                             // comprobante row. It is linked to the new maestra row
                                             // and given the uuid plus the set index, for example
                                             // "ABC2" for the third set.
-                                            daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1].BeginEdit();
-                                            daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1]["cve_maestra"] = (daoSatProceso.IdMaestra - 1);
-                                            daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1]["seriefolioinsoluto"] = string.Format("{0}{1}", recibo_obj.uuid, count_aux.ToString());
-                                            daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1].EndEdit();
+                                            daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1].BeginEdit();
+                                            daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1]["cve_maestra"] = (daoSatProceso.IdMaestra - 1);
+                                            daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1]["seriefolioinsoluto"] = string.Format("{0}{1}", recibo_obj.uuid, count_aux.ToString());
+                                            daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1].EndEdit();
                                         }
 
                                         // These edits index rows by Id - 1. That works only
                                         // because ids restart at 0 each batch and every added row
                                         // advances its id, so an id always equals its row position
                                         // in the batch table.
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1].BeginEdit();
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1]["descripcion"] = descripcionStr;
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1][StringResources.a(87572657)] = objCfd.Conceptos[0].descripcion;
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1][StringResources.a(87573636)] = reciboDate;
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1][StringResources.a(87574211)] = cliente;
+                                        daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1].BeginEdit();
+                                        daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1]["descripcion"] = descripcionStr;
+                                        daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1][StringResources.a(87572657)] = objCfd.Conceptos[0].descripcion;
+                                        daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1][StringResources.a(87573636)] = reciboDate;
+                                        daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1][StringResources.a(87574211)] = cliente;
                                         if (count_aux > 0)
                                         {
-                                            daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1]["seriefolioinsoluto"] = string.Format("{0}{1}", recibo_obj.uuid, count_aux.ToString());
+                                            daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1]["seriefolioinsoluto"] = string.Format("{0}{1}", recibo_obj.uuid, count_aux.ToString());
                                         }
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1][StringResources.a(87609832)] = totalImporte;
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1][StringResources.a(87614250)] = totalDescuento;
+                                        daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1][StringResources.a(87609832)] = totalImporte;
+                                        daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1][StringResources.a(87614250)] = totalDescuento;
 
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1]["totalTotal"] = totalTotal;
+                                        daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1]["totalTotal"] = totalTotal;
 
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1].EndEdit();
+                                        daoSatProceso.BooksList.Find(x => x.Table == "xmlmaestra").DataContent.Rows[daoSatProceso.IdMaestra - 1].EndEdit();
 
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1].BeginEdit();
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1][StringResources.a(87609832)] = totalImporte;
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1][StringResources.a(87614250)] = totalDescuento;
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1]["totalTotal"] = totalTotal;
-                                        daoSatProceso.BooksList.Find(x => x.BookName == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1].EndEdit();
+                                        daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1].BeginEdit();
+                                        daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1][StringResources.a(87609832)] = totalImporte;
+                                        daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1][StringResources.a(87614250)] = totalDescuento;
+                                        daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1]["totalTotal"] = totalTotal;
+                                        daoSatProceso.BooksList.Find(x => x.Table == "comprobante").DataContent.Rows[daoSatProceso.IdComprobante - 1].EndEdit();
 
                                         count_aux++;
                                     }
@@ -741,7 +741,7 @@ internal sealed partial class BookNameFilters
 
                         // Every file gets a log row, whatever its outcome, and the log ids advance
                         // once per file.
-                        DataRow sItemBitacora = daoSatProceso.BooksList.Find(x => x.BookName == "xmlbitacora").DataContent.NewRow();
+                        DataRow sItemBitacora = daoSatProceso.BooksList.Find(x => x.Table == "xmlbitacora").DataContent.NewRow();
                         sItemBitacora[StringResources.a(87609713)] = daoSatProceso.IdBitacora;
 
                         if (string.IsNullOrEmpty(errorMessageLocalize))
@@ -777,7 +777,7 @@ internal sealed partial class BookNameFilters
                         sItemBitacora["SatelitesConfigurador"] = GetRequestInfo().Id;
                         sItemBitacora["mensaje"] = errorMessageLocalize;
 
-                        daoSatProceso.BooksList.Find(x => x.BookName == "xmlbitacora").DataContent.Rows.Add(sItemBitacora);
+                        daoSatProceso.BooksList.Find(x => x.Table == "xmlbitacora").DataContent.Rows.Add(sItemBitacora);
                         daoSatProceso.IdBitacora++;
                     }
                 }

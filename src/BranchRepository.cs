@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.PolizasContpaq;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.RelacionesDiversas;
-using LORVAVEX.MINETRA.Satelites.DocumentosIsabi.Core.EntityObjects;
 using LORVAVEX.PROCNASA;
 using LORVAVEX.PROCNASA.DataAccess;
 

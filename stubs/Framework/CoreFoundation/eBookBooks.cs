@@ -204,6 +204,13 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
             };
         }
 
+        /// <summary>Id del libro registrado con ese nombre, o 0.</summary>
+        public int GetBookId(string bookName)
+        {
+            DataRow row = Registro.Libro(bookName, null);
+            return row == null ? 0 : Convert.ToInt32(row["Id"]);
+        }
+
         /// <summary>
         /// Instala un libro: crea (o completa) su tabla de encabezado, con Id y NUM_DOC, y su tabla
         /// de detalle, con el Id del encabezado, y registra el libro y sus campos. Regresa el Id del libro.

@@ -23,9 +23,9 @@ namespace LORVAVEX.PROCNASA.DataAccess
             return ExecuteDatatable(query, connectionString, 30);
         }
 
-        public static DataTable ExecuteDatatable(string query, string connectionString, int timeout)
+        public static DataTable ExecuteDatatable(string query, string connectionString, int tOut)
         {
-            return Run(connectionString, timeout, cmd =>
+            return Run(connectionString, tOut, cmd =>
             {
                 cmd.CommandText = query;
                 return Fill(cmd);

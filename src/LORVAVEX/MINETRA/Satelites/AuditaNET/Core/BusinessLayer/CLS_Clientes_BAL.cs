@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.IO;
-using LORVAVEX.Utiles;
 using LORVAVEX.MINETRA.CoreFoundation;
 using LORVAVEX.MINETRA.CoreFoundation.eBook;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;

@@ -1,20 +1,15 @@
-using LORVAVEX.MINETRA.Logic.Facturacion.Enums;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.Common;
 using LORVAVEX.MINETRA.CoreFoundation.Config;
 using LORVAVEX.MINETRA.CoreFoundation.CrossCutting;
-using LORVAVEX.MINETRA.Logic.Facturacion.EntityObjects;
-using LORVAVEX.MINETRA.Logic.Facturacion.FT;
-using LORVAVEX.MINETRA.Logic.Facturacion.Global;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.DataLayer;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
 using System;
 using System.Collections.Generic;
-using LORVAVEX.MINETRA.Logic.Facturacion.BusinessLayer;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 {

@@ -8,7 +8,6 @@ using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.Queries;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.Screens;
 using LORVAVEX.MINETRA.CoreFoundation.Structures;
-using LORVAVEX.MINETRA.Protocols.AuditaFM.DTO.CFDI.Recibos.v1003;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.Common;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.DataLayer;

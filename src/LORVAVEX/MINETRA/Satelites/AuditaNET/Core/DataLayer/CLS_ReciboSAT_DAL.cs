@@ -1,8 +1,6 @@
 using CFDLib;
 using CFDLib.Entities;
 using CFDLib.Entities.Complementos.Nomina12;
-using LORVAVEX.MINETRA.Core.Entity;
-using LORVAVEX.MINETRA.Core.Entity.Controles;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.PROCNASA;
 using LORVAVEX.PROCNASA.DataAccess;
@@ -10,7 +8,6 @@ using LORVAVEX.PROCNASA.GLOBAL;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessObjects;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessObjects;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.DataLayer;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_2;

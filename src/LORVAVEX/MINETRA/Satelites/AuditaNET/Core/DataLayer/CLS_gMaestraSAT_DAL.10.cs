@@ -6,13 +6,11 @@ using System.Data.SqlClient;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
 using LORVAVEX.PROCNASA;
 using LORVAVEX.PROCNASA.DataAccess;
-using LORVAVEX.MINETRA.Security;
 using CFDLib.Entities;
 using LORVAVEX.MINETRA.Data;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_2;
 using CFDLib.Entities.Complementos.Nomina12;
-using LORVAVEX.MINETRA.Satelites.CRM.Core.EntityObjects;
 using System.Runtime.Serialization.Formatters.Binary;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.Enums;
 

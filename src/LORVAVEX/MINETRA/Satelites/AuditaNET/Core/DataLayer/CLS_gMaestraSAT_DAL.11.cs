@@ -16,9 +16,6 @@ using LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.Common.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.DataLayer;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Common.DataLayer;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Common.DataLayer.ModEnums;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Common.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
 

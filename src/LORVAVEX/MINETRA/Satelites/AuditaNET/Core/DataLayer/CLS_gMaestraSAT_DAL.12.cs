@@ -1,16 +1,12 @@
-using MinetraCore.DataLayer.CFDi.v3._3.GuardataEntityObject;
 using DevExpress.XtraSplashScreen;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Forms.SAT;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Forms.SAT.CFDi;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Utilities;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.DataLayer;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.Forms;
 using LORVAVEX.PROCNASA.DataAccess;
-using LORVAVEX.ZENVORIO.DataLayer.MinetraLogic;
 using Oracle.ManagedDataAccess.Client;
 using System;
 using System.Collections;
@@ -24,7 +20,6 @@ using System.Windows.Forms;
 using Guardata = LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
 using eBook = LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using Common = LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer;
-using Enums = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Enums;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 {

@@ -11,9 +11,7 @@ using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
 
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Entities;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Entities;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP
 {

@@ -8,7 +8,6 @@ using DevExpress.XtraEditors;
 using System.Reflection;
 using SpreadsheetGear;
 
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Globals;
 using LORVAVEX.PROCNASA.GLOBAL;
 using LORVAVEX.MINETRA.CoreToolsConstants;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Paper;

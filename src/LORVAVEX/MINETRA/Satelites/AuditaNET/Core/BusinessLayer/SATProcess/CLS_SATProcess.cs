@@ -14,7 +14,6 @@ using LORVAVEX.MINETRA.Satelites.Guardata.Core.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.DataLayer.DefaultBooks;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks;
 using System.Web;
-using LORVAVEX.MINETRA.Logic.Satelites.BusinessLayer;
 using LORVAVEX.MINETRA.Procnasa.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATProcess;

@@ -1,7 +1,6 @@
 using System.Text;
 using LORVAVEX.PROCNASA;
 using LORVAVEX.MINETRA.CoreFoundation.Common;
-using LORVAVEX.MINETRA.CFD.CorreoEnviar;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
 {

@@ -9,7 +9,6 @@ using AuditaNET.Requester;
 using System.Xml.Linq;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks;
 using LORVAVEX.MINETRA.CoreFoundation.SecurityPolicies.EntityObjects;
-using AuditaNET.Requester.Responses.Leg;
 using System.IO;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
@@ -640,7 +639,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
                 {
                     CLS_SatCfdiDiarioInfo heDay = _Days.Find((a) =>
                     {
-                        return (a.TipoComprobante == ((_EmitidosFlag) ? CFDVersionsAllowed.V33 : CFDVersionsAllowed.V32))
+                        return (a.TipoComprobante == ((_EmitidosFlag) ? CLS_SatCfdiDiarioInfo.Tipo.Emitidos : CLS_SatCfdiDiarioInfo.Tipo.Recibidos))
                         && (a.Fecha.ToString("dd-MM-yyyy") == item.Fecha.ToString("dd-MM-yyyy"));
                     });
 

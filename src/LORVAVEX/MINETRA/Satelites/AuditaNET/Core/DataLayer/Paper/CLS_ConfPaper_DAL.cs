@@ -16,7 +16,6 @@ using static LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums;
 using LORVAVEX.MINETRA.CoreFoundation.Json;
 using LORVAVEX.MINETRA.CoreFoundation.eDOC;
 
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Common.DataLayer.Enums;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Paper;
 
 

@@ -62,10 +62,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 // check passes.
                 var fechaPago = FP.ToString("yyyy-MM-dd HH:mm:ss");
 
-                BooksList.Find(b => b.BookName.Equals("Maestra"));
+                BooksList.Find(b => b.SATName.Equals("Maestra"));
                 // Table names must match SATName exactly, including case. Find returns null for an
                 // unknown name, and the member access that follows then throws.
-                DataRow drMaestra = BooksList.Find(b => b.BookName.Equals("Maestra")).DataContent.NewRow();
+                DataRow drMaestra = BooksList.Find(b => b.SATName.Equals("Maestra")).DataContent.NewRow();
                 drMaestra["Cve_Maestra"] = Cve_Maestra;
                 // Each row reads DateTime.Now on its own, so rows of one invoice can differ by a
                 // second. The value is local time with no offset. In a custom format ':' is the
@@ -126,12 +126,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 drMaestra["MetodoDePago"] = MaestraInfo.MetodoDePago;
                 drMaestra["MontoPago"] = MaestraInfo.MontoPago;
                 drMaestra["LugarExpedicion"] = MaestraInfo.LugarExpedicion;
-                BooksList.Find(b => b.BookName.Equals("Maestra")).DataContent.Rows.Add(drMaestra);
+                BooksList.Find(b => b.SATName.Equals("Maestra")).DataContent.Rows.Add(drMaestra);
                 #endregion
 
                 #region "Comprobante"
-                BooksList.Find(b => b.BookName.Equals("Comprobante"));
-                DataRow drCommprobante = BooksList.Find(b => b.BookName.Equals("Comprobante")).DataContent.NewRow();
+                BooksList.Find(b => b.SATName.Equals("Comprobante"));
+                DataRow drCommprobante = BooksList.Find(b => b.SATName.Equals("Comprobante")).DataContent.NewRow();
                 drCommprobante["Cve_Comprobante"] = Cve_Comprobante;
                 drCommprobante["DateCreated"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 // The user initials come from the global session user, which must be set before
@@ -182,7 +182,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 drCommprobante["noCertificadoSAT"] = Funciones.StringLimit(Funciones.sqlEscape(ComprobanteInfo.NoCertificadoSAT), 500, string.Empty);
                 drCommprobante["CantidadConLetra"] = Funciones.StringLimit(Funciones.sqlEscape(ComprobanteInfo.CantidadConLetra), 500, string.Empty);
                 drCommprobante["CondicionesDePago"] = Funciones.StringLimit(Funciones.sqlEscape(ComprobanteInfo.CondicionesDePago), 255, string.Empty);
-                BooksList.Find(b => b.BookName.Equals("Comprobante")).DataContent.Rows.Add(drCommprobante);
+                BooksList.Find(b => b.SATName.Equals("Comprobante")).DataContent.Rows.Add(drCommprobante);
                 #endregion
 
                 #region "ComprobanteDetalle"
@@ -194,7 +194,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                     {
                         // Every detail row of this invoice gets the same IdComprobante, because
                         // that id advances only at the end of the method.
-                        DataRow drCommprobanteDetalle = BooksList.Find(b => b.BookName.Equals("ComprobanteDetalle")).DataContent.NewRow();
+                        DataRow drCommprobanteDetalle = BooksList.Find(b => b.SATName.Equals("ComprobanteDetalle")).DataContent.NewRow();
                         drCommprobanteDetalle["IdComprobante"] = IdComprobante;
                         drCommprobanteDetalle["Cve_Comprobante"] = Cve_Comprobante;
                         drCommprobanteDetalle["DateCreated"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -230,7 +230,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                         {
                             foreach (CLS_ImpuestoProducto_Info prod in gcd.Impuesto)
                             {
-                                DataRow drCommprobanteDetalleISH = BooksList.Find(b => b.BookName.Equals("ComprobanteImpuestoProducto")).DataContent.NewRow();
+                                DataRow drCommprobanteDetalleISH = BooksList.Find(b => b.SATName.Equals("ComprobanteImpuestoProducto")).DataContent.NewRow();
                                 drCommprobanteDetalleISH["Cve_impuestoProducto"] = Cve_ImpuestoProducto;
                                 drCommprobanteDetalleISH["DateCreated"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                                 drCommprobanteDetalleISH["UserCreatedBy"] = PROCNASA.GLOBAL.gUsuario.Iniciales;
@@ -250,7 +250,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                                 drCommprobanteDetalleISH["TasaOCuota"] = prod.TasaOCuota;
                                 drCommprobanteDetalleISH["Tipo"] = prod.Tipo;
                                 drCommprobanteDetalleISH["TipoFactor"] = prod.TipoFactor;
-                                BooksList.Find(b => b.BookName.Equals("ComprobanteImpuestoProducto")).DataContent.Rows.Add(drCommprobanteDetalleISH); 
+                                BooksList.Find(b => b.SATName.Equals("ComprobanteImpuestoProducto")).DataContent.Rows.Add(drCommprobanteDetalleISH); 
                                 IdImpuestoProducto++;
                             }
                         }
@@ -258,7 +258,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                         // The detail row is added only after all of its tax rows. If the inner
                         // loop throws, tax rows already added refer to a detail id whose row was
                         // never added.
-                        BooksList.Find(b => b.BookName.Equals("ComprobanteDetalle")).DataContent.Rows.Add(drCommprobanteDetalle);
+                        BooksList.Find(b => b.SATName.Equals("ComprobanteDetalle")).DataContent.Rows.Add(drCommprobanteDetalle);
                         IdDetalleComprobante++;
                     }
                 }
@@ -267,7 +267,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 #region "Impuestos Trasladados"
                 foreach (CLS_ImpuestosTrasladosInfo traslado in ImpuestosTrasladados)
                 {
-                    DataRow drProductoImpTraslado = BooksList.Find(b => b.BookName.Equals("ComprobanteImpuestoTraslado")).DataContent.NewRow();
+                    DataRow drProductoImpTraslado = BooksList.Find(b => b.SATName.Equals("ComprobanteImpuestoTraslado")).DataContent.NewRow();
                     // These rows put their own running id in the column named IdComprobante, with
                     // IdMaestra linking them to the invoice. The retained tax rows below follow
                     // the same pattern with IdImpuestoRet.
@@ -282,7 +282,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                     drProductoImpTraslado["impuesto"] = Funciones.StringLimit(Funciones.sqlEscape(traslado.impuesto), 250, string.Empty);
                     drProductoImpTraslado["tasa"] = traslado.tasa;
                     drProductoImpTraslado["importe"] = traslado.importe;
-                    BooksList.Find(b => b.BookName.Equals("ComprobanteImpuestoTraslado")).DataContent.Rows.Add(drProductoImpTraslado);
+                    BooksList.Find(b => b.SATName.Equals("ComprobanteImpuestoTraslado")).DataContent.Rows.Add(drProductoImpTraslado);
                     IdImpuestoTras++;
                 }
                 #endregion
@@ -290,7 +290,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 #region "Impuestos Retenidos"
                 foreach (CLS_ImpuestosRetencionesInfo retenido in ImpuestosRetenidos)
                 {
-                    DataRow drProductoImpRetenido = BooksList.Find(b => b.BookName.Equals("ComprobanteImpuestoRetenido")).DataContent.NewRow();
+                    DataRow drProductoImpRetenido = BooksList.Find(b => b.SATName.Equals("ComprobanteImpuestoRetenido")).DataContent.NewRow();
                     drProductoImpRetenido["IdComprobante"] = IdImpuestoRet;
                     drProductoImpRetenido["IdMaestra"] = IdMaestra;
                     drProductoImpRetenido["Cve_Comprobante"] = Cve_ImpuestoRet;
@@ -301,7 +301,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                     drProductoImpRetenido["WasActive"] = true;
                     drProductoImpRetenido["impuesto"] = Funciones.StringLimit(Funciones.sqlEscape(retenido.impuesto), 250, string.Empty);
                     drProductoImpRetenido["importe"] = retenido.importe;
-                    BooksList.Find(b => b.BookName.Equals("ComprobanteImpuestoRetenido")).DataContent.Rows.Add(drProductoImpRetenido);
+                    BooksList.Find(b => b.SATName.Equals("ComprobanteImpuestoRetenido")).DataContent.Rows.Add(drProductoImpRetenido);
                     IdImpuestoRet++;
                 }
                 #endregion
@@ -312,7 +312,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 {
                     foreach (CLS_PagoSATInfo pagoInfo in Pagos)
                     {
-                        DataRow drPago = BooksList.Find(b => b.BookName.Equals("Pago")).DataContent.NewRow();
+                        DataRow drPago = BooksList.Find(b => b.SATName.Equals("Pago")).DataContent.NewRow();
                         drPago["IdPago"] = IdPago;
                         drPago["IdMaestra"] = IdMaestra;
                         drPago["Cve_Pago"] = Cve_Pago;
@@ -339,13 +339,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                         drPago["SelloPago"] = Funciones.StringLimit(Funciones.sqlEscape(pagoInfo.SelloPago), 500, string.Empty);
                         drPago["TipoCadPago"] = Funciones.StringLimit(Funciones.sqlEscape(pagoInfo.TipoCadPago), 50, string.Empty);
                         drPago["TipoCambioP"] = Funciones.StringLimit(Funciones.sqlEscape(pagoInfo.TipoCambioP), 50, string.Empty);
-                        BooksList.Find(b => b.BookName.Equals("Pago")).DataContent.Rows.Add(drPago);
+                        BooksList.Find(b => b.SATName.Equals("Pago")).DataContent.Rows.Add(drPago);
                         IdPago++;
                         // Documentos must not be null, while an empty list adds no document rows.
                         // The payment row itself is already added at this point.
                         foreach (CLS_DoctoRelacionadoSATInfo pagosinfo in pagoInfo.Documentos)
                         {
-                            DataRow drPagoDocto = BooksList.Find(b => b.BookName.Equals("PagoDocto")).DataContent.NewRow();
+                            DataRow drPagoDocto = BooksList.Find(b => b.SATName.Equals("PagoDocto")).DataContent.NewRow();
                             drPagoDocto["IdPagoDocto"] = IdPagoDocto;
                             // IdPago was advanced right after the payment row was added, so IdPago
                             // - 1 is that payment's id. For example, a payment stored with 7
@@ -369,7 +369,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                             drPagoDocto["NumParcialidad"] = Funciones.StringLimit(Funciones.sqlEscape(pagosinfo.NumParcialidad), 50, string.Empty);
                             drPagoDocto["Serie"] = Funciones.StringLimit(Funciones.sqlEscape(pagosinfo.Serie), 50, string.Empty);
                             drPagoDocto["TipoCambioDR"] = Funciones.StringLimit(Funciones.sqlEscape(pagosinfo.TipoCambioDR), 50, string.Empty);
-                            BooksList.Find(b => b.BookName.Equals("PagoDocto")).DataContent.Rows.Add(drPagoDocto);
+                            BooksList.Find(b => b.SATName.Equals("PagoDocto")).DataContent.Rows.Add(drPagoDocto);
                             IdPagoDocto++;
                         }
                         
@@ -382,7 +382,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                         {
                             foreach (CLS_ImpuestosSATInfo impsInfo in pagoInfo.Impuestos)
                             {
-                                DataRow drPagoImps = BooksList.Find(b => b.BookName.Equals("PagoImpuesto")).DataContent.NewRow();
+                                DataRow drPagoImps = BooksList.Find(b => b.SATName.Equals("PagoImpuesto")).DataContent.NewRow();
                                 drPagoImps["IdPagoImpuesto"] = IdPagoImpuesto;
                                 drPagoImps["IdPago"] = (IdPago - 1);
                                 drPagoImps["Cve_PagoImpuesto"] = Cve_PagoImpuesto;
@@ -393,13 +393,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                                 drPagoImps["WasActive"] = true;
                                 drPagoImps["TotalImpuestosRetenidos"] = Funciones.sqlEscape(impsInfo.TotalImpuestosRetenidos);
                                 drPagoImps["TotalImpuestosTrasladados"] = Funciones.sqlEscape(impsInfo.TotalImpuestosTrasladados);
-                                BooksList.Find(b => b.BookName.Equals("PagoImpuesto")).DataContent.Rows.Add(drPagoImps);
+                                BooksList.Find(b => b.SATName.Equals("PagoImpuesto")).DataContent.Rows.Add(drPagoImps);
                                 IdPagoImpuesto++;
 
                                 #region "Impuestos Retenidos"
                                 foreach (CLS_RetencionSATInfo reti in impsInfo.Retenciones)
                                 {
-                                    DataRow drProductoImpRetenido = BooksList.Find(b => b.BookName.Equals("PagoRetenido")).DataContent.NewRow();
+                                    DataRow drProductoImpRetenido = BooksList.Find(b => b.SATName.Equals("PagoRetenido")).DataContent.NewRow();
                                     drProductoImpRetenido["IdPagoRetencion"] = IdPagoRet;
                                     // This column is named IdPago but receives IdPagoImpuesto - 1,
                                     // the id of the PagoImpuesto row added just above, not the
@@ -413,14 +413,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                                     drProductoImpRetenido["WasActive"] = true;
                                     drProductoImpRetenido["Importe"] = Funciones.sqlEscape(reti.Importe);
                                     drProductoImpRetenido["Impuesto"] = Funciones.sqlEscape(reti.Impuesto);
-                                    BooksList.Find(b => b.BookName.Equals("PagoRetenido")).DataContent.Rows.Add(drProductoImpRetenido);
+                                    BooksList.Find(b => b.SATName.Equals("PagoRetenido")).DataContent.Rows.Add(drProductoImpRetenido);
                                     IdPagoRet++;
                                 }
                                 #endregion
                                 #region "Impuestos Trasladados"
                                 foreach (CLS_TrasladoSATInfo traslado in impsInfo.Traslados)
                                 {
-                                    DataRow drProductoImpRetenido = BooksList.Find(b => b.BookName.Equals("PagoTraslado")).DataContent.NewRow();
+                                    DataRow drProductoImpRetenido = BooksList.Find(b => b.SATName.Equals("PagoTraslado")).DataContent.NewRow();
                                     drProductoImpRetenido["IdPagoTraslado"] = IdPagoTras;
                                     // IdPagoImpuesto - 1 is the impuesto row added above, since
                                     // that counter advanced right after its row was added.
@@ -435,7 +435,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                                     drProductoImpRetenido["Impuesto"] = Funciones.sqlEscape(traslado.Impuesto);
                                     drProductoImpRetenido["TasaOCuota"] = Funciones.sqlEscape(traslado.TasaOCuota);
                                     drProductoImpRetenido["TipoFactor"] = Funciones.sqlEscape(traslado.TipoFactor);
-                                    BooksList.Find(b => b.BookName.Equals("PagoTraslado")).DataContent.Rows.Add(drProductoImpRetenido);
+                                    BooksList.Find(b => b.SATName.Equals("PagoTraslado")).DataContent.Rows.Add(drProductoImpRetenido);
                                     IdPagoTras++;
                                 }
                                 #endregion
@@ -454,7 +454,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 {
                     foreach (CLS_ComercioExteriorSATInfo cme in ComercioExterior)
                     {
-                        DataRow drCommercioExteriorSAT = BooksList.Find(b => b.BookName.Equals("ComercioExterior")).DataContent.NewRow();
+                        DataRow drCommercioExteriorSAT = BooksList.Find(b => b.SATName.Equals("ComercioExterior")).DataContent.NewRow();
                         drCommercioExteriorSAT["IdComercioExterior"] = IdComercioExteriorSAT;
                         drCommercioExteriorSAT["IdMaestra"] = IdMaestra;
                         drCommercioExteriorSAT["Cve_ComercioExterior"] = Cve_ComercioExteriorSAT;
@@ -520,13 +520,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                         drCommercioExteriorSAT["Destinatario_Estado"] = Funciones.sqlEscape(cme.Destinatario.Domicilio.Estado);
                         drCommercioExteriorSAT["Destinatario_Pais"] = Funciones.sqlEscape(cme.Destinatario.Domicilio.Pais);
                         drCommercioExteriorSAT["Destinatario_CodigoPostal"] = Funciones.sqlEscape(cme.Destinatario.Domicilio.CodigoPostal);
-                        BooksList.Find(b => b.BookName.Equals("ComercioExterior")).DataContent.Rows.Add(drCommercioExteriorSAT);
+                        BooksList.Find(b => b.SATName.Equals("ComercioExterior")).DataContent.Rows.Add(drCommercioExteriorSAT);
                         IdComercioExteriorSAT++;
 
                         #region "Mercancias"
                         foreach (CLS_MercanciaSATInfo mms in cme.Mercancias)
                         {
-                            DataRow drMercanciaSAT = BooksList.Find(b => b.BookName.Equals("ComercioExteriorMercancias")).DataContent.NewRow();
+                            DataRow drMercanciaSAT = BooksList.Find(b => b.SATName.Equals("ComercioExteriorMercancias")).DataContent.NewRow();
                             drMercanciaSAT["IdComercioExteriorMercancia"] = IdComercioExteriorMercanciaSAT;
                             // The counter advanced right after the trade row was added, so minus
                             // one is that row's id. Mercancias must not be null.
@@ -543,13 +543,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                             drMercanciaSAT["CantidadAduana"] = mms.CantidadAduana;
                             drMercanciaSAT["ValorUnitarioAduana"] = mms.ValorUnitarioAduana;
                             drMercanciaSAT["ValorDolares"] = mms.ValorDolares;
-                            BooksList.Find(b => b.BookName.Equals("ComercioExteriorMercancias")).DataContent.Rows.Add(drMercanciaSAT);
+                            BooksList.Find(b => b.SATName.Equals("ComercioExteriorMercancias")).DataContent.Rows.Add(drMercanciaSAT);
                             IdComercioExteriorMercanciaSAT++;
 
                             #region MercanciasDescripEspecificas
                             foreach (CLS_DescipcionEspecificaSATInfo de in mms.DescripcionesEspecificas)
                             {
-                                DataRow drMercanciaDescrip = BooksList.Find(b => b.BookName.Equals("ComercioExteriorMercanciasDescripcion")).DataContent.NewRow();
+                                DataRow drMercanciaDescrip = BooksList.Find(b => b.SATName.Equals("ComercioExteriorMercanciasDescripcion")).DataContent.NewRow();
                                 drMercanciaDescrip["IdMercanciaDescripcionEspecifica"] = IdMercanciaDescripcionEspecificaSAT;
                                 // Minus one is the id of the goods row just added.
                                 // DescripcionesEspecificas must not be null, while an empty list
@@ -565,7 +565,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                                 drMercanciaDescrip["Modelo"] = Funciones.sqlEscape(de.Modelo);
                                 drMercanciaDescrip["SubModelo"] = Funciones.sqlEscape(de.SubModelo);
                                 drMercanciaDescrip["NumeroSerie"] = Funciones.sqlEscape(de.NumeroSerie);
-                                BooksList.Find(b => b.BookName.Equals("ComercioExteriorMercanciasDescripcion")).DataContent.Rows.Add(drMercanciaDescrip);
+                                BooksList.Find(b => b.SATName.Equals("ComercioExteriorMercanciasDescripcion")).DataContent.Rows.Add(drMercanciaDescrip);
                                 IdMercanciaDescripcionEspecificaSAT++;
                             }
                             #endregion
@@ -582,7 +582,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                     if (AddendanumOrden != null && (!string.IsNullOrEmpty(AddendanumOrden.numOrden)))
                     {
 
-                        DataRow numOrden_dr = BooksList.Find(b => b.BookName.Equals("numOrden")).DataContent.NewRow();
+                        DataRow numOrden_dr = BooksList.Find(b => b.SATName.Equals("numOrden")).DataContent.NewRow();
                         numOrden_dr["IdnumOrden"] = IdnumOrden;
                         numOrden_dr["Cve_numOrden"] = Cve_numOrden;
                         numOrden_dr["DateCreated"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -592,7 +592,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                         numOrden_dr["WasActive"] = true;
                         numOrden_dr["NumOrden"] = AddendanumOrden.numOrden;
                         numOrden_dr["Id_uuid"] = AddendanumOrden.UUID;
-                        BooksList.Find(b => b.BookName.Equals("numOrden")).DataContent.Rows.Add(numOrden_dr);
+                        BooksList.Find(b => b.SATName.Equals("numOrden")).DataContent.Rows.Add(numOrden_dr);
                         IdnumOrden++;
                     }
                 }
@@ -603,7 +603,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 // not be null whenever ValesDeDespensa is given.
                 if (ValesDeDespensa != null && ValesDeDespensa.Detalles.Count > 0)
                 {
-                    DataRow ValesDeDespensa_dr = BooksList.Find(b => b.BookName.Equals("ValesDeDespensa")).DataContent.NewRow();
+                    DataRow ValesDeDespensa_dr = BooksList.Find(b => b.SATName.Equals("ValesDeDespensa")).DataContent.NewRow();
                     ValesDeDespensa_dr["IdValesDeDespensa"] = IdValesDeDespensa;
                     ValesDeDespensa_dr["Cve_ValesDeDespensa"] = Cve_ValesDeDespensa;
                     ValesDeDespensa_dr["DateCreated"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -617,7 +617,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                     ValesDeDespensa_dr["NumeroCuenta"] = ValesDeDespensa.numeroDeCuenta;
                     ValesDeDespensa_dr["Total"] = ValesDeDespensa.total;
                     ValesDeDespensa_dr["UUID"] = ValesDeDespensa.UUID;
-                    BooksList.Find(b => b.BookName.Equals("ValesDeDespensa")).DataContent.Rows.Add(ValesDeDespensa_dr);
+                    BooksList.Find(b => b.SATName.Equals("ValesDeDespensa")).DataContent.Rows.Add(ValesDeDespensa_dr);
                     // The counter advances before the detail loop so that IdValesDeDespensa - 1
                     // below names this header.
                     IdValesDeDespensa++;
@@ -627,7 +627,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                     #region Vales De Despensa Detalle
                     foreach (CLS_ValesDeDespensaDET_Info detplt in ValesDeDespensa.Detalles)
                     {
-                        DataRow ValesDeDespensaDET_dr = BooksList.Find(b => b.BookName.Equals("ValesDeDespensaDET")).DataContent.NewRow();
+                        DataRow ValesDeDespensaDET_dr = BooksList.Find(b => b.SATName.Equals("ValesDeDespensaDET")).DataContent.NewRow();
                         ValesDeDespensaDET_dr["IdValesDeDespensaDET"] = IdValesDeDespensaDET;
                         // Minus one gives the header's id, since IdValesDeDespensa advanced right
                         // after the header row was added.
@@ -643,7 +643,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                         ValesDeDespensaDET_dr["nombre"] = Funciones.sqlEscape(detplt.nombre);
                         ValesDeDespensaDET_dr["numSeguridadSocial"] = Funciones.sqlEscape(detplt.numSeguridadSocial);
                         ValesDeDespensaDET_dr["importe"] = detplt.importe;
-                        BooksList.Find(b => b.BookName.Equals("ValesDeDespensaDET")).DataContent.Rows.Add(ValesDeDespensaDET_dr);
+                        BooksList.Find(b => b.SATName.Equals("ValesDeDespensaDET")).DataContent.Rows.Add(ValesDeDespensaDET_dr);
                         IdValesDeDespensaDET++;
                     }
                     #endregion

@@ -28,8 +28,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
 
                 int Count = folios.GetFolioOnly("200216");
 
-                int CountToLoad = BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gmaestra").DataContent.Rows.Count;
-                foreach (DataRow dr1 in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gbitacoracarga").DataContent.Rows)
+                int CountToLoad = BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gmaestra").DataContent.Rows.Count;
+                foreach (DataRow dr1 in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gbitacoracarga").DataContent.Rows)
                 {
                     // NumCol is read before it is overwritten below, because the original sign
                     // decides the final value.
@@ -51,7 +51,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                     }
                     CountToLoad--;
                 }
-                BulkIns(BitacoraTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gbitacoracarga").DataContent);
+                BulkIns(BitacoraTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gbitacoracarga").DataContent);
             }
             catch
             {
@@ -99,14 +99,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 // Find matches on the part after the first dot, so every staged TableName needs a
                 // schema prefix. A missing table gives a null that the catch turns into the
                 // returned message.
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gmaestra").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gmaestra").DataContent.Rows)
                 {
 
                     // Staged ids are local numbers. Adding the reserved base turns them into final
                     // keys. With base 5000, staged IdGMaestra 3 becomes 5003.
                     dr["IdGMaestra"] = IdMaestra + Convert.ToInt32(dr["IdGMaestra"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gcomprobante").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gcomprobante").DataContent.Rows)
                 {
                     // Convert.ToInt32 on a DBNull's empty text throws, so every staged id except
                     // IdnumOrden must be filled.
@@ -116,12 +116,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                     dr["IdGMaestra"] = IdMaestra + Convert.ToInt32(dr["IdGMaestra"].ToString());
 
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gcomprobantedet").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gcomprobantedet").DataContent.Rows)
                 {
                     dr["IdComprobanteDet"] = IdComprobante + Convert.ToInt32(dr["IdComprobanteDet"].ToString());
                 }
 
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gimpuestoproductodet").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gimpuestoproductodet").DataContent.Rows)
                 {
                     dr["IdImpuestoProducto"] = IdImpuestoProducto + Convert.ToInt32(dr["IdImpuestoProducto"].ToString());
                     // The detail link is offset by IdDetalleComprobante, taken from GetNextId on
@@ -129,102 +129,102 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                     dr["IdComprobanteDet"] = IdDetalleComprobante + Convert.ToInt32(dr["IdComprobanteDet"].ToString());
                 }
 
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gimpuestotrasladado").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gimpuestotrasladado").DataContent.Rows)
                 {
                     dr["IdImpuestoTras"] = IdImpuestoTras + Convert.ToInt32(dr["IdImpuestoTras"].ToString());
                     dr["IdGMaestra"] = IdMaestra + Convert.ToInt32(dr["IdGMaestra"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gimpuestoretenido").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gimpuestoretenido").DataContent.Rows)
                 {
                     dr["IdImpuestoRet"] = IdImpuestoRet + Convert.ToInt32(dr["IdImpuestoRet"].ToString());
                     dr["IdGMaestra"] = IdMaestra + Convert.ToInt32(dr["IdGMaestra"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gpago").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gpago").DataContent.Rows)
                 {
                     dr["IdPago"] = IdPago + Convert.ToInt32(dr["IdPago"].ToString());
                     // In the payment and foreign-trade tables, IdUsuario is offset by the parent's
                     // base, so it carries the parent row's key rather than a user.
                     dr["IdUsuario"] = IdMaestra + Convert.ToInt32(dr["IdUsuario"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gpagodocto").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gpagodocto").DataContent.Rows)
                 {
                     dr["IdPagoDocto"] = IdPagoDocto + Convert.ToInt32(dr["IdPagoDocto"].ToString());
                     dr["IdUsuario"] = IdPago + Convert.ToInt32(dr["IdUsuario"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gpagoimpuesto").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gpagoimpuesto").DataContent.Rows)
                 {
                     dr["IdPagoImpuesto"] = IdPagoImpuesto + Convert.ToInt32(dr["IdPagoImpuesto"].ToString());
                     dr["IdUsuario"] = IdPago + Convert.ToInt32(dr["IdUsuario"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gpagotrasladado").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gpagotrasladado").DataContent.Rows)
                 {
                     dr["IdPagoTras"] = IdPagoTras + Convert.ToInt32(dr["IdPagoTras"].ToString());
                     dr["IdUsuario"] = IdPagoImpuesto + Convert.ToInt32(dr["IdUsuario"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gpagoimpuestoretenido").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gpagoimpuestoretenido").DataContent.Rows)
                 {
                     dr["IdPagoRet"] = IdPagoRet + Convert.ToInt32(dr["IdPagoRet"].ToString());
                     dr["IdUsuario"] = IdPagoImpuesto + Convert.ToInt32(dr["IdUsuario"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_grecibos").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_grecibos").DataContent.Rows)
                 {
                     dr["IdRecibo"] = IdRecibo + Convert.ToInt32(dr["IdRecibo"].ToString());
                     dr["IdComprobante"] = IdComprobante + Convert.ToInt32(dr["IdComprobante"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gcomercioexteriorsat").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gcomercioexteriorsat").DataContent.Rows)
                 {
                     dr["IdComercioExteriorSAT"] = IdComercioExteriorSAT + Convert.ToInt32(dr["IdComercioExteriorSAT"].ToString());
                     dr["IdUsuario"] = IdMaestra + Convert.ToInt32(dr["IdUsuario"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gcomercioexteriormercanciasat").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gcomercioexteriormercanciasat").DataContent.Rows)
                 {
                     dr["IdComercioExteriorMercanciaSAT"] = IdComercioExteriorMercanciaSAT + Convert.ToInt32(dr["IdComercioExteriorMercanciaSAT"].ToString());
                     dr["IdUsuario"] = IdComercioExteriorSAT + Convert.ToInt32(dr["IdUsuario"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gmercdescesp_sat").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gmercdescesp_sat").DataContent.Rows)
                 {
                     dr["IdMercanciaDescripcionEspecificaSAT"] = IdMercanciaDescripcionEspecificaSAT + Convert.ToInt32(dr["IdMercanciaDescripcionEspecificaSAT"].ToString());
                     dr["IdUsuario"] = IdComercioExteriorSAT + Convert.ToInt32(dr["IdUsuario"].ToString());
                 }
                 if (IsMISATIX)
                 {
-                    foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gnumorden").DataContent.Rows)
+                    foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gnumorden").DataContent.Rows)
                     {
                         // A null staged IdnumOrden becomes the bare base value instead of failing
                         // the conversion.
                         dr["IdnumOrden"] = IdnumOrden + (dr["IdnumOrden"] != DBNull.Value ? Convert.ToInt32(dr["IdnumOrden"].ToString()) : 0);
                     }
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gvalesdedespensa").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gvalesdedespensa").DataContent.Rows)
                 {
                     dr["IdDetalleComprobante"] = IdValesDeDespensa + Convert.ToInt32(dr["IdDetalleComprobante"].ToString());
                 }
-                foreach (DataRow dr in BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gvalesdedespensadet").DataContent.Rows)
+                foreach (DataRow dr in BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gvalesdedespensadet").DataContent.Rows)
                 {
                     dr["IdComprobanteDet"] = IdValesDeDespensaDET + Convert.ToInt32(dr["IdComprobanteDet"].ToString());
                 }
                 // Parents are copied before children. Each copy opens its own connection, so if a
                 // later table fails, the tables already written stay in the database and only the
                 // message is returned.
-                BulkIns(MaestraTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gmaestra").DataContent);
-                BulkIns(ComprobanteTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gcomprobante").DataContent);
-                BulkIns(ComprobanteDETTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gcomprobantedet").DataContent);
-                BulkIns(ImpuestoProductoTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gimpuestoproductodet").DataContent);
-                BulkIns(ImpuestoTrasTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gimpuestotrasladado").DataContent);
-                BulkIns(ImpuestoRetTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gimpuestoretenido").DataContent);
-                BulkIns(PagoTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gpago").DataContent);
-                BulkIns(PagoDoctoTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gpagodocto").DataContent);
-                BulkIns(PagoImpuestoTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gpagoimpuesto").DataContent);
-                BulkIns(PagoTrasTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gpagotrasladado").DataContent);
-                BulkIns(PagoRetTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gpagoimpuestoretenido").DataContent);
-                BulkIns(ReciboTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_grecibos").DataContent);
-                BulkIns(ComercioExteriorSATTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gcomercioexteriorsat").DataContent);
-                BulkIns(ComercioExteriorMercanciaSATTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gcomercioexteriormercanciasat").DataContent);
-                BulkIns(MercanciaDescripcionEspecificaSATTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gmercdescesp_sat").DataContent);
+                BulkIns(MaestraTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gmaestra").DataContent);
+                BulkIns(ComprobanteTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gcomprobante").DataContent);
+                BulkIns(ComprobanteDETTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gcomprobantedet").DataContent);
+                BulkIns(ImpuestoProductoTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gimpuestoproductodet").DataContent);
+                BulkIns(ImpuestoTrasTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gimpuestotrasladado").DataContent);
+                BulkIns(ImpuestoRetTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gimpuestoretenido").DataContent);
+                BulkIns(PagoTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gpago").DataContent);
+                BulkIns(PagoDoctoTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gpagodocto").DataContent);
+                BulkIns(PagoImpuestoTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gpagoimpuesto").DataContent);
+                BulkIns(PagoTrasTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gpagotrasladado").DataContent);
+                BulkIns(PagoRetTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gpagoimpuestoretenido").DataContent);
+                BulkIns(ReciboTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_grecibos").DataContent);
+                BulkIns(ComercioExteriorSATTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gcomercioexteriorsat").DataContent);
+                BulkIns(ComercioExteriorMercanciaSATTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gcomercioexteriormercanciasat").DataContent);
+                BulkIns(MercanciaDescripcionEspecificaSATTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gmercdescesp_sat").DataContent);
                 if (IsMISATIX)
-                    BulkIns(numOrdenTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gnumorden").DataContent);
-                BulkIns(ValesDeDespensaTableName, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gvalesdedespensa").DataContent);
-                BulkIns(ValesDeDespensaTableNameDET, BooksList.Find(x => x.BookName.ToLower().Split('.')[1] == "ft_gvalesdedespensadet").DataContent);
+                    BulkIns(numOrdenTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gnumorden").DataContent);
+                BulkIns(ValesDeDespensaTableName, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gvalesdedespensa").DataContent);
+                BulkIns(ValesDeDespensaTableNameDET, BooksList.Find(x => x.TableName.ToLower().Split('.')[1] == "ft_gvalesdedespensadet").DataContent);
 
                 // An empty string means every table was copied; any other value is the exception
                 // message.

@@ -207,6 +207,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             public int GenericNumDoc;
             public int CurrentNumDoc;
             public int NextNumDoc;
+            /// <summary>
+            /// Otros nombres con los que se lee el nombre del libro (BookName).
+            /// </summary>
+            public string Name { get { return BookName; } }
+            public string Cve { get { return BookName; } }
+            public string TableName { get { return BookName; } }
+            public string SATName { get { return BookName; } }
+            public string Table { get { return BookName; } }
         }
     }
 }

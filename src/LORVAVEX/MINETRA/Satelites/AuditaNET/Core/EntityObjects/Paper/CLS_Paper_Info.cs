@@ -1,6 +1,5 @@
 using System;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Helpers;
 using System.Data.OleDb;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Paper

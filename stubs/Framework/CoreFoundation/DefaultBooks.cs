@@ -1,0 +1,319 @@
+// Stand-in for the host platform's default books (LORVAVEX.MINETRA.CoreFoundation.eBook DefaultBooks):
+// the company, clients, suppliers and products books that every company has, their integrators, and
+// the book data set (rows of a book's header table read and written back).
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
+using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
+using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks;
+using LORVAVEX.PROCNASA.DataAccess;
+
+namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects
+{
+    /// <summary>Integrador (pantalla que reune subconjuntos y botones de un libro).</summary>
+    public class CLS_IntegradorConfigInfo
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public string BookName { get; set; }
+    }
+}
+
+namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks
+{
+    /// <summary>Datos de la empresa.</summary>
+    public class CLS_CompaniaInfo
+    {
+        public int Id { get; set; }
+        public string Rfc { get; set; }
+        public string RazonSocial { get; set; }
+    }
+
+    /// <summary>Cliente.</summary>
+    public class CLS_ClientInfo
+    {
+        public int Id { get; set; }
+        public string RFC { get; set; }
+        public string RazonSocial { get; set; }
+    }
+
+    /// <summary>Proveedor.</summary>
+    public class CLS_SupplierInfo
+    {
+        public int Id { get; set; }
+        public string RFC { get; set; }
+        public string RazonSocial { get; set; }
+    }
+}
+
+namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
+{
+    /// <summary>Integradores.</summary>
+    public class CLS_IntegradorConfigBAL
+    {
+        /// <summary>Integrador con ese nombre; lo da de alta si no existe.</summary>
+        public CLS_IntegradorConfigInfo GetEntityObject(string name)
+        {
+            CLS_IntegradorConfigInfo info = Elementos.Buscar<CLS_IntegradorConfigInfo>("INTEGRADOR", name, null, (i, id) => i.Id = id).FirstOrDefault();
+            if (info == null)
+            {
+                info = new CLS_IntegradorConfigInfo { Name = name };
+                info.Id = Elementos.Guardar("INTEGRADOR", 0, name, info, 0);
+            }
+            return info;
+        }
+    }
+
+    /// <summary>Renglones de la tabla de encabezado de un libro que cumplen un filtro SQL.</summary>
+    public class CLS_BookDataset
+    {
+        private readonly string _table;
+        private readonly string _connectionString;
+
+        public CLS_BookDataset(string bookName, string filter) : this(bookName, filter, null, null) { }
+
+        /// <summary>Lee los renglones del libro con el filtro (condicion WHERE) indicado.</summary>
+        public CLS_BookDataset(string bookName, string filter, string detailFilter, string connectionString)
+        {
+            _connectionString = Registro.Conexion(connectionString);
+            _table = new CLS_MAESTRA { ConnectionString = connectionString }.GetHeaderTableName(bookName);
+            if (string.IsNullOrEmpty(_table))
+                return;
+            string where = string.IsNullOrWhiteSpace(filter) || filter.IndexOfAny(new[] { '=', '<', '>', ' ' }) < 0 ? "1 = 0" : filter;
+            HeaderTable = SqlHelper.ExecuteDatatable("SELECT * FROM [" + _table + "] WHERE " + where, _connectionString);
+        }
+
+        public DataTable HeaderTable { get; private set; }
+
+        /// <summary>Escribe en la tabla los renglones nuevos y los cambiados (por Id).</summary>
+        public void Update()
+        {
+            if (HeaderTable == null)
+                return;
+            foreach (DataRow row in HeaderTable.Rows)
+            {
+                if (row.RowState != DataRowState.Added && row.RowState != DataRowState.Modified)
+                    continue;
+                var columns = HeaderTable.Columns.Cast<DataColumn>().Where(c => c.ColumnName != "Id" && c.ColumnName != "NUM_DOC").ToList();
+                var values = columns.Select(c => new Common.DataLayer.CLS_FieldValues(c.ColumnName, row[c])).ToList();
+                if (row.RowState == DataRowState.Added)
+                    SqlHelper.ExecuteNonQuery("INSERT INTO [" + _table + "] (" + string.Join(", ", values.Select(v => "[" + v.FieldName + "]")) + ") VALUES (" + string.Join(", ", values.Select(v => v.SqlValue())) + ")", _connectionString);
+                else
+                    SqlHelper.ExecuteNonQuery("UPDATE [" + _table + "] SET " + string.Join(", ", values.Select(v => "[" + v.FieldName + "] = " + v.SqlValue())) + " WHERE Id = " + row["Id"], _connectionString);
+            }
+            HeaderTable.AcceptChanges();
+        }
+    }
+}
+
+namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks
+{
+    using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
+
+    /// <summary>Libro por omision del host: su estructura (campos de texto) y su integrador.</summary>
+    public abstract class CLS_DefaultBook
+    {
+        protected abstract string BookName { get; }
+        protected abstract string[] FieldNames { get; }
+
+        /// <summary>Estructura del libro para instalarlo con el ensamblado indicado.</summary>
+        public virtual CLS_BookStructure GetBookStructure(string assemblyName)
+        {
+            CLS_Template template = new CLS_Template { Description = BookName, Version = "1.0" };
+            template.Fields.AddRange(FieldNames.Select((name, i) => new CLS_Template_Fields { FieldName = name, Description = name, FieldType = "STRING", Length = 250, SectionType = 'E', TabIndex = i }));
+            return new CLS_BookStructure(assemblyName, new CLS_BookInfo { Name = BookName, Description = BookName, Status = CLS_BookInfo.eStatus.Activo }, BookName, template);
+        }
+
+        /// <summary>Integrador del libro; lo da de alta si no existe.</summary>
+        public virtual CLS_IntegradorConfigInfo GetOrCreateDefaultIntegrador()
+        {
+            CLS_IntegradorConfigInfo info = new CLS_IntegradorConfigBAL().GetEntityObject(BookName);
+            info.BookName = BookName;
+            return info;
+        }
+    }
+
+    /// <summary>Libro de la empresa.</summary>
+    public class CLS_CompaniaBAL : CLS_DefaultBook
+    {
+        protected override string BookName { get { return "Compania"; } }
+        protected override string[] FieldNames { get { return new[] { "Rfc", "RazonSocial" }; } }
+
+        public string ConnectionString { get; set; }
+
+        public CLS_BookStructure GetCompanyInfoBookStructure(string assemblyName)
+        {
+            return GetBookStructure(assemblyName);
+        }
+
+        /// <summary>Primer registro del libro de la empresa (vacio si no hay).</summary>
+        public CLS_CompaniaInfo GetCompaniaInfo()
+        {
+            CLS_CompaniaInfo info = new CLS_CompaniaInfo();
+            string table = new CLS_MAESTRA { ConnectionString = ConnectionString }.GetHeaderTableName(BookName);
+            if (string.IsNullOrEmpty(table))
+                return info;
+            DataTable rows = SqlHelper.ExecuteDatatable("SELECT TOP 1 Id, Rfc, RazonSocial FROM [" + table + "] ORDER BY Id", Registro.Conexion(ConnectionString));
+            if (rows.Rows.Count > 0)
+            {
+                info.Id = Convert.ToInt32(rows.Rows[0]["Id"]);
+                info.Rfc = rows.Rows[0]["Rfc"].ToString();
+                info.RazonSocial = rows.Rows[0]["RazonSocial"].ToString();
+            }
+            return info;
+        }
+    }
+
+    /// <summary>Libro de clientes.</summary>
+    public class Client : CLS_DefaultBook
+    {
+        protected override string BookName { get { return "Clientes"; } }
+        protected override string[] FieldNames { get { return new[] { "Codigo", "RFC", "RazonSocial" }; } }
+
+        public CLS_BookStructure GetClientsBookStructure(string assemblyName)
+        {
+            return GetBookStructure(assemblyName);
+        }
+    }
+
+    /// <summary>Libro de proveedores.</summary>
+    public class CLS_SupplierBAL : CLS_DefaultBook
+    {
+        protected override string BookName { get { return "Proveedores"; } }
+        protected override string[] FieldNames { get { return new[] { "Codigo", "RFC", "RazonSocial" }; } }
+    }
+
+    /// <summary>Libro de productos.</summary>
+    public class CLS_ProductBAL : CLS_DefaultBook
+    {
+        protected override string BookName { get { return "Productos"; } }
+        protected override string[] FieldNames { get { return new[] { "Clave", "Descripcion", "Unidad" }; } }
+
+        /// <summary>Crea, si falta, el indice por NUM_DOC y Clave de la tabla de productos.</summary>
+        public void CreateIndexProductosNUM_DOCAndClave(string connectionString)
+        {
+            string table = new CLS_MAESTRA { ConnectionString = connectionString }.GetHeaderTableName(BookName);
+            if (!string.IsNullOrEmpty(table))
+                SqlHelper.ExecuteNonQuery("IF NOT EXISTS (SELECT * FROM sys.indexes WHERE name = 'IX_" + table + "_NUM_DOC_Clave') CREATE INDEX [IX_" + table + "_NUM_DOC_Clave] ON [" + table + "] (NUM_DOC, Clave)", Registro.Conexion(connectionString));
+        }
+    }
+
+    /// <summary>Libro de productos por proveedor.</summary>
+    public class CLS_ProductSupplier : CLS_DefaultBook
+    {
+        protected override string BookName { get { return "ProductosProveedor"; } }
+        protected override string[] FieldNames { get { return new[] { "Proveedor", "Clave", "Descripcion" }; } }
+    }
+
+    /// <summary>Libro de productos por trabajador.</summary>
+    public class CLS_ProductTrabajadorBAL : CLS_DefaultBook
+    {
+        protected override string BookName { get { return "ProductosTrabajador"; } }
+        protected override string[] FieldNames { get { return new[] { "Trabajador", "Clave", "Descripcion" }; } }
+    }
+}
+
+// CLS_ServerZeroClient is reached by its three users only through LORVAVEX.PROCNASA.BusinessLayer,
+// the one namespace they all import.
+namespace LORVAVEX.PROCNASA.BusinessLayer
+{
+    using System.IO;
+    using System.Net.Sockets;
+    using System.Threading;
+
+    /// <summary>
+    /// Cliente del monitor de procesos del host (ServerZero) por TCP: al conectarse envia sus datos
+    /// en una linea; cada linea recibida "Id|Tipo" es una solicitud (OnResquest) y cada respuesta se
+    /// envia como "Id|OK|Descripcion|Datos".
+    /// </summary>
+    public class CLS_ServerZeroClient
+    {
+        public enum eRequestType { Time = 0 }
+
+        public delegate void ServerZeroRequestHandler(CLS_ServerZeroClient client, Request request);
+
+        public event ServerZeroRequestHandler OnResquest;
+
+        public class Client_Info
+        {
+            public string Id { get; set; }
+            public string Name { get; set; }
+            public string Description { get; set; }
+            public string Module { get; set; }
+            public bool Monitorable { get; set; }
+        }
+
+        public class Request
+        {
+            public string Id { get; set; }
+            public eRequestType ResquestType { get; set; }
+        }
+
+        public class Response
+        {
+            public Response() { }
+
+            public Response(string id)
+            {
+                Id = id;
+            }
+
+            public string Id { get; set; }
+            public bool OK { get; set; }
+            public string Description { get; set; }
+            public string Data { get; set; }
+        }
+
+        private readonly Client_Info _info;
+        private TcpClient _client;
+        private StreamWriter _writer;
+
+        public CLS_ServerZeroClient(Client_Info info)
+        {
+            _info = info;
+        }
+
+        /// <summary>Se conecta al monitor y empieza a atender sus solicitudes.</summary>
+        public void Connect(string host, int port, int timeout)
+        {
+            _client = new TcpClient();
+            if (!_client.ConnectAsync(host, port).Wait(timeout))
+                throw new TimeoutException("No se pudo conectar al monitor " + host + ":" + port);
+            NetworkStream stream = _client.GetStream();
+            _writer = new StreamWriter(stream) { AutoFlush = true };
+            _writer.WriteLine(string.Join("|", _info.Id, _info.Name, _info.Description, _info.Module, _info.Monitorable));
+            StreamReader reader = new StreamReader(stream);
+            new Thread(() =>
+            {
+                try
+                {
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        string[] parts = line.Split('|');
+                        int type;
+                        if (OnResquest != null && parts.Length > 1 && int.TryParse(parts[1], out type))
+                            OnResquest(this, new Request { Id = parts[0], ResquestType = (eRequestType)type });
+                    }
+                }
+                catch (IOException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void SendResponse(Response response)
+        {
+            lock (this)
+                _writer.WriteLine(string.Join("|", response.Id, response.OK, (response.Description ?? "").Replace("\n", " "), response.Data));
+        }
+
+        public void Disconnect()
+        {
+            if (_client != null)
+                _client.Close();
+            _client = null;
+        }
+    }
+}
