@@ -1,7 +1,8 @@
 // Stand-in for the host platform's common helpers (LORVAVEX.MINETRA.CoreFoundation.Common,
 // Common.DataLayer, Constants, Data.ConnectionInfoFactory): book and catalogue names, global
-// variables, the disconnected-schema SQL runner and CSV reading.
+// variables, the disconnected-schema SQL runner, CSV reading and the texts of the SAT-list loading.
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -44,19 +45,94 @@ namespace LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer
     /// <summary>Lectura de archivos CSV.</summary>
     public static class CLS_Excel
     {
-        /// <summary>Tabla con el contenido del CSV: la primera linea da los nombres de las columnas.</summary>
+        /// <summary>Tabla con el contenido del CSV: la primera linea da los nombres de las columnas (las vacias o
+        /// repetidas quedan con nombre generico); tantas columnas como la linea mas larga.</summary>
         public static DataTable GetCSVFileData(string fileName)
         {
             DataTable table = new DataTable();
-            string[] lines = File.ReadAllLines(fileName);
-            if (lines.Length == 0)
+            List<string[]> rows = File.ReadAllLines(fileName).Where(l => l.Trim().Length > 0).Select(Campos).ToList();
+            if (rows.Count == 0)
                 return table;
-            foreach (string column in lines[0].Split(','))
-                table.Columns.Add(column.Trim().Trim('"'));
-            foreach (string line in lines.Skip(1).Where(l => l.Trim().Length > 0))
-                table.Rows.Add(line.Split(',').Take(table.Columns.Count).Select(v => (object)v.Trim().Trim('"')).ToArray());
+            for (int i = 0; i < rows.Max(r => r.Length); i++)
+            {
+                string name = i < rows[0].Length ? rows[0][i] : null;
+                table.Columns.Add(string.IsNullOrEmpty(name) || table.Columns.Contains(name) ? null : name);
+            }
+            foreach (string[] row in rows.Skip(1))
+                table.Rows.Add(row);
             return table;
         }
+
+        /// <summary>Campos de una linea; las comas entre comillas no separan.</summary>
+        private static string[] Campos(string line)
+        {
+            return System.Text.RegularExpressions.Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)")
+                .Select(v => v.Trim().Trim('"').Replace("\"\"", "\"")).ToArray();
+        }
+    }
+
+    /// <summary>Textos de la carga de las listas del SAT (articulos 69 y 69-B): listas y su tipo, columnas
+    /// del resumen, fragmentos HTML del correo (se llenan con AppendFormat: {0} valor, {1} salto de linea) y
+    /// marcas que se reemplazan en la plantilla del correo.</summary>
+    public static class CLS_Common
+    {
+        /// <summary>Articulo de cada lista (tercer dato de los titulos de CLS_ConfigListasNegrasInfo).</summary>
+        public const string Article69 = "69";
+        public const string Article69B = "69-B";
+        /// <summary>Origen que se guarda en cada contribuyente.</summary>
+        public const string Articulo69 = "Artículo 69";
+        public const string Articulo69B = "Artículo 69-B";
+        /// <summary>Tablas de las listas del 69-B (y del 69 con otra estructura).</summary>
+        public const string Presuntos = "Presuntos";
+        public const string Desvirtuados = "Desvirtuados";
+        public const string Definitivos = "Definitivos";
+        public const string SentenciasFavorables = "SentenciasFavorables";
+        public const string Exigibles = "Exigibles";
+        /// <summary>Tipo que se guarda en cada contribuyente (la consulta de la lista traduce 'SentenciasFavorables' a 'Sentencia').</summary>
+        public const string Pre3rafo69B = "Presunto";
+        public const string Definitivo = "Definitivo";
+        public const string SentenciaFavorable = "SentenciasFavorables";
+        public const string Sentencia = "Sentencia";
+        /// <summary>Columnas del resumen de la carga y de la tabla de pruebas.</summary>
+        public const string strServidor = "Lista";
+        public const string strArticulo69 = "Articulo";
+        public const string strRegistrosArchivo = "RegistrosArchivo";
+        public const string strActualizados = "Actualizados";
+        public const string strNoActualizados = "NoActualizados";
+        public const string stEI_Gap = "ColumnasBD";
+        public const string stES_Gap = "ColumnasArchivo";
+        public const string stCF_Gap = "DiferenciaColumnas";
+        public const string stDF_Existing = "ColumnasNuevas";
+        public const string strPrueba = "Prueba";
+        public const string strRFC = "RFC";
+        public const string strExiste = "Existe";
+        /// <summary>Extension que se quita al nombre de la lista en el correo.</summary>
+        public const string NameArchivo = ".csv";
+        /// <summary>Mensaje de error de la carga: strArchivo + archivo + MessageException + renglon + error.</summary>
+        public const string strArchivo = "Error al cargar el archivo ";
+        public const string MessageException = ", renglón ";
+        /// <summary>Renglones y celdas de las tablas del correo.</summary>
+        public const string strHTML1 = "<tr>{0}";
+        public const string strHTML2 = "<td>{0}</td>{1}";
+        public const string strHTMLOnly = "<td style=\"color:#C00000\">{0}</td>{1}";
+        public const string strHTMLGap = "<td style=\"text-align:right\">{0}</td>{1}";
+        public const string strEBHTML = "<td><b>{0}</b></td>{1}";
+        public const string strHTML2OnlyRecord = "<td>{0}</td>{1}";
+        public const string strFilaDosRecord = "<td><b>{0}</b></td>{1}";
+        public const string strHTML3 = "</tr>{0}";
+        /// <summary>Marcas de la plantilla del correo (BodyListasNegrasResumen) y sus valores.</summary>
+        public const string RhtmlHeadColor = "{{ColorEncabezado}}";
+        public const string RhtmlHeadText = "{{TextoEncabezado}}";
+        public const string RhtmlTemplateTitle = "{{Titulo}}";
+        public const string RhtmlListaDescargas = "{{ListaDescargas}}";
+        public const string RhtmlListaDef = "{{ListaDefinitivos}}";
+        public const string RhtmlListaPrueba = "{{ListaPrueba}}";
+        public const string hexHtmlHeadColor = "#1F4E79";
+        public const string htmlResumeTitle = "Resumen de la actualización de las listas del SAT (artículos 69 y 69-B)";
+        /// <summary>Asunto y titulo del correo; MsgWarning se antepone si hubo diferencias.</summary>
+        public const string Email_SubjectListaNegra = "Actualización de las listas del SAT (artículos 69 y 69-B)";
+        public const string Email_SubjectListaNegraResultados = "Resultados de la actualización de las listas del SAT";
+        public const string MsgWarning = "ADVERTENCIA: ";
     }
 
     /// <summary>Nombres de catalogos.</summary>

@@ -1,7 +1,8 @@
 // Stand-in for the host platform's Estuder assemblies (LORVAVEX.MINETRA.CoreFoundation.Estuder) and
 // the host's menu, ribbon, task-list and option-type configuration: the client configuration (mail
 // and proxy settings, start option, background image) and e-mail templates are kept in the registry
-// table EBOOK_ELEMENTOS; menus and the ribbon are stored, not shown.
+// table EBOOK_ELEMENTOS; menus and the ribbon are stored, not shown. The SAT-list (articles 69/69-B)
+// configuration entity is filled by the add-on from its own settings.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -92,8 +93,59 @@ namespace LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects
         public const string Col_54FECHA_PUBLICACION_ART69 = "54FECHA_PUBLICACION_ART69";
         public const string Col_55Articulo69_ORIGEN = "55Articulo69_ORIGEN";
         public const string Col_56DOF_RELACIONADO = "56DOF_RELACIONADO";
-        public const string Col_82Nuevos_Validados = "82Nuevos_Validados";
-        public const string Col_85Nuevos_Validados = "85Nuevos_Validados";
+        /// <summary>Filtros (DataTable.Select) del resumen de la carga: listas del articulo 69-B y del 69.</summary>
+        public const string Col_82Nuevos_Validados = "Articulo = '69-B'";
+        public const string Col_85Nuevos_Validados = "Articulo = '69'";
+    }
+
+    /// <summary>Configuracion de la carga de las listas del SAT (articulos 69 y 69-B): direccion de cada
+    /// lista, paginas de los catalogos, carpeta temporal y correos que reciben el resumen.</summary>
+    public class CLS_ConfigListasNegrasInfo
+    {
+        /// <summary>Listas a descargar: archivo|tabla|articulo|propiedad con la direccion de descarga.</summary>
+        public const string Title_Cancelado = "Cancelados.csv|Cancelados|69|Cancelados";
+        public const string Title_RetornoInversiones = "RetornoInversiones.csv|RetornoInversiones|69|RetornoInversiones";
+        public const string Title_Exigible = "Exigibles.csv|Exigibles|69|Exigibles";
+        public const string Title_CondonadosMultas = "CondonadosMultas.csv|CondonadosMultas|69|CondonadosMultas";
+        public const string Title_CondonadosRecargos = "CondonadosRecargos.csv|CondonadosRecargos|69|CondonadosRecargos";
+        public const string Title_Eliminado = "Eliminados.csv|Eliminados|69|Eliminados";
+        public const string Title_Sentencia = "Sentencias.csv|Sentencias|69|Sentencias";
+        public const string Title_FirmePVA = "Firmes.csv|Firmes|69|Firmes";
+        public const string Title_NoLocalizado = "NoLocalizados.csv|NoLocalizados|69|NoLocalizados";
+        public const string Title_EmpresaSentencia = "SentenciasFavorables.csv|SentenciasFavorables|69-B|SentenciasFavorables";
+        public const string Title_Desvirtuado = "Desvirtuados.csv|Desvirtuados|69-B|Desvirtuados";
+        public const string Title_Definitivo = "Definitivos.csv|Definitivos|69-B|Definitivos";
+        public const string Title_Presunto = "Presuntos.csv|Presuntos|69-B|Presuntos";
+
+        public string Listado69 { get; set; }
+        public string Listado69B { get; set; }
+        public string Cancelados { get; set; }
+        public string CondonadosMultas { get; set; }
+        public string CondonadosConcursoMercantil { get; set; }
+        public string CondonadosRecargos { get; set; }
+        public string CondonadosDecreto { get; set; }
+        public string RetornoInversiones { get; set; }
+        public string Exigibles { get; set; }
+        public string Firmes { get; set; }
+        public string NoLocalizados { get; set; }
+        public string Sentencias { get; set; }
+        public string Eliminados { get; set; }
+        public string Definitivos { get; set; }
+        public string Desvirtuados { get; set; }
+        public string Presuntos { get; set; }
+        public string SentenciasFavorables { get; set; }
+        /// <summary>Paginas de los catalogos 69 y 69-B (de ellas se lee la fecha de actualizacion).</summary>
+        public string URLCatalogo69 { get; set; }
+        public string URLCatalogo69B { get; set; }
+        public string TemporalPath { get; set; }
+        /// <summary>Correos separados por ';' (el primero es el remitente).</summary>
+        public string EmailArticulo69 { get; set; }
+
+        /// <summary>Carpeta Descargas dentro de la temporal (la crea), con separador final.</summary>
+        public string DescargasPath
+        {
+            get { return Directory.CreateDirectory(Path.Combine(TemporalPath, "Descargas")).FullName + Path.DirectorySeparatorChar; }
+        }
     }
 
     /// <summary>Plantilla de correo.</summary>

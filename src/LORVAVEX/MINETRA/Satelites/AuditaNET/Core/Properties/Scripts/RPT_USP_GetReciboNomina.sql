@@ -1,0 +1,5 @@
+CREATE PROCEDURE RPT_USP_GetReciboNomina @IdComprobante INT
+AS
+BEGIN
+	SELECT TOP 1 * FROM [CFDIIMPRSAT-INGRESO] WHERE ComprobanteIdSAT = @IdComprobante
+END

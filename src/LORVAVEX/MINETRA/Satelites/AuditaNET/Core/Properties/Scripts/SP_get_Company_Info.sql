@@ -1,0 +1,5 @@
+CREATE PROCEDURE SP_get_Company_Info
+AS
+BEGIN
+	SELECT TOP 1 RFC, ISNULL(RAZONSOCIAL, NOMBRE) AS RazonSocial FROM guardataInformacionFiscalEmpresa
+END

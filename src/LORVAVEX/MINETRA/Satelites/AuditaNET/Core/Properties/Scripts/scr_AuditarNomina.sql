@@ -1,0 +1,3 @@
+SELECT M.UUIDSAT, M.FechaPagoSAT, M.RFCReceptorSAT, M.RazonSocialReceptorSAT, M.TotalSAT, R.TotalSAT AS TotalRecibo, ISNULL(M.TotalSAT, 0) - ISNULL(R.TotalSAT, 0) AS Diferencia
+FROM AUDITA M LEFT JOIN [CFDIIMPRSAT-INGRESO] R ON R.ComprobanteIdSAT = M.Num_doc
+WHERE M.TipoComprobanteSAT = 'N' AND M.FechaPagoSAT BETWEEN @FECHAINICIAL AND @FECHAFINAL

@@ -1,0 +1,2 @@
+DELETE FROM _IDCAB_NAME WHERE Num_doc NOT IN (SELECT MIN(Num_doc) FROM _IDCAB_NAME GROUP BY OperacionIdSAT, IdDocumentoSAT, NumParcialidadSAT);
+DELETE FROM _UUID_NAME WHERE Num_doc NOT IN (SELECT MIN(Num_doc) FROM _UUID_NAME GROUP BY OperacionIdSAT, IdDocumentoSAT, NumParcialidadSAT);

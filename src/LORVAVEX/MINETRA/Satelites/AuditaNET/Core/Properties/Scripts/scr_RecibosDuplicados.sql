@@ -1,0 +1,4 @@
+SELECT R.SerieSAT, R.FolioSAT, R.NumEmpleadoSAT, COUNT(*) AS Veces
+FROM gMaestra M INNER JOIN @@@@@@@@ C ON C.UUIDSAT = M.UUIDSAT INNER JOIN @@@@@@@ R ON R.ComprobanteIdSAT = C.Num_Doc
+WHERE R.FechaPagoSAT >= @FECHA_FILTROMIN AND R.FechaPagoSAT <= @FECHA_FILTROMAX
+GROUP BY R.SerieSAT, R.FolioSAT, R.NumEmpleadoSAT HAVING COUNT(*) > 1

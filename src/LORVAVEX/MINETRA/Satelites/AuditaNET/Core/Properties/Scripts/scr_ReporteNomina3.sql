@@ -1,0 +1,4 @@
+SELECT R.FolioSAT, M.UUIDSAT, R.NumEmpleadoSAT, R.RazonSocialSAT, R.FechaPagoSAT, R.SubtotalSAT, R.TotalSAT, M.IdPDFSAT
+FROM gMaestra M INNER JOIN @@@@@@@@ C ON C.UUIDSAT = M.UUIDSAT INNER JOIN @@@@@@@ R ON R.ComprobanteIdSAT = C.Num_Doc
+WHERE R.FechaPagoSAT >= @FECHA_FILTROMIN AND R.FechaPagoSAT <= @FECHA_FILTROMAX
+ORDER BY R.FolioSAT

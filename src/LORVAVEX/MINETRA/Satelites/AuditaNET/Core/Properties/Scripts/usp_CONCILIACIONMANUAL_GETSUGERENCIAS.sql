@@ -1,0 +1,7 @@
+CREATE PROCEDURE usp_CONCILIACIONMANUAL_GETSUGERENCIAS @NoDocumentoPago VARCHAR(50)
+AS
+BEGIN
+	SELECT S.Num_doc, S.UUIDSAT, S.FechaPagoSAT, S.MontoPagoSAT, S.RFCEmisorSAT FROM PagosConciliados P
+	INNER JOIN AUDITA S ON S.RFCEmisorSAT = P.P_RFC AND S.MontoPagoSAT = P.P_Importe
+	WHERE P.P_NoDocumentoPago = @NoDocumentoPago
+END

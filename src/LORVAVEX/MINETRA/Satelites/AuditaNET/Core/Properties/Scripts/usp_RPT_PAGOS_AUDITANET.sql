@@ -1,0 +1,7 @@
+CREATE PROCEDURE usp_RPT_PAGOS_AUDITANET @StartDate VARCHAR(30), @EndDate VARCHAR(30)
+AS
+BEGIN
+	SELECT Num_doc, UUIDSAT, SerieSAT, FolioSAT, RFCEmisorSAT, RazonSocialEmisorSAT, RFCReceptorSAT, RazonSocialReceptorSAT, FechaPagoSAT, MontoPagoSAT, MonedaSAT, EstatusSAT
+	FROM AUDITA
+	WHERE TipoComprobanteSAT = 'P' AND FechaPagoSAT BETWEEN CONVERT(DATETIME, @StartDate) AND CONVERT(DATETIME, @EndDate)
+END

@@ -1,0 +1,5 @@
+CREATE PROCEDURE usp_TruncateTable @TableName VARCHAR(128)
+AS
+BEGIN
+	EXEC('TRUNCATE TABLE ' + @TableName)
+END
