@@ -121,12 +121,12 @@ namespace LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer
         public const string strFilaDosRecord = "<td><b>{0}</b></td>{1}";
         public const string strHTML3 = "</tr>{0}";
         /// <summary>Marcas de la plantilla del correo (BodyListasNegrasResumen) y sus valores.</summary>
-        public const string RhtmlHeadColor = "{{ColorEncabezado}}";
-        public const string RhtmlHeadText = "{{TextoEncabezado}}";
-        public const string RhtmlTemplateTitle = "{{Titulo}}";
-        public const string RhtmlListaDescargas = "{{ListaDescargas}}";
-        public const string RhtmlListaDef = "{{ListaDefinitivos}}";
-        public const string RhtmlListaPrueba = "{{ListaPrueba}}";
+        public const string RhtmlHeadColor = "[COLOR_ENCABEZADO]";
+        public const string RhtmlHeadText = "[ENCABEZADO]";
+        public const string RhtmlTemplateTitle = "[TITULO]";
+        public const string RhtmlListaDescargas = "[LISTA_DESCARGAS]";
+        public const string RhtmlListaDef = "[LISTA_DEFINITIVOS]";
+        public const string RhtmlListaPrueba = "[LISTA_PRUEBA]";
         public const string hexHtmlHeadColor = "#1F4E79";
         public const string htmlResumeTitle = "Resumen de la actualización de las listas del SAT (artículos 69 y 69-B)";
         /// <summary>Asunto y titulo del correo; MsgWarning se antepone si hubo diferencias.</summary>

@@ -16,7 +16,6 @@ namespace LORVAVEX.MINETRA.CoreFoundation.Members.EntityObjects { internal stati
 namespace LORVAVEX.MINETRA.CoreFoundation.Security.EntityObject { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.SecurityPolicies.EntityObjects { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.Structures { internal static class NamespaceAnchor { } }
-namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.BusinessLayer { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.BusinessLogic { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.Catalogs.EO { internal static class NamespaceAnchor { } }
@@ -24,7 +23,6 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.DefaultBooks { interna
 namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.Resources { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.EntityObjects { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.EntityObjects.DefaultBooks { internal static class NamespaceAnchor { } }
-namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.Queries { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.Admin { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.Docs { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.SAT { internal static class NamespaceAnchor { } }
@@ -45,7 +43,6 @@ namespace LORVAVEX.MINETRA.CoreFoundation.MinetraLicenseService { internal stati
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.InternalBooks { internal static class NamespaceAnchor { } }
-namespace LORVAVEX.MINETRA.CoreFoundation.eBook.DataLayer { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.InternalBooks { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.InternalBooks.CollectionInfo { internal static class NamespaceAnchor { } }

@@ -1,6 +1,7 @@
 // Stand-in for the host platform's book engine elements (LORVAVEX.MINETRA.CoreFoundation.eBook):
 // reports and their questions, subsets, buttons, filters, views, attached files, help tables, OLAP
-// cubes and dashboards. Each is stored in the registry table EBOOK_ELEMENTOS of the system database;
+// cubes and dashboards (help tables and attached files also under the engine's older eBOOK namespace
+// spelling, as the callers name them). Each is stored in the registry table EBOOK_ELEMENTOS of the system database;
 // the host's screens that would show them are not rebuilt.
 using System;
 using System.Collections.Generic;
@@ -234,31 +235,6 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
         }
     }
 
-    /// <summary>Alta de tablas de ayuda.</summary>
-    public class CLS_TAB_EST
-    {
-        public int Insert(CLS_TabEstInfo info)
-        {
-            return info.Id = Elementos.Guardar("AYUDA", 0, info.Code, info, 0);
-        }
-    }
-
-    /// <summary>Consulta de tablas de ayuda.</summary>
-    public class CLS_HELP : CLS_TAB_EST
-    {
-        public List<CLS_TabEstInfo> FindBy(CLS_TabEstInfo filter)
-        {
-            return Elementos.Filtrar("AYUDA", filter, (h, id) => h.Id = id);
-        }
-
-        /// <summary>Id de la ayuda con ese codigo, o 0.</summary>
-        public int GetHelpId(string code)
-        {
-            CLS_TabEstInfo help = Elementos.Buscar<CLS_TabEstInfo>("AYUDA", code, null, (h, id) => h.Id = id).FirstOrDefault();
-            return help == null ? 0 : help.Id;
-        }
-    }
-
     /// <summary>Botones de subconjuntos e integradores.</summary>
     public class CLS_Button
     {
@@ -395,4 +371,44 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.InternalBooks
             return dashboard.Id;
         }
     }
+}
+
+namespace LORVAVEX.MINETRA.CoreFoundation.eBook.DataLayer
+{
+    /// <summary>Alta de tablas de ayuda.</summary>
+    public class CLS_TAB_EST
+    {
+        public int Insert(CLS_TabEstInfo info)
+        {
+            return info.Id = Elementos.Guardar("AYUDA", 0, info.Code, info, 0);
+        }
+    }
+
+    /// <summary>Consulta de tablas de ayuda.</summary>
+    public class CLS_HELP : CLS_TAB_EST
+    {
+        public List<CLS_TabEstInfo> FindBy(CLS_TabEstInfo filter)
+        {
+            return Elementos.Filtrar("AYUDA", filter, (h, id) => h.Id = id);
+        }
+
+        /// <summary>Id de la ayuda con ese codigo, o 0.</summary>
+        public int GetHelpId(string code)
+        {
+            CLS_TabEstInfo help = Elementos.Buscar<CLS_TabEstInfo>("AYUDA", code, null, (h, id) => h.Id = id).FirstOrDefault();
+            return help == null ? 0 : help.Id;
+        }
+    }
+}
+
+namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.Queries
+{
+    /// <summary>Las tablas de ayuda con el nombre de espacio anterior del motor.</summary>
+    public class CLS_HELP : LORVAVEX.MINETRA.CoreFoundation.eBook.DataLayer.CLS_HELP { }
+}
+
+namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK
+{
+    /// <summary>Los archivos adjuntos con el nombre de espacio anterior del motor.</summary>
+    public class CLS_FileAttach : LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.CLS_FileAttach { }
 }

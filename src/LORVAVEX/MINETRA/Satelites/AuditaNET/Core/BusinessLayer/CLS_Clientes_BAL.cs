@@ -9,6 +9,7 @@ using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.InternalBooks;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.InternalBooks;
+using LORVAVEX.MINETRA.CoreLogic;
 using LORVAVEX.MINETRA.CoreLogic.Mappers;
 using LORVAVEX.MINETRA.CoreLogic.Mappers.ConsoftAutomatizationBook;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties;

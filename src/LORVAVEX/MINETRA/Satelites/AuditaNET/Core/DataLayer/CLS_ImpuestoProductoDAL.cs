@@ -14,6 +14,7 @@ using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
 using LORVAVEX.PROCNASA;
+using GLOBAL = LORVAVEX.PROCNASA.GLOBAL;
 using LORVAVEX.PROCNASA.DataAccess;
 using LORVAVEX.PROCNASA.BackgroundTask;
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
@@ -25,6 +26,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
     /// </summary>
     public class CLS_ImpuestoProductoDAL : CLS_ImpuestoProducto_DAL
     {
+        /// <summary>
+        /// Formato de las fechas que se escriben en las tablas de carga masiva
+        /// </summary>
+        public const string CnvDBDateFmt = "yyyy-MM-dd HH:mm:ss";
+
         #region Private Member Variable
 
         CLS_MAESTRA mDal = null;

@@ -18,7 +18,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 {
     public partial class CLS_gMaestraSAT_DAL : LORVAVEX.MINETRA.Satelites.Guardata.Core.DataLayer.CLS_gMaestraDAL
     {
-        public string Save5(CLS_gMaestraInfo MaestraInfo, CLS_gComprobanteInfo ComprobanteInfo, List<CLS_ImpuestosTrasladosInfo> ImpuestosTrasladados, List<CLS_ImpuestosRetencionesInfo> ImpuestosRetenidos, string ImpuestosTrasladadosTableName, string ImpuestosRetenidosTableName, string ComprobanteHeaderTableName, string ComprobanteDetailTableName, List<NominaEntity> Nomina12 = null, string gReciboSATTablename = "", Comprobante ComprobanteNomina = null, string VersionNomina = null)
+        public string Save5(CLS_gMaestraInfo MaestraInfo, CLS_gComprobanteInfo ComprobanteInfo, List<CLS_ImpuestosTrasladosInfo> ImpuestosTrasladados, List<CLS_ImpuestosRetencionesInfo> ImpuestosRetenidos, string ImpuestosTrasladadosTableName, string ImpuestosRetenidosTableName, string ComprobanteHeaderTableName, string ComprobanteDetailTableName, List<CFDLib.Entities.Complementos.Nomina12.NominaEntity> Nomina12 = null, string gReciboSATTablename = "", Comprobante ComprobanteNomina = null, string VersionNomina = null)
         {
             var query = new StringBuilder();
             var i = 0;

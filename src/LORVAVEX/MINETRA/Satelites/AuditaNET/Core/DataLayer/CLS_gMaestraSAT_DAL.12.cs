@@ -208,7 +208,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 throw new Exception(ex.Message);
             }
         }
-        public int UpdateCalendarioPago(Guardata.CLS_gMaestraInfo gMaestraInfo, string Conn)
+        public int UpdateCalendarioPago(CLS_gMaestraInfo gMaestraInfo, string Conn)
         {
             try
             {
@@ -232,11 +232,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 throw new Exception(string.Format("Error al actualizar el calendario de pago. Error: {0}", ex.Message));
             }
         }
-        public Guardata.CLS_gMaestraInfo GetEntityObjectsByUUIDFenreVik(string UUID, string conn)
+        public CLS_gMaestraInfo GetEntityObjectsByUUIDFenreVik(string UUID, string conn)
         {
             try
             {
-                Guardata.CLS_gMaestraInfo gMaestrainfo = new Guardata.CLS_gMaestraInfo();
+                CLS_gMaestraInfo gMaestrainfo = new CLS_gMaestraInfo();
                 eBook.CLS_MAESTRA maestra = new eBook.CLS_MAESTRA { ConnectionString = conn };
 
                 headerTableName = maestra.GetHeaderTableName(this.BookName);

@@ -4,6 +4,7 @@ using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Paper;
 using System.IO;
 using LORVAVEX.PROCNASA;
+using GLOBAL = LORVAVEX.PROCNASA.GLOBAL;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 

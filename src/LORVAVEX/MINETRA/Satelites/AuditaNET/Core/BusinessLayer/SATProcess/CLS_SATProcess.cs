@@ -65,7 +65,19 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
         public enum CFDIType
         {
             Invoice = 0,
-            Received = 1
+            Received = 1,
+            /// <summary>
+            /// Comprobantes emitidos, igual que Invoice
+            /// </summary>
+            Emitted = Invoice,
+            /// <summary>
+            /// Comprobantes emitidos: ingresos de la empresa
+            /// </summary>
+            ingreso = Invoice,
+            /// <summary>
+            /// Comprobantes recibidos: egresos de la empresa
+            /// </summary>
+            egreso = Received
         }
 
         public enum ProcessScreen

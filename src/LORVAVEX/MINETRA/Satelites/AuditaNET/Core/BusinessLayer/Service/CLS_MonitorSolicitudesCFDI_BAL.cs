@@ -16,6 +16,7 @@ using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties;
 using LORVAVEX.PROCNASA;
+using GLOBAL = LORVAVEX.PROCNASA.GLOBAL;
 using LORVAVEX.PROCNASA.BusinessLayer;
 using LORVAVEX.PROCNASA.DataAccess;
 

@@ -20,6 +20,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Articulo69
     using LORVAVEX.MINETRA.CoreFoundation.Members.EntityObjects;
     using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Articulo69;
     using LORVAVEX.PROCNASA;
+    using GLOBAL = LORVAVEX.PROCNASA.GLOBAL;
     using LORVAVEX.PROCNASA.BackgroundTask;
     using LORVAVEX.PROCNASA.BusinessLayer;
     using LORVAVEX.PROCNASA.DataAccess;

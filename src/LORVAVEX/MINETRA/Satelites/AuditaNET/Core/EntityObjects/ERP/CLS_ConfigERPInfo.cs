@@ -43,6 +43,26 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ERP
         /// </summary>
         private List<CLS_ConfigPlantillaInfo> PlantillasField;
 
+        #region Libro de la configuración del ERP
+
+        /// <summary>Nombre del libro de la configuración del ERP.</summary>
+        public const string MODULENAME = "ConfigERP";
+
+        /// <summary>Id del encabezado; el detalle de plantillas se liga por la misma columna.</summary>
+        public const string FIELDNAME_ID = "Id";
+        public const string FIELDNAME_TXTPATH = FieldNames.TxtPath;
+        public const string FIELDNAME_ERRORESPATH = FieldNames.ErroresPath;
+        public const string FIELDNAME_EXITOSOSPATH = FieldNames.ExitososPath;
+        public const string FIELDNAME_DIFERENCIAPRECIOS = FieldNames.DiferenciaCantidades;
+        public const string FIELDNAME_FECHAENTRADAVIGOR = FieldNames.FechaEntradaVigor;
+        public const string FIELDNAME_TOLERANCIAENTREGAPENDIENTE = FieldNames.ToleranciaEntregaPendiente;
+        public const string FIELDNAME_FECHAINICIOVALIDACION = FieldNames.FechaInicioValidacion;
+        public const string FIELDNAME_IDPLANTILLA = CLS_ConfigPlantillaInfo.FieldNames.IdPlantilla;
+        public const string FIELDNAME_DIASMINIMOINFO = CLS_ConfigPlantillaInfo.FieldNames.DiasMinimo;
+        public const string FIELDNAME_DIASMAXIMOINFO = CLS_ConfigPlantillaInfo.FieldNames.DiasMaximo;
+
+        #endregion
+
         public int Id
         {
             get

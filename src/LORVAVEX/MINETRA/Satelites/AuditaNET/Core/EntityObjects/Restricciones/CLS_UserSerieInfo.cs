@@ -48,6 +48,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Restricciones
 
         #endregion Propiedades
 
+        /// <summary>
+        /// Nombre del libro de las series asignadas a cada usuario
+        /// </summary>
+        public const string OwnertBoundClassName = "UserSerie";
+
         #region Fields names
         public class FieldName
         {

@@ -48,6 +48,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Restricciones
 
         #endregion Propiedades
 
+        /// <summary>
+        /// Nombre del libro de las sucursales asignadas a cada usuario
+        /// </summary>
+        public const string OwnertBoundClassName = "UserSucursal";
+
         #region Fields names
         public class FieldName
         {

@@ -6,7 +6,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATProcess
     /// State and counters of one invoice download and import run. Until a field is set, it holds
     /// its type default: 0, false, null or DateTime.MinValue.
     /// </summary>
-    public class CLS_ResultSATProcess_Info
+    public partial class CLS_ResultSATProcess_Info
     {
         #region Properties
 

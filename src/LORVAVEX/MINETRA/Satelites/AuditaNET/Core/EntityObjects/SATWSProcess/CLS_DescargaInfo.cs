@@ -6,7 +6,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess
     /// One row of a download request: request id, requesting RFC, package id, returned status code
     /// and message, plus the local status and the zip name and path. No field is validated.
     /// </summary>
-    public class CLS_DescargaInfo
+    public partial class CLS_DescargaInfo
     {
         #region Propiedades
         private int _id;
