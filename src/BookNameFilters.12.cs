@@ -14,8 +14,8 @@ internal sealed partial class BookNameFilters
     private const string strDotXML = ".xml";
     /// <summary>Error de archivo inexistente y origen de la bitácora cuando el documento no da uno.</summary>
     private const string strLabelFile = "Archivo";
-    /// <summary>Origen de los documentos cuyos recibos de nómina se leen (emitidos por la empresa).</summary>
-    private const string strLabelFile2 = "Invoice";
+    /// <summary>Origen de los recibos de nómina (clave NOMINAS del catálogo de orígenes gOrigen).</summary>
+    private const string strLabelFile2 = "4";
     /// <summary>Archivo, número de archivo y total de archivos.</summary>
     private const string strMessageFileRead = "Procesando {0} ( {1} / {2} )";
     private const string strVersion33 = "3.3";

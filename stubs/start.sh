@@ -1,12 +1,15 @@
 #!/bin/bash
 # Starts the stand-ins AuditaNETCore's tests and example run against (source it, or run it with bash, from the repo root):
 #  - a private PostgreSQL 15 cluster (127.0.0.1:$AUDITANET_PG_PORT, data in /tmp/auditanet-pg),
-#  - the SQL Server stand-in (stubs/SqlServer) on 127.0.0.1:$AUDITANET_SQL_PORT.
+#  - the SQL Server stand-in (stubs/SqlServer) on 127.0.0.1:$AUDITANET_SQL_PORT,
+#  - the web-services stand-in (stubs/Services) at $AUDITANET_WS_URL (http://127.0.0.1:$AUDITANET_WS_PORT).
 # stubs/stop.sh stops them. Pids are written to /tmp/auditanet-*.pid.
 AUDITANET_PG_PORT=${AUDITANET_PG_PORT:-54329}
 AUDITANET_SQL_PORT=${AUDITANET_SQL_PORT:-14330}
+AUDITANET_WS_PORT=${AUDITANET_WS_PORT:-14380}
+AUDITANET_WS_URL=http://127.0.0.1:$AUDITANET_WS_PORT
 AUDITANET_PG_DIR=${AUDITANET_PG_DIR:-/tmp/auditanet-pg}
-export AUDITANET_PG_PORT AUDITANET_SQL_PORT AUDITANET_PG_DIR
+export AUDITANET_PG_PORT AUDITANET_SQL_PORT AUDITANET_PG_DIR AUDITANET_WS_PORT AUDITANET_WS_URL
 _stubs_dir="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 
 _auditanet_start() {
@@ -36,15 +39,24 @@ _auditanet_start() {
     "Host=127.0.0.1;Port=$AUDITANET_PG_PORT;Username=postgres;Database=postgres" \
     >/tmp/auditanet-sqlserver.log 2>&1 &
   echo $! > /tmp/auditanet-sqlserver.pid
+
+  # Web-services stand-in (SAT bulk download, request server, Article 69, licence service); its data comes
+  # from AUDITANET_WS_CFDI / AUDITANET_WS_ARTICULO69 / AUDITANET_WS_CLIENTES when set, else stubs/Services/data.
+  if [ -f /tmp/auditanet-services.pid ]; then kill "$(cat /tmp/auditanet-services.pid)" 2>/dev/null; sleep 0.5; fi
+  dotnet build -c Release -v q -nologo "$_stubs_dir/Services/Services.csproj" >/tmp/auditanet-services-build.log 2>&1 \
+    || { echo "stubs/Services did not build, see /tmp/auditanet-services-build.log" >&2; return 1; }
+  nohup dotnet "$_stubs_dir/Services/bin/Release/net10.0/ServicesStandIn.dll" "$AUDITANET_WS_PORT" \
+    >/tmp/auditanet-services.log 2>&1 &
+  echo $! > /tmp/auditanet-services.pid
   local i
   for i in $(seq 1 100); do
-    if (exec 3<>/dev/tcp/127.0.0.1/$AUDITANET_SQL_PORT) 2>/dev/null; then
-      echo "stand-ins up: SQL Server on 127.0.0.1,$AUDITANET_SQL_PORT (PostgreSQL on $AUDITANET_PG_PORT)"
+    if (exec 3<>/dev/tcp/127.0.0.1/$AUDITANET_SQL_PORT) 2>/dev/null && (exec 3<>/dev/tcp/127.0.0.1/$AUDITANET_WS_PORT) 2>/dev/null; then
+      echo "stand-ins up: SQL Server on 127.0.0.1,$AUDITANET_SQL_PORT (PostgreSQL on $AUDITANET_PG_PORT), web services on $AUDITANET_WS_URL"
       return 0
     fi
     sleep 0.2
   done
-  echo "the SQL Server stand-in did not start, see /tmp/auditanet-sqlserver.log" >&2
+  echo "a stand-in did not start, see /tmp/auditanet-sqlserver.log and /tmp/auditanet-services.log" >&2
   return 1
 }
 

@@ -92,10 +92,10 @@ namespace ServicesStandIn
             if (!nombres.Contains(op.Name.LocalName)) throw new Falla($"Operación desconocida: {op.Name.LocalName}");
         }
 
-        /// <summary>Valores de un archivo CSV (coma, comillas dobles opcionales), sin la línea de encabezado.</summary>
+        /// <summary>Valores de un archivo CSV (coma, comillas dobles opcionales), sin comentarios (#) ni la línea de encabezado.</summary>
         public static IEnumerable<string[]> LeerCsv(string ruta)
         {
-            foreach (string linea in File.ReadLines(ruta).Skip(1).Where(l => l.Trim() != ""))
+            foreach (string linea in File.ReadLines(ruta).Where(l => !l.StartsWith('#')).Skip(1).Where(l => l.Trim() != ""))
             {
                 var campos = new List<string>();
                 var campo = new StringBuilder();

@@ -1,6 +1,7 @@
 // Stand-in for the host platform's default books (LORVAVEX.MINETRA.CoreFoundation.eBook DefaultBooks):
-// the company, clients, suppliers and products books that every company has, their integrators, and
-// the book data set (rows of a book's header table read and written back).
+// the company, clients, suppliers and products books that every company has, their integrators, the
+// reading of the client and supplier records, and the book data set (rows of a book's header table
+// read and written back).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -169,7 +170,8 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks
     /// <summary>Libro de clientes.</summary>
     public class Client : CLS_DefaultBook
     {
-        protected override string BookName { get { return "Clientes"; } }
+        internal const string Libro = "Clientes";
+        protected override string BookName { get { return Libro; } }
         protected override string[] FieldNames { get { return new[] { "Codigo", "RFC", "RazonSocial" }; } }
 
         public CLS_BookStructure GetClientsBookStructure(string assemblyName)
@@ -181,7 +183,8 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks
     /// <summary>Libro de proveedores.</summary>
     public class CLS_SupplierBAL : CLS_DefaultBook
     {
-        protected override string BookName { get { return "Proveedores"; } }
+        internal const string Libro = "Proveedores";
+        protected override string BookName { get { return Libro; } }
         protected override string[] FieldNames { get { return new[] { "Codigo", "RFC", "RazonSocial" }; } }
     }
 
@@ -213,6 +216,49 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks
         protected override string BookName { get { return "ProductosTrabajador"; } }
         protected override string[] FieldNames { get { return new[] { "Trabajador", "Clave", "Descripcion" }; } }
     }
+}
+
+namespace LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.DefaultBooks
+{
+    using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks;
+
+    /// <summary>Registros (Id, RFC y razon social) del libro de clientes del host.</summary>
+    public class CLS_ClientDAL
+    {
+        public List<CLS_ClientInfo> GetClients()
+        {
+            return CLS_DefaultBookRows.Leer(Client.Libro).Select(r => new CLS_ClientInfo { Id = Convert.ToInt32(r["Id"]), RFC = r["RFC"].ToString(), RazonSocial = r["RazonSocial"].ToString() }).ToList();
+        }
+    }
+
+    /// <summary>Registros (Id, RFC y razon social) del libro de proveedores del host.</summary>
+    public class CLS_SupplierDAO
+    {
+        public List<CLS_SupplierInfo> GetEntityObjects()
+        {
+            return CLS_DefaultBookRows.Leer(CLS_SupplierBAL.Libro).Select(r => new CLS_SupplierInfo { Id = Convert.ToInt32(r["Id"]), RFC = r["RFC"].ToString(), RazonSocial = r["RazonSocial"].ToString() }).ToList();
+        }
+    }
+
+    internal static class CLS_DefaultBookRows
+    {
+        /// <summary>Id, RFC y RazonSocial de cada registro del libro (ninguno si el libro no esta instalado).</summary>
+        public static IEnumerable<DataRow> Leer(string bookName)
+        {
+            string table = new CLS_MAESTRA().GetHeaderTableName(bookName);
+            if (string.IsNullOrEmpty(table))
+                return Enumerable.Empty<DataRow>();
+            return SqlHelper.ExecuteDatatable("SELECT Id, RFC, RazonSocial FROM [" + table + "] ORDER BY Id", Registro.Conexion(null)).Rows.Cast<DataRow>();
+        }
+    }
+}
+
+// The add-on's Article 69 data layers import the data-layer namespace in both spellings (eBOOK/eBook).
+namespace LORVAVEX.MINETRA.CoreFoundation.eBook.DataLayer.DefaultBooks
+{
+    public class CLS_ClientDAL : eBOOK.DataLayer.DefaultBooks.CLS_ClientDAL { }
+
+    public class CLS_SupplierDAO : eBOOK.DataLayer.DefaultBooks.CLS_SupplierDAO { }
 }
 
 // CLS_ServerZeroClient is reached by its three users only through LORVAVEX.PROCNASA.BusinessLayer,
