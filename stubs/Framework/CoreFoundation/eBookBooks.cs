@@ -215,6 +215,13 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
         /// Instala un libro: crea (o completa) su tabla de encabezado, con Id y NUM_DOC, y su tabla
         /// de detalle, con el Id del encabezado, y registra el libro y sus campos. Regresa el Id del libro.
         /// </summary>
+        /// <summary>Tipo SQL del campo, con su valor por omision.</summary>
+        private static KeyValuePair<string, string> Columna(CLS_Template_Fields f)
+        {
+            string type = Registro.TipoColumna(f.FieldType, f.Length);
+            return new KeyValuePair<string, string>(f.FieldName, string.IsNullOrEmpty(f.DefaultValue) ? type : type + " DEFAULT " + Registro.Texto(f.DefaultValue));
+        }
+
         internal static int Install(CLS_BookStructure structure, string connectionString)
         {
             string cs = Registro.Preparar(connectionString);
@@ -227,10 +234,11 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
             string detail = !string.IsNullOrEmpty(info.DetailTableName) ? info.DetailTableName
                 : existing != null ? existing["TablaDetalle"].ToString() : header + "_DET";
 
-            Registro.CrearTabla(header, "[Id] INT IDENTITY(1,1) PRIMARY KEY, [NUM_DOC] INT NULL",
-                fields.Where(f => !f.IsDetail).Select(f => new KeyValuePair<string, string>(f.FieldName, Registro.TipoColumna(f.FieldType, f.Length))), cs);
-            Registro.CrearTabla(detail, "[Id] INT NOT NULL",
-                fields.Where(f => f.IsDetail).Select(f => new KeyValuePair<string, string>(f.FieldName, Registro.TipoColumna(f.FieldType, f.Length))), cs);
+            // Columnas de control que el host pone en todo encabezado: folio, libro, captura, usuario y estatus.
+            Registro.CrearTabla(header, "[Id] INT IDENTITY(1,1) PRIMARY KEY, [NUM_DOC] INT NULL, [" + info.Name + "_ID] INT NULL, [FchaCaptura] NVARCHAR(30) NULL, "
+                + "[Iniciales] NVARCHAR(20) NULL, [ID_Banco] INT NULL, [Movimiento] INT NULL, [Estatus] INT NULL",
+                fields.Where(f => !f.IsDetail).Select(Columna), cs);
+            Registro.CrearTabla(detail, "[Id] INT NOT NULL", fields.Where(f => f.IsDetail).Select(Columna), cs);
 
             string values = "Nombre = " + Registro.Texto(info.Name) + ", TablaEncabezado = " + Registro.Texto(header) + ", TablaDetalle = " + Registro.Texto(detail)
                 + ", Descripcion = " + Registro.Texto(info.Description) + ", Modulo = " + Registro.Texto(info.ModuleName)

@@ -278,7 +278,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
         /// <param name="XD"></param>
         /// <param name="tree"></param>
         /// <returns></returns>
-        public string GetValueAttrib(XDocument XD, string[] tree)
+        public string GetValueAttrib(XDocument XD, params string[] tree)
         {
             // Tree is a path: the first name is the root element, any middle names are child
             // elements, and the last name is an attribute. For example, { "AuditaNET_Procesos",
