@@ -16,7 +16,7 @@ namespace AuditaNET.Authenticator
     /// </summary>
     public partial class AutenticacionClient : ClientBase<IAutenticacion>, IAutenticacion
     {
-        public static string EndpointUrl { get; set; }
+        public static string EndpointUrl { get; set; } = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Settings.GetInstance().WS_URL + "/Autenticacion/Autenticacion.svc";
 
         public AutenticacionClient() : base(ServiceBinding.Create(EndpointUrl, true), new EndpointAddress(EndpointUrl)) { }
 

@@ -1,4 +1,8 @@
+using System;
 using System.IO;
+using System.ServiceModel.Channels;
+using System.Xml;
+using System.Xml.Linq;
 using System.ServiceModel;
 using System.Xml.Serialization;
 
@@ -83,51 +87,45 @@ namespace AuditaNET.Downloader
         public string X509SerialNumber { get; set; }
     }
 
-    [MessageContract(WrapperName = "PeticionDescargaMasivaTercerosEntrada", WrapperNamespace = "http://DescargaMasivaTerceros.sat.gob.mx", IsWrapped = true)]
-    public partial class PeticionDescargaMasivaTercerosEntrada
-    {
-        [MessageBodyMember(Namespace = "http://DescargaMasivaTerceros.sat.gob.mx", Order = 0)]
-        public PeticionDescargaMasivaTerceros peticionDescarga;
-    }
-
-    /// <summary>Respuesta: el estatus en el encabezado y el paquete (zip en base64) en el cuerpo.</summary>
-    [MessageContract(WrapperName = "RespuestaDescargaMasivaTercerosSalida", WrapperNamespace = "http://DescargaMasivaTerceros.sat.gob.mx", IsWrapped = true)]
-    public partial class RespuestaDescargaMasivaTercerosSalida
-    {
-        [MessageHeader(Namespace = "http://DescargaMasivaTerceros.sat.gob.mx")]
-        public RespuestaDescargaMasivaTerceros respuesta;
-
-        [MessageBodyMember(Namespace = "http://DescargaMasivaTerceros.sat.gob.mx", Order = 0)]
-        [XmlElement(DataType = "base64Binary")]
-        public byte[] Paquete;
-    }
-
     [ServiceContract(Namespace = "http://DescargaMasivaTerceros.sat.gob.mx", ConfigurationName = "AuditaNET.Downloader.IDescargaMasivaTercerosService")]
     public interface IDescargaMasivaTercerosService
     {
-        [OperationContract(Action = "http://DescargaMasivaTerceros.sat.gob.mx/IDescargaMasivaTercerosService/Descargar", ReplyAction = "http://DescargaMasivaTerceros.sat.gob.mx/IDescargaMasivaTercerosService/DescargarResponse")]
-        [XmlSerializerFormat(SupportFaults = true)]
-        RespuestaDescargaMasivaTercerosSalida Descargar(PeticionDescargaMasivaTercerosEntrada request);
+        [OperationContract(Action = "http://DescargaMasivaTerceros.sat.gob.mx/IDescargaMasivaTercerosService/Descargar", ReplyAction = "*")]
+        Message Descargar(Message request);
     }
 
     /// <summary>Cliente del servicio de descarga de paquetes; EndpointUrl lo fija la configuración.</summary>
     public partial class DescargaMasivaTercerosServiceClient : ClientBase<IDescargaMasivaTercerosService>, IDescargaMasivaTercerosService
     {
-        public static string EndpointUrl { get; set; }
+        const string Ns = "http://DescargaMasivaTerceros.sat.gob.mx";
+        public static string EndpointUrl { get; set; } = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Settings.GetInstance().WS_URL + "/DescargaMasivaService.svc";
 
         public DescargaMasivaTercerosServiceClient() : base(ServiceBinding.Create(EndpointUrl, false), new EndpointAddress(EndpointUrl)) { }
 
-        RespuestaDescargaMasivaTercerosSalida IDescargaMasivaTercerosService.Descargar(PeticionDescargaMasivaTercerosEntrada request)
-        {
-            return Channel.Descargar(request);
-        }
+        Message IDescargaMasivaTercerosService.Descargar(Message request) { return Channel.Descargar(request); }
 
-        /// <summary>Descarga un paquete; Paquete queda con el contenido del zip (null si no vino).</summary>
+        /// <summary>Descarga un paquete; Paquete queda con el contenido del zip (null si no vino). El estatus viene en el encabezado respuesta.</summary>
         public RespuestaDescargaMasivaTerceros Descargar(PeticionDescargaMasivaTerceros peticionDescarga, out Stream Paquete)
         {
-            RespuestaDescargaMasivaTercerosSalida salida = ((IDescargaMasivaTercerosService)this).Descargar(new PeticionDescargaMasivaTercerosEntrada { peticionDescarga = peticionDescarga });
-            Paquete = salida.Paquete == null ? null : new MemoryStream(salida.Paquete);
-            return salida.respuesta;
+            var peticion = new System.Text.StringBuilder();
+            using (XmlWriter w = XmlWriter.Create(peticion, new XmlWriterSettings { OmitXmlDeclaration = true }))
+            {
+                w.WriteStartElement("PeticionDescargaMasivaTercerosEntrada", Ns);
+                new XmlSerializer(typeof(PeticionDescargaMasivaTerceros), new XmlRootAttribute("peticionDescarga") { Namespace = Ns }).Serialize(w, peticionDescarga);
+                w.WriteEndElement();
+            }
+            Message respuesta = ((IDescargaMasivaTercerosService)this).Descargar(Message.CreateMessage(Endpoint.Binding.MessageVersion,
+                "http://DescargaMasivaTerceros.sat.gob.mx/IDescargaMasivaTercerosService/Descargar", XmlReader.Create(new StringReader(peticion.ToString()))));
+            if (respuesta.IsFault)
+                throw new FaultException(MessageFault.CreateFault(respuesta, int.MaxValue));
+            int i = respuesta.Headers.FindHeader("respuesta", Ns);
+            RespuestaDescargaMasivaTerceros estatus = null;
+            if (i >= 0)
+                using (XmlReader r = respuesta.Headers.GetReaderAtHeader(i))
+                    estatus = (RespuestaDescargaMasivaTerceros)new XmlSerializer(typeof(RespuestaDescargaMasivaTerceros), new XmlRootAttribute("respuesta") { Namespace = Ns }).Deserialize(r);
+            XElement paquete = respuesta.IsEmpty ? null : ((XElement)XNode.ReadFrom(respuesta.GetReaderAtBodyContents())).Element(XName.Get("Paquete", Ns));
+            Paquete = paquete == null ? null : new MemoryStream(Convert.FromBase64String(paquete.Value));
+            return estatus;
         }
     }
 }

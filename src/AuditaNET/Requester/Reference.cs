@@ -108,7 +108,7 @@ namespace AuditaNET.Requester
     /// <summary>Cliente del servicio de solicitud de descarga; EndpointUrl lo fija la configuración.</summary>
     public partial class SolicitaDescargaServiceClient : ClientBase<ISolicitaDescargaService>, ISolicitaDescargaService
     {
-        public static string EndpointUrl { get; set; }
+        public static string EndpointUrl { get; set; } = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Settings.GetInstance().WS_URL + "/SolicitaDescargaService.svc";
 
         public SolicitaDescargaServiceClient() : base(ServiceBinding.Create(EndpointUrl, false), new EndpointAddress(EndpointUrl)) { }
 

@@ -98,7 +98,7 @@ namespace AuditaNET.Verifier
     /// <summary>Cliente del servicio de verificación; EndpointUrl lo fija la configuración.</summary>
     public partial class VerificaSolicitudDescargaServiceClient : ClientBase<IVerificaSolicitudDescargaService>, IVerificaSolicitudDescargaService
     {
-        public static string EndpointUrl { get; set; }
+        public static string EndpointUrl { get; set; } = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Settings.GetInstance().WS_URL + "/VerificaSolicitudDescargaService.svc";
 
         public VerificaSolicitudDescargaServiceClient() : base(ServiceBinding.Create(EndpointUrl, false), new EndpointAddress(EndpointUrl)) { }
 

@@ -28,13 +28,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         #region Constructors
 
         /// <summary>
-        /// BookName starts as "AuditaNET_Config". Changing it later also changes the book name,
+        /// BookName starts as the data layer's book, the one it reads and writes. Changing it later also changes the book name,
         /// header table name and template description that GetBookStructure builds.
         /// </summary>
         public CLS_GeneralConfig_BAL()
         {
             this.gConfigDAL = new CLS_GeneralConfig_DAL();
-            this.BookName = "AuditaNET_Config";
+            this.BookName = CLS_GeneralConfig_DAL.BookName;
         }
         #endregion
 

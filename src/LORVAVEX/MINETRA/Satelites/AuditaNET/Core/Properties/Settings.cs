@@ -45,6 +45,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties
             return Valor(nombre, Valor("ListasBaseUrl", "http://127.0.0.1:8090/listas/") + archivo);
         }
 
+        /// <summary>Direccion base de los servicios web (SAT, servidor de solicitudes, Articulo 69).</summary>
+        public string WS_URL => Valor("WS_URL", "http://127.0.0.1:14380");
         public string ServerZeroHostName => Valor("ServerZeroHostName", "127.0.0.1");
         public ushort ServerZeroPort => ushort.Parse(Valor("ServerZeroPort", "9100"));
         public string Listado69B => Lista("Listado69B", "Listado_Completo_69-B.csv");

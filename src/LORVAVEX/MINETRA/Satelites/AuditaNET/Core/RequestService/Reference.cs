@@ -13,7 +13,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.RequestService
     [WebServiceBinding(Name = "ServiceSoap", Namespace = "http://tempuri.org/")]
     public partial class Service : SoapHttpClientProtocol
     {
-        public static string DefaultUrl { get; set; }
+        public static string DefaultUrl { get; set; } = Properties.Settings.GetInstance().WS_URL + "/RequestService.asmx";
 
         public Service()
         {

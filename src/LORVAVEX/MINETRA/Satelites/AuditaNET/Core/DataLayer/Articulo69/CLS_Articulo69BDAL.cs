@@ -1472,7 +1472,7 @@ Where CFDI.Fecha >= @FechaInicio
                         ,SUM(emi.Total) Total67,SUM(emi.totalimpuestosretenidos) RetIVA67, 
                         h.Descripcion,emi.fecha,emi.ResFis,emi.Tipo,emi.idcfdi,'0' EsCanceladaSat");
                         script.AppendLine();
-                        script.AppendLine(@"--into #cfd
+                        script.AppendFormat(@"--into #cfd
                         from " +
                             CFDI + @"Emi emi
                         inner join " + _tableName + @" a on emi.RFC = a.Rfc collate Japanese_BIN
@@ -1507,7 +1507,7 @@ Where CFDI.Fecha >= @FechaInicio
                         h.Descripcion,
                         emi.fecha,emi.ResFis,trp.Tipo,trp.idcfdi,trp.EsCanceladaSAT");
 
-                        script.AppendLine(@"
+                        script.AppendFormat(@"
                         --into #cfd
                         from " + CFDI + @"Rec emi
                         inner join " + _tableName + @" a on emi.RFC = a.Rfc collate Japanese_BIN

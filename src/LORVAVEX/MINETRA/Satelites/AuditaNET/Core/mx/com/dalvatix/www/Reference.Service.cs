@@ -13,7 +13,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.mx.com.dalvatix.www
     [WebServiceBinding(Name = "DalvatixServiceSoap", Namespace = "http://tempuri.org/")]
     public partial class DalvatixService : SoapHttpClientProtocol
     {
-        public static string DefaultUrl { get; set; }
+        public static string DefaultUrl { get; set; } = Properties.Settings.GetInstance().WS_URL + "/Dalvatix.asmx";
 
         public DalvatixService()
         {
