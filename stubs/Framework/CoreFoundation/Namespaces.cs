@@ -46,3 +46,4 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.InternalBooks { in
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.InternalBooks { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.InternalBooks.CollectionInfo { internal static class NamespaceAnchor { } }
+namespace LORVAVEX.MINETRA.CoreToolsConstants { internal static class NamespaceAnchor { } }

@@ -12,6 +12,5 @@ namespace LORVAVEX.PROCNASA.Session.EntityObjects { internal static class Namesp
 namespace LORVAVEX.PROCNASA.Tools { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.PROCNASA.UTIL { internal static class NamespaceAnchor { } }
 namespace LORVAVEX.PROCNASA.Utilities { internal static class NamespaceAnchor { } }
-namespace LORVAVEX.EVRERA { internal static class NamespaceAnchor { } }
 namespace PROCNASA.CORE.ErrorHandler.Forms { internal static class NamespaceAnchor { } }
 namespace Procnasa.DataAccess { internal static class NamespaceAnchor { } }

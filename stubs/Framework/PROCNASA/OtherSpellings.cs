@@ -13,6 +13,31 @@ namespace LORVAVEX.EVRERA.GLOBAL
     }
 }
 
+namespace LORVAVEX.EVRERA.GLOBAL
+{
+    public static class gUsuario
+    {
+        public static string Login { get { return LORVAVEX.PROCNASA.GLOBAL.gUsuario.Login; } }
+        public static string Iniciales { get { return LORVAVEX.PROCNASA.GLOBAL.gUsuario.Iniciales; } }
+    }
+}
+
+namespace LORVAVEX.EVRERA
+{
+    public static class Funciones
+    {
+        public static string sqlEscape(string text)
+        {
+            return LORVAVEX.PROCNASA.Funciones.sqlEscape(text);
+        }
+
+        public static string StringLimit(string text, int length, string suffix)
+        {
+            return LORVAVEX.PROCNASA.Funciones.StringLimit(text, length, suffix);
+        }
+    }
+}
+
 namespace LORVAVEX.EVRERA.DataAccess
 {
     public static class SqlHelper

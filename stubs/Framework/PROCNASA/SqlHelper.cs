@@ -32,6 +32,17 @@ namespace LORVAVEX.PROCNASA.DataAccess
             });
         }
 
+        /// <summary>Ejecuta un texto SQL con parametros (llave del Hashtable = nombre, con o sin '@').</summary>
+        public static DataTable ExecuteDatatable(string query, Hashtable parameters, string connectionString, int tOut)
+        {
+            return Run(connectionString, tOut, cmd =>
+            {
+                cmd.CommandText = query;
+                AddParameters(cmd, parameters);
+                return Fill(cmd);
+            });
+        }
+
         public static int ExecuteNonQuery(string query, string connectionString)
         {
             return ExecuteNonQuery(query, connectionString, 30);
@@ -75,18 +86,22 @@ namespace LORVAVEX.PROCNASA.DataAccess
             {
                 cmd.CommandText = procedure;
                 cmd.CommandType = CommandType.StoredProcedure;
-                if (parameters != null)
-                {
-                    foreach (DictionaryEntry entry in parameters)
-                    {
-                        string name = entry.Key.ToString();
-                        SqlParameter parameter = cmd.Parameters.AddWithValue(name.StartsWith("@") ? name : "@" + name, entry.Value ?? DBNull.Value);
-                        if (entry.Value is DataTable)
-                            parameter.SqlDbType = SqlDbType.Structured;
-                    }
-                }
+                AddParameters(cmd, parameters);
                 return Fill(cmd);
             });
+        }
+
+        private static void AddParameters(SqlCommand cmd, Hashtable parameters)
+        {
+            if (parameters == null)
+                return;
+            foreach (DictionaryEntry entry in parameters)
+            {
+                string name = entry.Key.ToString();
+                SqlParameter parameter = cmd.Parameters.AddWithValue(name.StartsWith("@") ? name : "@" + name, entry.Value ?? DBNull.Value);
+                if (entry.Value is DataTable)
+                    parameter.SqlDbType = SqlDbType.Structured;
+            }
         }
 
         /// <summary>Indica si la base de datos de la cadena de conexion responde.</summary>

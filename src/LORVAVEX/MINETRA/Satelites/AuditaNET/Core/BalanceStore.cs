@@ -51,7 +51,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core
                 if (balanza != null ) {
 
                     List<CLS_FieldValues> f = new List<CLS_FieldValues>();
-                    f.Add(new CLS_FieldValues(Ze.b, (int)balanza.Anio, ModEnums.FieldType.ftInt));
+                    f.Add(new CLS_FieldValues(Ze.b, Convert.ToInt32(balanza.Anio), ModEnums.FieldType.ftInt));
                     f.Add(new CLS_FieldValues(Ze.d, (string)balanza.Mes, ModEnums.FieldType.ftString));
                     f.Add(new CLS_FieldValues(Ze.a, (string)balanza.RFC, ModEnums.FieldType.ftText));
                     f.Add(new CLS_FieldValues(Ze.k, (string)balanza.TipoEnvio, ModEnums.FieldType.ftString));
@@ -71,10 +71,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core
                             dv = new List<List<CLS_FieldValues>>();
                             foreach (Ctas sd in balanza.Ctas) {
                                 d = new List<CLS_FieldValues>();
-                                d.Add(new CLS_FieldValues(Ze.c, (decimal)sd.SaldoIni, ModEnums.FieldType.ftInt));
-                                d.Add(new CLS_FieldValues(Ze.e, (decimal)sd.SaldoFin, ModEnums.FieldType.ftInt));
-                                d.Add(new CLS_FieldValues(Ze.g, (decimal)sd.Haber, ModEnums.FieldType.ftInt));
-                                d.Add(new CLS_FieldValues(Ze.f, (decimal)sd.Debe, ModEnums.FieldType.ftInt));
+                                d.Add(new CLS_FieldValues(Ze.c, Convert.ToDecimal(sd.SaldoIni), ModEnums.FieldType.ftInt));
+                                d.Add(new CLS_FieldValues(Ze.e, Convert.ToDecimal(sd.SaldoFin), ModEnums.FieldType.ftInt));
+                                d.Add(new CLS_FieldValues(Ze.g, Convert.ToDecimal(sd.Haber), ModEnums.FieldType.ftInt));
+                                d.Add(new CLS_FieldValues(Ze.f, Convert.ToDecimal(sd.Debe), ModEnums.FieldType.ftInt));
                                 d.Add(new CLS_FieldValues(Ze.h, (string)sd.NumCta, ModEnums.FieldType.ftText));
 
                                 dv.Add(d);
@@ -102,7 +102,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core
                 if (balanza != null) {
                     List<CLS_FieldValues> f = new List<CLS_FieldValues>();
                     
-                    f.Add(new CLS_FieldValues(Ze.b, (int)balanza.Anio, ModEnums.FieldType.ftInt));
+                    f.Add(new CLS_FieldValues(Ze.b, Convert.ToInt32(balanza.Anio), ModEnums.FieldType.ftInt));
                     f.Add(new CLS_FieldValues(Ze.d, (string)balanza.Mes, ModEnums.FieldType.ftString));
                     f.Add(new CLS_FieldValues(Ze.a, (string)balanza.RFC, ModEnums.FieldType.ftText));
                     f.Add(new CLS_FieldValues(Ze.k, (string)balanza.TipoEnvio, ModEnums.FieldType.ftString));
@@ -122,10 +122,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core
                             foreach (Ctas sd in balanza.Ctas) {
                                 List<CLS_FieldValues> d = new List<CLS_FieldValues>();
 
-                                d.Add(new CLS_FieldValues(Ze.c, (decimal)sd.SaldoIni, ModEnums.FieldType.ftInt));
-                                d.Add(new CLS_FieldValues(Ze.e, (decimal)sd.SaldoFin, ModEnums.FieldType.ftInt));
-                                d.Add(new CLS_FieldValues(Ze.g, (decimal)sd.Haber, ModEnums.FieldType.ftInt));
-                                d.Add(new CLS_FieldValues(Ze.f, (decimal)sd.Debe, ModEnums.FieldType.ftInt));
+                                d.Add(new CLS_FieldValues(Ze.c, Convert.ToDecimal(sd.SaldoIni), ModEnums.FieldType.ftInt));
+                                d.Add(new CLS_FieldValues(Ze.e, Convert.ToDecimal(sd.SaldoFin), ModEnums.FieldType.ftInt));
+                                d.Add(new CLS_FieldValues(Ze.g, Convert.ToDecimal(sd.Haber), ModEnums.FieldType.ftInt));
+                                d.Add(new CLS_FieldValues(Ze.f, Convert.ToDecimal(sd.Debe), ModEnums.FieldType.ftInt));
                                 d.Add(new CLS_FieldValues(Ze.h, (string)sd.NumCta, ModEnums.FieldType.ftText));
 
                                 dv.Add(d);

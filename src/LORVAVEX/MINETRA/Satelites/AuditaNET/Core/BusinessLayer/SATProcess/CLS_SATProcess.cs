@@ -14,12 +14,10 @@ using LORVAVEX.MINETRA.Satelites.Guardata.Core.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.DataLayer.DefaultBooks;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks;
 using System.Web;
-using LORVAVEX.MINETRA.Procnasa.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATProcess;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess;
 using LORVAVEX.PROCNASA.EntityObjects;
-using LORVAVEX.MINETRA.PROCNASA.DataLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
