@@ -50,6 +50,11 @@ CREATE OR REPLACE FUNCTION compat.bool_eq_int(boolean, integer) RETURNS boolean 
 CREATE OR REPLACE FUNCTION compat.bool_ne_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1 <> ($2 <> 0)';
 CREATE OR REPLACE FUNCTION compat.int_eq_bool(integer, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $2 = ($1 <> 0)';
 CREATE OR REPLACE FUNCTION compat.int_ne_bool(integer, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $2 <> ($1 <> 0)';
+-- a string compared with an int is converted to int (int has the higher precedence).
+CREATE OR REPLACE FUNCTION compat.text_eq_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1::integer = $2';
+CREATE OR REPLACE FUNCTION compat.text_ne_int(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1::integer <> $2';
+CREATE OR REPLACE FUNCTION compat.int_eq_text(integer, text) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1 = $2::integer';
+CREATE OR REPLACE FUNCTION compat.int_ne_text(integer, text) RETURNS boolean LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1 <> $2::integer';
 DO $$ BEGIN
   IF NOT EXISTS (SELECT 1 FROM pg_operator o JOIN pg_namespace n ON n.oid = o.oprnamespace WHERE n.nspname = 'compat' AND o.oprname = '+') THEN
     CREATE OPERATOR compat.+ (LEFTARG = text, RIGHTARG = text, FUNCTION = compat.plus_text);
@@ -60,6 +65,12 @@ DO $$ BEGIN
     CREATE OPERATOR compat.<> (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = compat.bool_ne_int, COMMUTATOR = OPERATOR(compat.<>));
     CREATE OPERATOR compat.= (LEFTARG = integer, RIGHTARG = boolean, FUNCTION = compat.int_eq_bool, COMMUTATOR = OPERATOR(compat.=));
     CREATE OPERATOR compat.<> (LEFTARG = integer, RIGHTARG = boolean, FUNCTION = compat.int_ne_bool, COMMUTATOR = OPERATOR(compat.<>));
+  END IF;
+  IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprcode = 'compat.text_eq_int'::regproc) THEN
+    CREATE OPERATOR compat.= (LEFTARG = text, RIGHTARG = integer, FUNCTION = compat.text_eq_int, COMMUTATOR = OPERATOR(compat.=));
+    CREATE OPERATOR compat.<> (LEFTARG = text, RIGHTARG = integer, FUNCTION = compat.text_ne_int, COMMUTATOR = OPERATOR(compat.<>));
+    CREATE OPERATOR compat.= (LEFTARG = integer, RIGHTARG = text, FUNCTION = compat.int_eq_text, COMMUTATOR = OPERATOR(compat.=));
+    CREATE OPERATOR compat.<> (LEFTARG = integer, RIGHTARG = text, FUNCTION = compat.int_ne_text, COMMUTATOR = OPERATOR(compat.<>));
   END IF;
 END $$;
 
@@ -287,6 +298,9 @@ BEGIN
   IF $2 IS NULL OR upper($2) IN ('P', 'PC') THEN
     SELECT 1000000000 + p.id INTO r FROM compat.procs p WHERE p.db = v_db AND lower(p.name) = nm;
   END IF;
+  IF r IS NULL AND ($2 IS NULL OR upper($2) = 'FN') THEN
+    SELECT p.oid::integer INTO r FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace WHERE n.nspname = v_db AND p.proname = nm LIMIT 1;
+  END IF;
   RETURN r;
 END $f$;
 
@@ -307,6 +321,12 @@ CREATE OR REPLACE VIEW sys.procedures AS SELECT * FROM sys.objects WHERE type = 
 CREATE OR REPLACE VIEW sys.temp_objects AS
   SELECT c.relname::compat.citext AS name, c.oid::integer AS object_id, c.oid::integer AS id, 'U '::compat.citext AS type, 'U '::compat.citext AS xtype
   FROM pg_class c WHERE c.relnamespace = pg_my_temp_schema() AND c.relkind = 'r';
+-- indexes are created as "table$index" (see Translator.CreateIndex)
+CREATE OR REPLACE VIEW sys.indexes AS
+  SELECT i.indrelid::integer AS object_id, (CASE WHEN strpos(c.relname, '$') > 0 THEN substr(c.relname, strpos(c.relname, '$') + 1) ELSE c.relname END)::compat.citext AS name,
+    c.oid::integer AS index_id, (CASE WHEN i.indisprimary THEN 1 ELSE 2 END) AS type, i.indisunique AS is_unique, i.indisprimary AS is_primary_key
+  FROM pg_index i JOIN pg_class c ON c.oid = i.indexrelid JOIN pg_namespace n ON n.oid = c.relnamespace
+  WHERE n.nspname = current_setting('auditanet.db', true);
 CREATE OR REPLACE VIEW sys.schemas AS SELECT 'dbo'::compat.citext AS name, 1 AS schema_id, 1 AS principal_id;
 CREATE OR REPLACE VIEW sys.databases AS
   SELECT n.nspname::compat.citext AS name, n.oid::integer AS database_id, now()::timestamp(3) AS create_date, 0 AS state, 'ONLINE'::compat.citext AS state_desc

@@ -61,6 +61,12 @@ public sealed class Interpreter : Translator.IContext
         _ => throw NS($"global variable {name}"),
     };
 
+    public string ColumnType(string table, string column)
+    {
+        using var cmd = new NpgsqlCommand($"SELECT format_type(atttypid, NULL) FROM pg_attribute WHERE attrelid = to_regclass({Translator.Str(table)}) AND attname = {Translator.Str(column)}", S.Pg);
+        return cmd.ExecuteScalar() as string;
+    }
+
     public string ErrorFunc(string name)
     {
         if (caught == null) return "NULL";
@@ -265,6 +271,7 @@ public sealed class Interpreter : Translator.IContext
             case CreateIndexStatement ci: { var tr = T(); Ddl(tr, tr.CreateIndex(ci)); break; }
             case DropIndexStatement di: { var tr = T(); Ddl(tr, tr.DropIndex(di)); break; }
             case ProcedureStatementBody pb: StoreProc(pb); break;
+            case FunctionStatementBody fb: { var tr = T(); Ddl(tr, tr.Function(fb)); break; }
             case DropProcedureStatement dp:
                 foreach (var o in dp.Objects)
                 {

@@ -187,6 +187,7 @@ public sealed class Session
         var sql = Encoding.Unicode.GetString(b, r.Pos, b.Length - r.Pos);
         InProc = false;
         bool ok = Guard(() => new Interpreter(this).RunBatch(sql, null));
+        if (!ok) Console.Error.WriteLine($"session {spid}: failed batch: {sql}");
         Out.Done(0xFD, ok ? 0 : TdsWriter.DoneError, 0, 0);
     }
 
@@ -201,7 +202,7 @@ public sealed class Session
     {
         var err = Map(e);
         Out.Message(true, err.Number, 1, err.Class, err.Message);
-        if (e is not SqlError && e is not PostgresException) Console.Error.WriteLine($"session {spid}: {e}");
+        Console.Error.WriteLine($"session {spid}: " + (e is SqlError or PostgresException ? err.Message : e.ToString()));
     }
 
     public static SqlError Map(Exception e)
@@ -213,7 +214,7 @@ public sealed class Session
             return p.SqlState switch
             {
                 "42P01" => new SqlError($"Invalid object name '{M("relation \"(?:[^\"]*\\.)?([^\"]+)\"")}'.", 208),
-                "42703" => new SqlError($"Invalid column name '{M("column \"?(?:[^\" ]*\\.)?([^\" ]+)\"? does not exist")}'.", 207),
+                "42703" => new SqlError($"Invalid column name '{M("column \"?(?:[^\" ]*\\.)?([^\" ]+)\"? (?:of relation \"[^\"]*\" )?does not exist")}'.", 207),
                 "23505" => new SqlError($"Violation of PRIMARY KEY or UNIQUE KEY constraint '{p.ConstraintName}'. Cannot insert duplicate key in object '{p.TableName}'. ({p.Detail})", 2627, 14),
                 "23502" => new SqlError($"Cannot insert the value NULL into column '{p.ColumnName}', table '{p.TableName}'; column does not allow nulls.", 515),
                 "23503" => new SqlError($"The statement conflicted with the FOREIGN KEY constraint \"{p.ConstraintName}\". ({p.MessageText})", 547),
@@ -268,6 +269,7 @@ public sealed class Session
             var outputs = new List<RpcParam>();
             int status = 0;
             if (ok) ok = Guard(() => status = new Interpreter(this).RunRpc(proc, ps, outputs));
+            if (!ok) Console.Error.WriteLine($"session {spid}: failed {proc}: {(ps.Count > 0 ? ps[0].Value : "")}");
             InProc = false;
             Out.ReturnStatus(status);
             for (int i = 0; i < outputs.Count; i++)
@@ -417,8 +419,9 @@ public sealed class Session
             if (sp) PgRaw("RELEASE SAVEPOINT \"__stmt\"");
             return affected;
         }
-        catch (PostgresException)
+        catch (PostgresException e)
         {
+            Console.Error.WriteLine($"session {spid}: {e.MessageText} [{e.SqlState}] in: {sql}");
             if (sp) try { PgRaw("ROLLBACK TO SAVEPOINT \"__stmt\""); } catch { }
             throw;
         }

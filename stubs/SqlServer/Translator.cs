@@ -17,6 +17,7 @@ public sealed class Translator
         string TableVar(string name);            // @t -> pg_temp."@t…"
         string Global(string name);              // @@ROWCOUNT … -> literal
         string ErrorFunc(string name);           // ERROR_MESSAGE() … -> literal
+        string ColumnType(string table, string column); // PostgreSQL type of a table's column, or null
     }
 
     readonly IContext C;
@@ -70,7 +71,7 @@ public sealed class Translator
     {
         refName = null;
         var v = name.ToLowerInvariant();
-        if (v is "objects" or "tables" or "views" or "procedures" or "columns" or "schemas" or "databases" or "sysobjects" or "all_objects")
+        if (v is "objects" or "tables" or "views" or "procedures" or "columns" or "schemas" or "databases" or "sysobjects" or "all_objects" or "indexes")
         {
             if (v == "all_objects") { refName = "all_objects"; v = "objects"; }
             return "sys." + Q(v);
@@ -186,8 +187,10 @@ public sealed class Translator
     string Func(FunctionCall f)
     {
         var name = f.FunctionName.Value.ToUpperInvariant();
-        if (f.CallTarget != null) throw NS($"function {f.CallTarget.GetType().Name.Replace("CallTarget", "")}.{f.FunctionName.Value}");
         var args = f.Parameters;
+        if (f.CallTarget is MultiPartIdentifierCallTarget { MultiPartIdentifier.Identifiers: var ct } && ct.Count <= 2) // dbo.fn(…): a user function
+            return $"{Q(PgSchema(ct.Count == 2 ? ct[0].Value : null, ct[^1].Value))}.{Q(f.FunctionName.Value.ToLowerInvariant())}({string.Join(", ", args.Select(Expr))})";
+        if (f.CallTarget != null) throw NS($"function {f.CallTarget.GetType().Name.Replace("CallTarget", "")}.{f.FunctionName.Value}");
         string A(int i) => Expr(args[i]);
         string all() => string.Join(", ", args.Select(Expr));
         string distinct = f.UniqueRowFilter == UniqueRowFilter.Distinct ? "DISTINCT " : "";
@@ -561,6 +564,16 @@ public sealed class Translator
         return $"WITH \"__out\" AS ({dml} RETURNING {cols}) INSERT INTO {target}{intoCols} SELECT * FROM \"__out\"";
     }
 
+    /// <summary>A value assigned to a column: SQL Server converts a blank string to 0 for bit and number columns and to
+    /// 1900-01-01 for dates, where PostgreSQL rejects it.</summary>
+    string Assigned(ScalarExpression e, string table, ColumnReferenceExpression col)
+    {
+        if (e is not StringLiteral { Value: var v } || v.Trim().Length > 0 || col == null) return Expr(e);
+        var t = C.ColumnType(table, col.MultiPartIdentifier.Identifiers[^1].Value.ToLowerInvariant()) ?? "";
+        return t is "boolean" ? "false" : t is "integer" or "bigint" or "smallint" or "double precision" or "real" ? "0"
+            : t.StartsWith("timestamp") || t == "date" ? "'1900-01-01'" : Expr(e);
+    }
+
     public string Insert(InsertStatement st)
     {
         var s = st.InsertSpecification;
@@ -570,7 +583,7 @@ public sealed class Translator
         string source = s.InsertSource switch
         {
             ValuesInsertSource v when v.IsDefaultValues => " DEFAULT VALUES",
-            ValuesInsertSource v => " VALUES " + string.Join(", ", v.RowValues.Select(r => "(" + string.Join(", ", r.ColumnValues.Select(Expr)) + ")")),
+            ValuesInsertSource v => " VALUES " + string.Join(", ", v.RowValues.Select(r => "(" + string.Join(", ", r.ColumnValues.Select((x, i) => Assigned(x, target, i < s.Columns.Count ? s.Columns[i] : null))) + ")")),
             SelectInsertSource sel => " " + Query(sel.Select),
             _ => throw NS("INSERT … EXEC"),
         };
@@ -593,7 +606,7 @@ public sealed class Translator
             if (sc is not AssignmentSetClause a || a.Column == null) throw NS("SET @variable in UPDATE");
             if (a.Variable != null) throw NS("SET @variable = column = … in UPDATE");
             var col = Id(a.Column.MultiPartIdentifier.Identifiers[^1]);
-            var val = Expr(a.NewValue);
+            var val = Assigned(a.NewValue, target, a.Column);
             var op = a.AssignmentKind switch
             {
                 AssignmentKind.Equals => null, AssignmentKind.AddEquals => "+", AssignmentKind.SubtractEquals => "-", AssignmentKind.MultiplyEquals => "*",
@@ -801,6 +814,24 @@ public sealed class Translator
         }
         return string.Join("; ", parts);
     }
+
+    /// <summary>A scalar function whose body is one RETURN: a PostgreSQL SQL function (parameters by position).</summary>
+    public string Function(FunctionStatementBody f)
+    {
+        var body = f.StatementList?.Statements;
+        if (body is { Count: 1 } && body[0] is BeginEndBlockStatement be) body = be.StatementList.Statements;
+        if (f.ReturnType is not ScalarFunctionReturnType rt || body is not { Count: 1 } || body[0] is not ReturnStatement ret)
+            throw NS("this form of CREATE FUNCTION (only a scalar function whose body is one RETURN)");
+        var ps = f.Parameters.Select(p => p.VariableName.Value).ToList();
+        var refs = new VarRefs(); ret.Expression.Accept(refs);
+        Subst = refs.Found.ToDictionary(v => (TSqlFragment)v, v => ps.FindIndex(p => p.Equals(v.Name, StringComparison.OrdinalIgnoreCase)) is var i and >= 0 ? $"${i + 1}" : throw new SqlError($"Must declare the scalar variable \"{v.Name}\".", 137, 15));
+        var t = SqlT.From(rt.DataType);
+        var n = f.Name;
+        var name = Q(PgSchema(n.DatabaseIdentifier?.Value, n.SchemaIdentifier?.Value)) + "." + Q(n.BaseIdentifier.Value.ToLowerInvariant());
+        return $"CREATE {(f is CreateFunctionStatement ? "" : "OR REPLACE ")}FUNCTION {name}({string.Join(", ", f.Parameters.Select(p => SqlT.From(p.DataType).Pg))}) RETURNS {t.Pg} LANGUAGE sql STABLE AS {Str("SELECT " + Cast(Expr(ret.Expression), t, null))}";
+    }
+
+    sealed class VarRefs : TSqlFragmentVisitor { public readonly List<VariableReference> Found = new(); public override void Visit(VariableReference node) => Found.Add(node); }
 
     public string View(ViewStatementBody v, bool replace)
     {

@@ -75,10 +75,16 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
     /// <summary>Campos de una plantilla, en orden.</summary>
     public class CLS_Template_Field_Collection : List<CLS_Template_Fields>
     {
-        /// <summary>Campo por nombre y seccion, o null.</summary>
+        /// <summary>
+        /// Campo por nombre y seccion; si la plantilla no lo tiene, se le agrega (como el libro, que
+        /// guarda los campos que se le dan).
+        /// </summary>
         public CLS_Template_Fields GetField(string fieldName, char sectionType)
         {
-            return this.FirstOrDefault(f => string.Equals(f.FieldName, fieldName, StringComparison.OrdinalIgnoreCase) && f.SectionType == sectionType);
+            CLS_Template_Fields field = this.FirstOrDefault(f => string.Equals(f.FieldName, fieldName, StringComparison.OrdinalIgnoreCase) && f.SectionType == sectionType);
+            if (field == null)
+                Add(field = new CLS_Template_Fields { FieldName = fieldName, SectionType = sectionType, Description = fieldName });
+            return field;
         }
     }
 

@@ -40,7 +40,7 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core
             foreach (string name in names)
             {
                 string column = fieldNames == null ? name : Libros.Columna(fieldNames, name);
-                if (string.IsNullOrEmpty(column) || column.Equals("NUM_DOC", StringComparison.OrdinalIgnoreCase) || column.Equals("Id", StringComparison.OrdinalIgnoreCase) || fields.GetField(column, seccion) != null)
+                if (string.IsNullOrEmpty(column) || column.Equals("NUM_DOC", StringComparison.OrdinalIgnoreCase) || column.Equals("Id", StringComparison.OrdinalIgnoreCase) || fields.Any(f => string.Equals(f.FieldName, column, StringComparison.OrdinalIgnoreCase)))
                     continue;
                 Type type = entidad == null || entidad.GetProperty(name) == null ? typeof(string) : entidad.GetProperty(name).PropertyType;
                 type = Nullable.GetUnderlyingType(type) ?? type;
@@ -406,7 +406,7 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer
         public void VerifyDefaultFunctions()
         {
             CLS_ReciboDAL dal = new CLS_ReciboDAL();
-            SqlHelper.ExecuteNonQuery(string.Format("IF OBJECT_ID('dbo.fn_gReciboGravado') IS NULL EXEC('CREATE FUNCTION dbo.fn_gReciboGravado(@ComprobanteId INT) RETURNS DECIMAL(18,6) AS BEGIN RETURN (SELECT ISNULL(SUM([{0}]), 0) FROM [{1}] WHERE [{2}] = @ComprobanteId) END')",
+            SqlHelper.ExecuteNonQuery(string.Format("IF OBJECT_ID('dbo.fn_gReciboGravado') IS NULL EXEC('CREATE FUNCTION dbo.fn_gReciboGravado(@ComprobanteId INT) RETURNS DECIMAL(18,6) AS BEGIN RETURN (SELECT ISNULL(SUM(CAST([{0}] AS DECIMAL(18,6))), 0) FROM [{1}] WHERE [{2}] = @ComprobanteId) END')",
                 dal.FieldName.ImporteGravado, Libros.Tabla(dal.BookName, dal.ConnectionString), dal.FieldName.ComprobanteId), dal.ConnectionString);
         }
     }

@@ -1,4 +1,4 @@
-CREATE PROCEDURE sp_AuditaNet_ComprobantesSAT @pFechaInicio DATETIME, @pFechaFin DATETIME, @pOrigen VARCHAR(50), @pTipoFecha VARCHAR(20), @pTablaATrabajar VARCHAR(50), @pUUIDs VARCHAR(MAX), @pRFCs VARCHAR(MAX)
+CREATE OR ALTER PROCEDURE sp_AuditaNet_ComprobantesSAT @pFechaInicio DATETIME, @pFechaFin DATETIME, @pOrigen VARCHAR(50), @pTipoFecha VARCHAR(20), @pTablaATrabajar VARCHAR(50), @pUUIDs VARCHAR(MAX), @pRFCs VARCHAR(MAX)
 AS
 BEGIN
 	SELECT M.UUIDSAT AS UUID, M.Num_doc, M.RFCEmisorSAT, M.RFCReceptorSAT, M.FechaFacturacionSAT, M.FechaTimbradoSAT, M.TotalSAT, M.CanceladoSAT,
