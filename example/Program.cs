@@ -23,7 +23,15 @@ namespace AuditaNETCore.Example
             string folder = AppDomain.CurrentDomain.BaseDirectory;
             if (args.Length >= 1 && args[0] == "install")
             {
-                Install(folder, args.Length > 1 ? args[1] : "admin", args.Length > 2 ? args[2] : "admin");
+                try
+                {
+                    Install(folder, args.Length > 1 ? args[1] : "admin", args.Length > 2 ? args[2] : "admin");
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex.Message);
+                    return 1;
+                }
                 Console.WriteLine("Instalado.");
                 return 0;
             }
@@ -40,10 +48,21 @@ namespace AuditaNETCore.Example
         }
 
         /// <summary>
-        /// Instala el complemento en la empresa del archivo de configuracion de la carpeta: crea sus
-        /// bases si faltan, da de alta al usuario del programador y ejecuta las estructuras de libros.
+        /// Instala el complemento en la empresa del archivo de configuracion de la carpeta: la prepara y
+        /// ejecuta las estructuras de libros de AuditaNET y de Paper.
         /// </summary>
         public static void Install(string folder, string login, string password)
+        {
+            PrepararEmpresa(folder, login, password);
+            new ChkAuditaNET().ExecuteAssemblyBookStructure();
+            new ChkPaper().ExecuteAssemblyBookStructure();
+        }
+
+        /// <summary>
+        /// Carga la configuracion de la carpeta, crea las bases de la empresa si faltan y da de alta
+        /// al usuario del programador de tareas.
+        /// </summary>
+        public static void PrepararEmpresa(string folder, string login, string password)
         {
             CLS_Config99 config = new CLS_Config99(Consts.Config99Extension, folder);
             config.Read();
@@ -60,9 +79,6 @@ namespace AuditaNETCore.Example
             SqlHelper.ExecuteNonQuery(string.Format("DELETE FROM Usuarios WHERE Login = '{0}'; INSERT INTO Usuarios (Login, Password, Iniciales, Empresa) VALUES ('{0}', '{1}', '{2}', '{3}')",
                 Funciones.sqlEscape(login), CLS_Encryption.Encrypt(password), Funciones.sqlEscape(login.Substring(0, Math.Min(3, login.Length)).ToUpper()), Funciones.sqlEscape(CONFIG.ProjectName)), CONFIG.PassConnectionString);
             gUsuario.Current = CLS_USUARIO.GetUsuaurioByLogin_(login);
-
-            new ChkAuditaNET().ExecuteAssemblyBookStructure();
-            new ChkPaper().ExecuteAssemblyBookStructure();
         }
 
         /// <summary>Pasa la linea al despachador de opciones, como lo hace el programador de tareas.</summary>

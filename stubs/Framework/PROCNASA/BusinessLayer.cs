@@ -68,6 +68,8 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
 
         public static string Decrypt(string text)
         {
+            if (string.IsNullOrEmpty(text))
+                return string.Empty;
             using (Aes aes = Aes.Create())
             {
                 aes.Key = Key;

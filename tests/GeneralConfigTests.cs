@@ -1,0 +1,27 @@
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
+using Xunit;
+
+namespace AuditaNETCore.Tests
+{
+    /// <summary>The add-on's general configuration, stored in its book.</summary>
+    [Collection("Empresa")]
+    public class GeneralConfigTests
+    {
+        public GeneralConfigTests(Empresa empresa) { }
+
+        [Fact]
+        public void Save_ThenGetGeneralConfigInfo_ReadsTheSameValuesBack()
+        {
+            var bal = new CLS_GeneralConfig_BAL();
+            var info = bal.GetGeneralConfigInfo();
+            info.DownloadZipPath = "/tmp/zips-prueba";
+            info.VisualizarResumen = true;
+            bal.Save(info);
+
+            var read = new CLS_GeneralConfig_BAL().GetGeneralConfigInfo();
+            Assert.Equal(info.Id, read.Id);
+            Assert.Equal("/tmp/zips-prueba", read.DownloadZipPath);
+            Assert.True(read.VisualizarResumen);
+        }
+    }
+}
