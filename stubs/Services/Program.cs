@@ -1,8 +1,8 @@
 // Web-services stand-in for AuditaNETCore's tests and example: the outside SOAP services the add-on calls,
 // each under its own path on 127.0.0.1 (never an outside address).
-// Usage: ServicesStandIn [PORT] [--cfdi DIR] [--articulo69 FILE] [--clientes FILE] [--respaldos DIR]
+// Usage: ServicesStandIn [PORT] [--cfdi DIR] [--articulo69 FILE] [--clientes FILE] [--respaldos DIR] [--listas DIR]
 // (or the environment: AUDITANET_WS_PORT, AUDITANET_WS_CFDI, AUDITANET_WS_ARTICULO69, AUDITANET_WS_CLIENTES,
-// AUDITANET_WS_RESPALDOS). Defaults: port 14380, the files under stubs/Services/data, backups in /tmp/auditanet-ws.
+// AUDITANET_WS_RESPALDOS, AUDITANET_WS_LISTAS). Defaults: port 14380, the files under stubs/Services/data, backups in /tmp/auditanet-ws.
 using System.Text;
 using System.Xml.Linq;
 using ServicesStandIn;
@@ -33,6 +33,10 @@ app.MapPost("/VerificaSolicitudDescargaService.svc", c => Soap.Atender(c, sat.Ve
 app.MapPost("/DescargaMasivaService.svc", c => Soap.Atender(c, sat.Descargar));
 app.MapPost("/RequestService.asmx", c => Soap.Atender(c, servidor.Atender));
 app.MapPost("/Dalvatix.asmx", c => Soap.Atender(c, articulo69.Atender));
+// Listas del SAT (artículos 69 y 69-B) y páginas de sus catálogos: los archivos de la carpeta de listas, por nombre.
+string listas = Opcion("listas", Path.Combine(datos, "listas"));
+app.MapGet("/listas/{archivo}", (string archivo) => File.Exists(Path.Combine(listas, Path.GetFileName(archivo)))
+    ? Results.File(Path.Combine(listas, Path.GetFileName(archivo)), archivo.EndsWith(".html") ? "text/html" : "text/csv") : Results.NotFound());
 // Servicio de licencias del anfitrión: siempre niega (no hay llave ni licencia que conceder).
 app.MapPost("/LicenseService.asmx", c => Soap.Atender(c, (op, http) => throw new Soap.Falla("licencia no válida")));
 Console.WriteLine($"web-services stand-in listening on http://127.0.0.1:{puerto}");

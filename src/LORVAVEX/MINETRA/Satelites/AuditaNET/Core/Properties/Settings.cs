@@ -42,7 +42,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties
 
         private string Lista(string nombre, string archivo)
         {
-            return Valor(nombre, Valor("ListasBaseUrl", "http://127.0.0.1:8090/listas/") + archivo);
+            return Valor(nombre, Valor("ListasBaseUrl", WS_URL + "/listas/") + archivo);
         }
 
         /// <summary>Direccion base de los servicios web (SAT, servidor de solicitudes, Articulo 69).</summary>

@@ -1,0 +1,101 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using LORVAVEX.MINETRA.CoreFoundation.Estuder.BusinessLayer;
+using LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Articulo69;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Articulo69.Digitalizador;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Articulo69.Digitalizador;
+using Xunit;
+
+namespace AuditaNETCore.Tests
+{
+    /// <summary>Article 69 / 69-B: validation through the Dalvatix service (J21), the SAT lists (J22),
+    /// the multi-company e-mail report (J23), investigation status and digitiser (J25).</summary>
+    [Collection("Empresa")]
+    public class Articulo69Tests
+    {
+        public Articulo69Tests(Empresa empresa) { }
+
+        [Fact]
+        public void ValidateArticulo69B_MarksOnlyPresumedOrDefinitiveRfcsAsNotValid()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("RFC");
+            dt.Columns.Add("Valido", typeof(bool));
+            foreach (string rfc in new[] { "PRE050505PR5", "DEF060606DF6", "DES070707DS7", "CAN010203AB1", "XAXX010101000" })
+                dt.Rows.Add(rfc, DBNull.Value);
+
+            new CLS_Articulo69BAL().ValidateArticulo69B(dt);
+
+            Assert.Equal(new object[] { false, false, true, true, true }, dt.Rows.Cast<DataRow>().Select(r => r["Valido"]).ToArray());
+        }
+
+        [Fact]
+        public void SendEmailResult_ChecksTheMailSettings_AndGetsNoCompanyPastTheLicenceService()
+        {
+            var configuracion = new CLS_ClientConfiguration();
+            var original = configuracion.GetConfig();
+            string carpeta = Path.Combine(Path.GetTempPath(), "art69-" + Guid.NewGuid().ToString("N"));
+            string actual = Environment.CurrentDirectory;
+            try
+            {
+                configuracion.Save(new CLS_EstuderConfigurationInfo { SmtpServer = "127.0.0.1", SmtpPort = 25, SmtpLogin = "no-es-correo", AdministratorEmail = "" });
+                var error = Assert.Throws<Exception>(() => new CLS_Articulo69BAL().SendEmailResult("general", "S", "N"));
+                Assert.Contains("correo configurado en el sistema es incorrecto", error.Message);
+
+                // The companies file names one company of project 1: its database can only be had from the licence service.
+                configuracion.Save(new CLS_EstuderConfigurationInfo { SmtpServer = "127.0.0.1", SmtpPort = 25, SmtpLogin = "auditor@empresa.mx", AdministratorEmail = "" });
+                Directory.CreateDirectory(Path.Combine(carpeta, "Toys"));
+                var companias = new DataSet("Configuracion");
+                companias.Tables.Add("Compania").Columns.Add("Clave");
+                companias.Tables["Compania"].Columns.Add("RefCompania", typeof(int));
+                companias.Tables["Compania"].Rows.Add("EMP1", 1);
+                var emisor = companias.Tables.Add("Emisor");
+                emisor.Columns.Add("Clave");
+                emisor.Columns.Add("RefCompania", typeof(int));
+                emisor.Columns.Add("Proyecto", typeof(int));
+                emisor.Columns.Add("Division");
+                emisor.Rows.Add("EMI1", 1, 1, "DIV1");
+                companias.WriteXml(Path.Combine(carpeta, "Toys", "MandatoryFields.bin"), XmlWriteMode.WriteSchema);
+                Environment.CurrentDirectory = carpeta;
+
+                new CLS_Articulo69BAL().SendEmailResult("general", "S", "N");
+
+                Assert.False(Directory.Exists(Path.Combine(carpeta, "Temp")));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = actual;
+                configuracion.Save(original);
+            }
+        }
+
+        [Fact]
+        public void EstatusInvestigacion_InstallDefaultValues_AddsTheThreeStatusesOnce()
+        {
+            new CLS_EstatusInvestigacionBAL().InstallDefaultValues();
+
+            Assert.False(new CLS_EstatusInvestigacionBAL().InstallDefaultValues());
+            var lista = new CLS_EstatusInvestigacionDAL().ListaEstatusInvestigacion();
+            Assert.Equal(new[] { "EPRO", "NINI", "VIST" }, lista.Rows.Cast<DataRow>().Select(r => r["EstatusInv"].ToString()).OrderBy(s => s).ToArray());
+        }
+
+        [Fact]
+        public void Digitalizador_InsertsADocument_ListsItByRfc_AndAttachesItsFile()
+        {
+            string archivo = Path.Combine(Path.GetTempPath(), "acta-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(archivo, "acta constitutiva");
+            var dal = new CLS_Digitalizador_DAL();
+            int id = dal.Insert(new CLS_Digitalizador_Info { RFC = "DIG010101AA1", FileFullName = archivo, FileName = Path.GetFileName(archivo), FileType = ".txt", Descripcion = "Acta", FileSizeDoc = "17", Observaciones = "", DocId = 7, BookId = 3, TipoArticulo = true });
+
+            var documentos = dal.GetDocumentosDigitalizados("DIG010101AA1", 3, 7, 1);
+            Assert.Equal(id, Convert.ToInt32(Assert.Single(documentos.Rows.Cast<DataRow>())["Id"]));
+            var info = dal.GetEntityObject(id);
+            Assert.Equal(archivo, info.FileFullName);
+            Assert.True(dal.AttachFile(info) > 0);
+        }
+    }
+}
