@@ -1,0 +1,151 @@
+using System.Data;
+using System.IO;
+using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess;
+using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
+using cfdv3_3 = LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3;
+using static LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer.CLS_gMaestraBAL;
+using LORVAVEX.PROCNASA.DataAccess;
+using LORVAVEX.PROCNASA.GLOBAL;
+using Xunit;
+
+namespace AuditaNETCore.Tests
+{
+    /// <summary>CFDI parsing (J17), the SAT master invoices (J18), SATProcess tables (J15), employee catalogues (J40).</summary>
+    [Collection("Empresa")]
+    public class ComprobantesTests
+    {
+        private readonly Empresa empresa;
+
+        public ComprobantesTests(Empresa empresa)
+        {
+            this.empresa = empresa;
+        }
+
+        /// <summary>A made-up stamped CFDI 3.3 invoice from AAA010101AAA, written into the company folder.</summary>
+        private string Factura33(string uuid, string complemento = "")
+        {
+            string file = Path.Combine(empresa.Carpeta, uuid + ".xml");
+            File.WriteAllText(file, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<cfdi:Comprobante xmlns:cfdi=""http://www.sat.gob.mx/cfd/3"" xmlns:tfd=""http://www.sat.gob.mx/TimbreFiscalDigital"" Version=""3.3"" Serie=""A"" Folio=""101"" Fecha=""2019-01-15T10:30:00"" FormaPago=""03"" SubTotal=""1000.00"" Moneda=""MXN"" Total=""1160.00"" TipoDeComprobante=""I"" MetodoPago=""PUE"" LugarExpedicion=""64000"" NoCertificado=""00001000000000000001"" Certificado="""" Sello="""">
+  <cfdi:Emisor Rfc=""AAA010101AAA"" Nombre=""Empresa Ejemplo, S.A. de C.V."" RegimenFiscal=""601""/>
+  <cfdi:Receptor Rfc=""BBB020202BB2"" Nombre=""Cliente Ejemplo, S.A."" UsoCFDI=""G03""/>
+  <cfdi:Conceptos>
+    <cfdi:Concepto ClaveProdServ=""84111506"" Cantidad=""1"" ClaveUnidad=""E48"" Descripcion=""Servicio de prueba"" ValorUnitario=""1000.00"" Importe=""1000.00"">
+      <cfdi:Impuestos><cfdi:Traslados><cfdi:Traslado Base=""1000.00"" Impuesto=""002"" TipoFactor=""Tasa"" TasaOCuota=""0.160000"" Importe=""160.00""/></cfdi:Traslados></cfdi:Impuestos>
+    </cfdi:Concepto>
+  </cfdi:Conceptos>
+  <cfdi:Impuestos TotalImpuestosTrasladados=""160.00""><cfdi:Traslados><cfdi:Traslado Impuesto=""002"" TipoFactor=""Tasa"" TasaOCuota=""0.160000"" Importe=""160.00""/></cfdi:Traslados></cfdi:Impuestos>
+  <cfdi:Complemento>
+    <tfd:TimbreFiscalDigital Version=""1.1"" UUID=""" + uuid + @""" FechaTimbrado=""2019-01-15T10:31:12"" RfcProvCertif=""PAC010101AB1"" SelloCFD="""" NoCertificadoSAT=""00001000000000000002"" SelloSAT=""""/>" + complemento + @"
+  </cfdi:Complemento>
+</cfdi:Comprobante>");
+            return file;
+        }
+
+        /// <summary>Parses a file as the importers do: IsValid (stamp data), then the 3.3 summary.</summary>
+        private static CLS_gMaestraInfo Leer(CLS_IoXML_BAL io, string file)
+        {
+            Assert.True(io.IsValid(file));
+            var info = new CLS_gMaestraInfo { XML = io.ReadTextFile(file) };
+            return io.GetXMLInfo3_3(info, cfdv3_3.Comprobante.LoadFromFile(file), new CLS_BitacoraInfo());
+        }
+
+        [Fact]
+        public void GetXMLInfo_SummarisesAStamped32Invoice_WithItsTransferTaxes()
+        {
+            const string uuid = "1F2E3D4C-0011-4A5B-8C7D-000000000011";
+            string file = Path.Combine(empresa.Carpeta, uuid + ".xml");
+            File.WriteAllText(file, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<cfdi:Comprobante xmlns:cfdi=""http://www.sat.gob.mx/cfd/3"" xmlns:tfd=""http://www.sat.gob.mx/TimbreFiscalDigital"" version=""3.2"" serie=""B"" folio=""7"" fecha=""2017-03-10T09:00:00"" formaDePago=""Pago en una sola exhibicion"" subTotal=""500.00"" descuento=""0"" TipoCambio=""PESO"" Moneda=""MXN"" total=""580.00"" tipoDeComprobante=""ingreso"" metodoDePago=""03"" LugarExpedicion=""Monterrey"">
+  <cfdi:Emisor rfc=""AAA010101AAA"" nombre=""Empresa Ejemplo""/>
+  <cfdi:Receptor rfc=""BBB020202BB2"" nombre=""Cliente Ejemplo""/>
+  <cfdi:Conceptos><cfdi:Concepto cantidad=""1"" unidad=""pieza"" descripcion=""Articulo"" valorUnitario=""500.00"" importe=""500.00""/></cfdi:Conceptos>
+  <cfdi:Impuestos totalImpuestosTrasladados=""80.00""><cfdi:Traslados><cfdi:Traslado impuesto=""IVA"" tasa=""16.00"" importe=""80.00""/></cfdi:Traslados></cfdi:Impuestos>
+  <cfdi:Complemento><tfd:TimbreFiscalDigital version=""1.0"" UUID=""" + uuid + @""" FechaTimbrado=""2017-03-10T09:05:00"" selloCFD="""" noCertificadoSAT="""" selloSAT=""""/></cfdi:Complemento>
+</cfdi:Comprobante>");
+            var io = new CLS_IoXML_BAL { DalvatixInfo = new CLS_CompaniaInfo { Rfc = "AAA010101AAA" } };
+            var bitacora = new CLS_BitacoraInfo();
+            Assert.True(io.IsValid(file));
+            CLS_gMaestraInfo info = io.GetXMLInfo(file, ref bitacora);
+
+            Assert.Equal(uuid, info.uuid);
+            Assert.Equal("0", info.Origen);
+            Assert.Equal("ingreso", info.TipoComprobante);
+            Assert.Equal(2017, info.Año);
+            Assert.Equal(580.0, info.Total);
+            Assert.Equal(80.0, info.Iva);
+            Assert.Equal(1.0, info.TipoDeCambio);
+            Assert.True(info.IsValid);
+            var traslado = Assert.Single(io.GetImpuestosTrasladados());
+            Assert.Equal(80f, traslado.importe);
+        }
+
+        [Fact]
+        public void GetXMLInfo3_3_ReadsThePaymentComplement_OfAReceivedPayment()
+        {
+            const string pago = @"
+    <pago10:Pagos xmlns:pago10=""http://www.sat.gob.mx/Pagos"" Version=""1.0"">
+      <pago10:Pago FechaPago=""2019-02-01T12:00:00"" FormaDePagoP=""03"" MonedaP=""MXN"" Monto=""1160.00"">
+        <pago10:DoctoRelacionado IdDocumento=""1F2E3D4C-0011-4A5B-8C7D-000000000011"" MonedaDR=""MXN"" MetodoDePagoDR=""PPD"" NumParcialidad=""1"" ImpSaldoAnt=""1160.00"" ImpPagado=""1160.00"" ImpSaldoInsoluto=""0.00""/>
+      </pago10:Pago>
+    </pago10:Pagos>";
+            var io = new CLS_IoXML_BAL { DalvatixInfo = new CLS_CompaniaInfo { Rfc = "BBB020202BB2" } };
+            CLS_gMaestraInfo info = Leer(io, Factura33("1F2E3D4C-0012-4A5B-8C7D-000000000012", pago));
+
+            Assert.Equal("3", info.Origen);
+            var leido = Assert.Single(io.GetPagos());
+            Assert.Equal("1160.00", leido.Monto);
+            Assert.Equal("2019-02-01T12:00:00", leido.FechaPago);
+            Assert.Single(leido.Documentos);
+            var docto = Assert.Single(io.GetDoctosRelacionados());
+            Assert.Equal("1F2E3D4C-0011-4A5B-8C7D-000000000011", docto.IdDocumento);
+            Assert.Equal("1160.00", docto.ImpPagado);
+        }
+
+        [Fact]
+        public void Save_OfAParsedInvoice_IsReadBackFromTheMaster()
+        {
+            string file = Factura33("1F2E3D4C-0013-4A5B-8C7D-000000000013");
+            CLS_gMaestraInfo info = Leer(new CLS_IoXML_BAL { DalvatixInfo = new CLS_CompaniaInfo { Rfc = "AAA010101AAA" } }, file);
+            var bal = new CLS_gMaestraSAT_BAL();
+            int id = bal.Save(info, file, null);
+
+            Assert.True(id > 0);
+            Assert.True(bal.ExistComprobante(info.uuid));
+            CLS_gMaestraInfo leido = Assert.Single(bal.GetEntityObjects(), m => m.uuid == info.uuid);
+            Assert.Equal(id, leido.ID);
+            Assert.Equal("BBB020202BB2", leido.RFCReceptor);
+            Assert.Equal(1160.0, leido.Total);
+            Assert.Equal("0", leido.Origen);
+        }
+
+        [Fact]
+        public void CreateTablesSATProcess_CreatesTheProcessTables_AndIsXMLValidTellsXmlFromText()
+        {
+            new CLS_SATProcess_BAL().CreateTablesSATProcess();
+            foreach (string tabla in new[] { "SATProcess", "SATProcessCFDI", "SATProcessCANC" })
+                Assert.True(SqlHelper.TableExists(tabla, CONFIG.CONN_STRING_BOOK), tabla);
+
+            string texto = Path.Combine(empresa.Carpeta, "no-xml.txt");
+            File.WriteAllText(texto, "no es un CFDI");
+            Assert.True(CLS_SATProcess_BAL.IsXMLValid(Factura33("1F2E3D4C-0014-4A5B-8C7D-000000000014")));
+            Assert.False(CLS_SATProcess_BAL.IsXMLValid(texto));
+        }
+
+        [Fact]
+        public void ImportaClaveEmpresa_StoresTheKeyOnce_AndUpdatesItsDescription()
+        {
+            var bal = new CLS_EmployeeSAT_BAL();
+            var espirit = new DataTable();
+            espirit.Columns.Add("Clave");
+            espirit.Columns.Add("Descripcion");
+            bal.ImportaClaveEmpresa(espirit.Rows.Add("E01", "Matriz"));
+            bal.ImportaClaveEmpresa(espirit.Rows.Add("E01", "Matriz Monterrey"));
+
+            DataRow clave = Assert.Single(bal.GetCatalogos().Select("Tipo = 'Empresa' AND Clave = 'E01'"));
+            Assert.Equal("Matriz Monterrey", clave["Descripcion"]);
+        }
+    }
+}
