@@ -22,8 +22,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
             const string T = CLS_Template_Fields.FIELD_TYPE_TEXTBOX;
             object[,] campos =
             {
-                { h.FileName, T, 'E' }, { h.FechaImportacion, CLS_Template_Fields.FIELD_TYPE_DATE, 'E' }, { h.UsuarioPaper, T, 'E' }, { h.Procesado, "Int", 'E' }, { h.ErrorImportacion, T, 'E' },
-                { d.Linea, "Int", 'D' }, { d.Origen, T, 'D' }, { d.CfdiUUID, T, 'D' }, { d.Importado, "Int", 'D' }, { d.ErrorPaper, T, 'D' },
+                { h.FileName, T, 'E' }, { h.FechaImportacion, CLS_Template_Fields.FIELD_TYPE_DATE, 'E' }, { h.UsuarioPaper, T, 'E' }, { h.Procesado, CLS_Template_Fields.FIELD_TYPE_CHECKBOX, 'E' }, { h.ErrorImportacion, T, 'E' },
+                { d.Linea, "Int", 'D' }, { d.Origen, T, 'D' }, { d.CfdiUUID, T, 'D' }, { d.Importado, CLS_Template_Fields.FIELD_TYPE_CHECKBOX, 'D' }, { d.ErrorPaper, T, 'D' },
                 { d.PaymentNumRegistroSAP, T, 'D' }, { d.CFDINumRegistroSAP, T, 'D' }
             };
             CLS_Template_Field_Collection fields = new CLS_Template_Field_Collection();

@@ -39,7 +39,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
             oConfigDAL = new CLS_ConfPaper_DAL();
             // This is the default book name. It can be replaced through BookName before
             // GetBookStructure is called.
-            this.BookName = "AUDITADE_GENERAL";
+            this.BookName = CLS_ConfPaper_DAL.BookName;
         }
         #endregion
 

@@ -143,7 +143,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
                 {
                     DataTable ldt = SqlHelper.ExecuteDatatable(string.Format("SELECT count(0) from {0}; ", strTableName), ConnectionString);
                     if (ldt != null)
-                        if (ldt.Rows.Count > 0) return false;
+                        if (ldt.Rows.Count > 0 && Convert.ToInt32(ldt.Rows[0][0]) > 0) return false;
                 }
             }
             catch (Exception err)

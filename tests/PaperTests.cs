@@ -1,0 +1,157 @@
+using System;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.CalculoDiesel;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper.Catalogos;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper.Catalogos;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Paper;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Paper.Catalogos;
+using LORVAVEX.PROCNASA.DataAccess;
+using LORVAVEX.PROCNASA.GLOBAL;
+using Xunit;
+
+namespace AuditaNETCore.Tests
+{
+    /// <summary>Paper (SAP/B2B supplier-payment verification), its catalogues and the diesel catalogues.</summary>
+    [Collection("Empresa")]
+    public class PaperTests
+    {
+        private readonly Empresa empresa;
+
+        public PaperTests(Empresa empresa) { this.empresa = empresa; }
+
+        private static DataTable Tabla(string libro)
+        {
+            return SqlHelper.ExecuteDatatable("SELECT * FROM " + new CLS_MAESTRA().GetHeaderTableName(libro), CONFIG.SystemConnectionString);
+        }
+
+        [Fact]
+        public void ConfPaper_Save_ThenGetGeneralConfigInfo_ReadsTheSameValuesBack()
+        {
+            var bal = new CLS_ConfPaper_BAL();
+            var info = bal.GetGeneralConfigInfo();
+            info.DirectorioSAP = Path.Combine(empresa.Carpeta, "SAP");
+            info.Lunes = true;
+            info.IntervalTask = 15;
+            info.MargenError = 2;
+            Assert.True(bal.Save(info) > 0);
+
+            var leido = new CLS_ConfPaper_BAL().GetGeneralConfigInfo();
+            Assert.True(leido.Id > 0);
+            Assert.Equal(info.DirectorioSAP, leido.DirectorioSAP);
+            Assert.True(leido.Lunes);
+            Assert.False(leido.Martes);
+            Assert.Equal(15, leido.IntervalTask);
+            Assert.Equal(2m, leido.MargenError);
+        }
+
+        [Fact]
+        public void SapLayout_ConvertToDataTable_ReadsTheSheet_AndMoverArchivos_FilesItByDate()
+        {
+            string archivo = Path.Combine(empresa.Carpeta, "layout-sap.xls");
+            var datos = new DataTable();
+            datos.Columns.Add("DOCUMENT CODE");
+            datos.Columns.Add("CfdiUUID");
+            datos.Rows.Add("RV", "0A1B2C3D-0000-0000-0000-000000000001");
+            datos.Rows.Add("KZ", "0A1B2C3D-0000-0000-0000-000000000002");
+            var libro = SpreadsheetGear.Factory.GetWorkbook(CultureInfo.InvariantCulture);
+            libro.Worksheets[0].Cells["A1"].CopyFromDataTable(datos, SpreadsheetGear.Data.SetDataFlags.None);
+            libro.SaveAs(archivo, SpreadsheetGear.FileFormat.Excel8);
+
+            var bal = new CLS_Paper_BAL();
+            DataTable leido = bal.ConvertToDataTable(archivo);
+            Assert.Equal(new[] { "DOCUMENT CODE", "CfdiUUID" }, leido.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(new[] { "RV", "KZ" }, leido.Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+
+            string procesados = Path.Combine(empresa.Carpeta, "Procesados");
+            bal.MoverArchivos(procesados, archivo.Replace('/', '\\'), "SAP");
+            string destino = Path.Combine(procesados, "SAP", DateTime.Today.ToString("yyyy"), DateTime.Today.ToString("MM"), DateTime.Today.ToString("dd"), "layout-sap.xls");
+            Assert.True(File.Exists(destino));
+            Assert.False(File.Exists(archivo));
+        }
+
+        [Fact]
+        public void EmailBodyPapertemplate01_NamesTheCompanyAndTheCase()
+        {
+            string cuerpo = new CLS_Paper_BAL().GetEmailBodyPapertemplate01("ACME Norte");
+            Assert.StartsWith("ACME Norte: Layout Registros SAP", cuerpo);
+            Assert.Contains("no se encontraron facturas, por validar.", cuerpo);
+            Assert.Contains("ACME Norte: Correo enviado de forma automática", cuerpo);
+        }
+
+        [Fact]
+        public void BitacoraPaper_Insert_ThenValidarArchivo_AndGetEntityObject_ReadTheEntryBack()
+        {
+            var dal = new CLS_BitacoraPaper_DAL();
+            int id = dal.Insert(new CLS_BitacoraPaper_Info { FileName = "bitacora-1.xls", FechaImportacion = DateTime.Today, UsuarioPaper = Empresa.Usuario, Procesado = true, ErrorImportacion = string.Empty });
+            Assert.True(id > 0);
+
+            Assert.Equal(id, dal.ValidarArchivo("bitacora-1.xls"));
+            Assert.Equal(0, dal.ValidarArchivo("otro.xls"));
+            CLS_BitacoraPaper_Info leido = dal.GetEntityObject(id);
+            Assert.Equal("bitacora-1.xls", leido.FileName);
+            Assert.True(leido.Procesado);
+        }
+
+        [Fact]
+        public void ErroresPaper_DefaultErrores_FillsTheCatalogueOnce_AndValidarErrores_FindsAKey()
+        {
+            var bal = new CLS_Errores_Paper_BAL();
+            bal.Default_Errores();
+            bal.Default_Errores();
+
+            var dal = new CLS_Errores_Paper_DAL();
+            Assert.Equal(1, dal.AyudaErrores().Rows.Cast<DataRow>().Count(r => r["Clave"].ToString() == "E01"));
+            Assert.Equal(1, dal.ValidarErrores("E01"));
+            Assert.Equal(0, dal.ValidarErrores("X99"));
+        }
+
+        [Fact]
+        public void ExcluirComplementos_Insert_ThenVerificarDoctoPago39_FindsIt()
+        {
+            var dal = new CLS_ExcluirComplementosPaper_DAL();
+            int id = dal.Insert(new CLS_ExcluirComplementosPaper_Info { DoctoPago39 = "P39-0001", Motivo = "Prueba" });
+            Assert.True(id > 0);
+            Assert.Equal(id, dal.VerificarDoctoPago39("P39-0001"));
+            Assert.Equal(0, dal.VerificarDoctoPago39("P39-9999"));
+        }
+
+        [Fact]
+        public void Diesel_FillDefaultDatabase_WritesKeysAndPaymentFormsOnce()
+        {
+            new CLS_ClavesDiesel_BAL().FillDefaultDatabase();
+            new CLS_ClavesDiesel_BAL().FillDefaultDatabase();
+            new CLS_FormaDePagoDiesel_BAL().FillDefaultDatabase();
+            new CLS_FormaDePagoDiesel_BAL().FillDefaultDatabase();
+
+            Assert.Equal(new[] { "15101505" }, Tabla(CLS_ClavesDiesel_BAL.BookName).Rows.Cast<DataRow>().Select(r => r["Clave"].ToString()));
+            Assert.Equal(new[] { "02", "03", "04", "05", "28" }, Tabla(CLS_FormaDePagoDiesel_BAL.BookName).Rows.Cast<DataRow>().Select(r => r["Clave"].ToString()).OrderBy(c => c));
+            Assert.True(new CLS_CuotaDiesel_BAL().GetOrCreateReportCalculoDiesel() > 0);
+        }
+
+        [Fact]
+        public void CanceladosOracle_ReportsThatOracleCannotBeReached()
+        {
+            var aud = new DataTable();
+            aud.Columns.Add("uuid");
+            aud.Columns.Add("tipoCancelacion");
+            aud.Rows.Add("0A1B2C3D-0000-0000-0000-000000000001", string.Empty);
+            var ex = Assert.ThrowsAny<Exception>(() => new CLS_gMaestraSAT_BAL().GetCanceladosOracle("127.0.0.1", "tcp", "1521", "ORCL", "db", "u", "p", "CANCELADOS", aud, null, "CANCELACIONES"));
+            Assert.Contains("Oracle", ex.Message);
+        }
+
+        [Fact]
+        public void ServiceControl_IsServiceInstalled_IsFalseWithoutTheService_AndIsServiceRunningSaysSo()
+        {
+            Assert.False(LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service.CLS_GeneralFunctions_BAL.IsServiceInstalled());
+            var ex = Assert.ThrowsAny<Exception>(() => LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service.CLS_GeneralFunctions_BAL.IsServiceRunning());
+            Assert.Contains("no se encuentra instalado", ex.Message);
+        }
+    }
+}
