@@ -855,7 +855,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP
                         string Database = CLS_Encryption.Decrypt(ds.Tables["Conexion"].Rows[0]["Name Database"].ToString());
                         string User = CLS_Encryption.Decrypt(ds.Tables["Conexion"].Rows[0]["User name SQL"].ToString());
                         vProveedor = CLS_Encryption.Decrypt(ds.Tables["Conexion"].Rows[0]["Proveedor"].ToString());
-                        vConexion = string.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3};", Server, password, Database, User);
+                        vConexion = string.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3};", Server, Database, User, password);
                     }
                 }
 

@@ -45,8 +45,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ERP
         #region Campos del pago (columnas de la plantilla del libro PagosERP)
 
         // La plantilla tiene Folio_DocORigen_CFDI y Folio_DocOrigen_CFDI, que son una sola
-        // columna en SQL Server: la versión se escribe primero y el folio de la factura la cubre.
-        public static readonly CLS_CampoPagosERP _Version = new CLS_CampoPagosERP("Folio_DocOrigen_CFDI", P);
+        // columna en SQL Server (la del folio de la factura): la versión va en su propia columna,
+        // que el libro agrega al guardar el primer pago.
+        public static readonly CLS_CampoPagosERP _Version = new CLS_CampoPagosERP("Version", P);
         public static readonly CLS_CampoPagosERP _RFCEmisor = new CLS_CampoPagosERP("RFC_CtaOrigen", P);
         public static readonly CLS_CampoPagosERP _OrigenComprobante = new CLS_CampoPagosERP("CURP", P);
         public static readonly CLS_CampoPagosERP _TipoComprobante = new CLS_CampoPagosERP("Correlacion_UUID_SAT", P);
@@ -75,7 +76,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ERP
         public static readonly CLS_CampoPagosERP _SaldoFactura = new CLS_CampoPagosERP("Cta_AbonoST", P);
         public static readonly CLS_CampoPagosERP _Departamento = new CLS_CampoPagosERP("Especialidad", P);
         public static readonly CLS_CampoPagosERP _ReferenciaERP = new CLS_CampoPagosERP("UUID_ERP", P);
-        public static readonly CLS_CampoPagosERP _HasError = new CLS_CampoPagosERP("CodigoPostal", P);
+        // Casilla: columna propia (BIT), que el libro agrega al guardar el primer pago.
+        public static readonly CLS_CampoPagosERP _HasError = new CLS_CampoPagosERP("HasError", P);
         public static readonly CLS_CampoPagosERP _MetodoPago = new CLS_CampoPagosERP("MetodoPago", P);
         public static readonly CLS_CampoPagosERP _MetododePago = _MetodoPago;
         public static readonly CLS_CampoPagosERP _Comentarios = new CLS_CampoPagosERP("Observaciones", P);
