@@ -25,7 +25,8 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects
         public eReportType ReportType { get; set; }
         public string SQLStatement { get; set; }
         public string StoredProcedure { get; set; }
-        public bool ActualizarPorChk { get; set; }
+        /// <summary>El instalador (Chk) lo mantiene; un reporte nuevo nace con el valor en verdadero.</summary>
+        public bool ActualizarPorChk { get; set; } = true;
     }
 
     /// <summary>Pregunta (filtro) que un reporte pide al ejecutarse.</summary>
@@ -139,7 +140,7 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.InternalBooks
         public string Name { get; set; }
         public string Description { get; set; }
         public eDashboardType DashboardType { get; set; }
-        public bool UpdateByChk { get; set; }
+        public bool UpdateByChk { get; set; } = true;
         public string XMLName { get; set; }
         public string XMLContent { get; set; }
     }

@@ -18,8 +18,8 @@ namespace LORVAVEX.MINETRA.CoreLogic
         public const string CLS_CLIENTES_FACTURAS_SUBSET_CODE = "CLIENTES_FACTURAS";
         public const string CLS_CLIENTES_PRODUCTOS_REPORT_NAME = "ClientesProductos";
         public const string CLS_CLIENTES_PRODUCTOS_SUBSET_CODE = "CLIENTES_PRODUCTOS";
-        public const string CLS_CONSOFT_ICON20X20 = "Consoft20x20.png";
-        public const string CLS_PROCNASA_ICON = "Procnasa.png";
+        public const string CLS_CONSOFT_ICON20X20 = "Consulta20x20.png";
+        public const string CLS_PROCNASA_ICON = "Proceso.png";
         public const string CLS_TYPE_FORMAT_TO_NUMBER = "n0";
         public const string ContactMedio_Descrip_NAME = "MedioContacto_Descripcion";
     }

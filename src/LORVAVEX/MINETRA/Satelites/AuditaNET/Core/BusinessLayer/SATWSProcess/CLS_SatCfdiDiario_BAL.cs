@@ -86,7 +86,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
         #region Estructura del libro
 
         /// <summary>
-        /// Obtiene la estructura del libro eBook del registro diario.
+        /// Obtiene la estructura del libro eBook del registro diario, con las columnas que lee y
+        /// escribe CLS_SatCfdiDiario_DAL: en el encabezado la llave CFDI_ID (el número del registro),
+        /// los datos del día y BOOK_XML; en el detalle SAT_CFDI_DETALLE la llave CFDI_ID.
         /// </summary>
         public CLS_BookStructure GetBookStructure(string AssemblyName)
         {
@@ -94,8 +96,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
             {
                 string[,] campos =
                 {
-                    { "CFDI_FECHA", "DATETIME" }, { "CFDI_TIPO", "Int" }, { "CFDI_CANTIDAD", "Int" },
-                    { "CFDI_QUINIENTOS", "YesNo" }, { "CFDI_ESTATUS", "Int" }, { "CFDI_ID_SOLICITUD", "Int" }
+                    { "CFDI_ID", "Identity", "E" }, { "CFDI_FECHA", "DATETIME", "E" }, { "CFDI_TIPO", "Int", "E" }, { "CFDI_CANTIDAD", "Int", "E" },
+                    { "CFDI_QUINIENTOS", "YesNo", "E" }, { "CFDI_ESTATUS", "Int", "E" }, { "CFDI_ID_SOLICITUD", "Int", "E" },
+                    { "BOOK_XML", "Text", "E" }, { "CFDI_ID", "Int", "D" }
                 };
 
                 CLS_Template loTemplate = new CLS_Template();
@@ -108,14 +111,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
                         FieldName = campos[i, 0],
                         Description = campos[i, 0],
                         FieldType = campos[i, 1],
-                        Length = 100,
-                        SectionType = 'E',
+                        SectionType = campos[i, 2][0],
                         TabIndex = i + 1
                     });
                 }
 
                 CLS_BookInfo lxoBookInfo = new CLS_BookInfo();
                 lxoBookInfo.Name = CLS_SatCfdiDiario_DAL.BookName;
+                lxoBookInfo.DetailTableName = "SAT_CFDI_DETALLE";
                 lxoBookInfo.Description = "CFDI diarios del SAT";
                 lxoBookInfo.IsForModule = true;
 
