@@ -28,11 +28,9 @@ namespace AuditaNETCore.Tests
     {
         public const string Rfc = "AAA010101AAA";
 
-        /// <summary>Stores the company (once) and a new FIEL whose files are written to carpeta.</summary>
-        public static void Preparar(string carpeta)
+        /// <summary>A self-signed certificate for Rfc and its PKCS#8 key encrypted with the password: { cer, key }.</summary>
+        public static byte[][] NuevaFiel(string password)
         {
-            if (new CLS_CompaniaBAL().GetCompaniaInfo().Id <= 0)
-                Functions.InsertinBook("Compania", new List<CLS_FieldValues> { new CLS_FieldValues("Rfc", Rfc), new CLS_FieldValues("RazonSocial", "Empresa Ejemplo") }, null, CONFIG.SystemConnectionString);
             var generator = new RsaKeyPairGenerator();
             generator.Init(new KeyGenerationParameters(new SecureRandom(), 1024));
             AsymmetricCipherKeyPair pair = generator.GenerateKeyPair();
@@ -43,9 +41,22 @@ namespace AuditaNETCore.Tests
             certificate.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             certificate.SetNotAfter(DateTime.UtcNow.AddYears(1));
             certificate.SetPublicKey(pair.Public);
+            return new[]
+            {
+                certificate.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private)).GetEncoded(),
+                PrivateKeyFactory.EncryptKey(PkcsObjectIdentifiers.PbeWithShaAnd3KeyTripleDesCbc, password.ToCharArray(), new byte[8], 2048, pair.Private)
+            };
+        }
+
+        /// <summary>Stores the company (once) and a new FIEL whose files are written to carpeta.</summary>
+        public static void Preparar(string carpeta)
+        {
+            if (new CLS_CompaniaBAL().GetCompaniaInfo().Id <= 0)
+                Functions.InsertinBook("Compania", new List<CLS_FieldValues> { new CLS_FieldValues("Rfc", Rfc), new CLS_FieldValues("RazonSocial", "Empresa Ejemplo") }, null, CONFIG.SystemConnectionString);
             string cer = Path.Combine(carpeta, "fiel.cer"), key = Path.Combine(carpeta, "fiel.key");
-            File.WriteAllBytes(cer, certificate.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private)).GetEncoded());
-            File.WriteAllBytes(key, PrivateKeyFactory.EncryptKey(PkcsObjectIdentifiers.PbeWithShaAnd3KeyTripleDesCbc, "secreto".ToCharArray(), new byte[8], 2048, pair.Private));
+            byte[][] fiel = NuevaFiel("secreto");
+            File.WriteAllBytes(cer, fiel[0]);
+            File.WriteAllBytes(key, fiel[1]);
             Functions.InsertinBook(CLS_FielTemporal_DAL.BookName, new List<CLS_FieldValues>
             {
                 new CLS_FieldValues("RUTA_CERTIFICADO", cer), new CLS_FieldValues("RUTA_KEY", key),

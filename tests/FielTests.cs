@@ -1,15 +1,6 @@
 using System;
-using System.Security.Cryptography.X509Certificates;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
-using Org.BouncyCastle.Asn1.Pkcs;
-using Org.BouncyCastle.Asn1.X509;
-using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
-using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
-using Org.BouncyCastle.Security;
-using Org.BouncyCastle.X509;
 using Xunit;
 
 namespace AuditaNETCore.Tests
@@ -19,20 +10,8 @@ namespace AuditaNETCore.Tests
     {
         private static CLS_FIEL_Info NewFiel(string keyPassword, string password)
         {
-            var generator = new RsaKeyPairGenerator();
-            generator.Init(new KeyGenerationParameters(new SecureRandom(), 1024));
-            AsymmetricCipherKeyPair pair = generator.GenerateKeyPair();
-            var certificate = new X509V3CertificateGenerator();
-            certificate.SetSerialNumber(BigInteger.One);
-            certificate.SetIssuerDN(new X509Name("CN=AAA010101AAA"));
-            certificate.SetSubjectDN(new X509Name("CN=AAA010101AAA"));
-            certificate.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            certificate.SetNotAfter(DateTime.UtcNow.AddYears(1));
-            certificate.SetPublicKey(pair.Public);
-            byte[] cer = certificate.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private)).GetEncoded();
-            byte[] key = PrivateKeyFactory.EncryptKey(PkcsObjectIdentifiers.PbeWithShaAnd3KeyTripleDesCbc,
-                keyPassword.ToCharArray(), new byte[8], 2048, pair.Private);
-            return new CLS_FIEL_Info { DataCer = cer, DataKey = key, Password = password, RFC = "AAA010101AAA" };
+            byte[][] fiel = EmpresaSat.NuevaFiel(keyPassword);
+            return new CLS_FIEL_Info { DataCer = fiel[0], DataKey = fiel[1], Password = password, RFC = EmpresaSat.Rfc };
         }
 
         [Fact]
