@@ -84,7 +84,7 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
-        public void Digitalizador_InsertsADocument_ListsItByRfc_AndAttachesItsFile()
+        public void Digitalizador_InsertsADocument_ListsItByRfc_AndAttachesItsFile_ThatReadsBack()
         {
             string archivo = Path.Combine(Path.GetTempPath(), "acta-" + Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllText(archivo, "acta constitutiva");
@@ -95,7 +95,8 @@ namespace AuditaNETCore.Tests
             Assert.Equal(id, Convert.ToInt32(Assert.Single(documentos.Rows.Cast<DataRow>())["Id"]));
             var info = dal.GetEntityObject(id);
             Assert.Equal(archivo, info.FileFullName);
-            Assert.True(dal.AttachFile(info) > 0);
+            int folio = dal.AttachFile(info);
+            Assert.Equal("acta constitutiva", System.Text.Encoding.UTF8.GetString(dal.GetDocumentFileFromDb(folio)));
         }
     }
 }

@@ -278,20 +278,22 @@ CREATE OR REPLACE FUNCTION compat.sqltype(oid, integer, oid, integer) RETURNS te
       WHEN 'character varying' THEN 'nvarchar(' || CASE WHEN $4 > 4 THEN ($4 - 4)::text ELSE 'max' END || ')'
       ELSE 'nvarchar(max)' END) $f$;
 CREATE OR REPLACE FUNCTION compat.object_id(text, text DEFAULT NULL) RETURNS integer LANGUAGE plpgsql STABLE AS $f$
-DECLARE parts text[]; nm text; v_db text; r integer;
+DECLARE parts text[]; nm text; v_db text; v_ns text; r integer;
 BEGIN
   IF $1 IS NULL THEN RETURN NULL; END IF;
   parts := string_to_array(replace(replace(replace($1, '[', ''), ']', ''), '"', ''), '.');
   nm := lower(parts[array_length(parts, 1)]);
   v_db := CASE WHEN array_length(parts, 1) >= 3 AND parts[array_length(parts, 1) - 2] <> '' THEN lower(parts[array_length(parts, 1) - 2])
              ELSE current_setting('auditanet.db', true) END;
+  v_ns := CASE WHEN array_length(parts, 1) >= 2 AND lower(parts[array_length(parts, 1) - 1]) NOT IN ('', 'dbo')
+             THEN v_db || '.' || lower(parts[array_length(parts, 1) - 1]) ELSE v_db END;
   IF left(nm, 1) = '#' THEN
     SELECT c.oid::integer INTO r FROM pg_class c WHERE c.relnamespace = pg_my_temp_schema() AND c.relname = nm;
     RETURN r;
   END IF;
   IF $2 IS NULL OR upper($2) NOT IN ('P', 'PC', 'FN', 'IF', 'TF') THEN
     SELECT c.oid::integer INTO r FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace
-      WHERE n.nspname = v_db AND c.relname = nm AND c.relkind IN ('r', 'v', 'p', 'm')
+      WHERE n.nspname = v_ns AND c.relname = nm AND c.relkind IN ('r', 'v', 'p', 'm')
         AND ($2 IS NULL OR (upper($2) = 'U' AND c.relkind IN ('r', 'p')) OR (upper($2) = 'V' AND c.relkind = 'v'));
     IF r IS NOT NULL THEN RETURN r; END IF;
   END IF;

@@ -4,7 +4,9 @@
 // spelling, as the callers name them). Each is stored in the registry table EBOOK_ELEMENTOS of the system database;
 // the host's screens that would show them are not rebuilt.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
@@ -212,9 +214,19 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
             return file;
         }
 
+        /// <summary>Adjuntos que coinciden con el filtro (Id, programa, registro y nombre, cuando se indican).</summary>
         public List<CLS_FileAttachInfo> SimpleHelpFindBy(CLS_FileAttachInfo filter)
         {
-            return Elementos.Filtrar("ADJUNTO", filter, (f, id) => f.Id = id);
+            Hashtable p = Parametros(filter);
+            string where = string.Join(" AND ", new[] { "Id", "ProgramSec", "IdSec", "FileName" }
+                .Where(c => !(p[c] is DBNull) && !0.Equals(p[c]) && !"".Equals(p[c])).Select(c => c + " = @" + c).DefaultIfEmpty("1 = 1"));
+            return PROCNASA.DataAccess.SqlHelper.ExecuteDatatable("SELECT * FROM att.Attachedfiles WHERE " + where + " ORDER BY Id", p, Tabla(), 30).Rows.Cast<DataRow>()
+                .Select(r => new CLS_FileAttachInfo
+                {
+                    Id = Convert.ToInt32(r["Id"]), ProgramSec = r["ProgramSec"].ToString(), IdSec = Convert.ToInt32(r["IdSec"]), FileName = r["FileName"].ToString(),
+                    ContentType = r["ContentType"].ToString(), FileSize = Convert.ToInt32(r["FileSize"]), AttachDate = Convert.ToDateTime(r["AttachDate"]),
+                    FileData = r["FileData"] as byte[]
+                }).ToList();
         }
 
         public int Insert(CLS_FileAttachInfo file)
@@ -227,12 +239,34 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
         {
             if (file.FileData != null)
                 file.FileSize = file.FileData.Length;
-            return file.Id = Elementos.Guardar("ADJUNTO", file.IdSec, file.ProgramSec, file, file.Id);
+            string sql = file.Id > 0
+                ? "UPDATE att.Attachedfiles SET ProgramSec = @ProgramSec, IdSec = @IdSec, FileName = @FileName, ContentType = @ContentType, FileSize = @FileSize, AttachDate = @AttachDate, FileData = @FileData WHERE Id = @Id; SELECT @Id"
+                : "INSERT INTO att.Attachedfiles (ProgramSec, IdSec, FileName, ContentType, FileSize, AttachDate, FileData) VALUES (@ProgramSec, @IdSec, @FileName, @ContentType, @FileSize, @AttachDate, @FileData); SELECT CAST(SCOPE_IDENTITY() AS INT)";
+            return file.Id = Convert.ToInt32(PROCNASA.DataAccess.SqlHelper.ExecuteDatatable(sql, Parametros(file), Tabla(), 30).Rows[0][0]);
         }
 
         public void Delete(int id)
         {
-            Elementos.Borrar(id);
+            PROCNASA.DataAccess.SqlHelper.ExecuteDatatable("DELETE FROM att.Attachedfiles WHERE Id = @Id", new Hashtable { { "Id", id } }, Tabla(), 30);
+        }
+
+        /// <summary>Los adjuntos del host: tabla att.Attachedfiles de la base del sistema, creada si falta.</summary>
+        private string Tabla()
+        {
+            string cs = Registro.Conexion(ConnectionString);
+            PROCNASA.DataAccess.SqlHelper.ExecuteNonQuery("IF OBJECT_ID('att.Attachedfiles') IS NULL CREATE TABLE att.Attachedfiles (Id INT IDENTITY(1,1) PRIMARY KEY, "
+                + "ProgramSec NVARCHAR(200), IdSec INT, FileName NVARCHAR(400), ContentType NVARCHAR(100), FileSize INT, AttachDate DATETIME, FileData VARBINARY(MAX))", cs);
+            return cs;
+        }
+
+        private static Hashtable Parametros(CLS_FileAttachInfo f)
+        {
+            return new Hashtable
+            {
+                { "Id", f.Id }, { "ProgramSec", (object)f.ProgramSec ?? DBNull.Value }, { "IdSec", f.IdSec }, { "FileName", (object)f.FileName ?? DBNull.Value },
+                { "ContentType", (object)f.ContentType ?? DBNull.Value }, { "FileSize", f.FileSize },
+                { "AttachDate", f.AttachDate == DateTime.MinValue ? DateTime.Now : f.AttachDate }, { "FileData", (object)f.FileData ?? DBNull.Value }
+            };
         }
     }
 
