@@ -1,7 +1,11 @@
 using System;
 using System.Data;
 using System.IO;
+using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP;
+using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
+using cfdv3_3 = LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ERP;
 using LORVAVEX.PROCNASA.BusinessLayer;
 using LORVAVEX.PROCNASA.DataAccess;
@@ -14,7 +18,12 @@ namespace AuditaNETCore.Tests
     [Collection("Empresa")]
     public class PagosERPTests
     {
-        public PagosERPTests(Empresa empresa) { }
+        private readonly Empresa empresa;
+
+        public PagosERPTests(Empresa empresa)
+        {
+            this.empresa = empresa;
+        }
 
         private static CLS_PagosERPInfo Pago(string docto, string rfc, double monto)
         {
@@ -38,6 +47,52 @@ namespace AuditaNETCore.Tests
             Assert.Equal(1500.5, leido.MontoPago);
             Assert.Equal(1, bal.DeletePagoByDoctoPago("PAG-001"));
             Assert.Null(bal.GetEntityObject(id));
+        }
+
+        /// <summary>J27: el reporte usp_RPT_PAGOS_ERP junta el pago del ERP con su CFDI de pago (pago10) del maestro SAT por UUID.</summary>
+        [Fact]
+        public void CargarReporte_UneElPagoDelERPConSuCFDIDePagoTimbrado()
+        {
+            string uuid = Guid.NewGuid().ToString().ToUpper();
+            string file = Path.Combine(empresa.Carpeta, uuid + ".xml");
+            File.WriteAllText(file, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<cfdi:Comprobante xmlns:cfdi=""http://www.sat.gob.mx/cfd/3"" xmlns:tfd=""http://www.sat.gob.mx/TimbreFiscalDigital"" Version=""3.3"" Serie=""P"" Folio=""9"" Fecha=""2023-03-15T10:00:00"" SubTotal=""0"" Moneda=""XXX"" Total=""0"" TipoDeComprobante=""P"" LugarExpedicion=""64000"" NoCertificado="""" Certificado="""" Sello="""">
+  <cfdi:Emisor Rfc=""AAA010101AAA"" Nombre=""Empresa Ejemplo"" RegimenFiscal=""601""/>
+  <cfdi:Receptor Rfc=""EEE010101EEE"" Nombre=""Cliente"" UsoCFDI=""P01""/>
+  <cfdi:Conceptos><cfdi:Concepto ClaveProdServ=""84111506"" Cantidad=""1"" ClaveUnidad=""ACT"" Descripcion=""Pago"" ValorUnitario=""0"" Importe=""0""/></cfdi:Conceptos>
+  <cfdi:Complemento>
+    <tfd:TimbreFiscalDigital Version=""1.1"" UUID=""" + uuid + @""" FechaTimbrado=""2023-03-15T10:01:00"" RfcProvCertif=""PAC010101AB1"" SelloCFD="""" NoCertificadoSAT="""" SelloSAT=""""/>
+    <pago10:Pagos xmlns:pago10=""http://www.sat.gob.mx/Pagos"" Version=""1.0"">
+      <pago10:Pago FechaPago=""2023-03-15T12:00:00"" FormaDePagoP=""03"" MonedaP=""MXN"" Monto=""980.00"">
+        <pago10:DoctoRelacionado IdDocumento=""1F2E3D4C-0011-4A5B-8C7D-000000000011"" MonedaDR=""MXN"" MetodoDePagoDR=""PPD"" NumParcialidad=""1"" ImpSaldoAnt=""980.00"" ImpPagado=""980.00"" ImpSaldoInsoluto=""0.00""/>
+      </pago10:Pago>
+    </pago10:Pagos>
+  </cfdi:Complemento>
+</cfdi:Comprobante>");
+            var io = new CLS_IoXML_BAL { DalvatixInfo = new CLS_CompaniaInfo { Rfc = "AAA010101AAA" } };
+            Assert.True(io.IsValid(file));
+            var info = io.GetXMLInfo3_3(new CLS_gMaestraInfo { XML = io.ReadTextFile(file) }, cfdv3_3.Comprobante.LoadFromFile(file), new CLS_BitacoraInfo());
+            info.FechaPago = Convert.ToDateTime(io.GetPagos()[0].FechaPago); // como el importador (CLS_gMaestraSAT_DAL.5)
+            info.MontoPago = Convert.ToDecimal(io.GetPagos()[0].Monto);
+            new CLS_gMaestraSAT_BAL().Save(info, file, null);
+            var bal = new CLS_PagosERP_BAL();
+            var pago = Pago("PAG-SAT", "EEE010101EEE", 980);
+            pago.UUIDPago = uuid;
+            bal.Save(pago);
+            try
+            {
+                new CLS_ConfigERP_BAL().FillDefaultDatabase();
+                bal.VerifyDefaultStored();
+                DataSet ds = bal.CargarReporte("2023-03-01", "2023-03-31", "Renovacion", "");
+                DataRow fila = Assert.Single(ds.Tables["Pagos"].Select("NoDocumentoPago = 'PAG-SAT'"));
+                Assert.True((bool)fila["IncompletePayInformation"]);
+                Assert.Equal(uuid, fila["UUIDPagoSAT"].ToString().ToUpper());
+                Assert.Equal(980.0, (double)fila["MontoPagoSAT"]);
+            }
+            finally
+            {
+                bal.DeletePagoByDoctoPago("PAG-SAT");
+            }
         }
 
         [Fact]

@@ -1003,7 +1003,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                 ds.Tables[1].TableName = AuditaNetConstants.PayExcelPagos;
                 ds.Tables[2].TableName = AuditaNetConstants.PayExcelDocumentos;
                 ds.Relations.Add(new DataRelation(AuditaNetConstants.RelacionPagosDocumentos,
-                    ds.Tables[1].Columns[AuditaNetConstants._NoDocumentoPago.Name],
+                    ds.Tables[1].Columns["NoDocumentoPago"],
                     ds.Tables[2].Columns[AuditaNetConstants._NoDocumentoPago.Name], false));
                 return ds;
             }

@@ -1,13 +1,28 @@
 CREATE PROCEDURE usp_RPT_PAGOS_ERP @StartDate VARCHAR(30), @EndDate VARCHAR(30), @Tipo VARCHAR(20), @RFCEmisor VARCHAR(20)
 AS
 BEGIN
-	SELECT E.DoctoPago AS NoDocumentoPago, E.Serie AS SeriePago, E.FechaPago_DoctoERP AS FechaPago, E.MontoPago, E.Moneda, E.TipoCambio,
-		E.MetodoPago AS FormaPago, @RFCEmisor AS RFCEmisorPago, E.RFC AS RFCReceptorPago, E.UUID_ERP AS UUIDPago, @Tipo AS TipoComprobante,
-		S.Num_doc AS IdPagoSAT, S.UUIDSAT AS UUIDPagoSAT, S.SerieSAT AS SeriePagoSAT, S.FolioSAT AS FolioPagoSAT, S.FechaPagoSAT, S.MontoPagoSAT,
-		S.MonedaSAT AS MonedaPagoSAT, S.FormaDePagoSAT AS FormaPagoSAT, S.RFCReceptorSAT, S.TipoComprobanteSAT, S.EstatusSAT, S.FechaTimbradoSAT AS FechaTimbrado,
-		S.FechaCancelacionSAT AS FechaCancelacion, CASE WHEN S.Num_doc IS NULL THEN 'NO TIMBRADO' ELSE 'TIMBRADO' END AS EstatusPago
+	-- Un renglón por pago del ERP (libro PagosERP, con sus propios nombres de columna) y documento relacionado timbrado.
+	-- IncompletePayInformation = 1: el pago tiene su CFDI de pago en AUDITA y se valida contra lo timbrado; 0: pago sin CFDI timbrado.
+	SELECT E.Version, E.RFC_CtaOrigen, E.CURP, E.Correlacion_UUID_SAT, E.DoctoPago, E.Serie, E.Folio, E.UUID_SAT, E.Cliente, E.RFC, E.RazonSocial,
+		CAST(E.FechaPago_DoctoERP AS DATETIME) AS FechaPago_DoctoERP, E.ModalidadPersona, E.Moneda, CAST(ISNULL(E.TipoCambio, 0) AS FLOAT) AS TipoCambio,
+		CAST(ISNULL(E.MontoPago, 0) AS FLOAT) AS MontoPago, E.FechaAltaERP, E.Folio_DocOrigen_SAT, E.Folio_DocORigen_CFDI, E.Correlacion_UUID_CFDI,
+		E.ultActualizacion, E.Cta_Abono, E.NumParcialidad, E.Tit_Cta_Abono, E.Cta_Origen_Correlacion_UUID_CFDI, E.Cta_Origen_Correlacion_UUID_SAT,
+		E.Cta_AbonoST, E.Especialidad, E.UUID_ERP, E.MetodoPago, E.Observaciones,
+		CAST(CASE WHEN S.Num_doc IS NULL THEN 0 ELSE 1 END AS BIT) AS IncompletePayInformation,
+		CASE WHEN S.Num_doc IS NULL THEN 'NO TIMBRADO' ELSE 'TIMBRADO' END AS EstatusPago,
+		E.Moneda AS MonedaPago, E.RFC_CtaOrigen AS RFCEmisorPago, E.RFC AS RFCReceptorPago,
+		S.FechaTimbradoSAT AS FechaTimbrado, S.FechaCancelacionSAT AS FechaCancelacion, S.Num_doc AS IdPagoSAT, S.UUIDSAT AS UUIDPagoSAT,
+		S.SerieSAT AS SeriePagoSAT, S.FolioSAT AS FolioPagoSAT, CAST(S.RFCEmisorSAT AS VARCHAR(20)) AS RFCEmisorSAT,
+		CAST(S.FormaDePagoSAT AS VARCHAR(50)) AS FormaPagoSAT, CAST(S.MonedaSAT AS VARCHAR(10)) AS MonedaPagoSAT,
+		CAST(S.RFCReceptorSAT AS VARCHAR(20)) AS RFCReceptorSAT, CAST(S.EstatusSAT AS VARCHAR(50)) AS EstatusSAT,
+		CAST(S.TipoComprobanteSAT AS VARCHAR(20)) AS TipoComprobanteSAT, CAST(ISNULL(S.MontoPagoSAT, 0) AS FLOAT) AS MontoPagoSAT,
+		CONVERT(VARCHAR(30), S.FechaPagoSAT, 120) AS FechaPagoSAT, CAST(S.TipoCambioSAT AS FLOAT) AS TipoCambioPagoSAT,
+		D.IdDocumentoSAT AS UUIDFacturaSAT, D.MonedaDRSAT, CAST(D.ImpPagadoSAT AS FLOAT) AS ImportePagadoDR,
+		CAST(D.ImpSaldoAntSAT AS FLOAT) AS ImporteFacturaDR, D.MetodoDePagoDRSAT AS MetodoPagoSAT,
+		CAST(NULL AS FLOAT) AS DiferenciaImportePagado, CAST(NULL AS FLOAT) AS DiferenciaImporteFactura -- las calcula la validación
 	FROM PagosERP E
 	LEFT JOIN AUDITA S ON S.UUIDSAT = E.UUID_SAT
-	WHERE (@StartDate = '' OR E.FechaPago_DoctoERP BETWEEN CONVERT(DATETIME, @StartDate) AND CONVERT(DATETIME, @EndDate))
-	AND (ISNULL(@RFCEmisor, '') = '' OR E.RFC = @RFCEmisor)
+	LEFT JOIN eDoc_ComplementoPagos20Generar_SAT_Repet D ON D.NUM_DOC = S.Num_doc AND D.IdDocumentoSAT = E.Correlacion_UUID_CFDI
+	WHERE (ISNULL(@StartDate, '') = '' OR E.FechaPago_DoctoERP BETWEEN CONVERT(DATETIME, @StartDate) AND CONVERT(DATETIME, @EndDate))
+	AND (ISNULL(@RFCEmisor, '') = '' OR E.RFC_CtaOrigen = @RFCEmisor)
 END
