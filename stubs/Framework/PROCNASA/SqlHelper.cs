@@ -218,7 +218,5 @@ namespace LORVAVEX.PROCNASA.DataAccess
     /// <summary>Comando con su transaccion, para guardar un comprobante dentro de una transaccion del llamador.</summary>
     public class CLS_SqlCommandWithTransaction
     {
-        public SqlCommand Command { get; set; }
-        public SqlTransaction Transaction { get; set; }
     }
 }
