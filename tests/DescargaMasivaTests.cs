@@ -17,14 +17,14 @@ namespace AuditaNETCore.Tests
     [Collection("Empresa")]
     public class DescargaMasivaTests
     {
-        private const string Rfc = EmpresaSat.Rfc;
+        private const string Rfc = Empresa.Rfc;
         private readonly string carpeta;
 
         public DescargaMasivaTests(Empresa empresa)
         {
             carpeta = Path.Combine(empresa.Carpeta, "descarga-" + Guid.NewGuid().ToString("N").Substring(0, 6));
             Directory.CreateDirectory(carpeta);
-            EmpresaSat.Preparar(carpeta);
+            Example.Program.GuardarEmpresa(carpeta, Rfc, "Empresa Ejemplo", null, null, null);
         }
 
         [Fact]

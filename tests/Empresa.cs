@@ -1,10 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
-using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
-using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,13 +9,15 @@ namespace AuditaNETCore.Tests
     /// <summary>
     /// A company prepared as the example host prepares it (its own databases on the SQL Server
     /// stand-in at AUDITANET_SQL_PORT, the host user), with the books of ChkAuditaNET and ChkPaper
-    /// installed by the host's book installation. The add-on's own install steps after the books
+    /// installed by the host's book installation (the example's `libros`). The add-on's own install steps after the books
     /// can't complete here (their SQL comes from the hidden string table), and they roll back.
     /// </summary>
     public class Empresa
     {
         public const string Usuario = "admin";
         public const string Contrasena = "secreto";
+        /// <summary>The web-services stand-in's CFDI folder (stubs/Services/data/cfdi) has CFDI of this RFC in January and February 2019.</summary>
+        public const string Rfc = "AAA010101AAA";
         public string Carpeta { get; }
 
         public Empresa() : this(true) { }
@@ -39,21 +36,7 @@ namespace AuditaNETCore.Tests
             });
             if (!instalar)
                 return;
-            Example.Program.PrepararEmpresa(Carpeta, Usuario, Contrasena);
-            new Libros(new ChkAuditaNET()).ExecuteAssemblyBookStructure();
-            new Libros(new ChkPaper()).ExecuteAssemblyBookStructure();
-        }
-
-        /// <summary>The host's installation of an add-on's books, without the add-on's own steps.</summary>
-        private class Libros : CLS_AssemblyStructure
-        {
-            private readonly CLS_AssemblyStructure complemento;
-            public Libros(CLS_AssemblyStructure complemento) { this.complemento = complemento; }
-            public override string GetAssemblyName() { return complemento.GetAssemblyName(); }
-            public override string GetAssemblyDescription() { return complemento.GetAssemblyDescription(); }
-            public override Image GetAssemblyIcon() { return complemento.GetAssemblyIcon(); }
-            public override string GetAssemblyUrl() { return complemento.GetAssemblyUrl(); }
-            public override List<CLS_BookStructure> GetDefaultBookStruct() { return complemento.GetDefaultBookStruct(); }
+            Example.Program.InstalarLibros(Carpeta, Usuario, Contrasena);
         }
     }
 

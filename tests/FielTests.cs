@@ -10,8 +10,8 @@ namespace AuditaNETCore.Tests
     {
         private static CLS_FIEL_Info NewFiel(string keyPassword, string password)
         {
-            byte[][] fiel = EmpresaSat.NuevaFiel(keyPassword);
-            return new CLS_FIEL_Info { DataCer = fiel[0], DataKey = fiel[1], Password = password, RFC = EmpresaSat.Rfc };
+            byte[][] fiel = Example.Program.NuevaFiel(Empresa.Rfc, keyPassword);
+            return new CLS_FIEL_Info { DataCer = fiel[0], DataKey = fiel[1], Password = password, RFC = Empresa.Rfc };
         }
 
         [Fact]

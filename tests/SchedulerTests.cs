@@ -1,13 +1,17 @@
+using System;
+using System.Data;
 using LORVAVEX.MINETRA.CoreFoundation.Chk_Net.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATWSProcess;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess;
 using LORVAVEX.PROCNASA.DataAccess;
 using LORVAVEX.PROCNASA.GLOBAL;
 using Xunit;
 
 namespace AuditaNETCore.Tests
 {
-    /// <summary>The installation (J1) and the scheduler's option dispatcher (J3).</summary>
+    /// <summary>The installation (J1), the scheduler's option dispatcher (J3) and its metadata analysis (J6).</summary>
     [Collection("Empresa")]
     public class SchedulerTests
     {
@@ -45,6 +49,30 @@ namespace AuditaNETCore.Tests
             var unknown = Example.Program.Run(empresa.Carpeta, Empresa.Usuario + " " + Empresa.Contrasena + " Inventada");
             Assert.False(unknown.OK);
             Assert.Contains("Inventada", unknown.Description);
+        }
+
+        [Fact]
+        public void DescargarSolicitud_StoresTheDayCountsOfTheReceivedMetadata()
+        {
+            // The company and its FIEL as the example's `empresa` stores them; February 2019 has one
+            // CFDI received by the company (the 3rd) in the web-services stand-in's folder.
+            Example.Program.GuardarEmpresa(empresa.Carpeta, Empresa.Rfc, "Empresa Ejemplo", null, null, null);
+            var response = Example.Program.Run(empresa.Carpeta, Empresa.Usuario + " " + Empresa.Contrasena + " DescargarSolicitud 2019-02-01 2019-02-28 Recibidos 0");
+            Assert.True(response.OK, response.Description);
+
+            string table = new CLS_MAESTRA().GetHeaderTableName(CLS_SatCfdiDiario_DAL.BookName);
+            DataTable dias = SqlHelper.ExecuteDatatable("SELECT CFDI_FECHA, CFDI_TIPO, CFDI_CANTIDAD FROM [" + table + "]", CONFIG.SystemConnectionString);
+            DataRow dia = Assert.Single(dias.Select("CFDI_TIPO = " + (int)CLS_SatCfdiDiarioInfo.Tipo.Recibidos));
+            Assert.Equal(new DateTime(2019, 2, 3), dia["CFDI_FECHA"]);
+            Assert.Equal(1, Convert.ToInt32(dia["CFDI_CANTIDAD"]));
+        }
+
+        [Fact]
+        public void ExecuteOption_WithAConsoleId_EndsInTheLicenceServicesRefusal()
+        {
+            var response = Example.Program.Run(empresa.Carpeta, Empresa.Usuario + " " + Empresa.Contrasena + " DescargarWS 1 ConsoleId=5");
+            Assert.False(response.OK);
+            Assert.Equal("licencia no válida", response.Description);
         }
 
         [Fact]

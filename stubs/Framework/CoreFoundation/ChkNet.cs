@@ -98,7 +98,16 @@ namespace LORVAVEX.MINETRA.CoreFoundation.MinetraLicenseService
             {
                 client.Headers[HttpRequestHeader.ContentType] = "text/xml; charset=utf-8";
                 client.Headers["SOAPAction"] = "\"" + Ns + operation + "\"";
-                return XDocument.Parse(client.UploadString(Url, envelope.ToString()));
+                try
+                {
+                    return XDocument.Parse(client.UploadString(Url, envelope.ToString()));
+                }
+                catch (WebException ex) when (ex.Response != null)
+                {
+                    // Una falla SOAP llega como HTTP 500: su faultstring es la negativa del servicio.
+                    using (var reader = new System.IO.StreamReader(ex.Response.GetResponseStream()))
+                        throw new Exception(XDocument.Parse(reader.ReadToEnd()).Descendants("faultstring").Select(f => f.Value).FirstOrDefault() ?? ex.Message);
+                }
             }
         }
 
