@@ -3,7 +3,7 @@
 #  - a private PostgreSQL 15 cluster (127.0.0.1:$AUDITANET_PG_PORT, data in /tmp/auditanet-pg),
 #  - the SQL Server stand-in (stubs/SqlServer) on 127.0.0.1:$AUDITANET_SQL_PORT,
 #  - the web-services stand-in (stubs/Services) at $AUDITANET_WS_URL (http://127.0.0.1:$AUDITANET_WS_PORT).
-# stubs/stop.sh stops them. Pids are written to /tmp/auditanet-*.pid.
+# stubs/stop.sh stops them. Pids and logs are written to /tmp/auditanet-*-<port>.pid/.log, so runs on other ports can go side by side.
 AUDITANET_PG_PORT=${AUDITANET_PG_PORT:-54329}
 AUDITANET_SQL_PORT=${AUDITANET_SQL_PORT:-14330}
 AUDITANET_WS_PORT=${AUDITANET_WS_PORT:-14380}
@@ -29,25 +29,25 @@ _auditanet_start() {
       -o "-h 127.0.0.1 -p $AUDITANET_PG_PORT -k /tmp" start >/dev/null \
       || { echo "PostgreSQL did not start, see $AUDITANET_PG_DIR/server.log" >&2; return 1; }
   fi
-  head -1 "$AUDITANET_PG_DIR/postmaster.pid" > /tmp/auditanet-pg.pid
+  head -1 "$AUDITANET_PG_DIR/postmaster.pid" > /tmp/auditanet-pg-$AUDITANET_PG_PORT.pid
 
   # SQL Server stand-in (a previous one started by this script is stopped first, so the fresh build is what runs).
-  if [ -f /tmp/auditanet-sqlserver.pid ]; then kill "$(cat /tmp/auditanet-sqlserver.pid)" 2>/dev/null; sleep 0.5; fi
-  dotnet build -c Release -v q -nologo "$_stubs_dir/SqlServer/SqlServer.csproj" >/tmp/auditanet-sqlserver-build.log 2>&1 \
-    || { echo "stubs/SqlServer did not build, see /tmp/auditanet-sqlserver-build.log" >&2; return 1; }
+  if [ -f /tmp/auditanet-sqlserver-$AUDITANET_SQL_PORT.pid ]; then kill "$(cat /tmp/auditanet-sqlserver-$AUDITANET_SQL_PORT.pid)" 2>/dev/null; sleep 0.5; fi
+  dotnet build -c Release -v q -nologo "$_stubs_dir/SqlServer/SqlServer.csproj" >/tmp/auditanet-sqlserver-build-$AUDITANET_SQL_PORT.log 2>&1 \
+    || { echo "stubs/SqlServer did not build, see /tmp/auditanet-sqlserver-build-$AUDITANET_SQL_PORT.log" >&2; return 1; }
   nohup dotnet "$_stubs_dir/SqlServer/bin/Release/net10.0/SqlServerStandIn.dll" "$AUDITANET_SQL_PORT" \
     "Host=127.0.0.1;Port=$AUDITANET_PG_PORT;Username=postgres;Database=postgres" \
-    >/tmp/auditanet-sqlserver.log 2>&1 &
-  echo $! > /tmp/auditanet-sqlserver.pid
+    >/tmp/auditanet-sqlserver-$AUDITANET_SQL_PORT.log 2>&1 &
+  echo $! > /tmp/auditanet-sqlserver-$AUDITANET_SQL_PORT.pid
 
   # Web-services stand-in (SAT bulk download, request server, Article 69, licence service); its data comes
   # from AUDITANET_WS_CFDI / AUDITANET_WS_ARTICULO69 / AUDITANET_WS_CLIENTES when set, else stubs/Services/data.
-  if [ -f /tmp/auditanet-services.pid ]; then kill "$(cat /tmp/auditanet-services.pid)" 2>/dev/null; sleep 0.5; fi
-  dotnet build -c Release -v q -nologo "$_stubs_dir/Services/Services.csproj" >/tmp/auditanet-services-build.log 2>&1 \
-    || { echo "stubs/Services did not build, see /tmp/auditanet-services-build.log" >&2; return 1; }
+  if [ -f /tmp/auditanet-services-$AUDITANET_WS_PORT.pid ]; then kill "$(cat /tmp/auditanet-services-$AUDITANET_WS_PORT.pid)" 2>/dev/null; sleep 0.5; fi
+  dotnet build -c Release -v q -nologo "$_stubs_dir/Services/Services.csproj" >/tmp/auditanet-services-build-$AUDITANET_WS_PORT.log 2>&1 \
+    || { echo "stubs/Services did not build, see /tmp/auditanet-services-build-$AUDITANET_WS_PORT.log" >&2; return 1; }
   nohup dotnet "$_stubs_dir/Services/bin/Release/net10.0/ServicesStandIn.dll" "$AUDITANET_WS_PORT" \
-    >/tmp/auditanet-services.log 2>&1 &
-  echo $! > /tmp/auditanet-services.pid
+    >/tmp/auditanet-services-$AUDITANET_WS_PORT.log 2>&1 &
+  echo $! > /tmp/auditanet-services-$AUDITANET_WS_PORT.pid
   local i
   for i in $(seq 1 100); do
     if (exec 3<>/dev/tcp/127.0.0.1/$AUDITANET_SQL_PORT) 2>/dev/null && (exec 3<>/dev/tcp/127.0.0.1/$AUDITANET_WS_PORT) 2>/dev/null; then
@@ -56,7 +56,7 @@ _auditanet_start() {
     fi
     sleep 0.2
   done
-  echo "a stand-in did not start, see /tmp/auditanet-sqlserver.log and /tmp/auditanet-services.log" >&2
+  echo "a stand-in did not start, see /tmp/auditanet-sqlserver-$AUDITANET_SQL_PORT.log and /tmp/auditanet-services-$AUDITANET_WS_PORT.log" >&2
   return 1
 }
 
