@@ -33,10 +33,14 @@ namespace AuditaNETCore.Tests
   <cfdi:Receptor Rfc=""BBB020202BB2"" Nombre=""Cliente Ejemplo, S.A."" UsoCFDI=""G03""/>
   <cfdi:Conceptos>
     <cfdi:Concepto ClaveProdServ=""84111506"" Cantidad=""1"" ClaveUnidad=""E48"" Descripcion=""Servicio de prueba"" ValorUnitario=""1000.00"" Importe=""1000.00"">
-      <cfdi:Impuestos><cfdi:Traslados><cfdi:Traslado Base=""1000.00"" Impuesto=""002"" TipoFactor=""Tasa"" TasaOCuota=""0.160000"" Importe=""160.00""/></cfdi:Traslados></cfdi:Impuestos>
+      <cfdi:Impuestos><cfdi:Traslados><cfdi:Traslado Base=""1000.00"" Impuesto=""002"" TipoFactor=""Tasa"" TasaOCuota=""0.160000"" Importe=""160.00""/></cfdi:Traslados>
+        <cfdi:Retenciones><cfdi:Retencion Base=""1000.00"" Impuesto=""001"" TipoFactor=""Tasa"" TasaOCuota=""0.100000"" Importe=""100.00""/></cfdi:Retenciones></cfdi:Impuestos>
     </cfdi:Concepto>
   </cfdi:Conceptos>
-  <cfdi:Impuestos TotalImpuestosTrasladados=""160.00""><cfdi:Traslados><cfdi:Traslado Impuesto=""002"" TipoFactor=""Tasa"" TasaOCuota=""0.160000"" Importe=""160.00""/></cfdi:Traslados></cfdi:Impuestos>
+  <cfdi:Impuestos TotalImpuestosRetenidos=""100.00"" TotalImpuestosTrasladados=""160.00"">
+    <cfdi:Retenciones><cfdi:Retencion Impuesto=""001"" Importe=""100.00""/></cfdi:Retenciones>
+    <cfdi:Traslados><cfdi:Traslado Impuesto=""002"" TipoFactor=""Tasa"" TasaOCuota=""0.160000"" Importe=""160.00""/></cfdi:Traslados>
+  </cfdi:Impuestos>
   <cfdi:Complemento>
     <tfd:TimbreFiscalDigital Version=""1.1"" UUID=""" + uuid + @""" FechaTimbrado=""2019-01-15T10:31:12"" RfcProvCertif=""PAC010101AB1"" SelloCFD="""" NoCertificadoSAT=""00001000000000000002"" SelloSAT=""""/>" + complemento + @"
   </cfdi:Complemento>
@@ -83,7 +87,7 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
-        public void GetXMLInfo3_3_ReadsThePaymentComplement_OfAReceivedPayment()
+        public void GetXMLInfo3_3_ReadsTheTypeTaxesAndPaymentComplement_OfAReceivedInvoice()
         {
             const string pago = @"
     <pago10:Pagos xmlns:pago10=""http://www.sat.gob.mx/Pagos"" Version=""1.0"">
@@ -95,6 +99,12 @@ namespace AuditaNETCore.Tests
             CLS_gMaestraInfo info = Leer(io, Factura33("1F2E3D4C-0012-4A5B-8C7D-000000000012", pago));
 
             Assert.Equal("3", info.Origen);
+            Assert.Equal("Ingreso", info.TipoComprobante);
+            Assert.Equal(160.0, info.Iva);
+            var traslado = Assert.Single(io.GetImpuestosTrasladados());
+            Assert.Equal("IVATRA", traslado.impuesto);
+            Assert.Equal(0.16f, traslado.tasa);
+            Assert.Equal(100f, Assert.Single(io.GetImpuestosRetenidos()).importe);
             var leido = Assert.Single(io.GetPagos());
             Assert.Equal("1160.00", leido.Monto);
             Assert.Equal("2019-02-01T12:00:00", leido.FechaPago);
@@ -105,20 +115,27 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
-        public void Save_OfAParsedInvoice_IsReadBackFromTheMaster()
+        public void Save_OfAParsedInvoice_IsFoundReadBackAndDeleted()
         {
             string file = Factura33("1F2E3D4C-0013-4A5B-8C7D-000000000013");
             CLS_gMaestraInfo info = Leer(new CLS_IoXML_BAL { DalvatixInfo = new CLS_CompaniaInfo { Rfc = "AAA010101AAA" } }, file);
             var bal = new CLS_gMaestraSAT_BAL();
+            // The master's SAT columns are there from the book's installation, before any save.
+            Assert.False(bal.ExistComprobante(info.uuid));
             int id = bal.Save(info, file, null);
 
             Assert.True(id > 0);
             Assert.True(bal.ExistComprobante(info.uuid));
-            CLS_gMaestraInfo leido = Assert.Single(bal.GetEntityObjects(), m => m.uuid == info.uuid);
-            Assert.Equal(id, leido.ID);
+            CLS_gMaestraInfo leido = bal.GetEntityObjects(id);
+            Assert.Equal(info.uuid, leido.uuid);
             Assert.Equal("BBB020202BB2", leido.RFCReceptor);
             Assert.Equal(1160.0, leido.Total);
+            Assert.Equal(160.0, leido.Iva);
+            Assert.Equal("Ingreso", leido.TipoComprobante);
             Assert.Equal("0", leido.Origen);
+
+            Assert.Equal(1, bal.Delete(id));
+            Assert.False(bal.ExistComprobante(info.uuid));
         }
 
         [Fact]

@@ -188,6 +188,12 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
     /// <summary>Libros registrados.</summary>
     public class CLS_Book
     {
+        /// <summary>
+        /// Campos de datos que el host pone en el encabezado de un libro ademas de los de su plantilla
+        /// (por nombre de libro): los de la entidad de una maestra, que su capa de datos registra.
+        /// </summary>
+        internal static readonly Dictionary<string, Func<IEnumerable<CLS_Template_Fields>>> CamposDeDatos = new Dictionary<string, Func<IEnumerable<CLS_Template_Fields>>>(StringComparer.OrdinalIgnoreCase);
+
         /// <summary>Datos del libro registrado con ese nombre, o null.</summary>
         public CLS_BookInfo GetBook(string bookName)
         {
@@ -240,10 +246,14 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
             string detail = !string.IsNullOrEmpty(info.DetailTableName) ? info.DetailTableName
                 : existing != null ? existing["TablaDetalle"].ToString() : header + "_DET";
 
-            // Columnas de control que el host pone en todo encabezado: folio, libro, captura, usuario y estatus.
-            Registro.CrearTabla(header, "[Id] INT IDENTITY(1,1) PRIMARY KEY, [NUM_DOC] INT NULL, [" + info.Name + "_ID] INT NULL, [FchaCaptura] NVARCHAR(30) NULL, "
+            Func<IEnumerable<CLS_Template_Fields>> datos;
+            IEnumerable<CLS_Template_Fields> encabezado = fields.Where(f => !f.IsDetail);
+            if (CamposDeDatos.TryGetValue(info.Name, out datos))
+                encabezado = encabezado.Concat(datos());
+            // Columnas de control que el host pone en todo encabezado: folio, encabezado, libro, captura, usuario y estatus.
+            Registro.CrearTabla(header, "[Id] INT IDENTITY(1,1) PRIMARY KEY, [NUM_DOC] INT NULL, [EncabezadoId] INT NULL, [" + info.Name + "_ID] INT NULL, [FchaCaptura] NVARCHAR(30) NULL, "
                 + "[Iniciales] NVARCHAR(20) NULL, [ID_Banco] INT NULL, [Movimiento] INT NULL, [Estatus] INT NULL",
-                fields.Where(f => !f.IsDetail).Select(Columna), cs);
+                encabezado.Select(Columna), cs);
             Registro.CrearTabla(detail, "[Id] INT NOT NULL", fields.Where(f => f.IsDetail).Select(Columna), cs);
 
             string values = "Nombre = " + Registro.Texto(info.Name) + ", TablaEncabezado = " + Registro.Texto(header) + ", TablaDetalle = " + Registro.Texto(detail)

@@ -139,6 +139,14 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_2
     [XmlType(Namespace = "http://www.sat.gob.mx/sitio_internet/cfd/catalogos")]
     public enum c_TipoFactor { Tasa, Cuota, Exento }
 
+    /// <summary>Tipo de comprobante (catalogo c_TipoDeComprobante): el nombre es el que compara el complemento, el valor XML la clave del SAT.</summary>
+    [XmlType(Namespace = "http://www.sat.gob.mx/sitio_internet/cfd/catalogos")]
+    public enum c_TipoDeComprobante { [XmlEnum("I")] Ingreso, [XmlEnum("E")] Egreso, [XmlEnum("T")] Traslado, [XmlEnum("N")] Nómina, [XmlEnum("P")] Págo }
+
+    /// <summary>Impuesto (catalogo c_Impuesto): el nombre es el que compara el complemento, el valor XML la clave del SAT.</summary>
+    [XmlType(Namespace = "http://www.sat.gob.mx/sitio_internet/cfd/catalogos")]
+    public enum c_Impuesto { [XmlEnum("001")] ISR, [XmlEnum("002")] IVA, [XmlEnum("003")] IEPS }
+
     /// <summary>Complementos del comprobante (timbre, nomina, pagos...) como nodos XML.</summary>
     [XmlType(AnonymousType = true, Namespace = "http://www.sat.gob.mx/cfd/3")]
     public class ComprobanteComplemento
@@ -175,7 +183,7 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3
         [XmlAttribute] public string Moneda { get; set; }
         [XmlAttribute] public decimal TipoCambio { get; set; }
         [XmlAttribute] public decimal Total { get; set; }
-        [XmlAttribute] public string TipoDeComprobante { get; set; }
+        [XmlAttribute] public c_TipoDeComprobante TipoDeComprobante { get; set; }
         [XmlAttribute] public string MetodoPago { get; set; }
         [XmlAttribute] public string LugarExpedicion { get; set; }
         [XmlAttribute] public string Confirmacion { get; set; }
@@ -245,7 +253,7 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3
     public class ComprobanteConceptoImpuestosTraslado
     {
         [XmlAttribute] public decimal Base { get; set; }
-        [XmlAttribute] public string Impuesto { get; set; }
+        [XmlAttribute] public c_Impuesto Impuesto { get; set; }
         [XmlAttribute] public string TipoFactor { get; set; }
         [XmlAttribute] public decimal TasaOCuota { get; set; }
         [XmlAttribute] public decimal Importe { get; set; }
@@ -255,7 +263,7 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3
     public class ComprobanteConceptoImpuestosRetencion
     {
         [XmlAttribute] public decimal Base { get; set; }
-        [XmlAttribute] public string Impuesto { get; set; }
+        [XmlAttribute] public c_Impuesto Impuesto { get; set; }
         [XmlAttribute] public string TipoFactor { get; set; }
         [XmlAttribute] public decimal TasaOCuota { get; set; }
         [XmlAttribute] public decimal Importe { get; set; }
@@ -275,14 +283,14 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3
     [XmlType(AnonymousType = true, Namespace = "http://www.sat.gob.mx/cfd/3")]
     public class ComprobanteImpuestosRetencion
     {
-        [XmlAttribute] public string Impuesto { get; set; }
+        [XmlAttribute] public c_Impuesto Impuesto { get; set; }
         [XmlAttribute] public decimal Importe { get; set; }
     }
 
     [XmlType(AnonymousType = true, Namespace = "http://www.sat.gob.mx/cfd/3")]
     public class ComprobanteImpuestosTraslado
     {
-        [XmlAttribute] public string Impuesto { get; set; }
+        [XmlAttribute] public c_Impuesto Impuesto { get; set; }
         [XmlAttribute] public c_TipoFactor TipoFactor { get; set; }
         [XmlAttribute] public decimal TasaOCuota { get; set; }
         [XmlAttribute] public decimal Importe { get; set; }
@@ -291,6 +299,14 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3
     /// <summary>Tipo de factor del impuesto (catalogo c_TipoFactor).</summary>
     [XmlType(Namespace = "http://www.sat.gob.mx/sitio_internet/cfd/catalogos")]
     public enum c_TipoFactor { Tasa, Cuota, Exento }
+
+    /// <summary>Tipo de comprobante (catalogo c_TipoDeComprobante): el nombre es el que compara el complemento, el valor XML la clave del SAT.</summary>
+    [XmlType(Namespace = "http://www.sat.gob.mx/sitio_internet/cfd/catalogos")]
+    public enum c_TipoDeComprobante { [XmlEnum("I")] Ingreso, [XmlEnum("E")] Egreso, [XmlEnum("T")] Traslado, [XmlEnum("N")] Nómina, [XmlEnum("P")] Págo }
+
+    /// <summary>Impuesto (catalogo c_Impuesto): el nombre es el que compara el complemento, el valor XML la clave del SAT.</summary>
+    [XmlType(Namespace = "http://www.sat.gob.mx/sitio_internet/cfd/catalogos")]
+    public enum c_Impuesto { [XmlEnum("001")] ISR, [XmlEnum("002")] IVA, [XmlEnum("003")] IEPS }
 
     /// <summary>Complementos del comprobante (timbre, nomina, pagos...) como nodos XML.</summary>
     [XmlType(AnonymousType = true, Namespace = "http://www.sat.gob.mx/cfd/3")]

@@ -13,6 +13,7 @@ using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.Complementos;
 using LORVAVEX.PROCNASA;
 using LORVAVEX.PROCNASA.DataAccess;
+using CLS_Book = LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.CLS_Book;
 using CONFIG = LORVAVEX.PROCNASA.GLOBAL.CONFIG;
 using FieldType = LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType;
 
@@ -105,6 +106,12 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core.DataLayer
     {
         private string _connectionString;
         private readonly CLS_gMaestraInfo.FieldNames _fieldName = new CLS_gMaestraInfo.FieldNames();
+
+        /// <summary>Las columnas de la entidad (con los nombres de FieldName) forman parte del libro desde su instalacion.</summary>
+        public CLS_gMaestraDAL()
+        {
+            CLS_Book.CamposDeDatos[BookName] = () => Estructuras.Campos(FieldName, typeof(CLS_gMaestraInfo), 'E');
+        }
 
         public string ConnectionString
         {

@@ -172,7 +172,7 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer
             c.Subtotal = (double)Comprobante.SubTotal;
             c.Descuento = (double)Comprobante.Descuento;
             c.Total = (double)Comprobante.Total;
-            c.Iva = (double)Comprobante.Impuestos.Traslados.Where(t => t.Impuesto == "002").Sum(t => t.Importe);
+            c.Iva = (double)Comprobante.Impuestos.Traslados.Where(t => t.Impuesto == cfdv3_3.c_Impuesto.IVA).Sum(t => t.Importe);
             c.EmisorRFC = Comprobante.Emisor.Rfc;
             c.EmisorRazonSocial = Comprobante.Emisor.Nombre;
             c.ReceptorRFC = Comprobante.Receptor.Rfc;
@@ -193,17 +193,17 @@ namespace LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer
                 var traslado = k.Impuestos.Traslados.FirstOrDefault();
                 if (traslado != null)
                 {
-                    d.Tras_Base = traslado.Base; d.Tras_Impuesto = traslado.Impuesto; d.Tras_TipoFactor = traslado.TipoFactor; d.Tras_TasaoCuota = traslado.TasaOCuota; d.Tras_Importe = traslado.Importe;
+                    d.Tras_Base = traslado.Base; d.Tras_Impuesto = traslado.Impuesto.ToString(); d.Tras_TipoFactor = traslado.TipoFactor; d.Tras_TasaoCuota = traslado.TasaOCuota; d.Tras_Importe = traslado.Importe;
                 }
-                d.Tras_Iva = k.Impuestos.Traslados.Where(t => t.Impuesto == "002").Sum(t => t.Importe);
-                d.Tras_IEPS = k.Impuestos.Traslados.Where(t => t.Impuesto == "003").Sum(t => t.Importe);
+                d.Tras_Iva = k.Impuestos.Traslados.Where(t => t.Impuesto == cfdv3_3.c_Impuesto.IVA).Sum(t => t.Importe);
+                d.Tras_IEPS = k.Impuestos.Traslados.Where(t => t.Impuesto == cfdv3_3.c_Impuesto.IEPS).Sum(t => t.Importe);
                 var retencion = k.Impuestos.Retenciones.FirstOrDefault();
                 if (retencion != null)
                 {
-                    d.Ret_Base = retencion.Base; d.Ret_Impuesto = retencion.Impuesto; d.Ret_TipoFactor = retencion.TipoFactor; d.Ret_TasaoCuota = retencion.TasaOCuota; d.Ret_Importe = retencion.Importe;
+                    d.Ret_Base = retencion.Base; d.Ret_Impuesto = retencion.Impuesto.ToString(); d.Ret_TipoFactor = retencion.TipoFactor; d.Ret_TasaoCuota = retencion.TasaOCuota; d.Ret_Importe = retencion.Importe;
                 }
-                d.Impuesto = k.Impuestos.Traslados.Select(t => new CLS_ImpuestoProducto_Info { IdDetalle = d.Id, Tipo = "Traslado", Base = t.Base, Impuesto = t.Impuesto, TipoFactor = t.TipoFactor, TasaOCuota = t.TasaOCuota, Importe = t.Importe })
-                    .Concat(k.Impuestos.Retenciones.Select(t => new CLS_ImpuestoProducto_Info { IdDetalle = d.Id, Tipo = "Retencion", Base = t.Base, Impuesto = t.Impuesto, TipoFactor = t.TipoFactor, TasaOCuota = t.TasaOCuota, Importe = t.Importe })).ToList();
+                d.Impuesto = k.Impuestos.Traslados.Select(t => new CLS_ImpuestoProducto_Info { IdDetalle = d.Id, Tipo = "Traslado", Base = t.Base, Impuesto = t.Impuesto.ToString(), TipoFactor = t.TipoFactor, TasaOCuota = t.TasaOCuota, Importe = t.Importe })
+                    .Concat(k.Impuestos.Retenciones.Select(t => new CLS_ImpuestoProducto_Info { IdDetalle = d.Id, Tipo = "Retencion", Base = t.Base, Impuesto = t.Impuesto.ToString(), TipoFactor = t.TipoFactor, TasaOCuota = t.TasaOCuota, Importe = t.Importe })).ToList();
                 c.Detalle.Add(d);
             }
             Timbre(c, FileName);

@@ -976,7 +976,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                     {
                                         StringBuilder updateT = new StringBuilder();
                                         string tieneTipoSat = string.Empty;
-                                        switch (traslados.Impuesto)
+                                        switch (traslados.Impuesto.ToString())
                                         {
                                             case "001":
                                             case "ISR":
@@ -1002,7 +1002,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                     {
                                         StringBuilder updateR = new StringBuilder();
                                         string tieneTipoSat = string.Empty;
-                                        switch (comprobanteImpuesto.Impuesto)
+                                        switch (comprobanteImpuesto.Impuesto.ToString())
                                         {
                                             case "001":
                                             case "ISR":

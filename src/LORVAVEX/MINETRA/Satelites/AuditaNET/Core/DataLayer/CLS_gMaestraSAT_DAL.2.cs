@@ -58,7 +58,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
       {
         string headerTableName = new CLS_MAESTRA().GetHeaderTableName(this.BookName);
         // When the book has no table, nothing is deleted and 0 is returned.
-        return string.IsNullOrEmpty(headerTableName) ? 0 : (int) SqlHelper.ExecuteScalar(string.Format("DELETE FROM {0} WHERE ID={1}", (object) headerTableName, (object) Id), this.ConnectionString);
+        return string.IsNullOrEmpty(headerTableName) ? 0 : SqlHelper.ExecuteNonQuery(string.Format("DELETE FROM {0} WHERE ID={1}", (object) headerTableName, (object) Id), this.ConnectionString);
       }
       catch (Exception ex)
       {

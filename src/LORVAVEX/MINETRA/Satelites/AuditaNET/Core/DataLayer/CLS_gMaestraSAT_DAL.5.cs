@@ -37,13 +37,16 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             MaestraInfo.ClaveNomina = MaestraInfo.ClaveNomina != null ? MaestraInfo.ClaveNomina : string.Empty;
             MaestraInfo.TipoNomina = MaestraInfo.TipoNomina != null ? MaestraInfo.TipoNomina : string.Empty;
             MaestraInfo.PeriodicidadPago = MaestraInfo.PeriodicidadPago != null ? MaestraInfo.PeriodicidadPago : string.Empty;
-            double Descuento = Convert.ToDouble(Nomina12[0].TotalDeducciones);
-            double total1 = Convert.ToDouble(Nomina12[0].TotalPercepciones);
-            double total2 = Convert.ToDouble(Nomina12[0].TotalOtrosPagos);
-            double Total = total1 + total2 - Descuento;
-            double Subtotal = total1 + total2;
+            double Descuento = MaestraInfo.Descuento;
+            double Total = MaestraInfo.Total;
+            double Subtotal = MaestraInfo.Subtotal;
             if (Nomina12 != null && Nomina12.Count >= 1 && Nomina12[0].Version == "1.2")
             {
+                Descuento = Convert.ToDouble(Nomina12[0].TotalDeducciones);
+                double total1 = Convert.ToDouble(Nomina12[0].TotalPercepciones);
+                double total2 = Convert.ToDouble(Nomina12[0].TotalOtrosPagos);
+                Total = total1 + total2 - Descuento;
+                Subtotal = total1 + total2;
                 MaestraInfo.FechaPago = Nomina12[0].FechaPago;
                 MaestraInfo.PeriodicidadPago = Nomina12[0].Receptor.PeriodicidadPago;
                 MaestraInfo.TipoNomina = ComprobanteInfo.Detalle[0].Descripcion;

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Data;
+using System.Text.RegularExpressions;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess;
@@ -33,13 +35,18 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
         #region Métodos de selección
 
         /// <summary>
-        /// Última verificación (mayor Id) que cumple la condición SQL indicada, con sus paquetes;
-        /// null si ninguna la cumple.
+        /// Última verificación (mayor Id) de la solicitud del filtro, con sus paquetes; null si no
+        /// hay. El filtro nombra el Id de la solicitud como EntityId ("IdSolicitud LIKE 'id'") o
+        /// como "tblSWSAT_Solicitudes_Id=id": los dos son la columna EntityId, y el Id va como
+        /// parámetro.
         /// </summary>
         public CLS_VerificacionInfo GetEntityObjectByFilter(string filtro)
         {
-            DataTable tabla = SqlHelper.ExecuteDatatable(string.Format("SELECT * FROM {0} WHERE {1} ORDER BY Id DESC",
-                dal.Master.GetHeaderTableName("Verificacion"), filtro), dal.GetConnectionString());
+            Match condicion = Regex.Match(filtro ?? string.Empty, @"^\s*(?:" + EntityId + @"|tblSWSAT_Solicitudes_Id)\s*(?:=|LIKE)\s*'?(.*?)'?\s*$", RegexOptions.IgnoreCase);
+            if (!condicion.Success)
+                throw new ArgumentException("Filtro de verificación no válido: " + filtro);
+            DataTable tabla = SqlHelper.ExecuteDatatable(string.Format("SELECT * FROM {0} WHERE {1} = @IdSolicitud ORDER BY Id DESC", dal.Master.GetHeaderTableName("Verificacion"), EntityId),
+                new Hashtable { { "@IdSolicitud", condicion.Groups[1].Value.Replace("''", "'") } }, dal.GetConnectionString(), 0);
             return tabla != null && tabla.Rows.Count > 0 ? dal.MapVerification(tabla.Rows[0]) : null;
         }
 
