@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using LORVAVEX.MINETRA.CoreFoundation.Chk_Net.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
@@ -33,6 +34,9 @@ namespace AuditaNETCore.Tests
             var otra = new Empresa(instalar: false);
             var error = Assert.Throws<System.Exception>(() => Example.Program.Install(otra.Carpeta, Empresa.Usuario, Empresa.Contrasena));
             Assert.False(SqlHelper.TableExists(table, CONFIG.SystemConnectionString));
+            // After the rollback a second install stops at the same step.
+            var otraVez = Assert.Throws<System.Exception>(() => Example.Program.Install(otra.Carpeta, Empresa.Usuario, Empresa.Contrasena));
+            Assert.Equal(error.Message, otraVez.Message);
             Example.Program.PrepararEmpresa(empresa.Carpeta, Empresa.Usuario, Empresa.Contrasena);
         }
 
@@ -52,19 +56,22 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
-        public void DescargarSolicitud_StoresTheDayCountsOfTheReceivedMetadata()
+        public void DescargarSolicitud_StoresTheDayCountsOfTheIssuedMetadata_AndASecondRunAddsNoRow()
         {
-            // The company and its FIEL as the example's `empresa` stores them; February 2019 has one
-            // CFDI received by the company (the 3rd) in the web-services stand-in's folder.
+            // The company and its FIEL as the example's `empresa` stores them; January 2019 has two CFDI
+            // issued by the company (the 15th and the 20th) in the web-services stand-in's folder. The
+            // days are looked up as dd-MM-yyyy text, as a Spanish-language server reads it.
             Example.Program.GuardarEmpresa(empresa.Carpeta, Empresa.Rfc, "Empresa Ejemplo", null, null, null);
-            var response = Example.Program.Run(empresa.Carpeta, Empresa.Usuario + " " + Empresa.Contrasena + " DescargarSolicitud 2019-02-01 2019-02-28 Recibidos 0");
-            Assert.True(response.OK, response.Description);
-
             string table = new CLS_MAESTRA().GetHeaderTableName(CLS_SatCfdiDiario_DAL.BookName);
-            DataTable dias = SqlHelper.ExecuteDatatable("SELECT CFDI_FECHA, CFDI_TIPO, CFDI_CANTIDAD FROM [" + table + "]", CONFIG.SystemConnectionString);
-            DataRow dia = Assert.Single(dias.Select("CFDI_TIPO = " + (int)CLS_SatCfdiDiarioInfo.Tipo.Recibidos));
-            Assert.Equal(new DateTime(2019, 2, 3), dia["CFDI_FECHA"]);
-            Assert.Equal(1, Convert.ToInt32(dia["CFDI_CANTIDAD"]));
+            for (int corrida = 1; corrida <= 2; corrida++)
+            {
+                var response = Example.Program.Run(empresa.Carpeta, Empresa.Usuario + " " + Empresa.Contrasena + " DescargarSolicitud 2019-01-01 2019-01-31 Emitidos 0");
+                Assert.True(response.OK, response.Description);
+                DataTable dias = SqlHelper.ExecuteDatatable("SELECT CFDI_FECHA, CFDI_CANTIDAD FROM [" + table + "] WHERE CFDI_TIPO = "
+                    + (int)CLS_SatCfdiDiarioInfo.Tipo.Emitidos + " ORDER BY CFDI_FECHA", CONFIG.SystemConnectionString);
+                Assert.Equal(new[] { new DateTime(2019, 1, 15), new DateTime(2019, 1, 20) }, dias.Rows.Cast<DataRow>().Select(d => (DateTime)d["CFDI_FECHA"]));
+                Assert.All(dias.Rows.Cast<DataRow>(), d => Assert.Equal(1, Convert.ToInt32(d["CFDI_CANTIDAD"])));
+            }
         }
 
         [Fact]

@@ -232,9 +232,11 @@ CREATE OR REPLACE FUNCTION compat.tostr(numeric, integer) RETURNS text LANGUAGE 
 CREATE OR REPLACE FUNCTION compat.tostr(double precision, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1::text';
 CREATE OR REPLACE FUNCTION compat.tostr(text, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1';
 CREATE OR REPLACE FUNCTION compat.tostr(uuid, integer) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS 'SELECT upper($1::text)';
+-- a string read as the session reads dates (SET DATEFORMAT / SET LANGUAGE) or by its style; a blank string is 1900-01-01.
 CREATE OR REPLACE FUNCTION compat.todate(text, integer) RETURNS timestamp LANGUAGE plpgsql STABLE STRICT AS $f$
 DECLARE old text := current_setting('datestyle'); r timestamp;
 BEGIN
+  IF btrim($1) = '' THEN RETURN '1900-01-01'; END IF;
   IF $2 IN (3, 103, 4, 104, 5, 105, 6, 106) THEN PERFORM set_config('datestyle', 'ISO, DMY', true);
   ELSIF $2 IN (1, 101, 10, 110, 7, 107) THEN PERFORM set_config('datestyle', 'ISO, MDY', true); END IF;
   r := $1::timestamp;
@@ -242,6 +244,19 @@ BEGIN
   RETURN r;
 END $f$;
 CREATE OR REPLACE FUNCTION compat.todate(timestamp, integer) RETURNS timestamp LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1';
+CREATE OR REPLACE FUNCTION compat.todate(timestamptz, integer) RETURNS timestamp LANGUAGE sql STABLE STRICT AS 'SELECT $1::timestamp';
+-- a string compared with a datetime is converted to datetime (datetime has the higher precedence).
+DO $$ DECLARE op text; f text; BEGIN
+  FOREACH op IN ARRAY ARRAY['=', '<>', '<', '<=', '>', '>='] LOOP
+    f := CASE op WHEN '=' THEN 'eq' WHEN '<>' THEN 'ne' WHEN '<' THEN 'lt' WHEN '<=' THEN 'le' WHEN '>' THEN 'gt' ELSE 'ge' END;
+    EXECUTE format('CREATE OR REPLACE FUNCTION compat.text_%s_ts(text, timestamp) RETURNS boolean LANGUAGE sql STABLE STRICT AS %L', f, 'SELECT compat.todate($1, 0) ' || op || ' $2');
+    EXECUTE format('CREATE OR REPLACE FUNCTION compat.ts_%s_text(timestamp, text) RETURNS boolean LANGUAGE sql STABLE STRICT AS %L', f, 'SELECT $1 ' || op || ' compat.todate($2, 0)');
+    IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprcode = format('compat.text_%s_ts', f)::regproc) THEN
+      EXECUTE format('CREATE OPERATOR compat.%s (LEFTARG = text, RIGHTARG = timestamp, FUNCTION = compat.text_%s_ts)', op, f);
+      EXECUTE format('CREATE OPERATOR compat.%s (LEFTARG = timestamp, RIGHTARG = text, FUNCTION = compat.ts_%s_text)', op, f);
+    END IF;
+  END LOOP;
+END $$;
 CREATE OR REPLACE FUNCTION compat.toint(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1::integer';
 CREATE OR REPLACE FUNCTION compat.toint(numeric) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS 'SELECT trunc($1)::integer';
 CREATE OR REPLACE FUNCTION compat.toint(double precision) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS 'SELECT trunc($1)::integer';
@@ -306,22 +321,27 @@ BEGIN
   RETURN r;
 END $f$;
 
+-- type is char(2) as in SQL Server, whose comparisons ignore trailing blanks ('P ' = 'P'); views of an older type are replaced.
+DO $$ BEGIN
+  IF EXISTS (SELECT 1 FROM pg_attribute WHERE attrelid = to_regclass('sys.objects') AND attname = 'type' AND atttypid <> 'bpchar'::regtype) THEN DROP VIEW sys.objects CASCADE; END IF;
+  IF EXISTS (SELECT 1 FROM pg_attribute WHERE attrelid = to_regclass('sys.temp_objects') AND attname = 'type' AND atttypid <> 'bpchar'::regtype) THEN DROP VIEW sys.temp_objects; END IF;
+END $$;
 CREATE OR REPLACE VIEW sys.objects AS
   SELECT compat.objname(c.oid, c.relname)::compat.citext AS name, c.oid::integer AS object_id, 1 AS schema_id, 0 AS parent_object_id,
-    (CASE c.relkind WHEN 'v' THEN 'V ' ELSE 'U ' END)::compat.citext AS type,
+    (CASE c.relkind WHEN 'v' THEN 'V ' ELSE 'U ' END)::char(2) AS type,
     (CASE c.relkind WHEN 'v' THEN 'VIEW' ELSE 'USER_TABLE' END)::compat.citext AS type_desc,
     now()::timestamp(3) AS create_date, now()::timestamp(3) AS modify_date, false AS is_ms_shipped
   FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace
   WHERE n.nspname = current_setting('auditanet.db', true) AND c.relkind IN ('r', 'v', 'p')
   UNION ALL
-  SELECT p.name::compat.citext, 1000000000 + p.id, 1, 0, 'P '::compat.citext, 'SQL_STORED_PROCEDURE'::compat.citext, p.created::timestamp(3), p.modified::timestamp(3), false
+  SELECT p.name::compat.citext, 1000000000 + p.id, 1, 0, 'P '::char(2), 'SQL_STORED_PROCEDURE'::compat.citext, p.created::timestamp(3), p.modified::timestamp(3), false
   FROM compat.procs p WHERE p.db = current_setting('auditanet.db', true);
 CREATE OR REPLACE VIEW sys.sysobjects AS SELECT name, object_id AS id, type AS xtype, type, 1 AS uid, create_date AS crdate FROM sys.objects;
 CREATE OR REPLACE VIEW sys.tables AS SELECT * FROM sys.objects WHERE type = 'U ';
 CREATE OR REPLACE VIEW sys.views AS SELECT * FROM sys.objects WHERE type = 'V ';
 CREATE OR REPLACE VIEW sys.procedures AS SELECT * FROM sys.objects WHERE type = 'P ';
 CREATE OR REPLACE VIEW sys.temp_objects AS
-  SELECT c.relname::compat.citext AS name, c.oid::integer AS object_id, c.oid::integer AS id, 'U '::compat.citext AS type, 'U '::compat.citext AS xtype
+  SELECT c.relname::compat.citext AS name, c.oid::integer AS object_id, c.oid::integer AS id, 'U '::char(2) AS type, 'U '::char(2) AS xtype
   FROM pg_class c WHERE c.relnamespace = pg_my_temp_schema() AND c.relkind = 'r';
 -- indexes are created as "table$index" (see Translator.CreateIndex)
 CREATE OR REPLACE VIEW sys.indexes AS

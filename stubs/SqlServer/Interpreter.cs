@@ -148,7 +148,7 @@ public sealed class Interpreter : Translator.IContext
             var p = ps[i];
             var name = p.Name.StartsWith('@') ? p.Name : "@" + p.Name;
             if (!decls.TryGetValue(name, out var d)) throw new SqlError($"{name} is not a parameter for procedure sp_executesql.", 8145);
-            pars[name] = (d.type, d.type.Coerce(p.Value));
+            pars[name] = (d.type, Bind(d.type, p.Value));
         }
         child.RunBatch(sql, pars);
         for (int i = first; i < ps.Count; i++)
@@ -213,6 +213,14 @@ public sealed class Interpreter : Translator.IContext
     }
 
     object Eval(ScalarExpression e, SqlT type) => Eval(e, type, out _);
+
+    /// <summary>A parameter's value in its declared type; text becomes a date as the session reads dates.</summary>
+    object Bind(SqlT t, object v)
+    {
+        if (v is not string s || !t.IsDateLike) return t.Coerce(v);
+        var tr = T();
+        return t.Coerce(Query(tr, "SELECT " + tr.Cast(Translator.Str(s), t, null)).Rows[0][0]);
+    }
 
     bool Cond(BooleanExpression b)
     {
@@ -335,7 +343,7 @@ public sealed class Interpreter : Translator.IContext
             case CommitTransactionStatement: S.CommitTran(false); break;
             case RollbackTransactionStatement rb:
                 if (rb.Name != null && S.TranCount > 0 && rb.Name.Value != null && !rb.Name.Value.Equals("tran", StringComparison.OrdinalIgnoreCase))
-                    S.PgRaw($"ROLLBACK TO SAVEPOINT {Translator.Q(rb.Name.Value.ToLowerInvariant())}");
+                    S.RollbackTo(rb.Name.Value);
                 else S.RollbackTran();
                 break;
             case SaveTransactionStatement sts: S.PgRaw($"SAVEPOINT {Translator.Q(sts.Name.Value.ToLowerInvariant())}"); break;
@@ -661,7 +669,7 @@ public sealed class Interpreter : Translator.IContext
             }
             var t = SqlT.From(pp.DataType);
             object val;
-            if (arg != null) val = t.Coerce(arg.Value is Var ? null : arg.Value);
+            if (arg != null) val = Bind(t, arg.Value is Var ? null : arg.Value);
             else if (pp.Value != null) val = Eval(pp.Value, t);
             else throw new SqlError($"Procedure or function '{name}' expects parameter '{pname}', which was not supplied.", 201);
             child.vars[pname] = new Var { Type = t, Value = val };

@@ -1,6 +1,7 @@
 // SQL Server stand-in for AuditaNETCore's tests and example.
 // Session.cs: one client connection: TDS message loop (PRELOGIN, LOGIN7, SQL batch, RPC, transactions, bulk load,
 // attention), the PostgreSQL connection behind it, and turning PostgreSQL results into TDS result sets.
+// Sessions start as on a Spanish-language server (dmy: '15-01-2019' is January 15; year-first strings stay ISO).
 using System.Collections.Concurrent;
 using System.Net.Sockets;
 using System.Reflection;
@@ -29,7 +30,9 @@ public sealed class Session
     public TdsWriter Out = new();
     public bool InProc;                     // inside an RPC / procedure: DONEINPROC instead of DONE
     public BulkTarget PendingBulk;
-    public string DateStyle = "ISO, MDY";
+    public const string ServerDateStyle = "ISO, DMY";   // the server's language: Español
+    public string DateStyle = ServerDateStyle;
+    readonly List<string> tranSchemas = new();          // created in the open transaction: known to all once it commits
 
     public sealed class BulkTarget { public string Table; public List<string> Columns; }
 
@@ -134,7 +137,7 @@ public sealed class Session
         UseDb(loginDb, false);
         Out.EnvChange(1, loginDb, "master");
         Out.EnvChangeBin(7, TdsWriter.Collation, Array.Empty<byte>());
-        Out.EnvChange(2, "us_english", "");
+        Out.EnvChange(2, "Español", "");
         Out.LoginAck(tdsVersion);
         Out.EnvChange(4, PacketSize.ToString(), "4096");
         Out.Done(0xFD, 0, 0, 0);
@@ -143,17 +146,17 @@ public sealed class Session
     void Setup()
     {
         var tz = TimeZoneInfo.Local.Id;
-        PgRaw("SET search_path = compat, pg_catalog; SET DateStyle = 'ISO, MDY'" + (tz.Contains('/') || tz == "UTC" ? $"; SET TimeZone = {Translator.Str(tz)}" : ""));
+        PgRaw($"SET search_path = compat, pg_catalog; SET DateStyle = {Translator.Str(DateStyle)}" + (tz.Contains('/') || tz == "UTC" ? $"; SET TimeZone = {Translator.Str(tz)}" : ""));
     }
 
     void ResetConnection()
     {
         try { if (TranCount > 0) PgRaw("ROLLBACK"); } catch { }
-        TranCount = 0; NoCount = false; FmtOnly = false; PendingBulk = null;
+        TranCount = 0; NoCount = false; FmtOnly = false; PendingBulk = null; tranSchemas.Clear();
         try { PgRaw("DISCARD TEMP"); } catch { }
+        DateStyle = ServerDateStyle;
         Setup();
         UseDb(loginDb, false);
-        DateStyle = "ISO, MDY";
         Out.EnvChange(18, "", "");
     }
 
@@ -169,10 +172,10 @@ public sealed class Session
 
     public void EnsureSchema(string schema)
     {
-        if (KnownSchemas.ContainsKey(schema)) return;
+        if (KnownSchemas.ContainsKey(schema) || tranSchemas.Contains(schema)) return;
         try { PgRaw($"CREATE SCHEMA IF NOT EXISTS {Translator.Q(schema)}"); }
         catch (PostgresException e) when (e.SqlState == "23505" || e.SqlState == "42P06") { }
-        KnownSchemas[schema] = true;
+        if (TranCount > 0) tranSchemas.Add(schema); else KnownSchemas[schema] = true;
     }
 
     public static void ForgetSchema(string schema) => KnownSchemas.TryRemove(schema, out _);
@@ -298,7 +301,7 @@ public sealed class Session
                 case 8:
                 {
                     var name = r.BVarChar(); bool begin = !r.Eof && r.U8() != 0;
-                    if (!string.IsNullOrEmpty(name)) PgRaw($"ROLLBACK TO SAVEPOINT {Translator.Q(name.ToLowerInvariant())}");
+                    if (!string.IsNullOrEmpty(name)) RollbackTo(name);
                     else { RollbackTran(); if (begin) BeginTran(); }
                     break;
                 }
@@ -325,6 +328,8 @@ public sealed class Session
         TranCount = all ? 0 : TranCount - 1;
         if (TranCount > 0) return;
         PgRaw("COMMIT");
+        foreach (var s in tranSchemas) KnownSchemas[s] = true;
+        tranSchemas.Clear();
         Out.EnvChangeBin(9, Array.Empty<byte>(), TxDescriptor());
     }
 
@@ -332,8 +337,16 @@ public sealed class Session
     {
         if (TranCount == 0) throw new SqlError("The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.", 3903);
         TranCount = 0;
+        tranSchemas.Clear();
         PgRaw("ROLLBACK");
         Out.EnvChangeBin(10, Array.Empty<byte>(), TxDescriptor());
+    }
+
+    /// <summary>ROLLBACK TRANSACTION to a savepoint; the schemas created in the transaction are looked for again.</summary>
+    public void RollbackTo(string savepoint)
+    {
+        PgRaw($"ROLLBACK TO SAVEPOINT {Translator.Q(savepoint.ToLowerInvariant())}");
+        tranSchemas.Clear();
     }
 
     void BulkLoad(byte[] b)
@@ -474,7 +487,10 @@ public sealed class Session
             var pgName = raw.Names[i];
             SqlT type; string name = pgName; bool identity = false, nullable = true;
             if (raw.Oids[i] != 0 && ColumnCache.TryGetValue((raw.Oids[i], raw.Attnums[i]), out var cat) && Compatible(cat.type, raw.PgTypes[i]))
-            { type = cat.type; name = cat.name; identity = cat.identity; nullable = cat.nullable; }
+            {
+                type = cat.type; identity = cat.identity; nullable = cat.nullable;
+                if (cat.name.Equals(pgName, StringComparison.OrdinalIgnoreCase)) name = cat.name; // an alias keeps the query's name
+            }
             else type = SqlT.FromPg(raw.PgTypes[i], raw.Typmods[i]);
             if (useNames) name = names[i];
             else if (names != null)

@@ -263,7 +263,7 @@ public sealed class Translator
             case "bigint": return $"compat.tobigint({x})";
             case "smallint": case "tinyint": return $"(compat.toint({x}))::smallint";
             case "datetime": case "smalldatetime": case "datetime2": case "date":
-                return style != null ? $"(compat.todate({x}, {style}))::{t.Pg}" : $"({x})::{t.Pg}";
+                return $"(compat.todate({x}, {style ?? "0"}))::{t.Pg}";
         }
         return $"({x})::{t.Pg}";
     }
@@ -343,7 +343,8 @@ public sealed class Translator
 
     // ---------------- queries ----------------
 
-    /// <summary>Names of the columns of the outermost select list as written (null where a * expands).</summary>
+    /// <summary>Names of the columns of the outermost select list as written (null where a * expands, but for the one
+    /// derived table it is taken from).</summary>
     public static List<string> ResultNames(QueryExpression q)
     {
         while (q is BinaryQueryExpression b) q = b.FirstQueryExpression;
@@ -355,6 +356,9 @@ public sealed class Translator
         {
             if (e is SelectScalarExpression se)
                 names.Add(se.ColumnName != null ? se.ColumnName.Value : se.Expression is ColumnReferenceExpression cr && cr.ColumnType == ColumnType.Regular ? cr.MultiPartIdentifier.Identifiers[^1].Value : "");
+            else if (e is SelectStarExpression st && s.FromClause?.TableReferences is { Count: 1 } from && from[0] is QueryDerivedTable d
+                && (st.Qualifier == null || st.Qualifier.Identifiers[^1].Value.Equals(d.Alias?.Value, StringComparison.OrdinalIgnoreCase)))
+                names.AddRange(d.Columns.Count > 0 ? d.Columns.Select(c => c.Value).ToList() : ResultNames(d.QueryExpression) ?? new List<string> { null });
             else names.Add(null);
         }
         return names;
