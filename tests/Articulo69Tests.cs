@@ -2,11 +2,13 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Articulo69;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Articulo69.Digitalizador;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Articulo69;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Articulo69.Digitalizador;
 using Xunit;
 
@@ -71,6 +73,49 @@ namespace AuditaNETCore.Tests
                 Environment.CurrentDirectory = actual;
                 configuracion.Save(original);
             }
+        }
+
+        [Fact]
+        public void Articulo69Record_IsSaved_FoundByValidarRFC_ItsStatusChanged_AndDeletedByRFC()
+        {
+            var bal = new CLS_Articulo69BAL();
+            int id = bal.Save(new CLS_Articulo69Info { RFC = "EXI080808EX8", RazonSocial = "Exigible O'Brien", IsArticulo69 = true, Tipo = "Exigibles", EstatusInvestigacion = "NINI", Persona = "M", Origen = "Proveedor", FechaInicial = new DateTime(2019, 3, 3) });
+
+            Assert.True(id > 0);
+            Assert.Equal(id, bal.ValidarRFC("EXI080808EX8", "Exigibles"));
+            Assert.Equal(0, bal.ValidarRFC("EXI080808EX8", "Cancelados"));
+            Assert.Equal(1, bal.CambiarEstatusInvestigacion(id.ToString(), "VIST"));
+            DataRow registro = Assert.Single(bal.ValidarEstatusRFC("EXI080808EX8").Rows.Cast<DataRow>());
+            Assert.Equal("VIST", registro["25ESTATUS_INVESTIGACION"]);
+
+            registro["09TIPO"] = "Sentencias";
+            Assert.Equal(id, bal.Update(registro));
+            Assert.Equal(id, bal.ValidarRFC("EXI080808EX8", "Sentencias"));
+            Assert.True(bal.Insertar(registro) > id);
+            Assert.Equal(2, bal.DeleteByRFC("EXI080808EX8"));
+            Assert.Equal(0, bal.ValidarRFC("EXI080808EX8", "Sentencias"));
+        }
+
+        [Fact]
+        public void DetailedWorkbook_IsWritten_WithEachSupplierAndItsInvoices()
+        {
+            // SendEmailResult("detallado", ...) writes it once the licence service names the companies, which it refuses here.
+            var resultados = new DataSet();
+            DataTable renglones = resultados.Tables.Add(Empresa.Rfc);
+            renglones.Columns.Add("RFC");
+            renglones.Columns.Add("Tipo");
+            renglones.Rows.Add("PRE050505PR5", "Presunto");
+            var facturas = new DataSet();
+            DataTable lineas = facturas.Tables.Add(Empresa.Rfc);
+            lineas.Columns.Add("RFC");
+            lineas.Columns.Add("UUID");
+            lineas.Rows.Add("PRE050505PR5", "0A1B2C3D-0000-0000-0000-000000000069");
+            string carpeta = Path.Combine(Path.GetTempPath(), "art69-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(carpeta);
+
+            MethodInfo crear = typeof(CLS_Articulo69BAL).GetMethod("CreateWorkbook", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(DataSet), typeof(DataSet), typeof(string), typeof(string) }, null);
+            Assert.True((bool)crear.Invoke(new CLS_Articulo69BAL(), new object[] { resultados, facturas, carpeta, "reporte_detallado" }));
+            Assert.True(File.Exists(Path.Combine(carpeta, "reporte_detallado.xls")));
         }
 
         [Fact]

@@ -1,8 +1,14 @@
+using System;
+using System.Collections;
 using System.Data;
 using System.IO;
+using System.Linq;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
 using cfdv3_3 = LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3;
 using static LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer.CLS_gMaestraBAL;
@@ -132,6 +138,37 @@ namespace AuditaNETCore.Tests
             File.WriteAllText(texto, "no es un CFDI");
             Assert.True(CLS_SATProcess_BAL.IsXMLValid(Factura33("1F2E3D4C-0014-4A5B-8C7D-000000000014")));
             Assert.False(CLS_SATProcess_BAL.IsXMLValid(texto));
+        }
+
+        [Fact]
+        public void SATProcessChecks_ReadTheProcessAndItsCfdiAndCancellations()
+        {
+            new CLS_SATProcess_BAL().CreateTablesSATProcess();
+            var p = new Hashtable { { "Comentario", "Buscando CFDI" } };
+            int id = Convert.ToInt32(SqlHelper.ExecuteDatatable("INSERT INTO SATProcess (ProcessUser, LastComments) VALUES ('admin', @Comentario); SELECT CAST(SCOPE_IDENTITY() AS INT)", p, CONFIG.CONN_STRING_BOOK, 30).Rows[0][0]);
+            p = new Hashtable { { "Proceso", id } };
+            SqlHelper.ExecuteDatatable("INSERT INTO SATProcessCFDI (SessionId, ProcessId, UUID) VALUES (@Proceso, @Proceso, 'U1'); INSERT INTO SATProcessCANC (SessionId, ProcessId, UUID) VALUES (@Proceso, @Proceso, 'U2')", p, CONFIG.CONN_STRING_BOOK, 30);
+
+            Assert.True(CLS_SATProcess_DAL.CanLaunchResult(id));
+            Assert.True(CLS_SATProcess_DAL.IsDownloadFinished(id));
+            Assert.True(CLS_SATProcess_DAL.IsImportFinished(id));
+            Assert.True(CLS_SATProcess_DAL.IsImportReceivedFinished(id));
+            Assert.False(CLS_SATProcess_DAL.CanLaunchResult(id + 1));
+            Assert.Equal("Buscando CFDI", CLS_SATProcess_DAL.GetCommentsProcess(id));
+        }
+
+        [Fact]
+        public void RegistroDescargados_Insert_ThenReadsTheEntriesBackByIdAndByMonth()
+        {
+            var dal = new CLS_RegistroComprobantesDescargados_DAL();
+            int id = dal.Insert(new CLS_RegistroComprobantesDescargados { Año = 2019, Mes = 3, Dia = 3, Descargado = true, TotalComprobantes = 4, FechaUltimoComprobante = new DateTime(2019, 3, 3, 10, 0, 0), SerieFolio = "A-1", TipoComprobante = "Emitidos" });
+            dal.Insert(new CLS_RegistroComprobantesDescargados { Año = 2019, Mes = 3, Dia = 4, Descargado = true, TotalComprobantes = 1, SerieFolio = "A-2", TipoComprobante = "Recibidos" });
+
+            CLS_RegistroComprobantesDescargados leido = dal.GetEntityObject(id);
+            Assert.Equal(new DateTime(2019, 3, 3, 10, 0, 0), leido.FechaUltimoComprobante);
+            Assert.Equal(4, leido.TotalComprobantes);
+            Assert.Equal(new[] { "A-1", "A-2" }, dal.GetEntityObjectsByMesAño(3, 2019).Select(r => r.SerieFolio));
+            Assert.Equal(id, Assert.Single(dal.GetEntityObjectsByFechaInicioYFin(new DateTime(2019, 3, 1), new DateTime(2019, 3, 31), "Emitidos", "Recibidos")).Id);
         }
 
         [Fact]

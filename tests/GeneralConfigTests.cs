@@ -10,18 +10,20 @@ namespace AuditaNETCore.Tests
         public GeneralConfigTests(Empresa empresa) { }
 
         [Fact]
-        public void Save_ThenGetGeneralConfigInfo_ReadsTheSameValuesBack()
+        public void Save_ThenGetGeneralConfigInfo_ReadsTheSameValuesBack_AlsoAPlainTextPassword()
         {
             var bal = new CLS_GeneralConfig_BAL();
             var info = bal.GetGeneralConfigInfo();
             info.DownloadZipPath = "/tmp/zips-prueba";
             info.VisualizarResumen = true;
+            info.ContrasenaSAT = "secreto";
             bal.Save(info);
 
             var read = new CLS_GeneralConfig_BAL().GetGeneralConfigInfo();
             Assert.Equal(info.Id, read.Id);
             Assert.Equal("/tmp/zips-prueba", read.DownloadZipPath);
             Assert.True(read.VisualizarResumen);
+            Assert.Equal("secreto", read.ContrasenaSAT);
         }
     }
 }

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.CalculoDiesel;
@@ -86,10 +88,11 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
-        public void BitacoraPaper_Insert_ThenValidarArchivo_AndGetEntityObject_ReadTheEntryBack()
+        public void BitacoraPaper_Insert_ThenValidarArchivo_AndGetEntityObject_ReadTheEntryAndItsLinesBack()
         {
             var dal = new CLS_BitacoraPaper_DAL();
-            int id = dal.Insert(new CLS_BitacoraPaper_Info { FileName = "bitacora-1.xls", FechaImportacion = DateTime.Today, UsuarioPaper = Empresa.Usuario, Procesado = true, ErrorImportacion = string.Empty });
+            var lineas = new[] { new CLS_BitacoraPaperDet_Info { Linea = 1, Origen = "SAP", CfdiUUID = "0A1B2C3D-0000-0000-0000-000000000001", Importado = true, ErrorPaper = "" } }.ToList();
+            int id = dal.Insert(new CLS_BitacoraPaper_Info { FileName = "bitacora-1.xls", FechaImportacion = DateTime.Today, UsuarioPaper = Empresa.Usuario, Procesado = true, ErrorImportacion = string.Empty, Detalles = lineas });
             Assert.True(id > 0);
 
             Assert.Equal(id, dal.ValidarArchivo("bitacora-1.xls"));
@@ -97,6 +100,34 @@ namespace AuditaNETCore.Tests
             CLS_BitacoraPaper_Info leido = dal.GetEntityObject(id);
             Assert.Equal("bitacora-1.xls", leido.FileName);
             Assert.True(leido.Procesado);
+            CLS_BitacoraPaperDet_Info linea = Assert.Single(leido.Detalles);
+            Assert.Equal("0A1B2C3D-0000-0000-0000-000000000001", linea.CfdiUUID);
+            Assert.True(linea.Importado);
+        }
+
+        [Fact]
+        public void OutBox_Insert_ThenCargarBodyMensaje_AndGetEntityObject_ReadTheMessageBack()
+        {
+            var dal = new CLS_OutBoxPaper_DAL();
+            int id = dal.Insert(new CLS_OutBoxPaper_Info { RFCProveedorPaper = "PAP010101AA1", ProveedorPaper = "Proveedor Paper", Remitente = "paper@empresa.mx", Destinatario = "pagos@proveedor.mx", DestinatarioCC = "", Asunto = "Pago", ContenidoMensaje = "<p>Su pago fue aplicado</p>", FechaEnvio = new DateTime(2019, 3, 3), ErrorEnvio = "", DoctoPago39 = "P39-1" });
+
+            Assert.Equal("<p>Su pago fue aplicado</p>", dal.CargarBodyMensaje(id).Rows[0]["ContenidoMensaje"]);
+            CLS_OutBoxPaper_Info leido = dal.GetEntityObject(id);
+            Assert.Equal(id, leido.Id);
+            Assert.Equal("P39-1", leido.DoctoPago39);
+            Assert.False(leido.EstatusEnvio);
+        }
+
+        [Fact]
+        public void Directorio_ContactsOfAnEscalationLevel_ReadBackForTheirCompany()
+        {
+            // The host's book screen stores the contact with its company code.
+            Functions.InsertinBook(CLS_PDirectorio_DAL.BookName, new List<CLS_FieldValues> { new CLS_FieldValues("NivelDeEscalacion", "2"), new CLS_FieldValues("ProfitCenterMX16", "PC16"), new CLS_FieldValues("Contacto", "Ana Paper"), new CLS_FieldValues("Correo", "ana@empresa.mx"), new CLS_FieldValues("CompanyCode", "MX20") }, null, CONFIG.SystemConnectionString);
+
+            var dal = new CLS_PDirectorio_DAL();
+            Assert.Equal("Ana Paper", Assert.Single(dal.CargarNivelesContactos(2, "MX20", "PC16").Rows.Cast<DataRow>())["Contacto"]);
+            Assert.Equal("ana@empresa.mx", Assert.Single(dal.CargarListaContactosbyNiveles(2, "MX20", "PC16").Rows.Cast<DataRow>())["Correo"]);
+            Assert.Empty(dal.CargarNivelesContactos(2, "MX16", "PC16").Rows);
         }
 
         [Fact]

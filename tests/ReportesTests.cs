@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -118,6 +119,25 @@ namespace AuditaNETCore.Tests
             proveedores.addButontoSubset(proveedor);
             Assert.Equal(2, new CLS_Button().FindBy(new CLS_ButtonInfo { IdConfiguracion = proveedor }).Count);
             Assert.True(proveedores.getOrCreateProductSupplierSubset().SourceId > 0);
+        }
+
+        [Fact]
+        public void CustomerAndSupplierSetup_RunThreeTimes_KeepsTheReportsAndOneViewOfEach()
+        {
+            for (int vez = 0; vez < 3; vez++)
+            {
+                var clientes = new CLS_Clientes_BAL();
+                clientes.getOrCreateDefaultView();
+                clientes.createDefaultSubset();
+                clientes.getOrCreateProductClientSubset();
+                new CLS_Proveedores_BAL().getOrCreateDefaultView();
+            }
+
+            var reportes = new CLS_ReportBAL();
+            Assert.Equal(CLS_ReportInfo.eReportType.Direct, reportes.GetReport("ClientesProductos").ReportType);
+            Assert.Equal(CLS_ReportInfo.eReportType.Direct, reportes.GetReport("ClientesFacturas").ReportType);
+            foreach (string vista in new[] { "Clientes", "Carga de Facturas Proveedores" })
+                Assert.Equal(1, Convert.ToInt32(SqlHelper.ExecuteDatatable("SELECT COUNT(*) FROM EBOOK_ELEMENTOS WHERE Tipo = 'VISTA' AND Nombre = @Nombre", new Hashtable { { "Nombre", vista } }, CONFIG.SystemConnectionString, 30).Rows[0][0]));
         }
     }
 }

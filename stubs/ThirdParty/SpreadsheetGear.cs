@@ -165,9 +165,11 @@ namespace SpreadsheetGear
         {
             get
             {
-                CellRangeAddress d = CellRangeAddress.ValueOf(address);
-                return new Rango(libro, hoja, fila1 + Math.Min(d.FirstRow, d.LastRow), columna1 + Math.Min(d.FirstColumn, d.LastColumn),
-                    fila1 + Math.Max(d.FirstRow, d.LastRow), columna1 + Math.Max(d.FirstColumn, d.LastColumn));
+                // Las esquinas pueden venir en cualquier orden ("J2:J1" es "J1:J2").
+                string[] esquinas = address.Split(':');
+                CellReference a = new CellReference(esquinas[0]), b = new CellReference(esquinas[esquinas.Length - 1]);
+                return new Rango(libro, hoja, fila1 + Math.Min(a.Row, b.Row), columna1 + Math.Min(a.Col, b.Col),
+                    fila1 + Math.Max(a.Row, b.Row), columna1 + Math.Max(a.Col, b.Col));
             }
         }
 

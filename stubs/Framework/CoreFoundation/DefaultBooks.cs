@@ -1,7 +1,8 @@
 // Stand-in for the host platform's default books (LORVAVEX.MINETRA.CoreFoundation.eBook DefaultBooks):
 // the company, clients, suppliers and products books that every company has, their integrators, the
-// reading of the client and supplier records, and the book data set (rows of a book's header table
-// read and written back).
+// reading of the client and supplier records, the book data set (rows of a book's header table
+// read and written back), and the host's own book of the SAT-list RFCs (RFCArticulo69), installed
+// with any add-on.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -112,6 +113,7 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
 namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks
 {
     using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
+    using LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects;
 
     /// <summary>Libro por omision del host: su estructura (campos de texto) y su integrador.</summary>
     public abstract class CLS_DefaultBook
@@ -215,6 +217,46 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks
     {
         protected override string BookName { get { return "ProductosTrabajador"; } }
         protected override string[] FieldNames { get { return new[] { "Trabajador", "Clave", "Descripcion" }; } }
+    }
+
+    /// <summary>
+    /// Libro del host con los RFC de las listas del SAT (articulo 69), con las columnas de CLS_FieldNames
+    /// que el complemento escribe y lee: de texto (tambien las fechas, que pueden ir vacias), salvo la marca
+    /// [23ES_ARTICULO_69] y el numero de registro, que el host pone en [02NPROVEEDOR] y [08NPROVEEDOR].
+    /// </summary>
+    internal class CLS_RFCArticulo69Book : CLS_DefaultBook
+    {
+        internal const string Libro = "RFCArticulo69";
+        protected override string BookName { get { return Libro; } }
+        protected override string[] FieldNames
+        {
+            get
+            {
+                return new[]
+                {
+                    CLS_FieldNames.Col_02NPROVEEDOR, CLS_FieldNames.Col_08NPROVEEDOR, CLS_FieldNames.Col_08RFC, CLS_FieldNames.Col_05RAZON_SOCIAL, CLS_FieldNames.Col_06PERSONA,
+                    CLS_FieldNames.Col_09TIPO, CLS_FieldNames.Col_23ES_ARTICULO_69, CLS_FieldNames.Col_25ESTATUS_INVESTIGACION, CLS_FieldNames.Col_27MENSAJE,
+                    CLS_FieldNames.Col_14FECHA_INICIAL, CLS_FieldNames.Col_54FECHA_PUBLICACION_ART69, CLS_FieldNames.Col_20FECHA_VALIDA_RFC,
+                    CLS_FieldNames.Col_21FECHA_ACTUAL_SAT, CLS_FieldNames.Col_22FECHA_ACTUAL_SYSTEM, CLS_FieldNames.Col_55Articulo69_ORIGEN
+                };
+            }
+        }
+
+        public override CLS_BookStructure GetBookStructure(string assemblyName)
+        {
+            CLS_BookStructure structure = base.GetBookStructure(assemblyName);
+            structure.Template.Fields.GetField(CLS_FieldNames.Col_02NPROVEEDOR, 'E').FieldType = "Identity";
+            structure.Template.Fields.GetField(CLS_FieldNames.Col_08NPROVEEDOR, 'E').FieldType = "Identity";
+            structure.Template.Fields.GetField(CLS_FieldNames.Col_23ES_ARTICULO_69, 'E').FieldType = CLS_Template_Fields.FIELD_TYPE_CHECKBOX;
+            structure.Template.Fields.GetField(CLS_FieldNames.Col_27MENSAJE, 'E').Length = 0;
+            return structure;
+        }
+
+        /// <summary>Libros propios del host que toda empresa tiene, para instalarlos con un complemento.</summary>
+        internal static IEnumerable<CLS_BookStructure> LibrosDelHost()
+        {
+            yield return new CLS_RFCArticulo69Book().GetBookStructure("CoreFoundation");
+        }
     }
 }
 

@@ -1,6 +1,7 @@
 // Stand-in for the host platform's book engine business layer (LORVAVEX.MINETRA.CoreFoundation.eBook):
-// book descriptions and templates, and the installation of an add-on's books (each book becomes its
-// header and detail tables in the system database and is registered in the book registry).
+// book descriptions and templates (a saved view is a template too), and the installation of an add-on's
+// books, after the host's own (each book becomes its header and detail tables in the system database
+// and is registered in the book registry).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -96,9 +97,20 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
             Fields = new CLS_Template_Field_Collection();
         }
 
-        /// <summary>Plantilla del libro registrado con ese nombre (Id 0 si no existe).</summary>
+        /// <summary>
+        /// Plantilla con ese nombre: la vista guardada (CLS_View) con esa descripcion, o si no la hay,
+        /// la del libro registrado con ese nombre (Id 0 si no existe ninguna).
+        /// </summary>
         public CLS_Template(string bookName) : this()
         {
+            CLS_View view = Elementos.Buscar<CLS_View>("VISTA", bookName, null, (v, id) => v.Id = id).FirstOrDefault();
+            if (view != null)
+            {
+                Id = view.Id;
+                Description = view.Description;
+                Fields = view.Fields ?? new CLS_Template_Field_Collection();
+                return;
+            }
             DataRow row = Registro.Libro(bookName, null);
             if (row != null)
                 Cargar(row);
@@ -170,9 +182,14 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
         public abstract string GetAssemblyUrl();
         public abstract List<CLS_BookStructure> GetDefaultBookStruct();
 
-        /// <summary>Instala cada libro de GetDefaultBookStruct; regresa cuantos libros instalo.</summary>
+        /// <summary>
+        /// Instala cada libro de GetDefaultBookStruct; regresa cuantos libros instalo. Antes instala (o
+        /// completa) los libros propios del host que toda empresa tiene.
+        /// </summary>
         public virtual int ExecuteAssemblyBookStructure()
         {
+            foreach (CLS_BookStructure propio in DefaultBooks.CLS_RFCArticulo69Book.LibrosDelHost())
+                CLS_Book.Install(propio, PROCNASA.GLOBAL.CONFIG.SystemConnectionString);
             int count = 0;
             foreach (CLS_BookStructure structure in GetDefaultBookStruct())
             {

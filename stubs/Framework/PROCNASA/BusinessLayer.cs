@@ -66,7 +66,25 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
             }
         }
 
+        /// <summary>Texto descifrado; cadena vacia si el texto no es un cifrado de esta llave.</summary>
         public static string Decrypt(string text)
+        {
+            try
+            {
+                return AES256_Decrypt(text);
+            }
+            catch (FormatException)
+            {
+                return string.Empty;
+            }
+            catch (CryptographicException)
+            {
+                return string.Empty;
+            }
+        }
+
+        /// <summary>Texto descifrado; falla si el texto no es un cifrado de esta llave.</summary>
+        public static string AES256_Decrypt(string text)
         {
             if (string.IsNullOrEmpty(text))
                 return string.Empty;
@@ -74,14 +92,9 @@ namespace LORVAVEX.PROCNASA.BusinessLayer
             {
                 aes.Key = Key;
                 aes.IV = new byte[16];
-                byte[] data = Convert.FromBase64String(text ?? string.Empty);
+                byte[] data = Convert.FromBase64String(text);
                 return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(data, 0, data.Length));
             }
-        }
-
-        public static string AES256_Decrypt(string text)
-        {
-            return Decrypt(text);
         }
     }
 

@@ -20,10 +20,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
             {
                 string[,] campos =
                 {
-                    { "regdesca_iIDPK", "Int" }, { "regdesca_vAño", "Int" }, { "regdesca_vMes", "Int" }, { "regdesca_vDía", "Int" },
+                    // La llave la numera el host (campo Identity).
+                    { "regdesca_iIDPK", "Identity" }, { "regdesca_vAño", "Int" }, { "regdesca_vMes", "Int" }, { "regdesca_vDía", "Int" },
                     { "regdesca_iDescargado", "Int" }, { "regdesca_vTotalComprobantes", "Int" },
-                    // Fecha como texto: el DAL guarda cadena vacía cuando no hay fecha.
-                    { "regdesca_dFechaUltimoComprobante", "TEXTBOX" }, { "regdesca_cNumeroComprobante", "TEXTBOX" },
+                    // Fecha, que el DAL compara con fechas 'yyyy-MM-dd HH:mm:ss'.
+                    { "regdesca_dFechaUltimoComprobante", "DATETIME" }, { "regdesca_cNumeroComprobante", "TEXTBOX" },
                     { "regdesca_vTipoComprobante", "TEXTBOX" }
                 };
 

@@ -7,7 +7,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
 {
     /// <summary>
     /// Bandeja de salida de correos a proveedores; las columnas son las que escribe
-    /// CLS_OutBoxPaper_DAL.
+    /// CLS_OutBoxPaper_DAL, y su llave OutBoxId, que el host numera.
     /// </summary>
     public class CLS_OutBoxPaper_BAL
     {
@@ -19,7 +19,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
             const string T = CLS_Template_Fields.FIELD_TYPE_TEXTBOX;
             string[,] campos =
             {
-                { "RFCProveedorPaper", T, "13" }, { "ProveedorPaper", T, "250" }, { "Remitente", T, "250" }, { "Destinatario", T, "1000" }, { "DestinatarioCC", T, "1000" },
+                { "OutBoxId", "Identity", "0" }, { "RFCProveedorPaper", T, "13" }, { "ProveedorPaper", T, "250" }, { "Remitente", T, "250" }, { "Destinatario", T, "1000" }, { "DestinatarioCC", T, "1000" },
                 { "Asunto", T, "500" }, { "ContenidoMensaje", T, "0" }, { "FechaEnvio", CLS_Template_Fields.FIELD_TYPE_DATE, "0" },
                 { "EstatusEnvio", CLS_Template_Fields.FIELD_TYPE_CHECKBOX, "0" }, { "ErrorEnvio", T, "0" }, { "IIDTipoPago39", T, "50" }
             };

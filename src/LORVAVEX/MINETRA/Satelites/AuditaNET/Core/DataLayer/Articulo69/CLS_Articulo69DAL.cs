@@ -1228,7 +1228,7 @@ AND GProv.[08Codigo_Interno] IS NOT NULL
             {
                 if ( !string.IsNullOrEmpty ( this._BookEbook ) )
                 {
-                    int rows = Convert.ToInt32 ( SqlHelper.ExecuteScalar ( string.Format ( CLS_MAESTRA.SCRPT_UPDATESTATUSINVESTIGACION , _BookEbook , Estatus , ListaID ) , ConnectionString ) );
+                    int rows = Convert.ToInt32 ( SqlHelper.ExecuteScalar ( string.Format ( CLS_MAESTRA.SCRPT_UPDATESTATUSINVESTIGACION , _BookEbook , EscapeSqlValue ( Estatus ) , QuoteSqlList ( ListaID ) ) , ConnectionString ) );
 
                     return rows;
                 }

@@ -7,7 +7,7 @@ using LORVAVEX.PROCNASA.GLOBAL;
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper.Catalogos
 {
     /// <summary>
-    /// Directorio de contactos de Paper por nivel de escalación; columnas de CLS_PDirectorio_DAL.
+    /// Directorio de contactos de Paper por nivel de escalación y compañía; columnas de CLS_PDirectorio_DAL.
     /// </summary>
     public class CLS_PDirectorio_BAL
     {
@@ -16,7 +16,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper.Catalogo
         /// </summary>
         public CLS_BookStructure GetBookStructure(string AssemblyName)
         {
-            string[] campos = { F.NivelDeEscalacion, F.ProfitCenterMX20, F.ProfitCenterMX16, F.Planta, F.Contacto, F.Telefono, F.Correo };
+            string[] campos = { F.NivelDeEscalacion, F.ProfitCenterMX20, F.ProfitCenterMX16, F.Planta, F.Contacto, F.Telefono, F.Correo, "CompanyCode" };
             CLS_Template_Field_Collection fields = new CLS_Template_Field_Collection();
             // Campos de texto en una columna: Coord_Y = 25 + 20 * n.
             for (int i = 0; i < campos.Length; i++)

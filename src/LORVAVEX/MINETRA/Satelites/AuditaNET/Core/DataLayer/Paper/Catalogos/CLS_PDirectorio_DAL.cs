@@ -299,7 +299,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper.Catalogos
 
                 if (!string.IsNullOrEmpty(headerTableName))
                 {
-                    dtNivelesContacto = DataAccess.SqlHelper.ExecuteDatatable(string.Format("SELECT * FROM {0} WHERE CompanyCode ='{1}' and NivelDeEscalacion = '{2}' and ProfitCenterMX16 = '{3}'", new object[] { (CompanyCode ?? string.Empty).Replace("'", "''"), headerTableName, NivelDeEscalacion, (PC ?? string.Empty).Replace("'", "''") }), ConnectionString);
+                    dtNivelesContacto = DataAccess.SqlHelper.ExecuteDatatable(string.Format("SELECT * FROM {0} WHERE CompanyCode ='{1}' and NivelDeEscalacion = '{2}' and ProfitCenterMX16 = '{3}'", new object[] { headerTableName, (CompanyCode ?? string.Empty).Replace("'", "''"), NivelDeEscalacion, (PC ?? string.Empty).Replace("'", "''") }), ConnectionString);
                 }
                 else
                 {
