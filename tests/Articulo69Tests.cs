@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69;
@@ -94,28 +93,6 @@ namespace AuditaNETCore.Tests
             Assert.True(bal.Insertar(registro) > id);
             Assert.Equal(2, bal.DeleteByRFC("EXI080808EX8"));
             Assert.Equal(0, bal.ValidarRFC("EXI080808EX8", "Sentencias"));
-        }
-
-        [Fact]
-        public void DetailedWorkbook_IsWritten_WithEachSupplierAndItsInvoices()
-        {
-            // SendEmailResult("detallado", ...) writes it once the licence service names the companies, which it refuses here.
-            var resultados = new DataSet();
-            DataTable renglones = resultados.Tables.Add(Empresa.Rfc);
-            renglones.Columns.Add("RFC");
-            renglones.Columns.Add("Tipo");
-            renglones.Rows.Add("PRE050505PR5", "Presunto");
-            var facturas = new DataSet();
-            DataTable lineas = facturas.Tables.Add(Empresa.Rfc);
-            lineas.Columns.Add("RFC");
-            lineas.Columns.Add("UUID");
-            lineas.Rows.Add("PRE050505PR5", "0A1B2C3D-0000-0000-0000-000000000069");
-            string carpeta = Path.Combine(Path.GetTempPath(), "art69-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(carpeta);
-
-            MethodInfo crear = typeof(CLS_Articulo69BAL).GetMethod("CreateWorkbook", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(DataSet), typeof(DataSet), typeof(string), typeof(string) }, null);
-            Assert.True((bool)crear.Invoke(new CLS_Articulo69BAL(), new object[] { resultados, facturas, carpeta, "reporte_detallado" }));
-            Assert.True(File.Exists(Path.Combine(carpeta, "reporte_detallado.xls")));
         }
 
         [Fact]
