@@ -1,5 +1,7 @@
+using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess;
@@ -132,6 +134,20 @@ namespace AuditaNETCore.Tests
             File.WriteAllText(texto, "no es un CFDI");
             Assert.True(CLS_SATProcess_BAL.IsXMLValid(Factura33("1F2E3D4C-0014-4A5B-8C7D-000000000014")));
             Assert.False(CLS_SATProcess_BAL.IsXMLValid(texto));
+        }
+
+        /// <summary>The payroll report by employee gives the payroll receipts (origin 4) of the RFC asked, not those of others nor other CFDI to that RFC.</summary>
+        [Fact]
+        public void GetOrCreateReportNominaXTrabajador_GivesThePayrollReceiptsOfTheEmployee()
+        {
+            DatosSAT.Maestra("1F2E3D4C-0165-4A5B-8C7D-000000000001", "4", "AAA010101AAA", "EMP010101AA1", new DateTime(2016, 1, 15), 5000, "N");
+            DatosSAT.Maestra("1F2E3D4C-0165-4A5B-8C7D-000000000002", "4", "AAA010101AAA", "EMP010101AA1", new DateTime(2016, 1, 31), 5000, "N");
+            DatosSAT.Maestra("1F2E3D4C-0165-4A5B-8C7D-000000000003", "4", "AAA010101AAA", "EMP020202BB2", new DateTime(2016, 1, 31), 7000, "N");
+            DatosSAT.Maestra("1F2E3D4C-0165-4A5B-8C7D-000000000004", "0", "AAA010101AAA", "EMP010101AA1", new DateTime(2016, 1, 20), 116);
+            new CLS_EmployeeSAT_BAL().GetOrCreateReportNominaXTrabajador("EMP010101AA1");
+
+            Assert.Equal(new[] { "1F2E3D4C-0165-4A5B-8C7D-000000000001", "1F2E3D4C-0165-4A5B-8C7D-000000000002" },
+                DatosSAT.Reporte("eRep_NominXTrabajador", "RFC", "EMP010101AA1").Rows.Cast<DataRow>().Select(r => r["UUID"].ToString()).OrderBy(u => u));
         }
 
         [Fact]

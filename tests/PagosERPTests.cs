@@ -1,11 +1,8 @@
 using System;
 using System.Data;
 using System.IO;
-using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.DefaultBooks;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP;
-using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
-using cfdv3_3 = LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ERP;
 using LORVAVEX.PROCNASA.BusinessLayer;
 using LORVAVEX.PROCNASA.DataAccess;
@@ -49,49 +46,48 @@ namespace AuditaNETCore.Tests
             Assert.Null(bal.GetEntityObject(id));
         }
 
-        /// <summary>J27: el reporte usp_RPT_PAGOS_ERP junta el pago del ERP con su CFDI de pago (pago10) del maestro SAT por UUID.</summary>
+        /// <summary>
+        /// J27: el reporte usp_RPT_PAGOS_ERP junta cada pago del ERP con el pago timbrado que relaciona su factura
+        /// (complemento de pagos del CFDI de pago del maestro SAT, por UUID) y lo valida contra él: la moneda del pago
+        /// es la del complemento (el CFDI de pago dice XXX) y un importe pagado distinto al timbrado se marca.
+        /// </summary>
         [Fact]
-        public void CargarReporte_UneElPagoDelERPConSuCFDIDePagoTimbrado()
+        public void CargarReporte_ValidaCadaPagoDelERPContraSuPagoTimbrado()
         {
             string uuid = Guid.NewGuid().ToString().ToUpper();
-            string file = Path.Combine(empresa.Carpeta, uuid + ".xml");
-            File.WriteAllText(file, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<cfdi:Comprobante xmlns:cfdi=""http://www.sat.gob.mx/cfd/3"" xmlns:tfd=""http://www.sat.gob.mx/TimbreFiscalDigital"" Version=""3.3"" Serie=""P"" Folio=""9"" Fecha=""2023-03-15T10:00:00"" SubTotal=""0"" Moneda=""XXX"" Total=""0"" TipoDeComprobante=""P"" LugarExpedicion=""64000"" NoCertificado="""" Certificado="""" Sello="""">
-  <cfdi:Emisor Rfc=""AAA010101AAA"" Nombre=""Empresa Ejemplo"" RegimenFiscal=""601""/>
-  <cfdi:Receptor Rfc=""EEE010101EEE"" Nombre=""Cliente"" UsoCFDI=""P01""/>
-  <cfdi:Conceptos><cfdi:Concepto ClaveProdServ=""84111506"" Cantidad=""1"" ClaveUnidad=""ACT"" Descripcion=""Pago"" ValorUnitario=""0"" Importe=""0""/></cfdi:Conceptos>
-  <cfdi:Complemento>
-    <tfd:TimbreFiscalDigital Version=""1.1"" UUID=""" + uuid + @""" FechaTimbrado=""2023-03-15T10:01:00"" RfcProvCertif=""PAC010101AB1"" SelloCFD="""" NoCertificadoSAT="""" SelloSAT=""""/>
-    <pago10:Pagos xmlns:pago10=""http://www.sat.gob.mx/Pagos"" Version=""1.0"">
-      <pago10:Pago FechaPago=""2023-03-15T12:00:00"" FormaDePagoP=""03"" MonedaP=""MXN"" Monto=""980.00"">
-        <pago10:DoctoRelacionado IdDocumento=""1F2E3D4C-0011-4A5B-8C7D-000000000011"" MonedaDR=""MXN"" MetodoDePagoDR=""PPD"" NumParcialidad=""1"" ImpSaldoAnt=""980.00"" ImpPagado=""980.00"" ImpSaldoInsoluto=""0.00""/>
-      </pago10:Pago>
-    </pago10:Pagos>
-  </cfdi:Complemento>
-</cfdi:Comprobante>");
-            var io = new CLS_IoXML_BAL { DalvatixInfo = new CLS_CompaniaInfo { Rfc = "AAA010101AAA" } };
-            Assert.True(io.IsValid(file));
-            var info = io.GetXMLInfo3_3(new CLS_gMaestraInfo { XML = io.ReadTextFile(file) }, cfdv3_3.Comprobante.LoadFromFile(file), new CLS_BitacoraInfo());
-            info.FechaPago = Convert.ToDateTime(io.GetPagos()[0].FechaPago); // como el importador (CLS_gMaestraSAT_DAL.5)
-            info.MontoPago = Convert.ToDecimal(io.GetPagos()[0].Monto);
-            new CLS_gMaestraSAT_BAL().Save(info, file, null);
+            const string factura1 = "1F2E3D4C-0163-4A5B-8C7D-000000000001", factura2 = "1F2E3D4C-0163-4A5B-8C7D-000000000002";
+            DatosSAT.Pago(DatosSAT.Maestra(uuid, "0", "AAA010101AAA", "EEE010101EEE", new DateTime(2023, 3, 15, 10, 0, 0), 0, "P"), "2023-03-15T12:00:00", "MXN", "1460.00",
+                new[] { factura1, "980.00", "980.00" }, new[] { factura2, "480.00", "480.00" });
             var bal = new CLS_PagosERP_BAL();
-            var pago = Pago("PAG-SAT", "EEE010101EEE", 980);
-            pago.UUIDPago = uuid;
-            bal.Save(pago);
+            foreach (var p in new[] { new { Docto = "PAG-SAT", Factura = factura1, Pagado = 980.0 }, new { Docto = "PAG-SAT2", Factura = factura2, Pagado = 500.0 } })
+            {
+                var pago = Pago(p.Docto, "EEE010101EEE", p.Pagado);
+                pago.UUIDPago = uuid;
+                pago.UUIDFactura = p.Factura;
+                pago.RFCEmisor = "AAA010101AAA";
+                pago.MonedaDR = "MXN";
+                pago.ImporteFactura = p.Factura == factura1 ? 980 : 480;
+                bal.Save(pago);
+            }
             try
             {
                 new CLS_ConfigERP_BAL().FillDefaultDatabase();
                 bal.VerifyDefaultStored();
                 DataSet ds = bal.CargarReporte("2023-03-01", "2023-03-31", "Renovacion", "");
-                DataRow fila = Assert.Single(ds.Tables["Pagos"].Select("NoDocumentoPago = 'PAG-SAT'"));
-                Assert.True((bool)fila["IncompletePayInformation"]);
-                Assert.Equal(uuid, fila["UUIDPagoSAT"].ToString().ToUpper());
-                Assert.Equal(980.0, (double)fila["MontoPagoSAT"]);
+                DataRow igual = Assert.Single(ds.Tables["Pagos"].Select("NoDocumentoPago = 'PAG-SAT'"));
+                DataRow corto = Assert.Single(ds.Tables["Pagos"].Select("NoDocumentoPago = 'PAG-SAT2'"));
+                Assert.True((bool)igual["IncompletePayInformation"]);
+                Assert.Equal(uuid, igual["UUIDPagoSAT"].ToString().ToUpper());
+                Assert.Equal("MXN", igual["MonedaPagoSAT"]);
+                Assert.Equal(1460.0, (double)igual["MontoPagoSAT"]);
+                Assert.Equal("Pago correcto.", igual["Estatus"]);
+                Assert.Contains("El importe pagado es diferente al timbrado.", corto["Estatus"].ToString());
+                Assert.DoesNotContain("moneda", corto["Estatus"].ToString());
             }
             finally
             {
                 bal.DeletePagoByDoctoPago("PAG-SAT");
+                bal.DeletePagoByDoctoPago("PAG-SAT2");
             }
         }
 

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.CalculoDiesel;
@@ -133,6 +135,29 @@ namespace AuditaNETCore.Tests
             Assert.Equal(new[] { "15101505" }, Tabla(CLS_ClavesDiesel_BAL.BookName).Rows.Cast<DataRow>().Select(r => r["Clave"].ToString()));
             Assert.Equal(new[] { "02", "03", "04", "05", "28" }, Tabla(CLS_FormaDePagoDiesel_BAL.BookName).Rows.Cast<DataRow>().Select(r => r["Clave"].ToString()).OrderBy(c => c));
             Assert.True(new CLS_CuotaDiesel_BAL().GetOrCreateReportCalculoDiesel() > 0);
+        }
+
+        /// <summary>The diesel reports (per invoice and per year and month) count the diesel of invoices paid with a form of the diesel payment-form catalogue only, not a cash-paid one.</summary>
+        [Fact]
+        public void CalculoDiesel_LeavesOutTheCashPaidInvoice()
+        {
+            new CLS_ClavesDiesel_BAL().FillDefaultDatabase();
+            new CLS_FormaDePagoDiesel_BAL().FillDefaultDatabase();
+            Functions.InsertinBook(CLS_CuotaDiesel_BAL.BookName, new List<CLS_FieldValues> { new CLS_FieldValues("Fecha", new DateTime(2016, 3, 1)), new CLS_FieldValues("FinAplicacion", new DateTime(2016, 3, 31)),
+                new CLS_FieldValues("Cuota", 0.5m) }, null, CONFIG.SystemConnectionString);
+            Functions.InsertinBook(CLS_CuotaAnualDiesel_BAL.BookName, new List<CLS_FieldValues> { new CLS_FieldValues("ANIO", 2016), new CLS_FieldValues("MES", 3), new CLS_FieldValues("CUOTA", 0.5m),
+                new CLS_FieldValues("PRECIODIESEL", 20m) }, null, CONFIG.SystemConnectionString);
+            const string tarjeta = "1F2E3D4C-0166-4A5B-8C7D-000000000001", efectivo = "1F2E3D4C-0166-4A5B-8C7D-000000000002";
+            DatosSAT.Comprobante(tarjeta, 0, "04", new DateTime(2016, 3, 10), new object[] { "15101505", "DSL", 100, 2000 });
+            DatosSAT.Comprobante(efectivo, 0, "01", new DateTime(2016, 3, 11), new object[] { "15101505", "DSL", 50, 1000 });
+            new CLS_CuotaDiesel_BAL().GetOrCreateReportCalculoDiesel();
+            new CLS_CuotaAnualDiesel_BAL().GetOrCreateReportCalculoDieselAnual();
+
+            DataRow diesel = Assert.Single(DatosSAT.Reporte(CLS_CuotaDiesel_BAL.ReportName).Select("UUID IN ('" + tarjeta + "', '" + efectivo + "')"));
+            Assert.Equal(tarjeta, diesel["UUID"]);
+            Assert.Equal(50m, Convert.ToDecimal(diesel["Estimulo"]));
+            DataRow marzo = Assert.Single(DatosSAT.Reporte(CLS_CuotaAnualDiesel_BAL.ReportName).Select("Anio = 2016 AND Mes = 3"));
+            Assert.Equal(100m, Convert.ToDecimal(marzo["Litros"]));
         }
 
         [Fact]

@@ -43,6 +43,34 @@ namespace AuditaNETCore.Tests
             Assert.Equal(0, bal.GetOrCreateReportReporteFacturaResumen());
         }
 
+        /// <summary>Sales by customer and by product, purchases by supplier and by product of a period: issued (origin 0) and received (origin 3) invoices of the SAT master.</summary>
+        [Fact]
+        public void VentasYComprasAlcohol_GroupTheIssuedAndReceivedInvoicesOfThePeriod()
+        {
+            string[] v = Enumerable.Range(1, 7).Select(i => "1F2E3D4C-0161-4A5B-8C7D-00000000000" + i).ToArray();
+            DatosSAT.Comprobante(v[0], DatosSAT.Maestra(v[0], "0", Empresa.Rfc, "CLA010101AA1", new DateTime(2017, 5, 10), 100), "03", new DateTime(2017, 5, 10), new object[] { "50202203", "VINO", 2, 100 });
+            DatosSAT.Comprobante(v[1], DatosSAT.Maestra(v[1], "0", Empresa.Rfc, "CLA010101AA1", new DateTime(2017, 5, 31, 18, 0, 0), 200), "03", new DateTime(2017, 5, 31),
+                new object[] { "50202203", "VINO", 1, 60 }, new object[] { "50202206", "TEQUILA", 1, 140 });
+            DatosSAT.Comprobante(v[2], DatosSAT.Maestra(v[2], "0", Empresa.Rfc, "CLB010101BB1", new DateTime(2017, 5, 15), 50), "03", new DateTime(2017, 5, 15), new object[] { "50202206", "TEQUILA", 1, 50 });
+            DatosSAT.Comprobante(v[3], DatosSAT.Maestra(v[3], "0", Empresa.Rfc, "CLB010101BB1", new DateTime(2017, 6, 1), 999), "03", new DateTime(2017, 6, 1), new object[] { "50202206", "TEQUILA", 9, 999 });
+            DatosSAT.Comprobante(v[4], DatosSAT.Maestra(v[4], "3", "PRA010101AA1", Empresa.Rfc, new DateTime(2017, 5, 12), 300), "03", new DateTime(2017, 5, 12), new object[] { "50202203", "VINO", 10, 300 });
+            DatosSAT.Maestra(v[5], "3", "PRA010101AA1", Empresa.Rfc, new DateTime(2017, 5, 20), 30);
+            DatosSAT.Maestra(v[6], "3", "PRB010101BB1", Empresa.Rfc, new DateTime(2017, 5, 21), 70);
+            var bal = new CLS_gMaestraSAT_BAL();
+            bal.GetOrCreateReportReporteVentasxCliente();
+            bal.GetOrCreateReportReporteVentasxProducto();
+            bal.GetOrCreateReportReporteComprasxProveedor();
+            bal.GetOrCreateReportReporteComprasxProducto();
+
+            object[] mayo = { "TRANSFECHA", new DateTime(2017, 5, 1), "TRANSFECHA1", new DateTime(2017, 5, 31) };
+            Func<string, string, string, string, string[]> filas = (reporte, a, b, c) =>
+                DatosSAT.Reporte(reporte, mayo).Rows.Cast<DataRow>().Select(r => r[a] + ":" + Convert.ToDecimal(r[b]).ToString("0.##") + ":" + Convert.ToDecimal(r[c]).ToString("0.##")).ToArray();
+            Assert.Equal(new[] { "CLA010101AA1:2:300", "CLB010101BB1:1:50" }, filas("VentasAlcohol", "RFC", "Facturas", "Total"));
+            Assert.Equal(new[] { "TEQUILA:2:190", "VINO:3:160" }, filas("VentaProductoAlcohol", "Producto", "Cantidad", "Importe"));
+            Assert.Equal(new[] { "PRA010101AA1:2:330", "PRB010101BB1:1:70" }, filas("ComprasProveedorAlcohol", "RFC", "Facturas", "Total"));
+            Assert.Equal(new[] { "VINO:10:300" }, filas("ComprasProductoAlcohol", "Producto", "Cantidad", "Importe"));
+        }
+
         [Fact]
         public void GetEntityObjectsByFechas_FindsASavedInvoice_OnlyInItsPeriod_AndTheCubeIsMadeOnce()
         {
@@ -84,6 +112,25 @@ namespace AuditaNETCore.Tests
             Assert.Contains(bal.FieldName2.Monto, pagos.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
         }
 
+        /// <summary>The payment report of a month (GetRepSubPagosAnt): the received payments of the payment complement books, with their related invoices.</summary>
+        [Fact]
+        public void GetRepSubPagosAnt_GivesTheReceivedPaymentsOfTheMonth_WithTheirInvoices()
+        {
+            const string abril = "1F2E3D4C-0162-4A5B-8C7D-000000000001", mayo = "1F2E3D4C-0162-4A5B-8C7D-000000000002";
+            DatosSAT.Pago(DatosSAT.Maestra(abril, "3", "PRC010101CC1", Empresa.Rfc, new DateTime(2022, 4, 21), 0, "P"), "2022-04-20T12:00:00", "MXN", "1500.00",
+                new[] { "1F2E3D4C-0162-4A5B-8C7D-00000000000A", "1000.00", "1000.00" }, new[] { "1F2E3D4C-0162-4A5B-8C7D-00000000000B", "800.00", "500.00" });
+            DatosSAT.Pago(DatosSAT.Maestra(mayo, "3", "PRC010101CC1", Empresa.Rfc, new DateTime(2022, 4, 30), 0, "P"), "2022-05-02T09:00:00", "MXN", "300.00",
+                new[] { "1F2E3D4C-0162-4A5B-8C7D-00000000000B", "300.00", "300.00" });
+            var bal = new CLS_ComplementosPagosSATBAL();
+
+            DataRow[] pagos = bal.GetRepSubPagosAnt("2022", "4", Empresa.Rfc, "True", "False").Rows.Cast<DataRow>().ToArray();
+            Assert.All(pagos, p => Assert.Equal(abril, p["UUIDPago"].ToString()));
+            Assert.All(pagos, p => Assert.Equal(1500m, Convert.ToDecimal(p["MontoPagoSAT"])));
+            Assert.Equal(new[] { "1F2E3D4C-0162-4A5B-8C7D-00000000000A:1000", "1F2E3D4C-0162-4A5B-8C7D-00000000000B:500" },
+                pagos.Select(p => p["IdDocumentoSAT"] + ":" + Convert.ToDecimal(p["ImpPagadoSAT"]).ToString("0.##")));
+            Assert.Equal(3, bal.GetRepSubPagosAnt("2022", "4", Empresa.Rfc, "False", "False").Rows.Count);
+        }
+
         [Fact]
         public void GetOrCreateEmpresaVsSATAnual_SavesTheDashboardWithItsXml_AndKeepsItsId()
         {
@@ -97,6 +144,20 @@ namespace AuditaNETCore.Tests
             Assert.StartsWith("<", tablero.XMLContent.TrimStart());
             Assert.Equal(id, bal.GetOrCreateEmpresaVsSATAnual());
             Assert.Equal(id, tableros.GetId(CLS_DashboardDefaultBAL.EmpresaVsSATAnual));
+        }
+
+        /// <summary>The invoices report of a customer (ClientesFacturas, on the host's master gMaestra) by the customer's code, its RFC.</summary>
+        [Fact]
+        public void GetorCreateReportFacturasCliente_GivesTheInvoicesOfTheCustomer()
+        {
+            var maestra = new LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer.CLS_gMaestraBAL();
+            foreach (var f in new[] { new { U = "1F2E3D4C-0164-4A5B-8C7D-000000000002", R = "CLC010101CC1", D = 12 }, new { U = "1F2E3D4C-0164-4A5B-8C7D-000000000001", R = "CLC010101CC1", D = 5 },
+                new { U = "1F2E3D4C-0164-4A5B-8C7D-000000000003", R = "CLD010101DD1", D = 8 } })
+                maestra.Save(new CLS_gMaestraInfo { uuid = f.U, Origen = "0", RFCEmisor = Empresa.Rfc, RFCReceptor = f.R, FechaTimbrado = new DateTime(2021, 2, f.D), FechaFacturacion = new DateTime(2021, 2, f.D), Total = 116 }, null, null);
+            new CLS_Clientes_BAL().getorCreateReportFacturasCliente();
+
+            Assert.Equal(new[] { "1F2E3D4C-0164-4A5B-8C7D-000000000001", "1F2E3D4C-0164-4A5B-8C7D-000000000002" },
+                DatosSAT.Reporte("ClientesFacturas", "r_Codigo", "CLC010101CC1").Rows.Cast<DataRow>().Select(r => r["uuid"].ToString()));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
@@ -30,11 +31,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 
         #region Reportes
 
-        /// <summary>Consulta del reporte de recibos de nómina por RFC del trabajador.</summary>
+        /// <summary>
+        /// Consulta del reporte de recibos de nómina (origen 4 de la maestra SAT) del trabajador
+        /// cuyo RFC da la pregunta RFC del reporte.
+        /// </summary>
         public string GetConsultaReporteNominaXTrabajador()
         {
-            return string.Format("SELECT * FROM (SELECT [{1}] AS RFC, [{2}] AS Nombre, [{3}] AS UUID, [{4}] AS Serie, [{5}] AS Folio, [{6}] AS FechaPago, [{7}] AS Total FROM [{0}] WHERE [{8}] = 'N') AS NominaXTrabajador",
-                Tabla(new CLS_gMaestraSAT_DAL().BookName), Maestra.RFCReceptor, Maestra.RazonSocialReceptor, Maestra.uuid, Maestra.Serie, Maestra.Folio, Maestra.FechaPago, Maestra.Total, Maestra.TipoComprobante);
+            return string.Format("SELECT [{1}] AS RFC, [{2}] AS Nombre, [{3}] AS UUID, [{4}] AS Serie, [{5}] AS Folio, [{6}] AS FechaPago, [{7}] AS Total FROM [{0}] WHERE [{8}] = '4' AND [{1}] = @RFC",
+                Tabla(new CLS_gMaestraSAT_DAL().BookName), Maestra.RFCReceptor, Maestra.RazonSocialReceptor, Maestra.uuid, Maestra.Serie, Maestra.Folio, Maestra.FechaPago, Maestra.Total, Maestra.Origen);
         }
 
         /// <summary>Trabajadores que aún no se exportan a Espirit.</summary>
@@ -87,7 +91,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
         /// <summary>Marca al trabajador como exportado a Espirit.</summary>
         public void MarcaEmployeeEspirit(string CveTrabajador)
         {
-            Ejecutar(string.Format("UPDATE [{0}] SET [{1}] = 1 WHERE Codigo = '{2}'", TablaEmpleados(), ColumnaExportado, Escapar(CveTrabajador)));
+            Ejecutar(string.Format("UPDATE [{0}] SET [{1}] = 1 WHERE Codigo = @Codigo", TablaEmpleados(), ColumnaExportado), new Hashtable { { "Codigo", CveTrabajador ?? string.Empty } });
         }
 
         public void ImportaClaveEmpresa(DataRow row)
@@ -112,10 +116,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
         private void ImportaClave(string tipo, DataRow row)
         {
             string tabla = PrepararCatalogos();
-            string clave = Escapar(row[0].ToString().Trim());
-            string descripcion = row.Table.Columns.Count > 1 ? Escapar(row[1].ToString().Trim()) : string.Empty;
-            Ejecutar(string.Format("IF EXISTS (SELECT 1 FROM [{0}] WHERE Tipo = '{1}' AND Clave = '{2}') UPDATE [{0}] SET Descripcion = '{3}' WHERE Tipo = '{1}' AND Clave = '{2}' ELSE INSERT INTO [{0}] (Tipo, Clave, Descripcion) VALUES ('{1}', '{2}', '{3}')",
-                tabla, tipo, clave, descripcion));
+            Hashtable valores = new Hashtable
+            {
+                { "Tipo", tipo },
+                { "Clave", row[0].ToString().Trim() },
+                { "Descripcion", row.Table.Columns.Count > 1 ? row[1].ToString().Trim() : string.Empty }
+            };
+            Ejecutar(string.Format("IF EXISTS (SELECT 1 FROM [{0}] WHERE Tipo = @Tipo AND Clave = @Clave) UPDATE [{0}] SET Descripcion = @Descripcion WHERE Tipo = @Tipo AND Clave = @Clave ELSE INSERT INTO [{0}] (Tipo, Clave, Descripcion) VALUES (@Tipo, @Clave, @Descripcion)",
+                tabla), valores);
         }
 
         #endregion
@@ -126,13 +134,15 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
         private string TablaEmpleados()
         {
             string tabla = Tabla(LibroEmpleados);
-            Ejecutar(string.Format("IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = '{0}' AND COLUMN_NAME = '{1}') ALTER TABLE [{0}] ADD [{1}] BIT NULL", tabla, ColumnaExportado));
+            Ejecutar(string.Format("IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @Tabla AND COLUMN_NAME = @Columna) ALTER TABLE [{0}] ADD [{1}] BIT NULL", tabla, ColumnaExportado),
+                new Hashtable { { "Tabla", tabla }, { "Columna", ColumnaExportado } });
             return tabla;
         }
 
         private string PrepararCatalogos()
         {
-            Ejecutar(string.Format("IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = '{0}') CREATE TABLE [{0}] (Tipo NVARCHAR(20) NOT NULL, Clave NVARCHAR(50) NOT NULL, Descripcion NVARCHAR(250) NULL)", TablaCatalogos));
+            Ejecutar(string.Format("IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = @Tabla) CREATE TABLE [{0}] (Tipo NVARCHAR(20) NOT NULL, Clave NVARCHAR(50) NOT NULL, Descripcion NVARCHAR(250) NULL)", TablaCatalogos),
+                new Hashtable { { "Tabla", TablaCatalogos } });
             return TablaCatalogos;
         }
 
@@ -156,21 +166,17 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             }
         }
 
-        private void Ejecutar(string sql)
+        /// <summary>Ejecuta la sentencia con sus valores como parámetros.</summary>
+        private void Ejecutar(string sql, Hashtable parametros)
         {
             try
             {
-                SqlHelper.ExecuteNonQuery(sql, ConnectionString);
+                SqlHelper.ExecuteDatatable(sql, parametros, ConnectionString, 30);
             }
             catch (Exception ex)
             {
                 throw new Exception(string.Format("Error al actualizar los trabajadores: {0}", ex.Message));
             }
-        }
-
-        private static string Escapar(string value)
-        {
-            return value == null ? string.Empty : value.Replace("'", "''");
         }
 
         #endregion

@@ -2,6 +2,7 @@ using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects;
 using LORVAVEX.MINETRA.CoreFoundation.eBook.EntityObjects.InternalBooks;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.CalculoDiesel;
 using LORVAVEX.PROCNASA.GLOBAL;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.CalculoDiesel
@@ -48,7 +49,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.CalculoDiesel
 
         /// <summary>
         /// Obtiene o crea el reporte anual: por año y mes de la cuota, los litros e importe de los
-        /// conceptos con clave diesel timbrados en ese mes y el estímulo (litros por cuota).
+        /// conceptos con clave diesel timbrados en ese mes con una forma de pago del catálogo de
+        /// formas de pago diesel, y el estímulo (litros por cuota).
         /// </summary>
         public int GetOrCreateReportCalculoDieselAnual()
         {
@@ -56,10 +58,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.CalculoDiesel
             string sql = string.Format(@"SELECT q.[ANIO] AS Anio, q.[MES] AS Mes, q.[CUOTA] AS Cuota, q.[PRECIODIESEL] AS PrecioDiesel,
  SUM(d.[Cantidad]) AS Litros, SUM(d.[Importe]) AS Importe, SUM(d.[Cantidad]) * q.[CUOTA] AS Estimulo
 FROM [{0}] q LEFT JOIN [{1}] h ON YEAR(h.[FechaTimbradoSAT]) = q.[ANIO] AND MONTH(h.[FechaTimbradoSAT]) = q.[MES]
+ AND h.[FormaDePagoSAT] IN (SELECT f.[{5}] FROM [{4}] f)
 LEFT JOIN [{2}] d ON d.[Id] = h.[Id] AND d.[ClaveProdServ] IN (SELECT k.[Clave] FROM [{3}] k)
 GROUP BY q.[ANIO], q.[MES], q.[CUOTA], q.[PRECIODIESEL]
 ORDER BY q.[ANIO], q.[MES]",
-                maestra.GetHeaderTableName(BookName), maestra.GetHeaderTableName("SISCFDI"), maestra.GetDetailTableName("SISCFDI"), maestra.GetHeaderTableName(CLS_ClavesDiesel_BAL.BookName));
+                maestra.GetHeaderTableName(BookName), maestra.GetHeaderTableName("SISCFDI"), maestra.GetDetailTableName("SISCFDI"), maestra.GetHeaderTableName(CLS_ClavesDiesel_BAL.BookName),
+                maestra.GetHeaderTableName(CLS_FormaDePagoDiesel_BAL.BookName), CLS_FormaDePagoDiesel_Info.FieldNames.Clave);
             return CLS_ClavesDiesel_BAL.GetOrCreateReport(ReportName, "Cálculo diesel anual", sql);
         }
     }

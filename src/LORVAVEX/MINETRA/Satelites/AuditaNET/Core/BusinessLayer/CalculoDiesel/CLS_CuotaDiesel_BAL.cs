@@ -50,8 +50,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.CalculoDiesel
 
         /// <summary>
         /// Obtiene o crea el reporte del cálculo diesel: cada concepto de los comprobantes SAT cuya
-        /// clave de producto está en el catálogo de claves diesel, con la cuota vigente a la fecha
-        /// de timbrado y el estímulo (litros por cuota).
+        /// clave de producto está en el catálogo de claves diesel y cuya forma de pago está en el
+        /// catálogo de formas de pago diesel, con la cuota vigente a la fecha de timbrado y el
+        /// estímulo (litros por cuota).
         /// </summary>
         public int GetOrCreateReportCalculoDiesel()
         {
@@ -60,9 +61,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.CalculoDiesel
  d.[Cantidad] AS Litros, d.[Importe] AS Importe, q.[{4}] AS Cuota, d.[Cantidad] * q.[{4}] AS Estimulo
 FROM [{0}] h INNER JOIN [{1}] d ON d.[Id] = h.[Id] INNER JOIN [{2}] k ON k.[{5}] = d.[ClaveProdServ]
 LEFT JOIN [{3}] q ON h.[FechaTimbradoSAT] BETWEEN q.[{6}] AND q.[{7}]
+WHERE h.[FormaDePagoSAT] IN (SELECT f.[{9}] FROM [{8}] f)
 ORDER BY h.[FechaTimbradoSAT]",
                 maestra.GetHeaderTableName("SISCFDI"), maestra.GetDetailTableName("SISCFDI"), maestra.GetHeaderTableName(CLS_ClavesDiesel_BAL.BookName), maestra.GetHeaderTableName(BookName),
-                CLS_CuotaDiesel_Info.FieldNames.Cuota, CLS_ClavesDiesel_Info.FieldNames.Clave, CLS_CuotaDiesel_Info.FieldNames.Fecha, CLS_CuotaDiesel_Info.FieldNames.FinAplicacion);
+                CLS_CuotaDiesel_Info.FieldNames.Cuota, CLS_ClavesDiesel_Info.FieldNames.Clave, CLS_CuotaDiesel_Info.FieldNames.Fecha, CLS_CuotaDiesel_Info.FieldNames.FinAplicacion,
+                maestra.GetHeaderTableName(CLS_FormaDePagoDiesel_BAL.BookName), CLS_FormaDePagoDiesel_Info.FieldNames.Clave);
             return CLS_ClavesDiesel_BAL.GetOrCreateReport(ReportName, "Cálculo diesel", sql);
         }
     }

@@ -401,8 +401,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
 					 + string.Format(Consts.SQLCanPaymentCFSI, Properties.Resources.TableName_Companies_NAFIN)
 					 + string.Format(Consts.SQLCanPaymentCFSO, Properties.Resources.TableName_Companies_NAFIN)
 					 + string.Format(Consts.SQLIsCFSO_None, Properties.Resources.TableName_Companies_NAFIN)
-					 + string.Format(Consts.SQLGetProcessInfo, Properties.Resources.TableName_Companies_NAFIN, ProcessId),
-					CONFIG.SystemConnectionString);
+					 + string.Format(Consts.SQLGetProcessInfo, Properties.Resources.TableName_Companies_NAFIN),
+					new System.Collections.Hashtable { { "ProcessId", ProcessId } }, CONFIG.SystemConnectionString, 30);
 			}
 			catch (Exception)
 			{
@@ -415,7 +415,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
 		{
 			try
 			{
-				return Convert.ToInt32(SqlHelper.ExecuteScalar(string.Format(Consts.SQLGetCountCFDITypes, Properties.Resources.TableName_Companies_NAFIN, ProcessId), ConnectionString));
+				return Convert.ToInt32(SqlHelper.ExecuteDatatable(string.Format(Consts.SQLGetCountCFDITypes, Properties.Resources.TableName_Companies_NAFIN),
+					new System.Collections.Hashtable { { "ProcessId", ProcessId } }, ConnectionString, 30).Rows.Cast<DataRow>().Select(r => r[0]).FirstOrDefault());
 			}
 
 			catch (Exception)

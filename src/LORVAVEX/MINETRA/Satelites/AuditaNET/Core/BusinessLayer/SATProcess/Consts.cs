@@ -2,8 +2,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
 {
     /// <summary>
     /// Consultas del avance de un proceso de descarga del SAT (CLS_SATProgress). {0} es la tabla de
-    /// procesos (la de los CFDI encontrados es {0}CFDI, ver script_SATProcessTABLES) y {1} el Id del
-    /// proceso.
+    /// procesos (la de los CFDI encontrados es {0}CFDI, ver script_SATProcessTABLES); el Id del
+    /// proceso va en el parámetro @ProcessId.
     /// </summary>
     internal static class Consts
     {
@@ -29,13 +29,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
             "SUM(CASE WHEN C.CFDIType = 0 THEN 1 ELSE 0 END) AS CountInXML, SUM(CASE WHEN C.CFDIType = 1 THEN 1 ELSE 0 END) AS CountOutXML, " +
             "SUM(CASE WHEN C.Downloaded > 0 THEN 1 ELSE 0 END) AS CountValid, SUM(CASE WHEN C.Imported > 0 THEN 1 ELSE 0 END) AS CountProcessed, " +
             "P.SearchFinished AS DoneSearch, P.DownloadFinished AS DoneValidation, P.ImportFinished AS DoneProcess " +
-            "FROM [{0}] P LEFT JOIN [{0}CFDI] C ON C.SessionId = P.Id WHERE P.Id = {1} " +
+            "FROM [{0}] P LEFT JOIN [{0}CFDI] C ON C.SessionId = P.Id WHERE P.Id = @ProcessId " +
             "GROUP BY P.SearchFinished, P.DownloadFinished, P.ImportFinished";
 
         /// <summary>
         /// Cuántos tipos de CFDI (emitidos, recibidos) busca el proceso.
         /// </summary>
         public const string SQLGetCountCFDITypes =
-            "SELECT CASE WHEN SaveInvoice = 1 THEN 1 ELSE 0 END + CASE WHEN SaveReceived = 1 THEN 1 ELSE 0 END FROM [{0}] WHERE Id = {1}";
+            "SELECT CASE WHEN SaveInvoice = 1 THEN 1 ELSE 0 END + CASE WHEN SaveReceived = 1 THEN 1 ELSE 0 END FROM [{0}] WHERE Id = @ProcessId";
     }
 }

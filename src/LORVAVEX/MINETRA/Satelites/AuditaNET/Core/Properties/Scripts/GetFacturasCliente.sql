@@ -1,3 +1,3 @@
-SELECT C.Num_Doc, C.UUIDSAT, C.SerieSAT, C.FolioSAT, C.FechaTimbradoSAT, C.SubtotalSAT, C.IvaSAT, C.TotalSAT
-FROM $(HeaderTable) C WHERE C.ReceptorRFCSAT = @r_Codigo
-ORDER BY C.FechaTimbradoSAT
+SELECT C.Num_Doc, C.uuid, C.Serie, C.Folio, C.FechaTimbrado, C.Subtotal, C.Iva, C.Total
+FROM $(HeaderTable) C WHERE C.RFCReceptor = @r_Codigo
+ORDER BY C.FechaTimbrado

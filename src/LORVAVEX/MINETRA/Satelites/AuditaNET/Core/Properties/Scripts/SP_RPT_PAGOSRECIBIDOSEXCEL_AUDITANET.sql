@@ -1,9 +1,12 @@
-SELECT M.UUIDSAT AS UUIDPago, M.SerieSAT, M.FolioSAT, M.RFCReceptorSAT, M.RazonSocialReceptorSAT, M.FechaPagoSAT, M.MontoPagoSAT, M.MonedaSAT, M.EstatusSAT, D.*
-FROM AUDITA M
-LEFT JOIN TM_Comprobante C ON C.UUIDPago = M.UUIDSAT
-LEFT JOIN TC_PagoComprobante PC ON PC.EncabezadoId = C.EncabezadoId
-LEFT JOIN TM_PagoDocRelacionado D ON D.EncabezadoId = PC.EncabezadoId
-WHERE M.TipoComprobanteSAT = 'P' AND M.RFCEmisorSAT = '@_EMPRESA'
-AND M.FechaPagoSAT BETWEEN CONVERT(DATETIME, @_DESDE) AND CONVERT(DATETIME, @_HASTA)
-AND ('@_ACTUALIZADO' = '' OR M.FechaActualizacionSAT >= CONVERT(DATETIME, '@_ACTUALIZADO'))
-ORDER BY M.FechaPagoSAT
+-- Pagos del complemento: GetRepSubPagosAnt(anio, mes, rfcemisor, porfechapago, vercancelados) da los marcadores en orden: año, mes (vacío: todo el año), por fecha de pago (si no, por fecha de timbrado), con cancelados.
+SELECT M.UUIDSAT AS UUIDPago, M.SerieSAT, M.FolioSAT, M.RFCEmisorSAT, M.RazonSocialEmisorSAT, M.RFCReceptorSAT, M.RazonSocialReceptorSAT, M.EstatusSAT, M.CanceladoSAT,
+	CONVERT(DATETIME, P.FechaPagoSAT, 126) AS FechaPagoSAT, P.FormaDePagoPSAT, P.MonedaPSAT, P.TipoCambioPSAT, CAST(P.MontoSAT AS DECIMAL(18, 6)) AS MontoPagoSAT,
+	D.IdDocumentoSAT, D.SerieSAT AS SerieDR, D.FolioSAT AS FolioDR, D.MonedaDRSAT, D.TipoCambioDRSAT, D.MetodoDePagoDRSAT, D.NumParcialidadSAT,
+	CAST(D.ImpSaldoAntSAT AS DECIMAL(18, 6)) AS ImpSaldoAntSAT, CAST(D.ImpPagadoSAT AS DECIMAL(18, 6)) AS ImpPagadoSAT, CAST(D.ImpSaldoInsolutoSAT AS DECIMAL(18, 6)) AS ImpSaldoInsolutoSAT
+FROM AUDITA M INNER JOIN iDoc_ComplementoPagos20Ver_SAT P ON P.OperacionIdSAT = CONVERT(VARCHAR(20), M.Num_doc)
+LEFT JOIN eDoc_ComplementoPagos20Generar_SAT_Repet D ON D.OperacionIdSAT = CONVERT(VARCHAR(20), P.NUM_DOC)
+WHERE M.OrigenSAT = '3'
+AND YEAR(CASE WHEN @_DESDE IN ('TRUE', '1', 'SI', 'S') THEN CONVERT(DATETIME, P.FechaPagoSAT, 126) ELSE M.FechaTimbradoSAT END) = CONVERT(INT, '@_EMPRESA')
+AND ('@_ACTUALIZADO' = '' OR MONTH(CASE WHEN @_DESDE IN ('TRUE', '1', 'SI', 'S') THEN CONVERT(DATETIME, P.FechaPagoSAT, 126) ELSE M.FechaTimbradoSAT END) = CONVERT(INT, '@_ACTUALIZADO'))
+AND (@_HASTA IN ('TRUE', '1', 'SI', 'S') OR ISNULL(M.CanceladoSAT, 0) = 0)
+ORDER BY CONVERT(DATETIME, P.FechaPagoSAT, 126), M.UUIDSAT, D.IdDocumentoSAT

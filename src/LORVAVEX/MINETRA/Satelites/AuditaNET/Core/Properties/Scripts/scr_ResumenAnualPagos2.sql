@@ -1,3 +1,4 @@
-SELECT MONTH(FechaPagoSAT) AS Mes, RFCEmisorSAT, RazonSocialEmisorSAT, RFCReceptorSAT, RazonSocialReceptorSAT, COUNT(*) AS Pagos, SUM(MontoPagoSAT) AS Monto
-FROM AUDITA WHERE TipoComprobanteSAT = 'P' AND YEAR(FechaPagoSAT) = @ANIO AND OrigenSAT = @ORIGEN AND ISNULL(CanceladoSAT, 0) = 0
-GROUP BY MONTH(FechaPagoSAT), RFCEmisorSAT, RazonSocialEmisorSAT, RFCReceptorSAT, RazonSocialReceptorSAT ORDER BY Mes
+SELECT MONTH(CONVERT(DATETIME, P.FechaPagoSAT, 126)) AS Mes, M.RFCEmisorSAT, M.RazonSocialEmisorSAT, M.RFCReceptorSAT, M.RazonSocialReceptorSAT, COUNT(*) AS Pagos, SUM(CAST(P.MontoSAT AS DECIMAL(18, 6))) AS Monto
+FROM AUDITA M INNER JOIN iDoc_ComplementoPagos20Ver_SAT P ON P.OperacionIdSAT = CONVERT(VARCHAR(20), M.Num_doc)
+WHERE YEAR(CONVERT(DATETIME, P.FechaPagoSAT, 126)) = @ANIO AND M.OrigenSAT = @ORIGEN AND ISNULL(M.CanceladoSAT, 0) = 0
+GROUP BY MONTH(CONVERT(DATETIME, P.FechaPagoSAT, 126)), M.RFCEmisorSAT, M.RazonSocialEmisorSAT, M.RFCReceptorSAT, M.RazonSocialReceptorSAT ORDER BY Mes

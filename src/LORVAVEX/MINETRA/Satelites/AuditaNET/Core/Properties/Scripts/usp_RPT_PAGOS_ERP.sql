@@ -13,16 +13,18 @@ BEGIN
 		E.Moneda AS MonedaPago, E.RFC_CtaOrigen AS RFCEmisorPago, E.RFC AS RFCReceptorPago,
 		S.FechaTimbradoSAT AS FechaTimbrado, S.FechaCancelacionSAT AS FechaCancelacion, S.Num_doc AS IdPagoSAT, S.UUIDSAT AS UUIDPagoSAT,
 		S.SerieSAT AS SeriePagoSAT, S.FolioSAT AS FolioPagoSAT, CAST(S.RFCEmisorSAT AS VARCHAR(20)) AS RFCEmisorSAT,
-		CAST(S.FormaDePagoSAT AS VARCHAR(50)) AS FormaPagoSAT, CAST(S.MonedaSAT AS VARCHAR(10)) AS MonedaPagoSAT,
+		CAST(P.FormaDePagoPSAT AS VARCHAR(50)) AS FormaPagoSAT, CAST(P.MonedaPSAT AS VARCHAR(10)) AS MonedaPagoSAT,
 		CAST(S.RFCReceptorSAT AS VARCHAR(20)) AS RFCReceptorSAT, CAST(S.EstatusSAT AS VARCHAR(50)) AS EstatusSAT,
-		CAST(S.TipoComprobanteSAT AS VARCHAR(20)) AS TipoComprobanteSAT, CAST(ISNULL(S.MontoPagoSAT, 0) AS FLOAT) AS MontoPagoSAT,
-		CONVERT(VARCHAR(30), S.FechaPagoSAT, 120) AS FechaPagoSAT, CAST(S.TipoCambioSAT AS FLOAT) AS TipoCambioPagoSAT,
+		CAST(S.TipoComprobanteSAT AS VARCHAR(20)) AS TipoComprobanteSAT, CAST(ISNULL(P.MontoSAT, '0') AS FLOAT) AS MontoPagoSAT,
+		CONVERT(VARCHAR(30), CONVERT(DATETIME, P.FechaPagoSAT, 126), 120) AS FechaPagoSAT, CAST(NULLIF(P.TipoCambioPSAT, '') AS FLOAT) AS TipoCambioPagoSAT,
 		D.IdDocumentoSAT AS UUIDFacturaSAT, D.MonedaDRSAT, CAST(D.ImpPagadoSAT AS FLOAT) AS ImportePagadoDR,
 		CAST(D.ImpSaldoAntSAT AS FLOAT) AS ImporteFacturaDR, D.MetodoDePagoDRSAT AS MetodoPagoSAT,
 		CAST(NULL AS FLOAT) AS DiferenciaImportePagado, CAST(NULL AS FLOAT) AS DiferenciaImporteFactura -- las calcula la validación
 	FROM PagosERP E
 	LEFT JOIN AUDITA S ON S.UUIDSAT = E.UUID_SAT
-	LEFT JOIN eDoc_ComplementoPagos20Generar_SAT_Repet D ON D.NUM_DOC = S.Num_doc AND D.IdDocumentoSAT = E.Correlacion_UUID_CFDI
+	-- El pago timbrado (moneda, monto, fecha) y su documento relacionado vienen del complemento de pagos: el pago del CFDI (OperacionIdSAT = Num_doc) que relaciona la factura del pago del ERP.
+	LEFT JOIN (iDoc_ComplementoPagos20Ver_SAT P INNER JOIN eDoc_ComplementoPagos20Generar_SAT_Repet D ON D.OperacionIdSAT = CONVERT(VARCHAR(20), P.NUM_DOC))
+		ON P.OperacionIdSAT = CONVERT(VARCHAR(20), S.Num_doc) AND D.IdDocumentoSAT = E.Correlacion_UUID_CFDI
 	WHERE (ISNULL(@StartDate, '') = '' OR E.FechaPago_DoctoERP BETWEEN CONVERT(DATETIME, @StartDate) AND CONVERT(DATETIME, @EndDate))
 	AND (ISNULL(@RFCEmisor, '') = '' OR E.RFC_CtaOrigen = @RFCEmisor)
 END
