@@ -83,6 +83,8 @@ namespace AuditaNETCore.Tests
                 Assert.Equal("Pago correcto.", igual["Estatus"]);
                 Assert.Contains("El importe pagado es diferente al timbrado.", corto["Estatus"].ToString());
                 Assert.DoesNotContain("moneda", corto["Estatus"].ToString());
+                // The verification report checks the same currency and issuer.
+                Assert.Equal("Pago correcto.", Assert.Single(bal.CargarReporte("2023-03-01", "2023-03-31", "Comprobacion", "").Tables["Pagos"].Select("NoDocumentoPago = 'PAG-SAT'"))["Estatus"]);
             }
             finally
             {

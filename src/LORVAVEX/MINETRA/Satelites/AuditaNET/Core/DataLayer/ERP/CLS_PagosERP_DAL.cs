@@ -748,12 +748,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                         }
                         else
                         {
-                            if (Row[AuditaNetConstants._MonedaPago.Name].ToString().Trim().ToUpper() != Row[AuditaNetConstants.RFCEmisorSAT].ToString().Trim().ToUpper())
+                            if (Row[AuditaNetConstants._MonedaPago.Name].ToString().Trim().ToUpper() != Row[AuditaNetConstants._MonedaPagoSAT.Name].ToString().Trim().ToUpper())
                             {
                                 tempError += AuditaNetConstants.WS_MessageErrorMonedaPago;
                                 Row[AuditaNetConstants._Errores] = string.Concat(Row[AuditaNetConstants._Errores], AuditaNetConstants.WS_MessageErrorMonedaPagoABR);
                             }
-                            if (Row[AuditaNetConstants._RFCEmisorPago.Name].ToString().Trim().ToUpper() != Row[AuditaNetConstants._MonedaPagoSAT.Name].ToString().Trim().ToUpper())
+                            if (Row[AuditaNetConstants._RFCEmisorPago.Name].ToString().Trim().ToUpper() != Row[AuditaNetConstants.RFCEmisorSAT].ToString().Trim().ToUpper())
                             {
                                 tempError += AuditaNetConstants.WS_MessageErrorRFCEmisor;
                                 Row[AuditaNetConstants._Errores] = string.Concat(Row[AuditaNetConstants._Errores], AuditaNetConstants.WS_MessageErrorRFCEmisorABR);
