@@ -78,11 +78,13 @@ namespace AuditaNETCore.Tests
         public void Articulo69Record_IsSaved_FoundByValidarRFC_ItsStatusChanged_AndDeletedByRFC()
         {
             var bal = new CLS_Articulo69BAL();
-            int id = bal.Save(new CLS_Articulo69Info { RFC = "EXI080808EX8", RazonSocial = "Exigible O'Brien", IsArticulo69 = true, Tipo = "Exigibles", EstatusInvestigacion = "NINI", Persona = "M", Origen = "Proveedor", FechaInicial = new DateTime(2019, 3, 3) });
+            int id = bal.Save(new CLS_Articulo69Info { RFC = "EXI080808EX8", RazonSocial = "Exigible O'Brien", IsArticulo69 = true, Tipo = "Exigibles", EstatusInvestigacion = "NINI", Persona = "M", Origen = "1", FechaInicial = new DateTime(2019, 3, 3) });
 
             Assert.True(id > 0);
             Assert.Equal(id, bal.ValidarRFC("EXI080808EX8", "Exigibles"));
             Assert.Equal(0, bal.ValidarRFC("EXI080808EX8", "Cancelados"));
+            Assert.Equal(id, Convert.ToInt32(Assert.Single(bal.ValidarEstatusRFC("EXI080808EX8", 1).Rows.Cast<DataRow>())["Id"]));
+            Assert.Empty(bal.ValidarEstatusRFC("EXI080808EX8", 2).Rows);
             Assert.Equal(1, bal.CambiarEstatusInvestigacion(id.ToString(), "VIST"));
             DataRow registro = Assert.Single(bal.ValidarEstatusRFC("EXI080808EX8").Rows.Cast<DataRow>());
             Assert.Equal("VIST", registro["25ESTATUS_INVESTIGACION"]);

@@ -192,14 +192,17 @@ namespace AuditaNETCore.Tests
         public void RegistroDescargados_Insert_ThenReadsTheEntriesBackByIdAndByMonth()
         {
             var dal = new CLS_RegistroComprobantesDescargados_DAL();
-            int id = dal.Insert(new CLS_RegistroComprobantesDescargados { Año = 2019, Mes = 3, Dia = 3, Descargado = true, TotalComprobantes = 4, FechaUltimoComprobante = new DateTime(2019, 3, 3, 10, 0, 0), SerieFolio = "A-1", TipoComprobante = "Emitidos" });
-            dal.Insert(new CLS_RegistroComprobantesDescargados { Año = 2019, Mes = 3, Dia = 4, Descargado = true, TotalComprobantes = 1, SerieFolio = "A-2", TipoComprobante = "Recibidos" });
+            int id = dal.Insert(new CLS_RegistroComprobantesDescargados { Año = 2019, Mes = 1, Dia = 15, Descargado = true, TotalComprobantes = 4, FechaUltimoComprobante = new DateTime(2019, 1, 15, 18, 0, 0), SerieFolio = "A-1", TipoComprobante = "Emitidos" });
+            dal.Insert(new CLS_RegistroComprobantesDescargados { Año = 2019, Mes = 1, Dia = 4, Descargado = true, TotalComprobantes = 1, SerieFolio = "A-2", TipoComprobante = "Recibidos" });
 
             CLS_RegistroComprobantesDescargados leido = dal.GetEntityObject(id);
-            Assert.Equal(new DateTime(2019, 3, 3, 10, 0, 0), leido.FechaUltimoComprobante);
+            Assert.Equal(new DateTime(2019, 1, 15, 18, 0, 0), leido.FechaUltimoComprobante);
+            leido.FechaUltimoComprobante = new DateTime(2019, 1, 16, 9, 0, 0);
+            dal.Update(leido);
+            Assert.Equal(new DateTime(2019, 1, 16, 9, 0, 0), dal.GetEntityObject(id).FechaUltimoComprobante);
             Assert.Equal(4, leido.TotalComprobantes);
-            Assert.Equal(new[] { "A-1", "A-2" }, dal.GetEntityObjectsByMesAño(3, 2019).Select(r => r.SerieFolio));
-            Assert.Equal(id, Assert.Single(dal.GetEntityObjectsByFechaInicioYFin(new DateTime(2019, 3, 1), new DateTime(2019, 3, 31), "Emitidos", "Recibidos")).Id);
+            Assert.Equal(new[] { "A-1", "A-2" }, dal.GetEntityObjectsByMesAño(1, 2019).Select(r => r.SerieFolio));
+            Assert.Equal(id, Assert.Single(dal.GetEntityObjectsByFechaInicioYFin(new DateTime(2019, 1, 1), new DateTime(2019, 1, 31), "Emitidos", "Recibidos")).Id);
         }
 
         [Fact]

@@ -21,13 +21,13 @@ namespace AuditaNETCore.Tests
     /// </summary>
     internal static class DatosSAT
     {
-        /// <summary>Guarda el CFDI en el maestro SAT (libro AUDITA); regresa su Num_doc.</summary>
-        public static int Maestra(string uuid, string origen, string emisor, string receptor, DateTime fecha, double total, string tipo = "I")
+        /// <summary>Guarda el CFDI en el maestro SAT (libro AUDITA), con el tipo como lo guarda la importación; regresa su Num_doc.</summary>
+        public static int Maestra(string uuid, string origen, string emisor, string receptor, DateTime fecha, double total, string tipo = "Ingreso")
         {
             return new CLS_gMaestraSAT_BAL().Save(new CLS_gMaestraInfo
             {
                 uuid = uuid, Origen = origen, TipoComprobante = tipo, RFCEmisor = emisor, RazonSocialEmisor = "Emisor " + emisor, RFCReceptor = receptor, RazonSocialReceptor = "Receptor " + receptor,
-                FechaFacturacion = fecha, FechaTimbrado = fecha, Año = fecha.Year, Mes = fecha.Month.ToString(), Subtotal = total, Total = total, Moneda = tipo == "P" ? "XXX" : "MXN", XML = ""
+                FechaFacturacion = fecha, FechaTimbrado = fecha, Año = fecha.Year, Mes = fecha.Month.ToString(), Subtotal = total, Total = total, Moneda = tipo == "Pago" ? "XXX" : "MXN", XML = ""
             }, null, null);
         }
 

@@ -24,6 +24,8 @@ namespace AuditaNETCore.Tests
             Assert.Equal("/tmp/zips-prueba", read.DownloadZipPath);
             Assert.True(read.VisualizarResumen);
             Assert.Equal("secreto", read.ContrasenaSAT);
+            // A second record is deleted by its id (the first stays).
+            Assert.Equal(1, bal.Delete(new LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.CLS_GeneralConfig_DAL().Insert(read)));
         }
     }
 }

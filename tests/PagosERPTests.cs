@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ERP;
@@ -56,7 +57,7 @@ namespace AuditaNETCore.Tests
         {
             string uuid = Guid.NewGuid().ToString().ToUpper();
             const string factura1 = "1F2E3D4C-0163-4A5B-8C7D-000000000001", factura2 = "1F2E3D4C-0163-4A5B-8C7D-000000000002";
-            DatosSAT.Pago(DatosSAT.Maestra(uuid, "0", "AAA010101AAA", "EEE010101EEE", new DateTime(2023, 3, 15, 10, 0, 0), 0, "P"), "2023-03-15T12:00:00", "MXN", "1460.00",
+            DatosSAT.Pago(DatosSAT.Maestra(uuid, "0", "AAA010101AAA", "EEE010101EEE", new DateTime(2023, 3, 15, 10, 0, 0), 0, "Pago"), "2023-03-15T12:00:00", "MXN", "1460.00",
                 new[] { factura1, "980.00", "980.00" }, new[] { factura2, "480.00", "480.00" });
             var bal = new CLS_PagosERP_BAL();
             foreach (var p in new[] { new { Docto = "PAG-SAT", Factura = factura1, Pagado = 980.0 }, new { Docto = "PAG-SAT2", Factura = factura2, Pagado = 500.0 } })
@@ -91,6 +92,21 @@ namespace AuditaNETCore.Tests
                 bal.DeletePagoByDoctoPago("PAG-SAT");
                 bal.DeletePagoByDoctoPago("PAG-SAT2");
             }
+        }
+
+        /// <summary>The SAT payments of the ERP screen: each stamped payment CFDI of the period, with the date, amount and currency of its payment complement.</summary>
+        [Fact]
+        public void CargarPagosSAT_GivesTheStampedPaymentsOfThePeriod_WithTheirComplement()
+        {
+            string[] u = { "1F2E3D4C-0201-4A5B-8C7D-000000000001", "1F2E3D4C-0201-4A5B-8C7D-000000000002", "1F2E3D4C-0201-4A5B-8C7D-000000000003" };
+            DatosSAT.Pago(DatosSAT.Maestra(u[0], "0", "AAA010101AAA", "FFF010101FFF", new DateTime(2024, 7, 3), 0, "Pago"), "2024-07-03T12:00:00", "MXN", "700.00", new[] { "1F2E3D4C-0201-4A5B-8C7D-00000000000A", "700.00", "700.00" });
+            DatosSAT.Pago(DatosSAT.Maestra(u[1], "0", "AAA010101AAA", "FFF010101FFF", new DateTime(2024, 7, 31), 0, "Pago"), "2024-07-31T18:00:00", "USD", "50.00", new[] { "1F2E3D4C-0201-4A5B-8C7D-00000000000B", "50.00", "50.00" });
+            DatosSAT.Pago(DatosSAT.Maestra(u[2], "0", "AAA010101AAA", "FFF010101FFF", new DateTime(2024, 7, 31), 0, "Pago"), "2024-08-01T09:00:00", "MXN", "9.00", new[] { "1F2E3D4C-0201-4A5B-8C7D-00000000000C", "9.00", "9.00" });
+            var bal = new CLS_PagosERP_BAL();
+            bal.VerifyStoredProcedurePagosSAT();
+
+            Assert.Equal(new[] { u[0] + ":MXN:700", u[1] + ":USD:50" }, bal.CargarPagosSAT("2024-07-01", "2024-07-31").Rows.Cast<DataRow>()
+                .Select(r => r["UUIDSAT"] + ":" + r["MonedaSAT"] + ":" + Convert.ToDecimal(r["MontoPagoSAT"]).ToString("0.##")).OrderBy(p => p));
         }
 
         [Fact]

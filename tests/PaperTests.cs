@@ -51,6 +51,7 @@ namespace AuditaNETCore.Tests
             Assert.False(leido.Martes);
             Assert.Equal(15, leido.IntervalTask);
             Assert.Equal(2m, leido.MargenError);
+            Assert.Equal(1, bal.Delete(new CLS_ConfPaper_DAL().Insert(leido)));
         }
 
         [Fact]
@@ -91,7 +92,8 @@ namespace AuditaNETCore.Tests
         public void BitacoraPaper_Insert_ThenValidarArchivo_AndGetEntityObject_ReadTheEntryAndItsLinesBack()
         {
             var dal = new CLS_BitacoraPaper_DAL();
-            var lineas = new[] { new CLS_BitacoraPaperDet_Info { Linea = 1, Origen = "SAP", CfdiUUID = "0A1B2C3D-0000-0000-0000-000000000001", Importado = true, ErrorPaper = "" } }.ToList();
+            var lineas = new[] { new CLS_BitacoraPaperDet_Info { Linea = 1, Origen = "SAP", CfdiUUID = "0A1B2C3D-0000-0000-0000-000000000001", Importado = true, ErrorPaper = "" },
+                new CLS_BitacoraPaperDet_Info { Linea = 2, Origen = "SAP", CfdiUUID = "0A1B2C3D-0000-0000-0000-000000000002", Importado = false, ErrorPaper = "Sin pago" } }.ToList();
             int id = dal.Insert(new CLS_BitacoraPaper_Info { FileName = "bitacora-1.xls", FechaImportacion = DateTime.Today, UsuarioPaper = Empresa.Usuario, Procesado = true, ErrorImportacion = string.Empty, Detalles = lineas });
             Assert.True(id > 0);
 
@@ -100,9 +102,14 @@ namespace AuditaNETCore.Tests
             CLS_BitacoraPaper_Info leido = dal.GetEntityObject(id);
             Assert.Equal("bitacora-1.xls", leido.FileName);
             Assert.True(leido.Procesado);
-            CLS_BitacoraPaperDet_Info linea = Assert.Single(leido.Detalles);
+            CLS_BitacoraPaperDet_Info linea = leido.Detalles.Single(l => l.Linea == 1);
             Assert.Equal("0A1B2C3D-0000-0000-0000-000000000001", linea.CfdiUUID);
             Assert.True(linea.Importado);
+
+            leido.Procesado = false;
+            dal.Update(leido);
+            Assert.False(dal.GetEntityObject(id).Procesado);
+            Assert.Equal(2, dal.GetEntityObject(id).Detalles.Count);
         }
 
         [Fact]
@@ -166,7 +173,7 @@ namespace AuditaNETCore.Tests
             Assert.True(new CLS_CuotaDiesel_BAL().GetOrCreateReportCalculoDiesel() > 0);
         }
 
-        /// <summary>The diesel reports (per invoice and per year and month) count the diesel of invoices paid with a form of the diesel payment-form catalogue only, not a cash-paid one.</summary>
+        /// <summary>The diesel reports (per invoice and per year and month) count the diesel of invoices paid with a form of the diesel payment-form catalogue only, not a cash-paid one; the quota covers its whole last day.</summary>
         [Fact]
         public void CalculoDiesel_LeavesOutTheCashPaidInvoice()
         {
@@ -177,7 +184,7 @@ namespace AuditaNETCore.Tests
             Functions.InsertinBook(CLS_CuotaAnualDiesel_BAL.BookName, new List<CLS_FieldValues> { new CLS_FieldValues("ANIO", 2016), new CLS_FieldValues("MES", 3), new CLS_FieldValues("CUOTA", 0.5m),
                 new CLS_FieldValues("PRECIODIESEL", 20m) }, null, CONFIG.SystemConnectionString);
             const string tarjeta = "1F2E3D4C-0166-4A5B-8C7D-000000000001", efectivo = "1F2E3D4C-0166-4A5B-8C7D-000000000002";
-            DatosSAT.Comprobante(tarjeta, 0, "04", new DateTime(2016, 3, 10), new object[] { "15101505", "DSL", 100, 2000 });
+            DatosSAT.Comprobante(tarjeta, 0, "04", new DateTime(2016, 3, 31, 15, 0, 0), new object[] { "15101505", "DSL", 100, 2000 });
             DatosSAT.Comprobante(efectivo, 0, "01", new DateTime(2016, 3, 11), new object[] { "15101505", "DSL", 50, 1000 });
             new CLS_CuotaDiesel_BAL().GetOrCreateReportCalculoDiesel();
             new CLS_CuotaAnualDiesel_BAL().GetOrCreateReportCalculoDieselAnual();

@@ -44,7 +44,7 @@ namespace AuditaNETCore.Tests
             Assert.Equal(0, bal.GetOrCreateReportReporteFacturaResumen());
         }
 
-        /// <summary>Sales by customer and by product, purchases by supplier and by product of a period: issued (origin 0) and received (origin 3) invoices of the SAT master.</summary>
+        /// <summary>Sales by customer and by product, purchases by supplier and by product of a period: issued (origin 0) and received (origin 3) invoices of the SAT master, not their payment CFDI.</summary>
         [Fact]
         public void VentasYComprasAlcohol_GroupTheIssuedAndReceivedInvoicesOfThePeriod()
         {
@@ -57,6 +57,8 @@ namespace AuditaNETCore.Tests
             DatosSAT.Comprobante(v[4], DatosSAT.Maestra(v[4], "3", "PRA010101AA1", Empresa.Rfc, new DateTime(2017, 5, 12), 300), "03", new DateTime(2017, 5, 12), new object[] { "50202203", "VINO", 10, 300 });
             DatosSAT.Maestra(v[5], "3", "PRA010101AA1", Empresa.Rfc, new DateTime(2017, 5, 20), 30);
             DatosSAT.Maestra(v[6], "3", "PRB010101BB1", Empresa.Rfc, new DateTime(2017, 5, 21), 70);
+            DatosSAT.Maestra("1F2E3D4C-0161-4A5B-8C7D-000000000008", "3", "PRB010101BB1", Empresa.Rfc, new DateTime(2017, 5, 22), 0, "Pago");
+            DatosSAT.Maestra("1F2E3D4C-0161-4A5B-8C7D-000000000009", "0", Empresa.Rfc, "CLB010101BB1", new DateTime(2017, 5, 22), 0, "Pago");
             var bal = new CLS_gMaestraSAT_BAL();
             bal.GetOrCreateReportReporteVentasxCliente();
             bal.GetOrCreateReportReporteVentasxProducto();
@@ -118,9 +120,9 @@ namespace AuditaNETCore.Tests
         public void GetRepSubPagosAnt_GivesTheReceivedPaymentsOfTheMonth_WithTheirInvoices()
         {
             const string abril = "1F2E3D4C-0162-4A5B-8C7D-000000000001", mayo = "1F2E3D4C-0162-4A5B-8C7D-000000000002";
-            DatosSAT.Pago(DatosSAT.Maestra(abril, "3", "PRC010101CC1", Empresa.Rfc, new DateTime(2022, 4, 21), 0, "P"), "2022-04-20T12:00:00", "MXN", "1500.00",
+            DatosSAT.Pago(DatosSAT.Maestra(abril, "3", "PRC010101CC1", Empresa.Rfc, new DateTime(2022, 4, 21), 0, "Pago"), "2022-04-20T12:00:00", "MXN", "1500.00",
                 new[] { "1F2E3D4C-0162-4A5B-8C7D-00000000000A", "1000.00", "1000.00" }, new[] { "1F2E3D4C-0162-4A5B-8C7D-00000000000B", "800.00", "500.00" });
-            DatosSAT.Pago(DatosSAT.Maestra(mayo, "3", "PRC010101CC1", Empresa.Rfc, new DateTime(2022, 4, 30), 0, "P"), "2022-05-02T09:00:00", "MXN", "300.00",
+            DatosSAT.Pago(DatosSAT.Maestra(mayo, "3", "PRC010101CC1", Empresa.Rfc, new DateTime(2022, 4, 30), 0, "Pago"), "2022-05-02T09:00:00", "MXN", "300.00",
                 new[] { "1F2E3D4C-0162-4A5B-8C7D-00000000000B", "300.00", "300.00" });
             var bal = new CLS_ComplementosPagosSATBAL();
 
@@ -130,6 +132,7 @@ namespace AuditaNETCore.Tests
             Assert.Equal(new[] { "1F2E3D4C-0162-4A5B-8C7D-00000000000A:1000", "1F2E3D4C-0162-4A5B-8C7D-00000000000B:500" },
                 pagos.Select(p => p["IdDocumentoSAT"] + ":" + Convert.ToDecimal(p["ImpPagadoSAT"]).ToString("0.##")));
             Assert.Equal(3, bal.GetRepSubPagosAnt("2022", "4", Empresa.Rfc, "False", "False").Rows.Count);
+            Assert.Empty(bal.GetRepSubPagosAnt("", "4", Empresa.Rfc, "True", "False").Rows);
         }
 
         [Fact]

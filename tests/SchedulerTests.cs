@@ -65,8 +65,13 @@ namespace AuditaNETCore.Tests
             string table = new CLS_MAESTRA().GetHeaderTableName(CLS_SatCfdiDiario_DAL.BookName);
             for (int corrida = 1; corrida <= 2; corrida++)
             {
+                var salida = new System.IO.StringWriter();
+                var consola = Console.Out;
+                Console.SetOut(salida);
                 var response = Example.Program.Run(empresa.Carpeta, Empresa.Usuario + " " + Empresa.Contrasena + " DescargarSolicitud 2019-01-01 2019-01-31 Emitidos 0");
+                Console.SetOut(consola);
                 Assert.True(response.OK, response.Description);
+                Assert.DoesNotContain("Error en Bitacora", salida.ToString());
                 DataTable dias = SqlHelper.ExecuteDatatable("SELECT CFDI_FECHA, CFDI_CANTIDAD FROM [" + table + "] WHERE CFDI_TIPO = "
                     + (int)CLS_SatCfdiDiarioInfo.Tipo.Emitidos + " ORDER BY CFDI_FECHA", CONFIG.SystemConnectionString);
                 Assert.Equal(new[] { new DateTime(2019, 1, 15), new DateTime(2019, 1, 20) }, dias.Rows.Cast<DataRow>().Select(d => (DateTime)d["CFDI_FECHA"]));

@@ -39,6 +39,8 @@ app.MapGet("/listas/{archivo}", (string archivo) => File.Exists(Path.Combine(lis
     ? Results.File(Path.Combine(listas, Path.GetFileName(archivo)), archivo.EndsWith(".html") ? "text/html" : "text/csv") : Results.NotFound());
 // Servicio de licencias del anfitrión: siempre niega (no hay llave ni licencia que conceder).
 app.MapPost("/LicenseService.asmx", c => Soap.Atender(c, (op, http) => throw new Soap.Falla("licencia no válida")));
+// Su página de servicio (GET), que el cliente consulta para saber si el servicio está activo.
+app.MapGet("/LicenseService.asmx", () => Results.Content("<html><body>LicenseService</body></html>", "text/html"));
 Console.WriteLine($"web-services stand-in listening on http://127.0.0.1:{puerto}");
 app.Run();
 

@@ -257,13 +257,14 @@ DO $$ DECLARE op text; f text; BEGIN
     END IF;
   END LOOP;
 END $$;
-CREATE OR REPLACE FUNCTION compat.toint(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1::integer';
+-- blank text is 0 for the integer types, as on SQL Server.
+CREATE OR REPLACE FUNCTION compat.toint(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS 'SELECT CASE WHEN btrim($1) = '''' THEN 0 ELSE $1::integer END';
 CREATE OR REPLACE FUNCTION compat.toint(numeric) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS 'SELECT trunc($1)::integer';
 CREATE OR REPLACE FUNCTION compat.toint(double precision) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS 'SELECT trunc($1)::integer';
 CREATE OR REPLACE FUNCTION compat.toint(integer) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1';
 CREATE OR REPLACE FUNCTION compat.toint(bigint) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1::integer';
 CREATE OR REPLACE FUNCTION compat.toint(boolean) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS 'SELECT CASE WHEN $1 THEN 1 ELSE 0 END';
-CREATE OR REPLACE FUNCTION compat.tobigint(text) RETURNS bigint LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1::bigint';
+CREATE OR REPLACE FUNCTION compat.tobigint(text) RETURNS bigint LANGUAGE sql IMMUTABLE STRICT AS 'SELECT CASE WHEN btrim($1) = '''' THEN 0 ELSE $1::bigint END';
 CREATE OR REPLACE FUNCTION compat.tobigint(numeric) RETURNS bigint LANGUAGE sql IMMUTABLE STRICT AS 'SELECT trunc($1)::bigint';
 CREATE OR REPLACE FUNCTION compat.tobigint(double precision) RETURNS bigint LANGUAGE sql IMMUTABLE STRICT AS 'SELECT trunc($1)::bigint';
 CREATE OR REPLACE FUNCTION compat.tobigint(bigint) RETURNS bigint LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1';

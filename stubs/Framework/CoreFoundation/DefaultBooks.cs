@@ -252,6 +252,19 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks
             return structure;
         }
 
+        /// <summary>
+        /// Procedimiento del host CLS_MAESTRA.StoreProedure_ValidarEstatusRFC: los registros del libro con el RFC
+        /// (@08RFC) y el origen (@55Articulo69_ORIGEN) dados; @RFCArticulo69 nombra el libro.
+        /// </summary>
+        internal static void CrearValidarEstatusRFC(string cs)
+        {
+            if (Convert.ToInt32(SqlHelper.ExecuteScalar("SELECT COUNT(*) FROM sys.objects WHERE name = '" + CLS_MAESTRA.StoreProedure_ValidarEstatusRFC + "'", cs)) > 0)
+                return;
+            SqlHelper.ExecuteNonQuery("CREATE PROCEDURE " + CLS_MAESTRA.StoreProedure_ValidarEstatusRFC + " @" + Libro + " NVARCHAR(100) = NULL, @" + CLS_FieldNames.Col_08RFC + " NVARCHAR(20), @"
+                + CLS_FieldNames.Col_55Articulo69_ORIGEN + " INT AS SELECT * FROM [" + new CLS_MAESTRA { ConnectionString = cs }.GetHeaderTableName(Libro) + "] WHERE [" + CLS_FieldNames.Col_08RFC + "] = @"
+                + CLS_FieldNames.Col_08RFC + " AND [" + CLS_FieldNames.Col_55Articulo69_ORIGEN + "] = CONVERT(NVARCHAR(10), @" + CLS_FieldNames.Col_55Articulo69_ORIGEN + ")", cs);
+        }
+
         /// <summary>Libros propios del host que toda empresa tiene, para instalarlos con un complemento.</summary>
         internal static IEnumerable<CLS_BookStructure> LibrosDelHost()
         {

@@ -190,6 +190,7 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer
         {
             foreach (CLS_BookStructure propio in DefaultBooks.CLS_RFCArticulo69Book.LibrosDelHost())
                 CLS_Book.Install(propio, PROCNASA.GLOBAL.CONFIG.SystemConnectionString);
+            DefaultBooks.CLS_RFCArticulo69Book.CrearValidarEstatusRFC(PROCNASA.GLOBAL.CONFIG.SystemConnectionString);
             int count = 0;
             foreach (CLS_BookStructure structure in GetDefaultBookStruct())
             {

@@ -438,8 +438,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Classes
 
                 try
                 {
-                    obj.ServerZeroConnect(CurrentConnectionStringId);
                     obj.ExecutionPath = WorkingPath;
+                    obj.ServerZeroConnect(CurrentConnectionStringId);
                     // Convert.ToDateTime parses with the current culture, so the date format
                     // passed in must match the machine's settings.
                     obj.InitialDate = Convert.ToDateTime(ParameterList[0]);
@@ -512,8 +512,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Classes
 
                 try
                 {
-                    obj.ServerZeroConnect(CurrentConnectionStringId);
                     obj.ExecutionPath = WorkingPath;
+                    obj.ServerZeroConnect(CurrentConnectionStringId);
                     obj.FechaInicial = Convert.ToDateTime(ParameterList[0]);
                     obj.FechaFinal = Convert.ToDateTime(ParameterList[1]);
 

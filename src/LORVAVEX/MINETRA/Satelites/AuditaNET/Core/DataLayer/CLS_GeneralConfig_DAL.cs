@@ -271,7 +271,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 strHeaderTableName = objBook.GetHeaderTableName("SATBrowserConfig");
                 if (!string.IsNullOrEmpty(strHeaderTableName))
                 {
-                    int lngRes = (Int32)PROCNASA.DataAccess.SqlHelper.ExecuteScalar(string.Format("Delete from {0} where id = {1}", strHeaderTableName, Id), ConnectionString);
+                    int lngRes = PROCNASA.DataAccess.SqlHelper.ExecuteNonQuery(string.Format("Delete from {0} where id = {1}", strHeaderTableName, Id), ConnectionString);
 
                     return lngRes;
                 }

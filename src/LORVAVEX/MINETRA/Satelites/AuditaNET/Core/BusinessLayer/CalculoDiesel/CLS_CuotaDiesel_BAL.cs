@@ -60,7 +60,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.CalculoDiesel
             string sql = string.Format(@"SELECT h.[FechaTimbradoSAT] AS Fecha, h.[UUIDSAT] AS UUID, h.[EmisorRFCSAT] AS RFCEmisor, d.[ClaveProdServ] AS Clave, d.[Descripcion] AS Descripcion,
  d.[Cantidad] AS Litros, d.[Importe] AS Importe, q.[{4}] AS Cuota, d.[Cantidad] * q.[{4}] AS Estimulo
 FROM [{0}] h INNER JOIN [{1}] d ON d.[Id] = h.[Id] INNER JOIN [{2}] k ON k.[{5}] = d.[ClaveProdServ]
-LEFT JOIN [{3}] q ON h.[FechaTimbradoSAT] BETWEEN q.[{6}] AND q.[{7}]
+LEFT JOIN [{3}] q ON h.[FechaTimbradoSAT] >= q.[{6}] AND h.[FechaTimbradoSAT] < DATEADD(DAY, 1, q.[{7}])
 WHERE h.[FormaDePagoSAT] IN (SELECT f.[{9}] FROM [{8}] f)
 ORDER BY h.[FechaTimbradoSAT]",
                 maestra.GetHeaderTableName("SISCFDI"), maestra.GetDetailTableName("SISCFDI"), maestra.GetHeaderTableName(CLS_ClavesDiesel_BAL.BookName), maestra.GetHeaderTableName(BookName),

@@ -184,7 +184,6 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
                             List<CLS_FieldValues> ObjectDetail = new List<CLS_FieldValues>();
                             ObjectDetail.Add(new CLS_FieldValues(m_FielBitacoraPaperDET.Linea, item.Linea.ToString(), ModEnums.FieldType.Integer));
                             ObjectDetail.Add(new CLS_FieldValues(m_FielBitacoraPaperDET.Origen, item.Origen, ModEnums.FieldType.String));
-                            ObjectDetail.Add(new CLS_FieldValues(m_FielBitacoraPaperDET.Origen, item.Origen, ModEnums.FieldType.String));
                             ObjectDetail.Add(new CLS_FieldValues(m_FielBitacoraPaperDET.CfdiUUID, item.CfdiUUID, ModEnums.FieldType.String));
                             ObjectDetail.Add(new CLS_FieldValues(m_FielBitacoraPaperDET.Importado, (item.Importado == true ? 1 : 0).ToString(), ModEnums.FieldType.Integer));
                             ObjectDetail.Add(new CLS_FieldValues(m_FielBitacoraPaperDET.ErrorPaper, item.ErrorPaper, ModEnums.FieldType.String));

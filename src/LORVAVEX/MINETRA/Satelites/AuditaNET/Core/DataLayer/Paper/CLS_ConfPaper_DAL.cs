@@ -175,7 +175,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
                 {
 
 
-                    return (int)SqlHelper.ExecuteScalar(string.Format("DELETE FROM  {0}   WHERE {1} = {2};", strTableName, CLS_ConfPaper_Constants.I_Id, Id), ConnectionString);
+                    return SqlHelper.ExecuteNonQuery(string.Format("DELETE FROM  {0}   WHERE {1} = {2};", strTableName, CLS_ConfPaper_Constants.I_Id, Id), ConnectionString);
                 }
             }
             catch (Exception err)
