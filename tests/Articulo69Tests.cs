@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer;
+using LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.BusinessLayer;
 using LORVAVEX.MINETRA.CoreFoundation.Estuder.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69;
@@ -9,6 +12,7 @@ using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Articulo69;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Articulo69.Digitalizador;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Articulo69;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Articulo69.Digitalizador;
+using LORVAVEX.PROCNASA.GLOBAL;
 using Xunit;
 
 namespace AuditaNETCore.Tests
@@ -95,6 +99,24 @@ namespace AuditaNETCore.Tests
             Assert.True(bal.Insertar(registro) > id);
             Assert.Equal(2, bal.DeleteByRFC("EXI080808EX8"));
             Assert.Equal(0, bal.ValidarRFC("EXI080808EX8", "Sentencias"));
+        }
+
+        /// <summary>The origin of an RFC (the host's supplier or partner book) and the removal from the SAT-list book of the RFCs that are in neither.</summary>
+        [Fact]
+        public void ValidarOrigenRFC_AndDeleteRFC_ReadTheHostsSupplierAndPartnerBooks()
+        {
+            Functions.InsertinBook(CLS_MAESTRA.BookName_gProveedores, new List<CLS_FieldValues> { new CLS_FieldValues("08RFC", "PRV090909PR9"), new CLS_FieldValues("07Status", -2) }, null, CONFIG.SystemConnectionString);
+            Functions.InsertinBook(CLS_MAESTRA.BookName_gSocios, new List<CLS_FieldValues> { new CLS_FieldValues("08RFC", "SOC090909SO9"), new CLS_FieldValues("05RAZON_SOCIAL", "Socio") }, null, CONFIG.SystemConnectionString);
+            var bal = new CLS_Articulo69BAL();
+            string[] rfcs = { "PRV090909PR9", "SOC090909SO9", "OTR090909OT9" };
+            foreach (string rfc in rfcs)
+                bal.Save(new CLS_Articulo69Info { RFC = rfc, RazonSocial = rfc, IsArticulo69 = true, Tipo = "Exigibles", EstatusInvestigacion = "NINI", Persona = "M", Origen = "1", FechaInicial = new DateTime(2019, 3, 3) });
+
+            Assert.Equal(new[] { "Proveedor", "Cliente", "" }, rfcs.Select(bal.ValidarOrigenRFC));
+            Assert.Equal(1, bal.DeleteRFC());
+            Assert.Equal(new[] { true, true, false }, rfcs.Select(rfc => bal.ValidarRFC(rfc, "Exigibles") > 0));
+            bal.DeleteByRFC(rfcs[0]);
+            bal.DeleteByRFC(rfcs[1]);
         }
 
         [Fact]

@@ -1,8 +1,8 @@
 // Stand-in for the host platform's default books (LORVAVEX.MINETRA.CoreFoundation.eBook DefaultBooks):
 // the company, clients, suppliers and products books that every company has, their integrators, the
 // reading of the client and supplier records, the book data set (rows of a book's header table
-// read and written back), and the host's own book of the SAT-list RFCs (RFCArticulo69), installed
-// with any add-on.
+// read and written back), and the host's own books of the SAT-list RFCs (RFCArticulo69), of suppliers
+// (gProveedores) and of business partners (gSocios), installed with any add-on.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -269,6 +269,41 @@ namespace LORVAVEX.MINETRA.CoreFoundation.eBook.BusinessLayer.DefaultBooks
         internal static IEnumerable<CLS_BookStructure> LibrosDelHost()
         {
             yield return new CLS_RFCArticulo69Book().GetBookStructure("CoreFoundation");
+            yield return new CLS_SociosBook(CLS_MAESTRA.BookName_gProveedores, CLS_FieldNames.Col_08RFC, CLS_FieldNames.Col_01Codigo, CLS_FieldNames.Col_01GlobalId, CLS_SociosBook.Status).GetBookStructure("CoreFoundation");
+            yield return new CLS_SociosBook(CLS_MAESTRA.BookName_gSocios, CLS_FieldNames.Col_08RFC, CLS_FieldNames.Col_05RAZON_SOCIAL, CLS_FieldNames.Col_01Codigo, CLS_FieldNames.Col_08Inactivo,
+                CLS_SociosBook.Status, "51EMPRESAS_FISCALES", "22FilialVarios").GetBookStructure("CoreFoundation");
+        }
+    }
+
+    /// <summary>
+    /// Libros del host de proveedores (gProveedores) y de socios de negocio (gSocios), con las columnas que el
+    /// complemento lee de ellos: de texto, salvo el estatus [07Status] y la marca [08Inactivo] (numeros) y el Id
+    /// global [01GlobalId], que el host numera.
+    /// </summary>
+    internal class CLS_SociosBook : CLS_DefaultBook
+    {
+        internal const string Status = "07Status";
+        private readonly string libro;
+        private readonly string[] campos;
+
+        internal CLS_SociosBook(string libro, params string[] campos)
+        {
+            this.libro = libro;
+            this.campos = campos;
+        }
+
+        protected override string BookName { get { return libro; } }
+        protected override string[] FieldNames { get { return campos; } }
+
+        public override CLS_BookStructure GetBookStructure(string assemblyName)
+        {
+            CLS_BookStructure structure = base.GetBookStructure(assemblyName);
+            foreach (CLS_Template_Fields campo in structure.Template.Fields)
+                if (campo.FieldName == Status || campo.FieldName == CLS_FieldNames.Col_08Inactivo)
+                    campo.FieldType = "INT";
+                else if (campo.FieldName == CLS_FieldNames.Col_01GlobalId)
+                    campo.FieldType = "Identity";
+            return structure;
         }
     }
 }
