@@ -85,6 +85,8 @@ namespace AuditaNETCore.Tests
             int id = bal.Save(new CLS_Articulo69Info { RFC = "EXI080808EX8", RazonSocial = "Exigible O'Brien", IsArticulo69 = true, Tipo = "Exigibles", EstatusInvestigacion = "NINI", Persona = "M", Origen = "1", FechaInicial = new DateTime(2019, 3, 3) });
 
             Assert.True(id > 0);
+            CLS_Articulo69Info leido = bal.GetEntityObject(id);
+            Assert.Equal(new object[] { "EXI080808EX8", "Exigible O'Brien", true, "Exigibles", "1", new DateTime(2019, 3, 3) }, new object[] { leido.RFC, leido.RazonSocial, leido.IsArticulo69, leido.Tipo, leido.Origen, leido.FechaInicial });
             Assert.Equal(id, bal.ValidarRFC("EXI080808EX8", "Exigibles"));
             Assert.Equal(0, bal.ValidarRFC("EXI080808EX8", "Cancelados"));
             Assert.Equal(id, Convert.ToInt32(Assert.Single(bal.ValidarEstatusRFC("EXI080808EX8", 1).Rows.Cast<DataRow>())["Id"]));

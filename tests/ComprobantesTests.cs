@@ -189,7 +189,7 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
-        public void RegistroDescargados_Insert_ThenReadsTheEntriesBackByIdAndByMonth()
+        public void RegistroDescargados_Insert_ThenReadsTheEntriesBackByIdAndByMonth_AndDeletesOne()
         {
             var dal = new CLS_RegistroComprobantesDescargados_DAL();
             int id = dal.Insert(new CLS_RegistroComprobantesDescargados { Año = 2019, Mes = 1, Dia = 15, Descargado = true, TotalComprobantes = 4, FechaUltimoComprobante = new DateTime(2019, 1, 15, 18, 0, 0), SerieFolio = "A-1", TipoComprobante = "Emitidos" });
@@ -203,6 +203,7 @@ namespace AuditaNETCore.Tests
             Assert.Equal(4, leido.TotalComprobantes);
             Assert.Equal(new[] { "A-1", "A-2" }, dal.GetEntityObjectsByMesAño(1, 2019).Select(r => r.SerieFolio));
             Assert.Equal(id, Assert.Single(dal.GetEntityObjectsByFechaInicioYFin(new DateTime(2019, 1, 1), new DateTime(2019, 1, 31), "Emitidos", "Recibidos")).Id);
+            Assert.Equal(1, dal.Delete(id));
         }
 
         [Fact]

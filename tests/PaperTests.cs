@@ -151,13 +151,15 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
-        public void ExcluirComplementos_Insert_ThenVerificarDoctoPago39_FindsIt()
+        public void ExcluirComplementos_Insert_ThenVerificarDoctoPago39_FindsIt_UntilDeleted()
         {
             var dal = new CLS_ExcluirComplementosPaper_DAL();
             int id = dal.Insert(new CLS_ExcluirComplementosPaper_Info { DoctoPago39 = "P39-0001", Motivo = "Prueba" });
             Assert.True(id > 0);
             Assert.Equal(id, dal.VerificarDoctoPago39("P39-0001"));
             Assert.Equal(0, dal.VerificarDoctoPago39("P39-9999"));
+            Assert.Equal(1, dal.Delete(id));
+            Assert.Equal(0, dal.VerificarDoctoPago39("P39-0001"));
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
-        public void GetOrCreateReportReporteFacturaResumen_SavesTheReportOnce_OnTheBookTables()
+        public void GetOrCreateReportReporteFacturaResumen_SavesTheReportOnce_OnTheBookTables_ThatCountsInvoicesOnly()
         {
             var bal = new CLS_gMaestraSAT_BAL();
             int id = bal.GetOrCreateReportReporteFacturaResumen();
@@ -42,6 +42,10 @@ namespace AuditaNETCore.Tests
             Assert.DoesNotContain("@@TABLENAME", report.SQLStatement);
             Assert.Contains(new CLS_MAESTRA().GetHeaderTableName("AUDITA"), report.SQLStatement);
             Assert.Equal(0, bal.GetOrCreateReportReporteFacturaResumen());
+            DatosSAT.Maestra("1F2E3D4C-0162-4A5B-8C7D-000000000001", "0", Empresa.Rfc, "RES010101AA1", new DateTime(2016, 3, 10), 100);
+            DatosSAT.Maestra("1F2E3D4C-0162-4A5B-8C7D-000000000002", "0", Empresa.Rfc, "RES010101AA1", new DateTime(2016, 3, 11), 0, "Pago");
+            DataTable resumen = DatosSAT.Reporte("ResumenFacturasAlcohol", "DE", new DateTime(2016, 3, 1), "HASTA", new DateTime(2016, 3, 31));
+            Assert.Equal(1, Convert.ToInt32(resumen.Select("RFCReceptorSAT = 'RES010101AA1'")[0]["Facturas"]));
         }
 
         /// <summary>Sales by customer and by product, purchases by supplier and by product of a period: issued (origin 0) and received (origin 3) invoices of the SAT master, not their payment CFDI.</summary>
@@ -57,8 +61,11 @@ namespace AuditaNETCore.Tests
             DatosSAT.Comprobante(v[4], DatosSAT.Maestra(v[4], "3", "PRA010101AA1", Empresa.Rfc, new DateTime(2017, 5, 12), 300), "03", new DateTime(2017, 5, 12), new object[] { "50202203", "VINO", 10, 300 });
             DatosSAT.Maestra(v[5], "3", "PRA010101AA1", Empresa.Rfc, new DateTime(2017, 5, 20), 30);
             DatosSAT.Maestra(v[6], "3", "PRB010101BB1", Empresa.Rfc, new DateTime(2017, 5, 21), 70);
-            DatosSAT.Maestra("1F2E3D4C-0161-4A5B-8C7D-000000000008", "3", "PRB010101BB1", Empresa.Rfc, new DateTime(2017, 5, 22), 0, "Pago");
-            DatosSAT.Maestra("1F2E3D4C-0161-4A5B-8C7D-000000000009", "0", Empresa.Rfc, "CLB010101BB1", new DateTime(2017, 5, 22), 0, "Pago");
+            foreach (string[] pago in new[] { new[] { "8", "3", "PRB010101BB1", Empresa.Rfc }, new[] { "9", "0", Empresa.Rfc, "CLB010101BB1" } })
+            {
+                string uuid = "1F2E3D4C-0161-4A5B-8C7D-00000000000" + pago[0];
+                DatosSAT.Comprobante(uuid, DatosSAT.Maestra(uuid, pago[1], pago[2], pago[3], new DateTime(2017, 5, 22), 0, "Pago"), "", new DateTime(2017, 5, 22), new object[] { "84111506", "Pago", 1, 0 });
+            }
             var bal = new CLS_gMaestraSAT_BAL();
             bal.GetOrCreateReportReporteVentasxCliente();
             bal.GetOrCreateReportReporteVentasxProducto();

@@ -375,7 +375,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 
                 if (!String.IsNullOrEmpty(tableName))
                 {
-                    retValue = Convert.ToInt32(SqlHelper.ExecuteScalar(String.Format("DELETE FROM [{0}] WHERE [regdesca_iIDPK] = {1}", tableName, id), this.ConnectionString));
+                    retValue = SqlHelper.ExecuteNonQuery(String.Format("DELETE FROM [{0}] WHERE [regdesca_iIDPK] = {1}", tableName, id), this.ConnectionString);
                 }
                 else
                 {

@@ -230,7 +230,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper.Catalogos
                 oMaestro.ConnectionString = this.ConnectionString;
                 m_HeaderTable = oMaestro.GetHeaderTableName(BookName);
                 if (!string.IsNullOrEmpty(m_HeaderTable))
-                    return Convert.ToInt32(SqlHelper.ExecuteScalar(String.Format("DELETE FROM {0} WHERE Id = {1}", m_HeaderTable, id), this.ConnectionString));
+                    return SqlHelper.ExecuteNonQuery(String.Format("DELETE FROM {0} WHERE Id = {1}", m_HeaderTable, id), this.ConnectionString);
                 else
                     return int.MinValue;
             }
