@@ -288,7 +288,7 @@ internal sealed partial class BookNameFilters
                 if (dataResult != null) foundFiles = dataResult.Rows.Count;
                 else foundFiles = 0;
 
-                if (dataResult.Rows.Count > 0)
+                if (dataResult != null && dataResult.Rows.Count > 0)
                 {
                     foreach (DataRow fileRow in dataResult.Rows)
                     {
@@ -348,10 +348,8 @@ internal sealed partial class BookNameFilters
                             AgrupacionesList = agrupacionesList,
                             CompanyList = ComCon
                         };
-                        // A file that fails IsValid raises no exception. RespError stays empty and
-                        // the file is not added to fileUUIDProcessed. The finally block deletes it
-                        // unless dontDeleteInvalidFiles is set, just as it does for a successful
-                        // file.
+                        // A file that fails IsValid raises an exception, so it is recorded as
+                        // failed and the finally block moves it to the error folder.
                         if (IO.IsValid(fileName))
                         {
                             MaestraXML = new CLS_gMaestraInfo();
@@ -703,15 +701,15 @@ internal sealed partial class BookNameFilters
                                             // Detail rows are selected with a filter built from
                                             // IdComprobante - 1, the comprobante being cloned,
                                             // before the counter moves.
-                                            foreach (DataRow partidaRow in DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Select(string.Format(StringResources.a(87678334), DAL.IdComprobante - 1)))
+                                            foreach (DataRow partidaRow in DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.Select(string.Format(StringResources.a(87678334), DAL.IdComprobante - 1)))
                                             {
                                                 DataRow partidaCopy = DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.NewRow();
                                                 foreach (DataColumn column in DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.Columns)
                                                     partidaCopy[column.ColumnName] = partidaRow[column.ColumnName];
-                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows.Add(partidaCopy);
-                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows[DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows.Count - 1].BeginEdit();
-                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows[DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows.Count - 1][StringResources.a(87609713)] = DAL.IdComprobante;
-                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows[DAL.BooksList.Find(b => b.Name == StringResources.a(87579050)).DataContent.Rows.Count - 1].EndEdit();
+                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.Rows.Add(partidaCopy);
+                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.Rows[DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.Rows.Count - 1].BeginEdit();
+                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.Rows[DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.Rows.Count - 1][StringResources.a(87609713)] = DAL.IdComprobante;
+                                                DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.Rows[DAL.BooksList.Find(b => b.Name == StringResources.a(87579059)).DataContent.Rows.Count - 1].EndEdit();
                                             }
                                             ++DAL.IdComprobante;
                                             DAL.BooksList.Find(b => b.Name == StringResources.a(87615373)).DataContent.Rows[DAL.IdComprobante - 1].BeginEdit();
@@ -762,6 +760,11 @@ internal sealed partial class BookNameFilters
                                     this.importUtil.ImportSupplier || this.importUtil.ImportSupplierProduct ||
                                     this.importUtil.ImportEmployee || this.importUtil.ImportEmployeeConcept) this.importUtil.ReadXML(MaestraXML.XML);
                             }
+                        }
+                        else
+                        {
+                            MaestraXML = new CLS_gMaestraInfo();
+                            throw new Exception("El archivo XML no es valido");
                         }
                     }
                     catch (Exception ex)
