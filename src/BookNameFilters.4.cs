@@ -73,7 +73,7 @@ internal sealed partial class BookNameFilters
     {
         // Returns false when at least one row of this period has a NULL UUID, and true otherwise.
         // Query errors are not caught here and reach the caller.
-        if ((int)SqlHelper.ExecuteDatatable(string.Format("SELECT COUNT(UUID) FROM {0} WITH(NOLOCK) WHERE ID_FILE = {1} and UUID is NULL", StringResources.a(87675839), periodId), this.GetConnectionString()).Rows[0][0] > 0)
+        if ((int)SqlHelper.ExecuteDatatable(string.Format("SELECT COUNT(*) FROM {0} WITH(NOLOCK) WHERE ID_FILE = {1} and UUID is NULL", StringResources.a(87675839), periodId), this.GetConnectionString()).Rows[0][0] > 0)
             return false;
         else
             return true;
