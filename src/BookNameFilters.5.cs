@@ -303,8 +303,8 @@ internal sealed partial class BookNameFilters
 						{
 							DalvatixInfo = companiaInfo
 						};
-						// When IsValid is false nothing is thrown. errorText stays empty, the file
-						// is not moved and no UUID reaches loadedUuids.
+						// When IsValid is false an exception is thrown, so the file is recorded as
+						// failed, moved aside and no UUID reaches loadedUuids.
 						if (ioXmlBal.IsValid(xmlFile))
 						{
 							maestraInfo = new CLS_gMaestraInfo();
@@ -615,6 +615,10 @@ internal sealed partial class BookNameFilters
 							catch (Exception)
 							{
 							}
+						}
+						else
+						{
+							throw new Exception("Documento XML invalido");
 						}
 					}
 					catch (Exception ex)
