@@ -58,7 +58,6 @@ internal sealed partial class BookNameFilters
 
         #region 1- llenado de parametros
         tmp = PromptForSettings(StringResources.GetString(87681123));
-        tmp = PromptForSettings(string.Empty);
 
         // The result is empty when the dialog was closed without passing OnOkClick validation,
         // because only that handler sets lblResult.
@@ -154,8 +153,8 @@ internal sealed partial class BookNameFilters
                     bitacoraInfo = new CLS_BitacoraInfo();
                     ioXML = new CLS_IoXML_BAL() { DalvatixInfo = CompaniaInfo, GralConfig = generalConfigInfo, AgrupacionesList = aux_auxAgrupacionesInfoList, CompanyList = aux_CompConInfoList };
 
-                    // When IsValid is false, nothing is parsed or saved and no exception is
-                    // raised, so errores stays empty for the log entry.
+                    // When IsValid is false, nothing is parsed or saved and an exception is
+                    // raised, so errores records the file as failed for the log entry.
                     if (ioXML.IsValid(fileName))
                     {
                         gMaestraInfo = new CLS_gMaestraInfo();
@@ -481,6 +480,10 @@ internal sealed partial class BookNameFilters
                         }
 
 
+                    }
+                    else
+                    {
+                        throw new Exception("Archivo no válido");
                     }
                 }
                 catch (Exception ex)
