@@ -51,6 +51,7 @@ internal sealed partial class BookNameFilters
             CLS_AddendaNumOrden_Info numOrdenObjInfo = new CLS_AddendaNumOrden_Info();
             CLS_ValesDeDespensa_Info valeDespensaObjInfo = new CLS_ValesDeDespensa_Info();
             this.SetNote(StringResources.a(87682130));
+            this.AddInvoiceRow(null);
             CLS_SATProcess_DAL daoSatProceso = new CLS_SATProcess_DAL();
             daoSatProceso.IsMISATIX = isMISATIX;
             CLS_BitacoraInfo bitacoraObj = new CLS_BitacoraInfo();
@@ -672,6 +673,11 @@ internal sealed partial class BookNameFilters
                             // whether the batch insert runs and which files get its status.
                             archivosRxP.Add(this.currentUuid);
                         }
+                        else
+                        {
+                            recibo_obj = new CLS_gMaestraInfo();
+                            throw new Exception("ARCHIVO_NO_VALIDO");
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -767,7 +773,7 @@ internal sealed partial class BookNameFilters
                         // The XML is logged only when the uuid is at most 36 characters, the
                         // length of a standard UUID string. A payment-suffixed uuid such as one
                         // ending in "1" has 37 characters and gets an empty xml.
-                        sItemBitacora["xml"] = (recibo_obj == null || string.IsNullOrEmpty(recibo_obj.XML) ? string.Empty : (recibo_obj.uuid.Length > 36 ? string.Empty : recibo_obj.XML));
+                        sItemBitacora["xml"] = (recibo_obj == null || string.IsNullOrEmpty(recibo_obj.XML) ? string.Empty : ((recibo_obj.uuid ?? string.Empty).Length > 36 ? string.Empty : recibo_obj.XML));
                         sItemBitacora["archivo"] = fileName;
                         // An empty origin is logged as "CFD".
                         sItemBitacora["origen"] = string.IsNullOrEmpty(recibo_obj.Origen) ? "CFD" : recibo_obj.Origen;
