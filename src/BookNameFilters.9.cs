@@ -64,6 +64,7 @@ internal sealed partial class BookNameFilters
             CLS_ValesDeDespensa_Info vales = new CLS_ValesDeDespensa_Info();
 
             SetNote("Inicio...");
+            AddInvoiceRow(null);
 
             CLS_Bitacora_BAL bbal1 = new CLS_Bitacora_BAL();
             bbal1.ConnectionString = LORVAVEX.PROCNASA.GLOBAL.CONFIG.CONN_STRING_BOOK;
@@ -222,8 +223,8 @@ internal sealed partial class BookNameFilters
                             CompanyList = comConList
                         };
 
-                        // When IsValid is false nothing is saved and no exception is raised. The
-                        // message stays empty, so the finally block treats the file as a success.
+                        // When IsValid is false nothing is saved and an exception is raised, so the
+                        // finally block treats the file as a failure.
                         if (balIo.IsValid(file))
                         {
                             gMaestra = new CLS_gMaestraInfo();
@@ -524,6 +525,11 @@ internal sealed partial class BookNameFilters
                             this.UpsertInvoiceStatus(this.currentUuid, strSuccess, true);
 
                         }
+                        else
+                        {
+                            gMaestra = new CLS_gMaestraInfo();
+                            throw new Exception("El archivo XML no es valido");
+                        }
                     }
                     catch (Exception _exception)
                     {
@@ -579,7 +585,7 @@ internal sealed partial class BookNameFilters
                             }
                             if (!String.IsNullOrEmpty(message))
                             {
-                                this.UpsertInvoiceStatus(this.currentUuid, this.errorMessage, message == "OK" ? true : false);
+                                this.UpsertInvoiceStatus(this.currentUuid, message, message == "OK" ? true : false);
                             }
                         }
                         else
@@ -597,7 +603,7 @@ internal sealed partial class BookNameFilters
                         // A UUID longer than 36 characters (the length of a standard UUID) gets no
                         // XML in the log, so only the record holding the real identifier stores
                         // the document.
-                        en.XML = gMaestra == null || String.IsNullOrEmpty(gMaestra.XML) ? String.Empty : gMaestra.uuid.Length > 36 ? String.Empty : gMaestra.XML;
+                        en.XML = gMaestra == null || String.IsNullOrEmpty(gMaestra.XML) ? String.Empty : (gMaestra.uuid ?? String.Empty).Length > 36 ? String.Empty : gMaestra.XML;
                         // Falls back to strLabelFile when the document gave no origin.
                         en.Origen = String.IsNullOrEmpty(gMaestra.Origen) ? strLabelFile : gMaestra.Origen;
                         en.FechaDeEvento = DateTime.Now;
@@ -684,12 +690,13 @@ internal sealed partial class BookNameFilters
 
 
     /// <summary>
-    /// Returns the same instance it was given, filled with the first non-blank numOrden and the
-    /// UUID. Returns null when the XML cannot be parsed, no non-blank numOrden exists, or any
+    /// Returns the instance it was given (a new one when given null), filled with the first
+    /// non-blank numOrden and the UUID. Returns null when the XML cannot be parsed, no non-blank numOrden exists, or any
     /// exception occurs.
     /// </summary>
     public CLS_AddendaNumOrden_Info ReadOrderNumber(CLS_gMaestraInfo entity, CLS_AddendaNumOrden_Info add)
     {
+        if (add == null) add = new CLS_AddendaNumOrden_Info();
         try
         {
             string numOrden = string.Empty;
