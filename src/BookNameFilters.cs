@@ -145,6 +145,7 @@ internal sealed partial class BookNameFilters
             }
             catch
             {
+                Application.DoEvents();
             }
         }
         this.fileWaitTimer.Stop();
