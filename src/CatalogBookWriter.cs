@@ -60,7 +60,7 @@ internal sealed class CatalogBookWriter
                 List<CLS_FieldValues> fv = new List<CLS_FieldValues>();
                 fv.Add(new CLS_FieldValues(StringResources.a(87580519), catalog.Anio, ModEnums.FieldType.Integer));
                 fv.Add(new CLS_FieldValues(StringResources.a(87580501), catalog.Mes, ModEnums.FieldType.String));
-                fv.Add(new CLS_FieldValues(StringResources.a(87608814), catalog.RFC, ModEnums.FieldType.Currency));
+                fv.Add(new CLS_FieldValues(StringResources.a(87608814), catalog.RFC, ModEnums.FieldType.String));
                 fv.Add(new CLS_FieldValues(StringResources.a(87584969), catalog.Certificado, ModEnums.FieldType.String));
                 fv.Add(new CLS_FieldValues(StringResources.a(87585017), catalog.NoCertificado, ModEnums.FieldType.String));
                 fv.Add(new CLS_FieldValues(StringResources.a(87585083), catalog.Sello, ModEnums.FieldType.String));
@@ -116,7 +116,7 @@ internal sealed class CatalogBookWriter
                 // Stays null when the catalog has no accounts, and that null is what UpdateinBook
                 // receives.
                 List<List<CLS_FieldValues>> list = null;
-                List<CLS_FieldValues> fv = new List<CLS_FieldValues>{ new CLS_FieldValues(StringResources.a(87580519), catalog.Anio, ModEnums.FieldType.Integer), new CLS_FieldValues(StringResources.a(87580501), catalog.Mes, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87608814), catalog.RFC, ModEnums.FieldType.Currency), new CLS_FieldValues(StringResources.a(87584969), catalog.Certificado, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87585017), catalog.NoCertificado, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87585083), catalog.Sello, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87573322), catalog.Version, ModEnums.FieldType.String) };
+                List<CLS_FieldValues> fv = new List<CLS_FieldValues>{ new CLS_FieldValues(StringResources.a(87580519), catalog.Anio, ModEnums.FieldType.Integer), new CLS_FieldValues(StringResources.a(87580501), catalog.Mes, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87608814), catalog.RFC, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87584969), catalog.Certificado, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87585017), catalog.NoCertificado, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87585083), catalog.Sello, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87573322), catalog.Version, ModEnums.FieldType.String) };
                 if (catalog.Ctas != null)
                 {
                     if (catalog.Ctas.Count > 0)
