@@ -121,6 +121,15 @@ namespace AuditaNETCore.Tests
             bal.DeleteByRFC(rfcs[1]);
         }
 
+        /// <summary>A supplier's RFC validated a second time on the same screen, which keeps the tables of the first validation.</summary>
+        [Fact]
+        public void ValidateRFCProveedor_OfAnRfcNotInTheList_RunsAgainOnTheSameInstance()
+        {
+            var bal = new CLS_Articulo69BAL();
+            bal.ValidateRFCProveedor("NOL010101NL1");
+            bal.ValidateRFCProveedor("NOL010101NL1");
+        }
+
         [Fact]
         public void EstatusInvestigacion_InstallDefaultValues_AddsTheThreeStatusesOnce()
         {

@@ -53,8 +53,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
 
         /// <summary>
         /// GetSuppliers, GetSuppliersAndClient and GetSuppliersOrClient replace this instance with
-        /// a newly built one. A ConnectionString set earlier through the property stays on the old
-        /// instance.
+        /// a newly built one that keeps the ConnectionString set earlier through the property.
         /// </summary>
         private CLS_Articulo69DAL _CLS_Articulo69DAL = new CLS_Articulo69DAL();
         DataTable _dtCompanias = new DataTable();
@@ -206,7 +205,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
                 // every other column DBNull. A null or empty supplier list gives an empty table,
                 // never null.
                 DataTable dt = CreateDefaultResultTableStructureArticulo69();
-                this._CLS_Articulo69DAL = new CLS_Articulo69DAL();
+                this._CLS_Articulo69DAL = new CLS_Articulo69DAL() { ConnectionString = this._CLS_Articulo69DAL.ConnectionString };
 
                 var proveedores = _CLS_Articulo69DAL.GetSuppliers();
 
@@ -938,6 +937,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
                     if (this.dsBook.Tables.Contains("FacturasRelacionadas"))
                         this.dsBook.Tables.Remove("FacturasRelacionadas");
 
+                    if (this.dsBook.Tables.Contains("Facturas"))
+                        this.dsBook.Tables.Remove("Facturas");
+
                     this._dtResultExito.TableName = "ResultadoArticulo69";
                     this.dsBook.Tables.Add(this._dtResultExito);
                     this._dtRelatedInvoices.TableName = "FacturasRelacionadas";
@@ -1185,7 +1187,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
                 DataRow dr = null;
 
                 DataTable dt = CreateDefaultResultTableStructureArticulo69B();
-                this._CLS_Articulo69DAL = new CLS_Articulo69DAL();
+                this._CLS_Articulo69DAL = new CLS_Articulo69DAL() { ConnectionString = this._CLS_Articulo69DAL.ConnectionString };
 
                 // Suppliers come first, then clients. An RFC that is both supplier and client
                 // appears twice, once under each Origen.
@@ -1242,7 +1244,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
                 DataRow dr = null;
 
                 DataTable dt = CreateDefaultResultTableStructureArticulo69B();
-                this._CLS_Articulo69DAL = new CLS_Articulo69DAL();
+                this._CLS_Articulo69DAL = new CLS_Articulo69DAL() { ConnectionString = this._CLS_Articulo69DAL.ConnectionString };
 
                 List<CLS_SupplierInfo> proveedores = null;
                 if (Origen == "PROVEEDOR") proveedores = _CLS_Articulo69DAL.GetSuppliers();
