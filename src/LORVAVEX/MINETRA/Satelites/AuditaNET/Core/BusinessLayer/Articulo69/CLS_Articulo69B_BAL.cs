@@ -161,9 +161,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
             {
                 DataTable dtSale = CreateDefaultResultTableStructureArticulo69B();
 
-                // Replacing Articulo69Dal discards any value set through ConnectionString on this
-                // instance. This call and every later one use the new DAL's own setting.
-                Articulo69Dal = new CLS_Articulo69BDAL();
+                // Replacing Articulo69Dal keeps any value set through ConnectionString on this
+                // instance. This call and every later one use that same setting.
+                Articulo69Dal = new CLS_Articulo69BDAL() { ConnectionString = Articulo69Dal.ConnectionString };
                 List<CLS_SupplierInfo> laList = Articulo69Dal.GetSuppliers();
 
                 if (laList != null && laList.Count > 0)
@@ -654,9 +654,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
             {
                 DataTable dtSale = CreateDefaultResultTableStructureArticulo69B();
 
-                // Replacing Articulo69Dal here discards any ConnectionString set on this instance,
+                // Replacing Articulo69Dal here keeps any ConnectionString set on this instance,
                 // the same as in GetSuppliers.
-                Articulo69Dal = new CLS_Articulo69BDAL();
+                Articulo69Dal = new CLS_Articulo69BDAL() { ConnectionString = Articulo69Dal.ConnectionString };
                 List<CLS_SupplierInfo> laList = Articulo69Dal.GetSuppliers();
                 List<CLS_ClientInfo> lcList = Articulo69Dal.GetClients();
                 if (laList != null && laList.Count > 0)
@@ -703,9 +703,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
             {
                 DataTable dtSale = CreateDefaultResultTableStructureArticulo69B();
 
-                // Replacing Articulo69Dal here also discards any ConnectionString set on this
+                // Replacing Articulo69Dal here also keeps any ConnectionString set on this
                 // instance.
-                Articulo69Dal = new CLS_Articulo69BDAL();
+                Articulo69Dal = new CLS_Articulo69BDAL() { ConnectionString = Articulo69Dal.ConnectionString };
                 List<CLS_SupplierInfo> laList;
                 // Only the two tag values written by GetSuppliersAndClient select a source. Any
                 // other Origen returns the empty structure.
