@@ -129,7 +129,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 lxoTempleteFields.Description = this.m_GruposComprobantesDAL.FieldName.GruposNombreId;
                 lxoTempleteFields.FieldName = this.m_GruposComprobantesDAL.FieldName.GruposNombreId;
                 lxoTempleteFields.FieldType = "TEXTBOX";
-                lxoTempleteFields.Hide = false;
+                lxoTempleteFields.Hide = true;
                 lxoTempleteFields.Length = 1000;
                 lxoTempleteFields.Letter = "";
                 lxoTempleteFields.Read_Only = false;
