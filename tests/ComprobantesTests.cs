@@ -9,6 +9,7 @@ using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Complementos.Pagos;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
 using cfdv3_3 = LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3;
 using static LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer.CLS_gMaestraBAL;
@@ -118,6 +119,31 @@ namespace AuditaNETCore.Tests
             var docto = Assert.Single(io.GetDoctosRelacionados());
             Assert.Equal("1F2E3D4C-0011-4A5B-8C7D-000000000011", docto.IdDocumento);
             Assert.Equal("1160.00", docto.ImpPagado);
+        }
+
+        [Fact]
+        public void GetXMLInfo3_3_KeepsTheDocumentsAndTaxesOfEveryPago()
+        {
+            const string pagos = @"
+    <pago10:Pagos xmlns:pago10=""http://www.sat.gob.mx/Pagos"" Version=""1.0"">
+      <pago10:Pago FechaPago=""2019-02-01T12:00:00"" FormaDePagoP=""03"" MonedaP=""MXN"" Monto=""580.00"">
+        <pago10:DoctoRelacionado IdDocumento=""1F2E3D4C-0021-4A5B-8C7D-000000000021"" MonedaDR=""MXN"" MetodoDePagoDR=""PPD"" NumParcialidad=""1"" ImpSaldoAnt=""1160.00"" ImpPagado=""580.00"" ImpSaldoInsoluto=""580.00""/>
+        <pago10:ImpuestosP TotalImpuestosRetenidos=""10.00""><pago10:RetencionesP Impuesto=""IVA"" Importe=""10.00""/></pago10:ImpuestosP>
+      </pago10:Pago>
+      <pago10:Pago FechaPago=""2019-03-01T12:00:00"" FormaDePagoP=""03"" MonedaP=""MXN"" Monto=""580.00"">
+        <pago10:DoctoRelacionado IdDocumento=""1F2E3D4C-0022-4A5B-8C7D-000000000022"" MonedaDR=""MXN"" MetodoDePagoDR=""PPD"" NumParcialidad=""2"" ImpSaldoAnt=""580.00"" ImpPagado=""580.00"" ImpSaldoInsoluto=""0.00""/>
+        <pago10:ImpuestosP TotalImpuestosTrasladados=""80.00""><pago10:TrasladosP Impuesto=""IVA"" Importe=""80.00""/></pago10:ImpuestosP>
+      </pago10:Pago>
+    </pago10:Pagos>";
+            var io = new CLS_IoXML_BAL { DalvatixInfo = new CLS_CompaniaInfo { Rfc = "BBB020202BB2" } };
+            Leer(io, Factura33("1F2E3D4C-0023-4A5B-8C7D-000000000023", pagos));
+
+            Assert.Equal(new[] { "1F2E3D4C-0021-4A5B-8C7D-000000000021", "1F2E3D4C-0022-4A5B-8C7D-000000000022" }, io.GetDoctosRelacionados().Select(d => d.IdDocumento));
+            Assert.Equal(2, io.GetImpuestosPago().Count);
+            var retencion = (CLS_RetencionSATInfo)Assert.Single(io.GetImpuestosPago()[0].Retenciones);
+            Assert.Equal("10.00", retencion.Importe);
+            var traslado = (CLS_TrasladoSATInfo)Assert.Single(io.GetImpuestosPago()[1].Traslados);
+            Assert.Equal("80.00", traslado.Importe);
         }
 
         [Fact]

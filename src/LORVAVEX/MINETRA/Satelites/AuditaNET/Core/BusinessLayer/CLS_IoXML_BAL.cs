@@ -359,8 +359,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 
         #endregion
 
-        // Version 3.2 reads no payment complement; Pagos is only reset to an empty list.
+        // Version 3.2 reads no payment complement; Pagos, DoctosRelacionados and ImpuestosPago are
+        // only reset to empty lists.
         Pagos = new List<CLS_PagoSATInfo>();
+        DoctosRelacionados = new List<CLS_DoctoRelacionadoSATInfo>();
+        ImpuestosPago = new List<CLS_ImpuestosSATInfo>();
 
         #region Comercio Exterior
 
@@ -786,7 +789,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
           tipoComprobante = "Traslado";
           break;
         case "NÓMINA":
-          tipoComprobante = "Pago";
+          tipoComprobante = "Nómina";
           break;
         default:
           tipoComprobante = tipo.ToLower();
@@ -1050,6 +1053,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
           
           #region Complemento Pago
           Pagos = new List<CLS_PagoSATInfo>();
+          DoctosRelacionados = new List<CLS_DoctoRelacionadoSATInfo>();
+          ImpuestosPago = new List<CLS_ImpuestosSATInfo>();
           // Complemento must be non-null. An empty Any list leaves Pagos empty.
           if (comprobante.Complemento.Any != null && comprobante.Complemento.Any.Count > 0)
           {
@@ -1144,9 +1149,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 
                     #region Documentos Relacionados
                     Pago.Documentos = new List<CLS_DoctoRelacionado>();
-                    // This list is replaced for every Pago. After the loop it holds only the
-                    // documents of the last Pago, while each Pago.Documentos keeps its own.
-                    DoctosRelacionados = new List<CLS_DoctoRelacionadoSATInfo>();
+                    // DoctosRelacionados collects the documents of every Pago in this import,
+                    // while each Pago.Documentos keeps its own.
                     foreach (XmlNode node_child in ChildNode.ChildNodes)
                     {
                       // Only direct children of the Pago are examined, and their names must carry
@@ -1214,9 +1218,6 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     #region Impuestos
 
                     Pago.Impuestos = new List<CLS_Impuestos>();
-                    // Like DoctosRelacionados, this list is replaced for every Pago, so afterwards
-                    // it holds only the ImpuestosP of the last Pago.
-                    ImpuestosPago = new List<CLS_ImpuestosSATInfo>();
                     foreach (XmlNode node_child in ChildNode.ChildNodes)
                     {
                       if (node_child.Name != Prefix + "ImpuestosP")
@@ -1245,7 +1246,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                         Impuestos.Retenciones = new List<CLS_Retencion>();
                         foreach (XmlNode node_childRetencion in node_child.ChildNodes)
                         {
-                          if (node_child.Name != Prefix + "RetencionesP")
+                          if (node_childRetencion.Name != Prefix + "RetencionesP")
                             continue;
 
                           var Retencion = new CLS_RetencionSATInfo();
@@ -1288,7 +1289,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                           Impuestos.Traslados = new List<CLS_Traslado>();
                           foreach (XmlNode node_childTraslado in node_child.ChildNodes)
                           {
-                            if (node_child.Name != Prefix + "TrasladosP")
+                            if (node_childTraslado.Name != Prefix + "TrasladosP")
                               continue;
 
                             var Traslado = new CLS_TrasladoSATInfo();
