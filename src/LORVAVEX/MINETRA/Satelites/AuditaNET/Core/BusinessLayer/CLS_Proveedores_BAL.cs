@@ -67,7 +67,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                         filter.FilterCollection = new List<CLS_TemplateFilters_Detail>();
 
                     filter.FilterCollection.Add(new CLS_TemplateFilters_Detail { Ask = true, FieldBookType = "CHAR", FieldDescription = "Solicitud", FieldName = "SOLICITUD", Obligatorio = true, Operator = "=", SectionType = "PARAM", VariableName = "VALUE" });
-                    filter.FilterSelection = string.Format("(Book_DEMO.[{0}] {1} '[{2}]' AND NONE )", "RFC", "LOTE", "SOLICITUD");
+                    filter.FilterSelection = string.Format("(Book_DEMO.[{0}] {1} '[{2}]' AND NONE )", "SOLICITUD", "=", "VALUE");
                     filter.ModifiedQuery = true;
                     iFilterId = filter.Save();
                 }
@@ -500,7 +500,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                         filter.FilterCollection = new List<CLS_TemplateFilters_Detail>();
 
                     filter.FilterCollection.Add(new CLS_TemplateFilters_Detail { Ask = true, FieldBookType = "CHAR", FieldDescription = "Solicitud", FieldName = "SOLICITUD", Obligatorio = true, Operator = "=", SectionType = "PARAM", VariableName = "VALUE" });
-                    filter.FilterSelection = string.Format("(Book_DEMO.[{0}] {1} '[{2}]' AND NONE )", "RFC", "LOTE", "SOLICITUD");
+                    filter.FilterSelection = string.Format("(Book_DEMO.[{0}] {1} '[{2}]' AND NONE )", "SOLICITUD", "=", "VALUE");
                     filter.ModifiedQuery = true;
                     iFilterId = filter.Save();
                 }
