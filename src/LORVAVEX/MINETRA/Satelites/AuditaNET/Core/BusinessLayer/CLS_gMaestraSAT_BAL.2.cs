@@ -37,7 +37,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 // or not the view was created.
                 if (!this.RecordExists(CONSTANTS.VIEW_RESUMENPAGO))
                 {
-                    StringBuilder sbQuery = new StringBuilder("V3");
+                    StringBuilder sbQuery = new StringBuilder();
                     sbQuery.AppendLine();
 
                     sbQuery.AppendLine("CREATE VIEW " + CONSTANTS.VIEW_RESUMENPAGO + " ");
@@ -54,10 +54,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 											WHEN {0}=4 THEN 'NOMINAS' 
 											ELSE ''  END ", this.gMaestraDAL.FieldName.Origen);
 
-                    sbQuery.AppendFormat(",RFC = CASE WHEN {0}=1 THEN {1} ELSE {2} END", this.gMaestraDAL.FieldName.Origen, CONSTANTS.FIELD_RFCPROVEEDOR, this.gMaestraDAL.FieldName.RFCEmisor);
-                    sbQuery.AppendFormat(",RFC = CASE WHEN {1}=3 THEN {0} ELSE RFC END", this.gMaestraDAL.FieldName.RFCReceptor, this.gMaestraDAL.FieldName.Origen);
+                    sbQuery.AppendFormat(",RFC = CASE WHEN {0}=1 THEN {1} ", this.gMaestraDAL.FieldName.Origen, CONSTANTS.FIELD_RFCPROVEEDOR);
+                    sbQuery.AppendFormat("WHEN {1}=3 THEN {0} ELSE {2} END", this.gMaestraDAL.FieldName.RFCReceptor, this.gMaestraDAL.FieldName.Origen, this.gMaestraDAL.FieldName.RFCEmisor);
 
-                    sbQuery.AppendFormat(",PROVEEDORCliente = CASE WHEN {0}=1 THEN {1} ELSE {2} END", CONSTANTS.FIELD_RFCPROVEEDOR, this.gMaestraDAL.FieldName.RazonSocialEmisor, this.gMaestraDAL.FieldName.RazonSocialReceptor);
+                    sbQuery.AppendFormat(",PROVEEDORCliente = CASE WHEN {0}=1 THEN {1} ELSE {2} END", this.gMaestraDAL.FieldName.Origen, this.gMaestraDAL.FieldName.RazonSocialEmisor, this.gMaestraDAL.FieldName.RazonSocialReceptor);
 
                     // CONVERT to char(2) pads a one-digit month with a trailing space, so month 7
                     // shows as "7 /" followed by the four-digit year.
@@ -84,7 +84,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     sbQuery.AppendFormat("SUM({0}/{1})*-1 ELSE SUM({0}/{1}) END ", this.gMaestraDAL.FieldName.TipoDeCambio, this.gMaestraDAL.FieldName.Total);
                     sbQuery.AppendFormat(",IMPORTETOTALLIBROS = SUM({0}/{1}) ", this.gMaestraDAL.FieldName.TipoDeCambio, this.gMaestraDAL.FieldName.Total);
 
-                    sbQuery.AppendFormat(" FROM {1} WHERE {2}=0 GROUP BY {0}", this.gMaestraDAL.FieldName.Cancelado, this.gMaestraDAL.BookName, this.gMaestraDAL.FieldName.Año);
+                    sbQuery.AppendFormat(" FROM {1} WHERE {0}=0 GROUP BY {2},{3},{4},{5},{6},{7},{8},{9},{10}", this.gMaestraDAL.FieldName.Cancelado, this.gMaestraDAL.BookName, this.gMaestraDAL.FieldName.Año, this.gMaestraDAL.FieldName.Mes, this.gMaestraDAL.FieldName.TipoComprobante, this.gMaestraDAL.FieldName.Origen, CONSTANTS.FIELD_RFCPROVEEDOR, this.gMaestraDAL.FieldName.RFCEmisor, this.gMaestraDAL.FieldName.RFCReceptor, this.gMaestraDAL.FieldName.RazonSocialEmisor, this.gMaestraDAL.FieldName.RazonSocialReceptor);
 
                     SqlHelper.ExecuteNonQuery(sbQuery.ToString(), this.ConnectionString);
                 }
@@ -268,12 +268,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
             try
             {
                 StringBuilder sbQuery = new StringBuilder();
-                sbQuery.AppendLine("CREATE VIEW " + objectName + " ");
-                sbQuery.AppendLine("SELECT IdComprobante, IdOrigen, RFCEmisor, RazonSocialEmisor, RFCReceptor ");
-                sbQuery.AppendLine(",Tablename,TipoComprobante, TipoComprobanteTexto,Mes,Año,MESAÑO,Cancelado ");
-                sbQuery.AppendLine(",SUMARIZADCFDI40=SUM(SUMARIZADCFDI40),  SUMARIZADCFDI33=SUM(SUMARIZADCFDI33),");
-                sbQuery.AppendLine("SUMARIZADHOJASCALCULOIVA=SUM(SUMARIZADHOJASCALCULOIVA),");
-                sbQuery.AppendLine(",Tablename,TipoComprobante, TipoComprobanteTexto,Mes,Año,MESAÑO,Cancelado ");
+                sbQuery.AppendLine("SELECT CASE WHEN OBJECT_ID('" + objectName + "') IS NULL THEN 0 ELSE 1 END");
 
                 // Convert.ToBoolean turns a null scalar into false, which leads the caller to
                 // create the view.
@@ -348,10 +343,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         public string GetVersionComprobante(string XML)
         {
             string Version = XML;
-            // The version is decided only by whether the text contains "cfdi:comprobante" in any
-            // letter case. No version attribute is read, any other text (an empty one included) is
-            // taken as 3.2, and a null XML throws.
-            if (Version.ToLower().Contains("cfdi:comprobante"))
+            // The version is decided by whether the text contains "cfdi:comprobante" in any
+            // letter case and does not carry version="3.2". Any other text (an empty one included)
+            // is taken as 3.2, and a null XML throws.
+            if (Version.ToLower().Contains("cfdi:comprobante") && !Version.ToLower().Contains("version=\"3.2\""))
             {
                 return CONSTANTS.VERSION33;
             }
