@@ -129,9 +129,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 origen = CLS_gMaestraSAT_DAL.TN.PAGOIMPUESTOS;
                 dal.BulkIns(CLS_gMaestraSAT_DAL.TN.PAGOIMPUESTOS, CLS_gMaestraSAT_DAL.TN.TEMP, dtPagosImpuestos);
                 origen = CLS_gMaestraSAT_DAL.TN.PAGOIMPUESTOSRET;
-                dal.BulkIns(CLS_gMaestraSAT_DAL.TN.PAGOIMPUESTOSRET, CLS_gMaestraSAT_DAL.TN.TEMP, dtPagosTraslados);
+                dal.BulkIns(CLS_gMaestraSAT_DAL.TN.PAGOIMPUESTOSRET, CLS_gMaestraSAT_DAL.TN.TEMP, dtPagosRetenciones);
                 origen = CLS_gMaestraSAT_DAL.TN.PAGOIMPUESTOSTRAS;
-                dal.BulkIns(CLS_gMaestraSAT_DAL.TN.PAGOIMPUESTOSTRAS, CLS_gMaestraSAT_DAL.TN.TEMP, dtPagosRetenciones);
+                dal.BulkIns(CLS_gMaestraSAT_DAL.TN.PAGOIMPUESTOSTRAS, CLS_gMaestraSAT_DAL.TN.TEMP, dtPagosTraslados);
 
 
                 origen = CLS_gMaestraSAT_DAL.TN.RECIBOIMPORT;
