@@ -73,8 +73,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 // text is stored as the report's SQL statement, so later changes to the book's
                 // table names do not reach a report that is already saved.
                 String stmtReporteFacturaResumen = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources.scr_ReporteFacturasResumen
-                        .Replace("@@TABLENAMEHEADER", tablename)
-                        .Replace("@@TABLENAMEHEADERPDV", strHeaderTableNamePDV);
+                        .Replace("@@TABLENAMEHEADERPDV", strHeaderTableNamePDV)
+                        .Replace("@@TABLENAMEHEADER", tablename);
 
                 CLS_ReportBAL oReportBAL = new CLS_ReportBAL();
                 // This lookup name must match the Name given below. If the two drift apart, every
@@ -237,8 +237,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 
                 //04/10, Nuevo reporte de Ventas x Cliente
                 String stmtReportVentasxCliente = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources.scr_GetVentasCliente_100
-                        .Replace("@@TABLENAMEHEADER", tablename)
-                        .Replace("@@TABLENAMEHEADERPDV", strHeaderTableNamePDV);
+                        .Replace("@@TABLENAMEHEADERPDV", strHeaderTableNamePDV)
+                        .Replace("@@TABLENAMEHEADER", tablename);
 
                 CLS_ReportBAL oReportBAL = new CLS_ReportBAL();
                 // The lookup name must stay equal to the Name assigned below.
@@ -363,8 +363,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 // The variable stmtReportVentasxCliente holds scr_GetComprasProveedor_100 here,
                 // not the sales script.
                 String stmtReportVentasxCliente = LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources.scr_GetComprasProveedor_100
-                        .Replace("@@TABLENAMEHEADER", tablename)
-                        .Replace("@@TABLENAMEHEADERPDV", strHeaderTableNamePDV);
+                        .Replace("@@TABLENAMEHEADERPDV", strHeaderTableNamePDV)
+                        .Replace("@@TABLENAMEHEADER", tablename);
 
                 CLS_ReportBAL oReportBAL = new CLS_ReportBAL();
                 // The lookup name must stay equal to the Name assigned below.
