@@ -24,7 +24,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 
         public CLS_gMaestraSAT_BAL(bool _IsMISATIX)
         {
-            this.gMaestraDAL = new CLS_gMaestraSAT_DAL();
+            this.isMisatix = _IsMISATIX;
+            this.gMaestraDAL = new CLS_gMaestraSAT_DAL()
+            {
+                IsMISATIX = _IsMISATIX
+            };
         }
         public bool IsMISATIX { get => isMisatix; set => isMisatix = value; }
 
