@@ -67,9 +67,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
             QestionItem3.Obligatorio = true;
             lQuestions.Add(QestionItem3);
 
-            // Writes only when UpdateByChk is set. Otherwise a stored dashboard keeps its settings
-            // and a new one is not written.
-            if (objDashboardConfig.UpdateByChk)
+            // Writes when UpdateByChk is set or the record is new. Otherwise a stored dashboard
+            // keeps its settings.
+            if (objDashboardConfig.UpdateByChk || objDashboardConfig.Id <= 0)
             {
                 DashAlueId = objDashboardBAL.Save(objDashboardConfig, lQuestions);
             }
