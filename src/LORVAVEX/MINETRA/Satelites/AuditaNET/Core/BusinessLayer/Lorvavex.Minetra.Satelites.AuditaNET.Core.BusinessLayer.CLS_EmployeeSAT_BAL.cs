@@ -59,7 +59,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
             }
             objQuestion.FilterName = "RFC";
             objQuestion.FilterPrompt = "RFC el trabajador";
-            objQuestion.FieldType = "int";
+            objQuestion.FieldType = "string";
             objQuestion.CompareOperator = "=";
             objQuestion.Obligatorio = true;
             listQuestions.Add(objQuestion);
