@@ -2066,7 +2066,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
                             }
                             catch
                             {
-                                dr4[ColumnNames.SATProcessCANC.Total] = Columns[16].InnerText;
+                                dr4[ColumnNames.SATProcessCANC.Total] = DBNull.Value;
                             }
                             SATProcessCANC.Rows.Add(dr4);
                         }
@@ -2144,7 +2144,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
                             }
                             catch
                             {
-                                dr4[ColumnNames.CANCEnProceso.Total] = Columns[16].InnerText;
+                                dr4[ColumnNames.CANCEnProceso.Total] = DBNull.Value;
                             }
                             CANCEnProceso.Rows.Add(dr4);
                         }
@@ -2188,9 +2188,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
                             dr4[ColumnNames.Metadata.FechaEmision] = Columns[13].InnerText;
                             dr4[ColumnNames.Metadata.FechaCertificacion] = Columns[14].InnerText;
                             dr4[ColumnNames.Metadata.TipoComprobante] = Columns[17].InnerText;
-                            // Vigente holds 1 when the status cell contains CANCELADO, and 0
+                            // Vigente holds 0 when the status cell contains CANCELADO, and 1
                             // otherwise.
-                            dr4[ColumnNames.Metadata.Vigente] = Columns[19].InnerText.ToUpper().Contains("CANCELADO") ? 1 : 0;
+                            dr4[ColumnNames.Metadata.Vigente] = Columns[19].InnerText.ToUpper().Contains("CANCELADO") ? 0 : 1;
                             if (!Convert.ToBoolean(dr4["Vigente"]) && CurrentCFDIType == CFDIType.Received) {
                                 dr4[ColumnNames.Metadata.FechaCancelacion] = Columns[21].InnerText;
                             }
@@ -2200,7 +2200,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
                             }
                             catch
                             {
-                                dr4[ColumnNames.Metadata.Total] = Columns[16].InnerText;
+                                dr4[ColumnNames.Metadata.Total] = DBNull.Value;
                             }
                             dtMetadata.Rows.Add(dr4);
                         }
