@@ -185,7 +185,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess {
             gw_table.Columns.Add("nombre_receptor");
             gw_table.Columns.Add("rfc_pac");
             gw_table.Columns.Add("fecha_emision", typeof(DateTime));
-            gw_table.Columns.Add("fecha_certificacion");
+            gw_table.Columns.Add("fecha_certificacion", typeof(DateTime));
             gw_table.Columns.Add("monto_total");
             gw_table.Columns.Add("efecto_comprobante");
             gw_table.Columns.Add("estatus");
@@ -203,9 +203,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess {
                     CreateTblMetadata();
                 }
                 string newFileName = rutaArchivo;
-                // Bytes outside printable ASCII are stripped and the file is rewritten in place
-                // before parsing. This changes the extracted file on disk.
-                string text = Regex.Replace(File.ReadAllText(rutaArchivo), @"[^\x00-\x7E]+", string.Empty);
+                // Characters outside ASCII, except letters, are stripped and the file is rewritten
+                // in place before parsing. This changes the extracted file on disk.
+                string text = Regex.Replace(File.ReadAllText(rutaArchivo), @"[^\x00-\x7E\p{L}]+", string.Empty);
 
                 File.WriteAllText(newFileName, text);
 
