@@ -100,7 +100,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
                     HttpRequestMessageProperty httpRequestProperty = new HttpRequestMessageProperty();
                     // The token is URL-decoded before going into the header here. The verify and
                     // download calls send it exactly as Autentica returned it.
-                    httpRequestProperty.Headers["Authorization"] = "WRAB access_token=\"" + HttpUtility.UrlDecode(paramToken) + "\"";
+                    httpRequestProperty.Headers["Authorization"] = "WRAP access_token=\"" + HttpUtility.UrlDecode(paramToken) + "\"";
                     System.ServiceModel.OperationContext.Current.OutgoingMessageProperties[HttpRequestMessageProperty.Name] = httpRequestProperty;
                     respuesta = SolicitaDescarga.SolicitaDescarga(peticion);
                 }
@@ -174,7 +174,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
                 using (new OperationContextScope((IContextChannel)verifica.InnerChannel))
                 {
                     HttpRequestMessageProperty httpRequestProperty = new HttpRequestMessageProperty();
-                    httpRequestProperty.Headers["Authorization"] = "WRAB access_token=\"" + paramToken + "\"";
+                    httpRequestProperty.Headers["Authorization"] = "WRAP access_token=\"" + paramToken + "\"";
                     System.ServiceModel.OperationContext.Current.OutgoingMessageProperties[HttpRequestMessageProperty.Name] = httpRequestProperty;
                     verificacionResponse = verifica.VerificaSolicitudDescarga(verificacion);
                 }
@@ -329,7 +329,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
                         using (new OperationContextScope((IContextChannel)servicio.InnerChannel))
                         {
                             HttpRequestMessageProperty httpRequestProperty = new HttpRequestMessageProperty();
-                            httpRequestProperty.Headers["Authorization"] = "WRAB access_token=\"" + paramToken + "\"";
+                            httpRequestProperty.Headers["Authorization"] = "WRAP access_token=\"" + paramToken + "\"";
                             System.ServiceModel.OperationContext.Current.OutgoingMessageProperties[HttpRequestMessageProperty.Name] = httpRequestProperty;
                             Stream Archivo;
                             RespuestaDescargaMasivaTerceros RespuestaDescarga = servicio.Descargar(peticionDescarga, out Archivo);
@@ -443,7 +443,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATWSProcess
                     using (new OperationContextScope((IContextChannel)servicio.InnerChannel))
                     {
                         HttpRequestMessageProperty httpRequestProperty = new HttpRequestMessageProperty();
-                        httpRequestProperty.Headers["Authorization"] = "WRAB access_token=\"" + paramToken + "\"";
+                        httpRequestProperty.Headers["Authorization"] = "WRAP access_token=\"" + paramToken + "\"";
                         System.ServiceModel.OperationContext.Current.OutgoingMessageProperties[HttpRequestMessageProperty.Name] = httpRequestProperty;
                         Stream Archivo;
                         RespuestaDescargaMasivaTerceros RespuestaDescarga = servicio.Descargar(peticionDescarga, out Archivo);
