@@ -69,7 +69,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 Process process = new Process();
                 process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 process.StartInfo.FileName = "cmd";
-                process.StartInfo.Arguments = "/c \"" + serviceName + "\" \"/unattendedInstall\" \"" + installUtilPath + "\" \"/ProjectCode=" + CONFIG.ProjectName + "\"";
+                process.StartInfo.Arguments = "/c \"" + serviceName + "\" \"/unattendedInstall\" \"" + installUtilPath + "\" \"/ProjectCode=" + CONFIG.ProjectCode + "\"";
                 // "runas" asks for elevation through the shell. It relies on UseShellExecute
                 // staying at its default of true; without that the verb is ignored.
                 process.StartInfo.Verb = "runas";
