@@ -262,7 +262,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
                 // Single quotes are doubled, and a null IdSolicitud becomes an empty value, before
                 // the id is placed in the filter text.
-                String condicion = String.Format("where {0} = {1} ", CLS_DescargaInfo.SolicitudIdAttrib,
+                String condicion = String.Format("where {0} = '{1}' ", CLS_DescargaInfo.SolicitudIdAttrib,
                     (_solicitud.IdSolicitud ?? string.Empty).Replace("'", "''"));
                 descargas = csdb.GetEntityObjectByFilter(condicion);
 
@@ -342,6 +342,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             _timer.Stop();
 
             var request = _clsSolicitudInfo;
+
+            if (!String.IsNullOrWhiteSpace(_msgResult))
+            {
+                updateRequestStatus(ref request, CLS_SolicitudInfo.Estatus.ImportacionFallida);
+                _bFlagProcess = false;
+                return;
+            }
 
             CLS_RequestService requestService = new CLS_RequestService();
             requestService.UpdateStatusRequestOnServer(request,
