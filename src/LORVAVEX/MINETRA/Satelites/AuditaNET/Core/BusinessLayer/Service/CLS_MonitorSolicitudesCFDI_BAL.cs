@@ -36,6 +36,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         System.Timers.Timer MainTimer = new System.Timers.Timer();
         System.Timers.Timer VentanaTimer = new System.Timers.Timer();
         System.Timers.Timer EnvioSolicitudTimer = new System.Timers.Timer();
+        readonly object PasoLock = new object();
 
         #region [Metodos Publicos]
 
@@ -138,7 +139,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 if ((MainTimer.Interval == 100 && IntervaloSeg > 0) || MainTimer.Interval != IntervaloSeg * 1000)
                     MainTimer.Interval = IntervaloSeg * 1000;
 
-                ActualizarSolicitudes();
+                lock (PasoLock)
+                {
+                    ActualizarSolicitudes();
+                }
             }
             catch (Exception ex)
             {
@@ -166,6 +170,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         /// </summary>
         private void EnvioSolicitudTimerElapsed(object sender, EventArgs e)
         {
+            lock (PasoLock)
             try
             {
                 // System.Timers raises Elapsed on a pool thread. Stopping here keeps a slow pass
@@ -406,7 +411,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
                 Monitor = MonitorSAT.LoadFromFile(MonitorFilePath);
 
-                EnvioSolicitudTimer.Start();
+                if (MonitorCorriendo)
+                    EnvioSolicitudTimer.Start();
             }
             catch (Exception ex)
             {
@@ -488,6 +494,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
             // Realizar el proceso de actualizar todas las Solicitudes.
             VerificarSolicitudes();
+
+            // A stop during the verification leaves the timers stopped.
+            if (!MonitorCorriendo)
+                return;
 
             // The queue pass restarts first so that requests newly marked Terminada can be sent to
             // download before the next main tick.
