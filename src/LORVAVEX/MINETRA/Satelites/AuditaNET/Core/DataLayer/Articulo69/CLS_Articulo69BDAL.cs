@@ -728,7 +728,7 @@ Where CFDI.Fecha >= @FechaInicio
                 set @id = {1}
                 delete from {0} 
                 where [InspectedId] = @id
-                new", _tableName, id), ConnectionString));
+                select @@ROWCOUNT", _tableName, id), ConnectionString));
                     return rowsAffected;
                 }
                 else return int.MinValue;
@@ -818,7 +818,7 @@ Where CFDI.Fecha >= @FechaInicio
                     // The JustNew line is written as an SQL comment, so it does not change the
                     // result.
                     if (JustNew) { script.AppendLine("--and InspectedId>59344"); }
-                    script.AppendLine(@"--and (FechaSATPresunto between rec.LastChange and getdate()
+                    script.AppendLine(@"/*and (FechaSATPresunto between rec.LastChange and getdate()
                     or FechaDOFPresunto between rec.LastChange and getdate()
                     or FechaSATDesvirtuaron between rec.LastChange and getdate()
                     or FechaDOFDesvirtuaron between rec.LastChange and getdate()
@@ -826,9 +826,9 @@ Where CFDI.Fecha >= @FechaInicio
                     or FechaDOFDefinitivo between rec.LastChange and getdate()
                     or FechaListaSAT between rec.LastChange and getdate()
                     or FechaActualizacionLista between rec.LastChange and getdate()
-                    or FechaValidacionRFC between rec.LastChange and getdate())");
+                    or FechaValidacionRFC between rec.LastChange and getdate())*/");
                     script.AppendLine();
-                    script.AppendLine("    and FechaSATPresunto is not null ");
+                    script.AppendLine("where (FechaSATPresunto is not null ");
                     script.AppendLine("    or FechaDOFPresunto is not null");
                     script.AppendLine("    or FechaSATDesvirtuaron is not null ");
                     script.AppendLine("    or FechaDOFDesvirtuaron is not null");
@@ -836,7 +836,7 @@ Where CFDI.Fecha >= @FechaInicio
                     script.AppendLine("    or FechaDOFDefinitivo is not null");
                     script.AppendLine("    or FechaListaSAT is not null");
                     script.AppendLine("    or FechaActualizacionLista is not null");
-                    script.AppendLine("    or FechaValidacionRFC is not null");
+                    script.AppendLine("    or FechaValidacionRFC is not null)");
                     script.AppendLine();
                     script.AppendLine("--and Origen IN (@origen)");
                     script.AppendLine();
@@ -865,7 +865,7 @@ Where CFDI.Fecha >= @FechaInicio
             {
                 if (Campo == "Todos") {
                     wefecha = "";
-                    if (Origen == "Todos") { origen = ""; } else { origen = string.Format(@"and Origen in ( '{0}')", EscapeSql(Origen)); }
+                    if (Origen == "Todos") { origen = ""; } else { origen = string.Format(@"where Origen in ( '{0}')", EscapeSql(Origen)); }
                 }
                 else
                 {
@@ -1297,7 +1297,7 @@ Where CFDI.Fecha >= @FechaInicio
                 }
                 else
                 {
-                    wefecha = string.Format(@"where {0} between '{1}' and '{2}'", QuoteIdentifier(Campo), EscapeSql(FHAINI), EscapeSql(FHAFIN));
+                    wefecha = string.Format(@"and {0} between '{1}' and '{2}'", QuoteIdentifier(Campo), EscapeSql(FHAINI), EscapeSql(FHAFIN));
                     if (Origen == "Todos") { origen = ""; } else { origen = string.Format(@"and Origen in ( '{0}')", EscapeSql(Origen)); }
                 }
                 CLS_MAESTRA maestra = new CLS_MAESTRA { ConnectionString = ConnectionString };
@@ -1360,7 +1360,7 @@ Where CFDI.Fecha >= @FechaInicio
                 {
                     int rowsAffected = Convert.ToInt32(SqlHelper.ExecuteScalar(string.Format(@"
                     Delete from {0} where Rfc = '{1}';
-                    new", _tableName, EscapeSql(RFC)), ConnectionString));
+                    select @@ROWCOUNT", _tableName, EscapeSql(RFC)), ConnectionString));
                     return rowsAffected;
                 }
                 else return int.MinValue;
@@ -1488,10 +1488,10 @@ Where CFDI.Fecha >= @FechaInicio
                          AND cast(emi.Fecha as DATE) > a.{1}
                          and (a.bol = 0 or a.chkdEmitidas = 1)
                         group by emi.IdCFDI,{0},emi.RFC,emi.RFCREC,ResFis,fisjur,rec.Nombre,Diferencia,emi.PaisEmisorDefinicion,
-                        emi.conceptos,Serie,NoFactura,tipocambio,TotPesos,em.nombre,em.Nombre,em.Tipo,m.Nombe,Descripcion h.Descripcion,FechaSaldoFavorUlt,emi.FechaTimbrado,emi.Fecha,emi.FechaCancelacion,emi.RazSoc,
+                        emi.conceptos,Serie,NoFactura,tipocambio,TotPesos,em.nombre,em.Nombre,em.Tipo,m.Nombe,Descripcion,h.Descripcion,FechaSaldoFavorUlt,emi.FechaTimbrado,emi.Fecha,emi.FechaCancelacion,emi.RazSoc,
                         emi.Tipo,emi.idcfdi
                         having COUNT(*) > 0 
-                        having cast(emi.Fecha as DATE) > max(emi.FechaSaldoFavorUlt)
+                        and cast(emi.Fecha as DATE) > max(emi.FechaSaldoFavorUlt)
                         ", wInspected, CFDI);
                         script.AppendLine();
                     }
@@ -1543,6 +1543,8 @@ Where CFDI.Fecha >= @FechaInicio
                          and rec.Tipo = 2 and rec.NacPer = 'NAC' 
                          AND cast(emi.Fecha as DATE)  > a.{1}", wInspected, CFDI);
                     }
+                    script.AppendLine();
+                    script.AppendLine("end");
                     DataTable dtbl = SqlHelper.ExecuteDatatable(script.ToString(), ConnectionString);
                     if (dtbl != null && dtbl.Rows.Count > 0)
                     {
