@@ -234,19 +234,17 @@ WHERE (g.[07Status] = -2 OR g.[11Status] = -2) AND (m.[GlobalId] IS NOT NULL /*O
                 switch ( ( OriginType ) Origin )
                 {
                     case OriginType.All:
-                        cmdText.AppendLine ( string.Format ( "  FROM (using[{0}] as tmpTable ", bookName ) );
+                        cmdText.AppendLine ( "  FROM (" );
                         break;
                     case OriginType.Suppliers:
-                        cmdText.AppendLine ( string.Format ( "  FROM (using[{0}] as tmpTable ", bookName ) );
+                        cmdText.AppendLine ( "  FROM (" );
                         break;
                     case OriginType.Clients:
-                        cmdText.AppendLine ( string.Format ( "  FROM (using[{0}] as tmpTable ", bookName ) );
+                        cmdText.AppendLine ( "  FROM (" );
                         break;
                 }
 
-                cmdText.AppendLine ( "WHERE (gM.07Status = -2 OR gM.11Status = -2) AND (m.[GlobalId] IS NOT NULL OR RTRIM(gM.08RFC) <> '' )" );
-                cmdText.AppendLine ( " using" );
-                cmdText.AppendLine ( " FROM (SELECT g.Id" );
+                cmdText.AppendLine ( " SELECT g.Id" );
                 cmdText.AppendLine ( " ,g.[03Payment_No] as Cuenta" );
                 cmdText.AppendLine ( " ,g.[08RFC] as RFC" );
                 cmdText.AppendLine ( " ,g.[05Supplier] as NombreProv" );
@@ -262,7 +260,7 @@ WHERE (g.[07Status] = -2 OR g.[11Status] = -2) AND (m.[GlobalId] IS NOT NULL /*O
                 cmdText.AppendLine ( " ,Articulo69.[CID] as ContactID" );
                 cmdText.AppendLine ( "  FROM[" + bookName + "] g" );
                 cmdText.AppendLine ( "   left join" );
-                cmdText.AppendLine ( " (select distinct gM.[08RFC] as RFC,gM.[01GlobalId] as BID, gM.[03Codigo] as CID from [" + this._BookEbook + "] gM where g.[08Inactivo] = -1 ) Articulo69" );
+                cmdText.AppendLine ( " (select distinct gM.[08RFC] as RFC,gM.[01GlobalId] as BID, gM.[03Codigo] as CID from [" + this._BookEbook + "] gM where gM.[08Inactivo] = -1 ) Articulo69" );
                 cmdText.AppendLine ( " ON g.[05Supplier] COLLATE SQL_Latin1_General_CP1_CI_AI = Articulo69.RFC" );
                 cmdText.AppendLine ( " WHERE (g.[07Status] = -2 OR g.[11Status] = -2) AND (Articulo69.BID IS NOT NULL OR RTRIM(g.[08RFC]) <> '' ) " );
                 cmdText.AppendLine ( " UNION ALL" );
@@ -280,14 +278,14 @@ WHERE (g.[07Status] = -2 OR g.[11Status] = -2) AND (m.[GlobalId] IS NOT NULL /*O
                 cmdText.AppendLine ( "  ,Articulo69.[RFC] as Articulo69" );
                 cmdText.AppendLine ( "  ,Articulo69.[BID] as BookID" );
                 cmdText.AppendLine ( "  ,Articulo69.[CID] as ContactID" );
-                cmdText.AppendLine ( "  FROM[" + bookName + "] gM" );
+                cmdText.AppendLine ( "  FROM[" + bookName + "] g" );
                 cmdText.AppendLine ( "   left join" );
-                cmdText.AppendLine ( " (select distinct gM.[08RFC] as RFC,gM.[01GlobalId] as BID, gM.[03Codigo] as CID from [" + this._BookEbook + "] gM where g.[08Inactivo] = -1 ) Articulo69" );
-                cmdText.AppendLine ( " ON gM.[08RFC] COLLATE SQL_Latin1_General_CP1_CI_AI = Articulo69.RFC" );
-                cmdText.AppendLine ( " WHERE (g.[07Status] = -2 OR g.[11Status] = -2) AND (Articulo69.BID IS NOT NULL OR RTRIM(g.[08RFC]) <> '' ) as tmpTable" );
-                cmdText.AppendLine ( " WHERE (tmpTable.[07Status] = -2 OR tmpTable.[11Status] = -2) AND (tmpTable.Articulo69 IS NOT NULL OR RTRIM(tmpTable.[08RFC]) <> '' )" );
+                cmdText.AppendLine ( " (select distinct gM.[08RFC] as RFC,gM.[01GlobalId] as BID, gM.[03Codigo] as CID from [" + this._BookEbook + "] gM where gM.[08Inactivo] = -1 ) Articulo69" );
+                cmdText.AppendLine ( " ON g.[08RFC] COLLATE SQL_Latin1_General_CP1_CI_AI = Articulo69.RFC" );
+                cmdText.AppendLine ( " WHERE (g.[07Status] = -2 OR g.[11Status] = -2) AND (Articulo69.BID IS NOT NULL OR RTRIM(g.[08RFC]) <> '' ) ) as tmpTable" );
+                cmdText.AppendLine ( " WHERE (tmpTable.Articulo69 IS NOT NULL OR RTRIM(tmpTable.RFC) <> '' )" );
 
-                cmdText.AppendLine ( " ORDER BY tmpTable.[05Supplier]" );
+                cmdText.AppendLine ( " ORDER BY tmpTable.NombreProv" );
                 this.sp_WriteLog ( cmdText.ToString () );
                 return SqlHelper.ExecuteDatatable ( cmdText.ToString (), ConnectionString, 999 );
             }
@@ -646,7 +644,7 @@ SELECT DISTINCT Articulo69.[RFC]  AS RFC
 
 FROM [" + bookName + @"] as Articulo69
 INNER JOIN  [" + bookEbook + @"] gM ON  Articulo69.[RFC] = gM.[08RFC]
-WHERE gM.08Inactivo = -1 AND gM.07Status = -2  ORDER BY [RazonSocial]" );
+WHERE gM.[08Inactivo] = -1 AND gM.[07Status] = -2" );
 
                 sb.AppendLine ();
                 sb.AppendLine ( "UNION ALL" );
@@ -655,19 +653,20 @@ WHERE gM.08Inactivo = -1 AND gM.07Status = -2  ORDER BY [RazonSocial]" );
 SELECT GProv.[08RFC]                                      AS RFC
       , Articulo69.[EsArticulo69] 
       , GProv.[05RAZON_SOCIAL]    AS RazonSocial
+      , Articulo69.[Persona] 
+      , Articulo69.[Origen]
       , Articulo69.[Tipo] 
       , Articulo69.[EstatusInvestigacion] 
       , Articulo69.[Mensaje]		
       , Articulo69.[FechaInicial] 
       , Articulo69.[FechaPublicacion] 
-      , Articulo69.[Persona] 
-      , Articulo69.[Origen]
 FROM [" + bookEbook + @"] GProv 
 LEFT JOIN [" + bookName + @"] Articulo69 ON GProv.[08RFC] = Articulo69.[RFC]
 INNER JOIN (SELECT Max(g.Id) 'LatesID' FROM [" + bookEbook + @"] g
-            WHERE g.08RFC IS NULL
+            WHERE g.[08RFC] IS NULL
             GROUP BY g.[08Codigo_Interno]) list ON GProv.ID= list.LatesID
-            WHERE GProv.08RFC IS NULL AND GProv.[08Codigo_Interno] IS NOT NULL" );
+            WHERE GProv.[08RFC] IS NULL AND GProv.[08Codigo_Interno] IS NOT NULL
+ORDER BY [RazonSocial]" );
 
                 return SqlHelper.ExecuteDatatable ( sb.ToString () , this.ConnectionString , tOut: 999 );
             }
@@ -716,7 +715,7 @@ SELECT DISTINCT Articulo69.[08RFC] AS RFC
 			END 		AS FechaPublicacion      
 FROM [" + bookName + @"] as Articulo69
 INNER JOIN [" + bookEbook + @"] gM ON Articulo69.[08RFC] = gM.[08RFC]
-WHERE gM.[08Inactivo] = -1 AND gM.[07Status] = -2  ORDER BY [05RAZON_SOCIAL]" );
+WHERE gM.[08Inactivo] = -1 AND gM.[07Status] = -2" );
 
                 sb.AppendLine ();
                 sb.AppendLine ( @" UNION ALL" );
@@ -725,19 +724,20 @@ WHERE gM.[08Inactivo] = -1 AND gM.[07Status] = -2  ORDER BY [05RAZON_SOCIAL]" );
 SELECT GProv.[08RFC]                                  AS RFC
       , Articulo69.[23ES_ARTICULO_69] 
       , GProv.[05RAZON_SOCIAL]      AS RazonSocial
+      , Articulo69.[06PERSONA] 
       , Articulo69.[55Articulo69_ORIGEN]  as Origen
       , Articulo69.[09TIPO] 
       , Articulo69.[25ESTATUS_INVESTIGACION] 
       , Articulo69.[27MENSAJE]		
       , Articulo69.[14FECHA_INICIAL] 
       , Articulo69.[54FECHA_PUBLICACION_ART69] 
-      , Articulo69.[06PERSONA] 
 FROM [" + bookEbook + @"] GProv 
 LEFT JOIN [" + bookName + @"] Articulo69 ON GProv.[08RFC] = Articulo69.[08RFC]
 INNER JOIN (SELECT Max(g.Id) 'LatesID' FROM [" + bookEbook + @"] g
-            WHERE g.08RFC IS NULL
+            WHERE g.[08RFC] IS NULL
             GROUP BY g.[08Codigo_Interno]) list ON GProv.ID= list.LatesID
-            WHERE GProv.08RFC IS NULL AND GProv.[08Codigo_Interno] IS NOT NULL" );
+            WHERE GProv.[08RFC] IS NULL AND GProv.[08Codigo_Interno] IS NOT NULL
+ORDER BY [RazonSocial]" );
 
                 return SqlHelper.ExecuteDatatable ( sb.ToString () , this.ConnectionString , tOut: 999 );
             }
@@ -793,7 +793,7 @@ AS (
           , gM.[08Inactivo]              
     FROM [" + bookName + @"] as Articulo69
     INNER JOIN [" + bookEbook + @"] gM ON Articulo69.[RFC] = gM.[08RFC]
-    WHERE gM.[07Status] = -2 " + ( JustNew == true ? "AND gM.08Inactivo = -1" : string.Empty ) + @") 
+    WHERE gM.[07Status] = -2 " + ( JustNew == true ? "AND gM.[08Inactivo] = -1" : string.Empty ) + @") 
 " );
                 sb.AppendLine ( @" 
 SELECT [RFC]                        AS RFC
@@ -809,7 +809,6 @@ SELECT [RFC]                        AS RFC
       , [08Inactivo]
 FROM baseData
 WHERE [08Inactivo] = -1
-ORDER BY [RazonSocial]
 " );
 
                 sb.AppendLine ();
@@ -819,19 +818,21 @@ ORDER BY [RazonSocial]
 SELECT GProv.[08RFC]                                  		    AS RFC
       , Articulo69.[23ES_ARTICULO_69] 
       , GProv.[05RAZON_SOCIAL]      		AS RazonSocial
+      , Articulo69.[06PERSONA] 
       , Articulo69.[55Articulo69_ORIGEN]  		AS Origen
       , Articulo69.[09TIPO] 
       , Articulo69.[25ESTATUS_INVESTIGACION] 
       , Articulo69.[27MENSAJE]		
       , Articulo69.[14FECHA_INICIAL] 
       , Articulo69.[54FECHA_PUBLICACION_ART69] 
-      , Articulo69.[06PERSONA] 
+      , GProv.[08Inactivo]
 FROM [" + bookEbook + @"] GProv 
 LEFT JOIN [" + bookName + @"] Articulo69 ON GProv.[08RFC] = Articulo69.[08RFC]
 INNER JOIN (SELECT Max(g.Id) 'LatesID' FROM [" + bookEbook + @"] g
-            WHERE g.08RFC IS NULL
+            WHERE g.[08RFC] IS NULL
             GROUP BY g.[08Codigo_Interno]) list ON GProv.ID= list.LatesID
-            WHERE GProv.08RFC IS NULL AND GProv.[08Codigo_Interno] IS NOT NULL" );
+            WHERE GProv.[08RFC] IS NULL AND GProv.[08Codigo_Interno] IS NOT NULL
+ORDER BY [RazonSocial]" );
 
                 LORVAVEX.PROCNASA.BusinessLayer.CLS_FileAccess.WriteTextFile ( @"c:\temp\ScriptListaFinalResult.sql" , sb.ToString () );
 
@@ -879,7 +880,7 @@ INNER JOIN (SELECT Max(g.Id) 'LatesID' FROM [" + bookEbook + @"] g
                 if ( !string.IsNullOrEmpty ( bookName69 ) )
                 {
                     sb.AppendLine ( CLS_MAESTRA.Script_RemoveCrestel );
-                    sb.AppendLine ( string.Format ( "USE [{0}]" , bookName69 ) );
+                    sb.AppendLine ( string.Format ( "USE [{0}]" , new SqlConnectionStringBuilder ( ConnectionString ).InitialCatalog ) );
                     sb.AppendLine ();
                     sb.AppendLine ( @"
 SELECT DISTINCT RTRIM(LTRIM(GMeastra.[08RFC])) as RFC
@@ -1309,7 +1310,7 @@ AND GProv.[08Codigo_Interno] IS NOT NULL
                 if ( !string.IsNullOrEmpty ( bookName ) )
                 {
                     sb.AppendLine ( CLS_MAESTRA.Script_RemoveCrestel );
-                    sb.AppendLine ( string.Format ( "USE [{0}]" , bookName ) );
+                    sb.AppendLine ( string.Format ( "USE [{0}]" , new SqlConnectionStringBuilder ( ConnectionString ).InitialCatalog ) );
                     sb.AppendLine ();
                     sb.AppendLine ( @"
 SELECT DISTINCT RTRIM(LTRIM(GMeastra.[08RFC])) as RFC
@@ -1745,7 +1746,7 @@ ORDER BY [05RAZON_SOCIAL]" );
                 if ( !string.IsNullOrEmpty ( bookName69 ) )
                 {
                     sb.AppendLine ( CLS_MAESTRA.Script_RemoveCrestel );
-                    sb.AppendLine ( string.Format ( "USE [{0}]" , bookName69 ) );
+                    sb.AppendLine ( string.Format ( "USE [{0}]" , new SqlConnectionStringBuilder ( ConnectionString ).InitialCatalog ) );
                     sb.AppendLine ();
                     sb.AppendLine ( @"
 SELECT DISTINCT RTRIM(LTRIM(GMeastra.[08RFC])) as RFC
@@ -2903,7 +2904,7 @@ ORDER BY RazonSocial
 
                 StringBuilder consulta = new StringBuilder ();
                 consulta.AppendLine ( @"" );
-                consulta.AppendLine ( string.Format ( @"use [{0}]", bookSAT ) );
+                consulta.AppendLine ( string.Format ( @"use [{0}];", new SqlConnectionStringBuilder ( ConnectionString ).InitialCatalog ) );
 
                 string condicional = string.Empty;
 
@@ -2972,8 +2973,7 @@ SELECT DISTINCT    	   m.[23ES_ARTICULO_69] AS Articulo_69
                             condicional = string.Empty;
                         }
 
-                        consulta.AppendFormat ( @" WITH BaseData 
-AS (
+                        consulta.AppendFormat ( @" {3}
 SELECT DISTINCT     l.[23ES_ARTICULO_69] AS Articulo_69,
 l.[08RFC]              AS RFC,
 l.[05RAZON_SOCIAL]     AS RAZON_SOCIAL,
@@ -3019,14 +3019,14 @@ group by g2.[08RFC])
 
 ) as p ON p.RFC = l.[08RFC] COLLATE DATABASE_DEFAULT
 WHERE (l.[23ES_ARTICULO_69] is not NULL OR p.[01GlobalId] is NOT NULL) {2}
-" , this._BookSAT, bookProveedores , condicional );
+" , this._BookSAT, bookProveedores , condicional , tipo == 0 ? "UNION ALL" : "WITH BaseData AS (" );
                     }
 
                     consulta.AppendLine ( @") 
 " );
 
                     sb.AppendLine ( CLS_MAESTRA.Script_RemoveCrestel );
-                    sb.AppendLine ( string.Format ( "USE [{0}]" , this._BookSAT ) );
+                    sb.AppendLine ( string.Format ( "USE [{0}]" , new SqlConnectionStringBuilder ( ConnectionString ).InitialCatalog ) );
                     sb.AppendLine ();
                     sb.AppendLine ( consulta.ToString () );
                     sb.AppendLine ( @" SELECT DISTINCT BD.[RFC]                
