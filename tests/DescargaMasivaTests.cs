@@ -34,6 +34,13 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
+        public void GetFIEL_ReadsTheStoredFielFromItsBook()
+        {
+            var fiel = new LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.CLS_FielTemporal_DAL().GetFIEL();
+            Assert.Equal(Rfc, fiel.RFC);
+        }
+
+        [Fact]
         public void SendVerifyDownload_WithTheStoredFiel_GetsTheIssuedCfdiOfThePeriodInAZip()
         {
             var solicitud = new CLS_SolicitudInfo { RFCSolicitante = Rfc, RFCEmisor = Rfc, FechaInicial = new DateTime(2019, 1, 1), FechaFinal = new DateTime(2019, 1, 31, 23, 59, 59) };

@@ -23,7 +23,6 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         /// </summary>
         public CLS_FIEL_Info.PfxBundle GetPfx()
         {
-            // Se lee el libro por su nombre: CLS_FielTemporal_DAL.GetFIEL consulta una tabla "ID".
             string tabla = new CLS_MAESTRA().GetHeaderTableName(CLS_FielTemporal_DAL.BookName);
             if (string.IsNullOrEmpty(tabla))
                 return null;

@@ -18,8 +18,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
         #region Miembros
 
       	/// <summary>
-      	/// Name of the book this DAL serves. Insert and Update still address the book through the
-      	/// "BookNumber" argument.
+      	/// Name of the book this DAL serves.
       	/// </summary>
       	public const string BookName = "Aud_FielTemporal";
 		private string _mConectionString ;
@@ -73,7 +72,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 		{
 			// Reads through CONFIG.SystemConnectionString directly, so a ConnectionString set
 			// later has no effect here.
-			System.Data.DataTable dt = SqlHelper.ExecuteDatatable(string.Format("SELECT FIEL.* FROM {0} FIEL WHERE NUM_DOCUMENTO = {1}", "ID", "BookNumber"), LORVAVEX.PROCNASA.GLOBAL.CONFIG.SystemConnectionString);
+			var bookDAL = new CLS_MAESTRA();
+			bookDAL.ConnectionString = LORVAVEX.PROCNASA.GLOBAL.CONFIG.SystemConnectionString;
+			string tabla = bookDAL.GetHeaderTableName(BookName);
+			if (string.IsNullOrEmpty(tabla)) return null;
+			System.Data.DataTable dt = SqlHelper.ExecuteDatatable(string.Format("SELECT FIEL.* FROM {0} FIEL", tabla), LORVAVEX.PROCNASA.GLOBAL.CONFIG.SystemConnectionString);
             if (dt != null)
             {
 			    if (dt.Rows.Count > 0)
@@ -132,11 +135,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 					values.Add(new CLS_FieldValues("CLAVE_PRIVADA", FielInfo.ClavePrivada, ModEnums.FieldType.Complex));										
 					var bookDAL = new CLS_MAESTRA();
 					bookDAL.ConnectionString = this.ConnectionString;
-					this.hoja = bookDAL.GetHeaderTableName("BookNumber");
+					this.hoja = bookDAL.GetHeaderTableName(BookName);
 					// Without a header table name nothing is written and the method returns 0.
 					if (string.IsNullOrEmpty(hoja) == false)
 					{
-						return Functions.InsertinBook("BookNumber", values, null, this.ConnectionString);
+						return Functions.InsertinBook(BookName, values, null, this.ConnectionString);
 					}
 				}
 			}
@@ -170,12 +173,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 					values.Add(new CLS_FieldValues("CLAVE_PRIVADA", FielInfo.ClavePrivada, ModEnums.FieldType.Complex));														
 					var bookDAL = new CLS_MAESTRA();
 					bookDAL.ConnectionString = this.ConnectionString;
-					this.hoja = bookDAL.GetHeaderTableName("BookNumber");
+					this.hoja = bookDAL.GetHeaderTableName(BookName);
 					
 					if (string.IsNullOrEmpty(this.hoja) == false)
 					{
 						// Id is widened to long to name the row to update.
-						return Functions.UpdateinBook("BookNumber", values, null, (long)FielInfo.Id, this.ConnectionString);
+						return Functions.UpdateinBook(BookName, values, null, (long)FielInfo.Id, this.ConnectionString);
 					}
 				}
 			}
