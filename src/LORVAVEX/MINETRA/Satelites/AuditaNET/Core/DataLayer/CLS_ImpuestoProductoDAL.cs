@@ -159,8 +159,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                                 ((concp.Impuestos.Traslados != null) ||
                                                  (concp.Impuestos.Retenciones != null)))
                                             {
-                                                if ((concp.Impuestos.Traslados.Count > 0) ||
-                                                    (concp.Impuestos.Retenciones.Count > 0))
+                                                if ((concp.Impuestos.Traslados != null && concp.Impuestos.Traslados.Count > 0) ||
+                                                    (concp.Impuestos.Retenciones != null && concp.Impuestos.Retenciones.Count > 0))
                                                 {
                                                     // This finds the stored detail row of the concept
                                                     // within this invoice. It matches product ID,
@@ -343,6 +343,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 
                             #endregion
                         }
+                        if (preDt.Rows.Count > 0)
+                        {
+                            actualFolio = registros;
+                            dal.GetFolio(BookName, actualFolio);
+                            SaveOnBatch(preDt, tName);
+                        }
                         #endregion
                     }
                 }
@@ -499,8 +505,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                                 ((concp.Impuestos.Traslados != null) ||
                                                  (concp.Impuestos.Retenciones != null)))
                                             {
-                                                if ((concp.Impuestos.Traslados.Count > 0) ||
-                                                    (concp.Impuestos.Retenciones.Count > 0))
+                                                if ((concp.Impuestos.Traslados != null && concp.Impuestos.Traslados.Count > 0) ||
+                                                    (concp.Impuestos.Retenciones != null && concp.Impuestos.Retenciones.Count > 0))
                                                 {
                                                     // Concepts and dcm.dtDet rows are walked in step by
                                                     // index, comparing NoIdentificacion with Articulo
@@ -594,7 +600,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                                                 sb.AppendLine(string.Format("INSERT INTO {0} ([{2}],[{3}],[{4}],[{5}],[{6}],[{7}],[{8}]) ", tName, "ID", "IDDetalle", "Tipo", "Impuesto", "Impuesto_TipoFactor", "Impuesto_TasaOCuota", "Impuesto_Base", "Impuesto_Importe"));
                                                                 sb.AppendLine(string.Format("VALUES ({0},'{1}','{2}','{3}','{4}',{5},{6}) ;", info.IdDetalle, EscapeSql(info.Tipo), EscapeSql(info.Impuesto), EscapeSql(info.TipoFactor), info.TasaOCuota, info.Base, info.Importe));
                                                                 sb.AppendLine("IF @@ERROR = 0");
-                                                                sb.AppendLine("COMMIT; ");
+                                                                sb.AppendLine("SAVE TRANSACTION Impuesto; ");
                                                                 // Statements for every concept accumulate in
                                                                 // concatena and are only sent to the database at
                                                                 // batch time, wrapped by SaveOnBatch(StringBuilder).
@@ -637,6 +643,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                 }
                             }
                             #endregion
+                        }
+                        if (concatena.Length > 0)
+                        {
+                            SaveOnBatch(concatena);
                         }
                         #endregion
                     }
@@ -756,8 +766,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                         {
                                             conteodeDetalle++;
                                         }
-                                        else if ((concp.Impuestos.Traslados.Count <= 0) &&
-                                                 (concp.Impuestos.Retenciones.Count <= 0))
+                                        else if ((concp.Impuestos.Traslados == null || concp.Impuestos.Traslados.Count <= 0) &&
+                                                 (concp.Impuestos.Retenciones == null || concp.Impuestos.Retenciones.Count <= 0))
                                         {
                                             conteodeDetalle++;
                                         }
@@ -932,7 +942,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                                             info.Base,
                                                             info.Importe));
                                                         sbInfo.AppendLine("IF @@ERROR = 0");
-                                                        sbInfo.AppendLine("COMMIT; ");
+                                                        sbInfo.AppendLine("SAVE TRANSACTION Impuesto; ");
                                                         sbUpdateMaster.AppendLine(sbInfo.ToString());
                                                     }
                                                 }
@@ -972,7 +982,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                     // Each header-level transferred tax adds its amount to
                                     // Comprobante.Traslados. Example: taxes of 16.00 and 8.00
                                     // after the reset give 0 + 16.00 + 8.00 = 24.00.
-                                    foreach (ComprobanteImpuestosTraslado traslados in document.Impuestos.Traslados)
+                                    foreach (ComprobanteImpuestosTraslado traslados in document.Impuestos.Traslados ?? Enumerable.Empty<ComprobanteImpuestosTraslado>())
                                     {
                                         StringBuilder updateT = new StringBuilder();
                                         string tieneTipoSat = string.Empty;
@@ -998,7 +1008,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                     }
                                     // The same pattern applies to Retenciones: after the reset,
                                     // each withheld amount is added once.
-                                    foreach (ComprobanteImpuestosRetencion comprobanteImpuesto in document.Impuestos.Retenciones)
+                                    foreach (ComprobanteImpuestosRetencion comprobanteImpuesto in document.Impuestos.Retenciones ?? Enumerable.Empty<ComprobanteImpuestosRetencion>())
                                     {
                                         StringBuilder updateR = new StringBuilder();
                                         string tieneTipoSat = string.Empty;
@@ -1182,7 +1192,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 // CLS_gMaestraSAT_DAL must therefore resolve to that table, or the select will not
                 // bind.
                 sb.Append(string.Format("from [{0}] inner join [{0}_Detalle] on [{0}].Q_IDComprobante = [{0}_Detalle].Q_IDComprobante ", new CLS_gMaestraSAT_DAL().BookName));
-                sb.Append(string.Format("where {0} = {1} and {2} = '{3}' and {4} = '{5}' {6}", "Year(FchaBase)", Year, "month(FchaBase)", GetMonth(Month), "FormaPago", EscapeSql(Origin), "order by 1"));
+                sb.Append(string.Format("where {0} = {1} and {2} = {3} and {4} = '{5}' {6}", "Year(FchaBase)", Year, "month(FchaBase)", Month, "FormaPago", EscapeSql(Origin), "order by 1"));
 
                 DataTable data = SqlHelper.ExecuteDatatable(sb.ToString(), ConnectionString, 999);
                 return data;
@@ -1343,8 +1353,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                     CallBack.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "DtRow", BoolValue = true, Obj = dr, MssgGral = "No se encontró el xml" });
 
                                     // continue skips the conteo increment, the flush check and the
-                                    // Position event for this row. A skipped last row therefore
-                                    // does not flush rows already built.
+                                    // Position event for this row. Rows already built are still
+                                    // flushed after the loop.
                                     continue;
                                 }
                                 #region XML Parsing
@@ -1367,8 +1377,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                             ((concp.Impuestos.Traslados != null) ||
                                              (concp.Impuestos.Retenciones != null)))
                                         {
-                                            if ((concp.Impuestos.Traslados.Count > 0) ||
-                                                (concp.Impuestos.Retenciones.Count > 0))
+                                            if ((concp.Impuestos.Traslados != null && concp.Impuestos.Traslados.Count > 0) ||
+                                                (concp.Impuestos.Retenciones != null && concp.Impuestos.Retenciones.Count > 0))
                                             {
                                                 var a = SqlHelper.ExecuteScalar(
                                                     String.Format(
@@ -1446,7 +1456,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                                         // Withheld taxes are saved only for concepts without
                                                         // transferred taxes. Otherwise the row message gets
                                                         // a note and no retention row is built.
-                                                        if (0 < concp.Impuestos.Traslados.Count)
+                                                        if (concp.Impuestos.Traslados != null && 0 < concp.Impuestos.Traslados.Count)
                                                         {
                                                             if (!resultadoDevolver.Contains("La cantidad es mayor a 0"))
                                                             {
@@ -1519,6 +1529,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                 CallBack.FireEvent(new CLS_BackgroundResponseInfo { StepCustom = "Position", IntValue = i });
                             }
                         }
+                        if (preDt.Rows.Count > 0)
+                        {
+                            actualFolio = registros;
+                            dal.GetFolio(BookName, actualFolio);
+                            SaveOnBatch(preDt, tName);
+                        }
                         #endregion
                     }
                 }
@@ -1565,10 +1581,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 {
                     sb.Append(string.Format(" and {0} = {1} ", "Year(FchaBase)", Year));
                 }
-                // A Month of 0 or less drops the month filter. Values above 12 throw in GetMonth.
+                // A Month of 0 or less drops the month filter.
                 if (Month > 0)
                 {
-                    sb.Append(string.Format(" and {0} = '{1}'", "month(FchaBase)", GetMonth(Month)));
+                    sb.Append(string.Format(" and {0} = {1}", "month(FchaBase)", Month));
                 }
                 DataTable data = SqlHelper.ExecuteDatatable(sb.ToString(), ConnectionString, 999);
                 return data;
