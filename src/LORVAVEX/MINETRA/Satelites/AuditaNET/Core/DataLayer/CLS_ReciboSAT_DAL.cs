@@ -88,7 +88,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             SqlHelper.ExecuteNonQuery( 
             string.Format("UPDATE {0} SET uidDocInv = (SELECT TOP 1 iddoc FROM {1} WHERE bookid ={2} AND c_numrecibono = '{3}' AND fachacancelacion IS NULL), cancelado = 0, docdateofcancel = NULL WHERE c_cvenomina ='{3}' ;", HeaderTableName, tableName, bookId, LORVAVEX.PROCNASA.Funciones.sqlEscape(claveNomina), LORVAVEX.PROCNASA.Funciones.sqlEscape(uuid))
                 + " " + string.Format("UPDATE {0} SET c_idcomprobante = '{2}' WHERE c_cvenomina = '{1}';", tableNameCmp, LORVAVEX.PROCNASA.Funciones.sqlEscape(claveNomina), LORVAVEX.PROCNASA.Funciones.sqlEscape(uuid)), 
-            PROCNASA.GLOBAL.CONFIG.SystemConnectionString);
+            this.ConnectionString);
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             // concept text with '?' removed. The '/' in the date format is the current culture's
             // date separator, so the text can vary by culture. The dates here are the raw values,
             // not the pre-1753 substitutes used above.
-            DRow["c_Desc2"] = string.Format("?re={0}&nu={1}&fe={2}&fe2={3}&id={4}&Descripcion={5}", Comprobante.Receptor.rfc, Nomina.Receptor.NumEmpleado, Nomina.FechaInicialPago.ToString("dd/MM/yyyy"), Nomina.FechaFinalPago.ToString("dd/MM/yyyy"), UUID.Replace(".",string.Empty), Comprobante.Conceptos[0].descripcion.Replace("?",string.Empty));
+            DRow["c_Desc2"] = string.Format("?re={0}&nu={1}&fe={2}&fe2={3}&id={4}&Descripcion={5}", Comprobante.Receptor.rfc, (Nomina.Receptor == null ? string.Empty : Nomina.Receptor.NumEmpleado), Nomina.FechaInicialPago.ToString("dd/MM/yyyy"), Nomina.FechaFinalPago.ToString("dd/MM/yyyy"), UUID.Replace(".",string.Empty), Comprobante.Conceptos[0].descripcion.Replace("?",string.Empty));
             DRow["c_CfdRelacPago"]     = "";
             DRow["c_CfdRelacReciboAnt"]     = "";
             DRow["c_CfdRelac"]     = "";
