@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 
 namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 {
@@ -298,8 +299,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     columns.Add(new CLS_FieldValues("regdesca_iDescargado", (info.Descargado == true ? "1" : "0"), ModEnums.FieldType.Numeric));
                     columns.Add(new CLS_FieldValues("regdesca_vDía", info.Dia.ToString(), ModEnums.FieldType.Numeric));
                     // MinValue is stored as an empty string, the form GetEntityObject reads back
-                    // as MinValue. Any other date is written with its default ToString() text.
-                    columns.Add(new CLS_FieldValues("regdesca_dFechaUltimoComprobante", (info.FechaUltimoComprobante > DateTime.MinValue ? info.FechaUltimoComprobante.ToString() : String.Empty), ModEnums.FieldType.String));
+                    // as MinValue. Any other date is written as invariant "yyyy-MM-dd HH:mm:ss" text.
+                    columns.Add(new CLS_FieldValues("regdesca_dFechaUltimoComprobante", (info.FechaUltimoComprobante > DateTime.MinValue ? info.FechaUltimoComprobante.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : String.Empty), ModEnums.FieldType.String));
                     columns.Add(new CLS_FieldValues("regdesca_vMes", info.Mes.ToString(), ModEnums.FieldType.Numeric));
                     columns.Add(new CLS_FieldValues("regdesca_cNumeroComprobante", info.SerieFolio, ModEnums.FieldType.Text));
                     columns.Add(new CLS_FieldValues("regdesca_vTotalComprobantes", info.TotalComprobantes.ToString(), ModEnums.FieldType.Numeric));
@@ -338,7 +339,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     columns.Add(new CLS_FieldValues("regdesca_vAño", info.Año.ToString(), ModEnums.FieldType.Numeric));
                     columns.Add(new CLS_FieldValues("regdesca_iDescargado", (info.Descargado == true ? "1" : "0"), ModEnums.FieldType.Numeric));
                     columns.Add(new CLS_FieldValues("regdesca_vDía", info.Dia.ToString(), ModEnums.FieldType.Numeric));
-                    columns.Add(new CLS_FieldValues("regdesca_dFechaUltimoComprobante", (info.FechaUltimoComprobante > DateTime.MinValue ? info.FechaUltimoComprobante.ToString() : String.Empty), ModEnums.FieldType.String));
+                    columns.Add(new CLS_FieldValues("regdesca_dFechaUltimoComprobante", (info.FechaUltimoComprobante > DateTime.MinValue ? info.FechaUltimoComprobante.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : String.Empty), ModEnums.FieldType.String));
                     columns.Add(new CLS_FieldValues("regdesca_vMes", info.Mes.ToString(), ModEnums.FieldType.Numeric));
                     columns.Add(new CLS_FieldValues("regdesca_cNumeroComprobante", info.SerieFolio, ModEnums.FieldType.Text));
                     columns.Add(new CLS_FieldValues("regdesca_vTotalComprobantes", info.TotalComprobantes.ToString(), ModEnums.FieldType.Numeric));
@@ -444,7 +445,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 string sDateInitial = String.Format("{0}-{1}-{2}", StartDate.Year, StartDate.Month, StartDate.Day);
                 string sDateFinal = String.Format("{0}-{1}-{2}", EndDate.Year, EndDate.Month, EndDate.Day);
 
-                return SqlHelper.ExecuteDatatable(String.Format("SELECT [gSAT_vMesConsulta], [STSCFDId], [STSEstado], [STSEstatusCancelacion], [STScfdiEmisorRFC], [STScfdiReceptorRFC] FROM [{0}] WITH(NOLOCK) WHERE [gSAT_vAñoConsulta] >= {1} AND [gSAT_vAñoConsulta] <= {2} AND [STSEstado] = 'Cancelado' AND [gSAT_vMesConsulta] >= {3} AND [gSAT_vMesConsulta] <= {4} {5} ORDER BY [gSAT_vAñoConsulta], [gSAT_vMesConsulta]", tableName, StartDate.Year, EndDate.Year, StartDate.Month, EndDate.Month, Extra), ConnectionString, 900);
+                return SqlHelper.ExecuteDatatable(String.Format("SELECT [gSAT_vMesConsulta], [STSCFDId], [STSEstado], [STSEstatusCancelacion], [STScfdiEmisorRFC], [STScfdiReceptorRFC] FROM [{0}] WITH(NOLOCK) WHERE [gSAT_vAñoConsulta] >= {1} AND [gSAT_vAñoConsulta] <= {2} AND [STSEstado] = 'Cancelado' AND ([gSAT_vAñoConsulta] > {1} OR [gSAT_vMesConsulta] >= {3}) AND ([gSAT_vAñoConsulta] < {2} OR [gSAT_vMesConsulta] <= {4}) {5} ORDER BY [gSAT_vAñoConsulta], [gSAT_vMesConsulta]", tableName, StartDate.Year, EndDate.Year, StartDate.Month, EndDate.Month, Extra), ConnectionString, 900);
             }
             catch (Exception ex)
             {
