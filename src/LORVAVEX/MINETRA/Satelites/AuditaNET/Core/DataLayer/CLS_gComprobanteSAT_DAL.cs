@@ -73,16 +73,16 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 CLS_gMaestraSAT_DAL dal = new CLS_gMaestraSAT_DAL();
                 StringBuilder sb = new StringBuilder("CREATE TABLE [" + strNombreTablaSISCFDI + "](");
                 sb.AppendLine();
-                sb.Append(string.Format(@"[{0}] INT ,[{1}] FLOAT ,[{2}] FLOAT,", strNombreTablaSISCFDI.ToUpper(), FieldName.IdgMaestra.ToUpper(), FieldName.Total.ToUpper(), FieldName.Subtotal.ToUpper()));
-                sb.Append(string.Format(@"[{0}] FLOAT ,[{1}] DATETIME,[{2}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.Iva.ToUpper(), FieldName.FechaTimbrado.ToUpper(), FieldName.UUID.ToUpper()));
-                sb.AppendLine(string.Format(@"[{0}] VARCHAR(10),[{1}] VARCHAR(MAX),[{2}] VARCHAR(MAX),", strNombreTablaSISCFDI.ToUpper(), FieldName.Serie.ToUpper(), FieldName.SelloSAT.ToUpper(), FieldName.SelloCFD.ToUpper()));
-                sb.Append(string.Format(@"[{0}] VARCHAR(50),[{1}] VARCHAR(255),[{2}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.ReceptorRFC.ToUpper(), FieldName.ReceptorRazonSocial.ToUpper(), FieldName.ReceptorPais.ToUpper()));
-                sb.AppendLine(string.Format(@"[{0}] VARCHAR(255),[{1}] VARCHAR(255),[{2}] VARCHAR(255),[{3}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.ReceptorNoExterior.ToUpper(), FieldName.ReceptorMunicipio.ToUpper(), FieldName.ReceptorEstado.ToUpper()));
-                sb.AppendLine(string.Format(@"[{0}] VARCHAR(255),[{1}] VARCHAR(255),[{2}] VARCHAR(255),[{3}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.ReceptorColonia.ToUpper(), FieldName.ReceptorCodigoPostal.ToUpper(), FieldName.ReceptorCalle.ToUpper(), FieldName.ReceptorUsoCFDI));
-                sb.Append(string.Format(@"[{0}] VARCHAR(255),[{1}] VARCHAR(255),[{2}] VARCHAR(10),", strNombreTablaSISCFDI.ToUpper(), FieldName.NoCertificadoSAT.ToUpper(), FieldName.FormaDePago.ToUpper(), FieldName.Folio.ToUpper()));
-                sb.AppendLine(string.Format(@"[{0}] VARCHAR(50),[{1}] VARCHAR(255),[{2}] VARCHAR(255),[{3}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.EmisorRFC.ToUpper(), FieldName.EmisorRazonSocial.ToUpper(), FieldName.EmisorPais.ToUpper()));
-                sb.Append(string.Format(@"[{0}] VARCHAR(255),[{1}] VARCHAR(255),[{2}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.EmisorNoExterior.ToUpper(), FieldName.EmisorMunicipio.ToUpper(), FieldName.EmisorEstado.ToUpper()));
-                sb.AppendLine(string.Format(@"[{0}] VARCHAR(255),[{1}] VARCHAR(255),[{2}] VARCHAR(255), {4} INT, {5} VARCHAR(2), {6} VARCHAR(255) {3},", strNombreTablaSISCFDI.ToUpper(), FieldName.EmisorColonia.ToUpper(), FieldName.EmisorCodigoPostal.ToUpper(), FieldName.EmisorCalle.ToUpper(), FieldName.ReceptorUsoCFDI, FieldName.CfdiRelacionadoTipoRelacion, FieldName.CfdiRelacionadoUUID));
+                sb.Append(string.Format(@"[{1}] INT ,[{2}] FLOAT ,[{3}] FLOAT,", strNombreTablaSISCFDI.ToUpper(), FieldName.IdgMaestra.ToUpper(), FieldName.Total.ToUpper(), FieldName.Subtotal.ToUpper()));
+                sb.Append(string.Format(@"[{1}] FLOAT ,[{2}] DATETIME,[{3}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.Iva.ToUpper(), FieldName.FechaTimbrado.ToUpper(), FieldName.UUID.ToUpper()));
+                sb.AppendLine(string.Format(@"[{1}] VARCHAR(10),[{2}] VARCHAR(MAX),[{3}] VARCHAR(MAX),", strNombreTablaSISCFDI.ToUpper(), FieldName.Serie.ToUpper(), FieldName.SelloSAT.ToUpper(), FieldName.SelloCFD.ToUpper()));
+                sb.Append(string.Format(@"[{1}] VARCHAR(50),[{2}] VARCHAR(255),[{3}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.ReceptorRFC.ToUpper(), FieldName.ReceptorRazonSocial.ToUpper(), FieldName.ReceptorPais.ToUpper()));
+                sb.AppendLine(string.Format(@"[{1}] VARCHAR(255),[{2}] VARCHAR(255),[{3}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.ReceptorNoExterior.ToUpper(), FieldName.ReceptorMunicipio.ToUpper(), FieldName.ReceptorEstado.ToUpper()));
+                sb.AppendLine(string.Format(@"[{1}] VARCHAR(255),[{2}] VARCHAR(255),[{3}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.ReceptorColonia.ToUpper(), FieldName.ReceptorCodigoPostal.ToUpper(), FieldName.ReceptorCalle.ToUpper(), FieldName.ReceptorUsoCFDI));
+                sb.Append(string.Format(@"[{1}] VARCHAR(255),[{2}] VARCHAR(255),[{3}] VARCHAR(10),", strNombreTablaSISCFDI.ToUpper(), FieldName.NoCertificadoSAT.ToUpper(), FieldName.FormaDePago.ToUpper(), FieldName.Folio.ToUpper()));
+                sb.AppendLine(string.Format(@"[{1}] VARCHAR(50),[{2}] VARCHAR(255),[{3}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.EmisorRFC.ToUpper(), FieldName.EmisorRazonSocial.ToUpper(), FieldName.EmisorPais.ToUpper()));
+                sb.Append(string.Format(@"[{1}] VARCHAR(255),[{2}] VARCHAR(255),[{3}] VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.EmisorNoExterior.ToUpper(), FieldName.EmisorMunicipio.ToUpper(), FieldName.EmisorEstado.ToUpper()));
+                sb.AppendLine(string.Format(@"[{1}] VARCHAR(255),[{2}] VARCHAR(255),[{3}] VARCHAR(255), {4} INT, {5} VARCHAR(2), {6} VARCHAR(255),", strNombreTablaSISCFDI.ToUpper(), FieldName.EmisorColonia.ToUpper(), FieldName.EmisorCodigoPostal.ToUpper(), FieldName.EmisorCalle.ToUpper(), FieldName.ReceptorUsoCFDI, FieldName.CfdiRelacionadoTipoRelacion, FieldName.CfdiRelacionadoUUID));
 
                 // This closes the header table. It adds the master book's column and a non-null
                 // SISMSTR_ID column, which the foreign key further down points at the Z table.
@@ -99,7 +99,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 // Foreign keys are appended only after every CREATE TABLE, because each referenced
                 // Z table must already exist when the constraint is added.
                 sb.AppendLine(string.Format(@"ALTER TABLE [{0}] WITH CHECK ADD  FOREIGN KEY([{1}])REFERENCES [{1}Z] ([{1}_ID])", strNombreTablaSISCFDD.ToUpper(), strNombreTablaSISCFDI.ToUpper()));
-                sb.AppendLine(string.Format(@"ALTER TABLE [{0}] WITH CHECK ADD CONSTRAINT [FK_{0}_PRMBOOK] FOREIGN KEY([{1}]) REFERENCES [{2}Z] ([{3}])", dal.BookName.ToUpper(), @"SISMSTR_ID", strNombreTablaSISCFDI.ToUpper(), @"SISCFDI_ID"));
+                sb.AppendLine(string.Format(@"ALTER TABLE [{0}] WITH CHECK ADD CONSTRAINT [FK_{0}_PRMBOOK] FOREIGN KEY([{1}]) REFERENCES [{2}Z] ([{3}])", dal.BookName.ToUpper(), @"SISMSTR_ID", strNombreTablaSISCFDI.ToUpper(), strNombreTablaSISCFDI.ToUpper() + "_ID"));
                 sb.AppendLine(string.Format("ALTER TABLE [{0}] WITH CHECK ADD CONSTRAINT [FK_{0}_{1}] FOREIGN KEY([{1}]) REFERENCES[{1}Z] ([{1}_ID])", strNombreTablaSISCFDI.ToUpper(), "SISMAESTRA"));
                 sb.AppendLine(@"EXEC sys.sp_addextendedproperty @name = N'TITULO', @value = N'SAT', @level0type = N'SCHEMA', @level0name = N'dbo', @level1type = N'TABLE', @level1name = N'RSCFDI'");
                 return sb.ToString();
