@@ -279,8 +279,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     {
                         if (n.Receptor != null && n.Version == StringResources.a(87573357))
                         {
-                            ComprobanteNomina.total = n.TotalPercepciones - n.TotalDeducciones;
-                            ComprobanteNomina.subTotal = n.TotalPercepciones;
+                            ComprobanteNomina.total = n.TotalPercepciones + n.TotalOtrosPagos - n.TotalDeducciones;
+                            ComprobanteNomina.subTotal = n.TotalPercepciones + n.TotalOtrosPagos;
 
                             string nominaString = BuildNomina12String(MaestraInfo, ComprobanteHeaderTableName, n, gReciboSATTablename, ComprobanteNomina);
                             query.AppendLine(nominaString);
