@@ -366,7 +366,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 query.AppendLine();
                 query.AppendLine("-- NO EXISTEN En BUK, Esta cancelado, No existe en BUK, La fecha de Ultima Valuación es diferente día que la fecha de Cancelación, Esta cancelado y se marco como Aplicado ");
                 query.AppendLine();
-                query.AppendLine("SELECT C.RFCEmisor, [SAT_BUK_EGRESOS] = 'MINETRA', C.RFCReceptor, uuid, C.Id,  FechaFacturacion, C.Año, C.Cancelado, FechaUltimaValidacion, FechaCancelacion");
+                query.AppendLine("SELECT C.RFCEmisor, [SAT_BUK_EGRESOS] = 'MINETRA', C.RFCReceptor, C.uuid, C.Id,  FechaFacturacion, C.Año, C.Cancelado, FechaUltimaValidacion, FechaCancelacion");
                 query.AppendLine(",ISNULL(SATc.[Poliza-Concepto],'INDEFINIDO') AS [Poliza-Concepto], ISNULL(SATc.Usuario, 'INDEFINIDO') AS Usuario, ISNULL(SATc.Origen, 'INDEFINIDO') AS Origen, ISNULL(SATc.TIPOCOMPROBANTE, 'INDEFINIDO') AS TIPOCOMPROBANTE, ISNULL(SATc.SubTotal, 'INDEFINIDO') AS SubTotal");
                 query.AppendLine(",ISNULL(SATc.Descuento, 'INDEFINIDO') AS Descuento, ISNULL(SATc.Total, 'INDEFINIDO') AS Total, ISNULL(SATc.FechaAdquisicion, 'INDEFINIDO') AS FechaAdquisicion");
                 query.AppendLine(",ISNULL(SATc.CFDiRelacionados, 'INDEFINIDO') AS CFDiRelacionados");
@@ -382,7 +382,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 query.AppendLine("OR (C.Cancelado = 1 AND SATc.Cancelado = 1 AND FechaUltimaValidacion != FechaCancelacion) -- La fecha de Ultima Valuación es diferente día que la fecha de Cancelación, ");
                 query.AppendLine("OR (C.Cancelado = 1 AND SATc.Cancelado = 0 AND SATc.[Poliza-Concepto] LIKE 'APLIC%') -- Esta cancelado y se marco como Aplicado ");
                 query.AppendLine(")");
-                query.AppendLine("AND (MONTH(C." + filtroFecha + ") = " + MES + " AND YEAR(C." + filtroFecha + ") = " + ANIO + ")");
+                query.AppendLine("AND (MONTH(" + filtroFecha + ") = " + MES + " AND YEAR(" + filtroFecha + ") = " + ANIO + ")");
                 query.AppendLine("AND C.Origen = '" + EscapeSqlValue(ORIGEN) + "'");
                 query.AppendLine();
                 Resultado = SqlHelper.ExecuteDatatable(query.ToString(), ConnectionString, 0);
