@@ -49,7 +49,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 
                 OracleDataAdapter GetDataAdapter = new OracleDataAdapter();
                 GetDataAdapter.SelectCommand = command;
-                GetDataAdapter.Fill(ds, string.Format("Select * From {0}", TablaCancelaciones));
+                GetDataAdapter.Fill(ds, TablaCancelaciones);
 
                 //CADENA PARA INSERT O UPDATE
                 OracleCommandBuilder insertCommand = new OracleCommandBuilder(GetDataAdapter);
