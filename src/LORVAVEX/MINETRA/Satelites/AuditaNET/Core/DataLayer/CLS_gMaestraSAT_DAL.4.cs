@@ -80,7 +80,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             Query.Append(SatelitesMaestra.ClaveNomina + " = '" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.ClaveNomina)) + "',");
             Query.Append(SatelitesMaestra.TipoNomina + " = '" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.TipoNomina)) + "',");
             Query.Append(SatelitesMaestra.PeriodicidadPago + " = '" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.PeriodicidadPago)) + "',");
-            Query.Append(SatelitesMaestra.FechaPago + " = '" + FechaPago + "',");
+            Query.Append(SatelitesMaestra.FechaPago + " = " + (FechaPago == "NULL" ? "NULL" : "'" + FechaPago + "'") + ",");
             Query.Append(SatelitesMaestra.FechaFacturacion + " = '" + MaestraInfo.FechaFacturacion.ToString("yyyy-MM-dd") + "',");
             Query.Append(SatelitesMaestra.CanceladoContabilizado + " = " + (MaestraInfo.CanceladoContabilizado ? "1" : "0") + ",");
             Query.Append(SatelitesMaestra.AcuseCancelado + " = '" + Funciones.sqlEscape(MaestraInfo.AcuseCancelado.Replace("&amp;", "&")) + "',");
@@ -110,7 +110,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             Query.AppendLine(" " + MaestraInfo.Total + ",'" + Literal(MaestraInfo.uuid) + "','" + Funciones.sqlEscape(MaestraInfo.XML.Replace("&amp;", "&")) + "', '" + Funciones.sqlEscape(MaestraInfo.TipoComprobante) + "'," + MaestraInfo.AgrupacionId + ",");
             Query.AppendLine(" " + MaestraInfo.Año + ",'" + Literal(MaestraInfo.Mes) + "'," + (MaestraInfo.Cancelado ? "1" : "0") + ",'" + Funciones.sqlEscape(MaestraInfo.Moneda) + "'," + MaestraInfo.TipoDeCambio + ",");
             Query.AppendLine(" '" + Funciones.sqlEscape(MaestraInfo.Informacion) + "'," + (MaestraInfo.IsValid ? "1" : "0") + ",'" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.ClaveNomina)) + "','" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.TipoNomina)) + "','" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.PeriodicidadPago)) + "',");
-            Query.AppendLine(" '" + FechaPago + "','" + MaestraInfo.FechaFacturacion.ToString("yyyy-MM-dd") + "'," + (MaestraInfo.CanceladoContabilizado ? "1" : "0") + ",'" + Funciones.sqlEscape(MaestraInfo.AcuseCancelado.Replace("&amp;", "&")) + "'," + MaestraInfo.Descuento + ",");
+            Query.AppendLine(" " + (FechaPago == "NULL" ? "NULL" : "'" + FechaPago + "'") + ",'" + MaestraInfo.FechaFacturacion.ToString("yyyy-MM-dd") + "'," + (MaestraInfo.CanceladoContabilizado ? "1" : "0") + ",'" + Funciones.sqlEscape(MaestraInfo.AcuseCancelado.Replace("&amp;", "&")) + "'," + MaestraInfo.Descuento + ",");
             Query.AppendLine(" " + MaestraInfo.ISHPorcentaje + "," + MaestraInfo.ISHImporte + "," + MaestraInfo.Iva + ", '" + Literal(MaestraInfo.VersionCFDI) + "',");
             Query.AppendLine(" '" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + @LORVAVEX.PROCNASA.GLOBAL.gUsuario.Iniciales + "'");
             Query.AppendLine(" )");
@@ -189,7 +189,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             Query.AppendLine(" @GUID, " + ComprobanteInfo.Iva + ", '" + Funciones.sqlEscape(ComprobanteInfo.NoCertificadoSAT) + "', '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorCalle) + "', '" + Literal(ComprobanteInfo.ReceptorCodigoPostal) + "', ");
             Query.AppendLine(" '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorColonia) + "', '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorEstado) + "', '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorMunicipio) + "', '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorNoExterior) + "', '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorPais) + "', ");
             Query.AppendLine(" '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorRazonSocial) + "', '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorRFC) + "', '" + Funciones.sqlEscape(ComprobanteInfo.SelloCFD) + "', '" + Funciones.sqlEscape(ComprobanteInfo.SelloSAT) + "', '" + Literal(ComprobanteInfo.Serie) + "', ");
-            Query.AppendLine(" " + ComprobanteInfo.Subtotal + ", " + ComprobanteInfo.Total + ", '" + Literal(ComprobanteInfo.UUID) + "', '" + Funciones.sqlEscape(ComprobanteInfo.Confirmacion) + "', '" + Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoTipoRelacion) + "', ");
+            Query.AppendLine(" " + ComprobanteInfo.Subtotal + ", " + ComprobanteInfo.Total + ", '" + Literal(MaestraInfo.VersionCFDI) + "', '" + Funciones.sqlEscape(ComprobanteInfo.Confirmacion) + "', '" + Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoTipoRelacion) + "', ");
             Query.AppendLine(" '" + Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoUUID) + "', '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorResidenciafiscal) + "', '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorNumregidtrib) + "', '" + Funciones.sqlEscape(ComprobanteInfo.ReceptorUsoCFDI) + "', '" + @LORVAVEX.PROCNASA.GLOBAL.gUsuario.Iniciales + "', GETDATE()");
             Query.AppendLine(" );");
             Query.AppendLine(" ");
