@@ -177,6 +177,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             #region Percepciones
             if (Nomina12.Percepciones != null && Nomina12.Percepciones.Percepciones.Count > 0)
             {
+                bool _jubilacionEscrita = false;
+                bool _separacionEscrita = false;
                 foreach (var item in Nomina12.Percepciones.Percepciones)
                 {
                     decimal _ValorMercado = 0;
@@ -269,10 +271,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     }
                     #region Jubilacion
                     // Retirement data belongs to Percepciones, not to the current item. This row
-                    // is therefore written once for every perception in the loop, each time with
-                    // the same amounts but with the current item's type, concept and key.
-                    if (Nomina12.Percepciones.JubilacionPensionRetiro != null)
+                    // is therefore written only once, with the type, concept and key of the first
+                    // perception in the loop.
+                    if (Nomina12.Percepciones.JubilacionPensionRetiro != null && !_jubilacionEscrita)
                     {
+                        _jubilacionEscrita = true;
                         decimal _TotalUnaExhibicion = 0;
                         decimal _TotalParcialidad = 0;
                         decimal _MontoDiario = 0;
@@ -316,11 +319,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     }
                     #endregion
                     #region Retiro
-                    // Like the retirement row, the severance row is written once per perception
-                    // with the same SeparacionIndemnizacion amounts. Only TipoPercepcion comes
-                    // from the item; concept and key are written empty.
-                    if (Nomina12.Percepciones.SeparacionIndemnizacion != null)
+                    // Like the retirement row, the severance row is written only once, with the
+                    // first perception in the loop. Only TipoPercepcion comes from the item;
+                    // concept and key are written empty.
+                    if (Nomina12.Percepciones.SeparacionIndemnizacion != null && !_separacionEscrita)
                     {
+                        _separacionEscrita = true;
                         decimal _TotalPagado = 0;
                         int _NumAñosServicio = 0;
                         decimal _UltimoSueldoMensOrd = 0;
