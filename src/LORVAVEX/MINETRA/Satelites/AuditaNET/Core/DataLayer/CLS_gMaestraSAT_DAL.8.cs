@@ -34,6 +34,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 
             StringBuilder ComplementoComercioExterior = new StringBuilder();
             StringBuilder ComplementoComercioExteriorMercanciasDetalle = new StringBuilder();
+            bool declaredDetallesId = false;
             try
             {
                 //Validar que exista Complemento de Comercio Exterior
@@ -72,15 +73,15 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     // A null CertificadoOrigen or Subdivision is written as an unquoted 0, while a
                     // null TipoCambioUSD or TotalUSD is written as the literal NULL. Numeric
                     // values go unquoted; text goes through SqlText inside single quotes.
-                    ComplementoComercioExterior.Append($"VALUES ('{SqlText(ComplementoComercioExteriorList[0].Version)}', '{SqlText(ComplementoComercioExteriorList[0].MotivoTraslado)}', '{SqlText(ComplementoComercioExteriorList[0].TipoOperacion)}', '{SqlText(ComplementoComercioExteriorList[0].ClaveDePedimento)}', {(ComplementoComercioExteriorList[0].CertificadoOrigen == null ? 0 : ComplementoComercioExteriorList[0].CertificadoOrigen)}, '{SqlText(ComplementoComercioExteriorList[0].NumCertificadoOrigen)}',");
-                    ComplementoComercioExterior.Append($"'{SqlText(ComplementoComercioExteriorList[0].NumeroExportadorConfiable)}', '{SqlText(ComplementoComercioExteriorList[0].Incoterm)}', {(ComplementoComercioExteriorList[0].Subdivision == null ? 0 : ComplementoComercioExteriorList[0].Subdivision)}, '{SqlText(ComplementoComercioExteriorList[0].Observaciones)}', {(ComplementoComercioExteriorList[0].TipoCambioUSD == null ? "NULL" : ComplementoComercioExteriorList[0].TipoCambioUSD.ToString())}, {(ComplementoComercioExteriorList[0].TotalUSD == null ? "NULL" : ComplementoComercioExteriorList[0].TotalUSD.ToString())},");
-                    ComplementoComercioExterior.Append($"'{SqlText(ComplementoComercioExteriorList[0].Propietario.NumRegIdTrib)}', '{SqlText(ComplementoComercioExteriorList[0].Propietario.ResidenciaFiscal)}',");
-                    ComplementoComercioExterior.Append($"'{SqlText(ComplementoComercioExteriorList[0].Destinatario.NumRegIdTrib)}', '{SqlText(ComplementoComercioExteriorList[0].Destinatario.Rfc)}', '{SqlText(ComplementoComercioExteriorList[0].Destinatario.Curp)}','{SqlText(ComplementoComercioExteriorList[0].Destinatario.Nombre)}','{SqlText(ComplementoComercioExteriorList[0].Destinatario.Domicilio.Calle)}', '{SqlText(ComplementoComercioExteriorList[0].Destinatario.Domicilio.NumeroExterior)}','{SqlText(ComplementoComercioExteriorList[0].Destinatario.Domicilio.NumeroInterior)}', '{SqlText(ComplementoComercioExteriorList[0].Destinatario.Domicilio.Colonia)}','{SqlText(ComplementoComercioExteriorList[0].Destinatario.Domicilio.Localidad)}',");
-                    ComplementoComercioExterior.Append($"'{SqlText(ComplementoComercioExteriorList[0].Destinatario.Domicilio.Referencia)}','{SqlText(ComplementoComercioExteriorList[0].Destinatario.Domicilio.Municipio)}','{SqlText(ComplementoComercioExteriorList[0].Destinatario.Domicilio.Estado)}','{SqlText(ComplementoComercioExteriorList[0].Destinatario.Domicilio.Pais)}','{SqlText(ComplementoComercioExteriorList[0].Destinatario.Domicilio.CodigoPostal)}',");
-                    ComplementoComercioExterior.Append($"'{SqlText(ComplementoComercioExteriorList[0].Emisor.Curp)}', '{SqlText(ComplementoComercioExteriorList[0].Emisor.Domicilio.Calle)}', '{SqlText(ComplementoComercioExteriorList[0].Emisor.Domicilio.NumeroExterior)}', '{SqlText(ComplementoComercioExteriorList[0].Emisor.Domicilio.NumeroInterior)}', '{SqlText(ComplementoComercioExteriorList[0].Emisor.Domicilio.Colonia)}', '{SqlText(ComplementoComercioExteriorList[0].Emisor.Domicilio.Localidad)}',");
-                    ComplementoComercioExterior.Append($"'{SqlText(ComplementoComercioExteriorList[0].Emisor.Domicilio.Referencia)}', '{SqlText(ComplementoComercioExteriorList[0].Emisor.Domicilio.Municipio)}', '{SqlText(ComplementoComercioExteriorList[0].Emisor.Domicilio.Estado)}', '{SqlText(ComplementoComercioExteriorList[0].Emisor.Domicilio.Pais)}', '{SqlText(ComplementoComercioExteriorList[0].Emisor.Domicilio.CodigoPostal)}',");
-                    ComplementoComercioExterior.Append($"'{SqlText(ComplementoComercioExteriorList[0].Receptor.NumRegIdTrib)}', '{SqlText(ComplementoComercioExteriorList[0].Receptor.Domicilio.Calle)}', '{SqlText(ComplementoComercioExteriorList[0].Receptor.Domicilio.NumeroExterior)}', '{SqlText(ComplementoComercioExteriorList[0].Receptor.Domicilio.NumeroInterior)}', '{SqlText(ComplementoComercioExteriorList[0].Receptor.Domicilio.Colonia)}', '{SqlText(ComplementoComercioExteriorList[0].Receptor.Domicilio.Localidad)}',");
-                    ComplementoComercioExterior.Append($"'{SqlText(ComplementoComercioExteriorList[0].Receptor.Domicilio.Referencia)}', '{SqlText(ComplementoComercioExteriorList[0].Receptor.Domicilio.Municipio)}', '{SqlText(ComplementoComercioExteriorList[0].Receptor.Domicilio.Estado)}', '{SqlText(ComplementoComercioExteriorList[0].Receptor.Domicilio.Pais)}', '{SqlText(ComplementoComercioExteriorList[0].Receptor.Domicilio.CodigoPostal)}',");
+                    ComplementoComercioExterior.Append($"VALUES ('{SqlText(newComercioExteriorTemp.Version)}', '{SqlText(newComercioExteriorTemp.MotivoTraslado)}', '{SqlText(newComercioExteriorTemp.TipoOperacion)}', '{SqlText(newComercioExteriorTemp.ClaveDePedimento)}', {(newComercioExteriorTemp.CertificadoOrigen == null ? 0 : newComercioExteriorTemp.CertificadoOrigen)}, '{SqlText(newComercioExteriorTemp.NumCertificadoOrigen)}',");
+                    ComplementoComercioExterior.Append($"'{SqlText(newComercioExteriorTemp.NumeroExportadorConfiable)}', '{SqlText(newComercioExteriorTemp.Incoterm)}', {(newComercioExteriorTemp.Subdivision == null ? 0 : newComercioExteriorTemp.Subdivision)}, '{SqlText(newComercioExteriorTemp.Observaciones)}', {(newComercioExteriorTemp.TipoCambioUSD == null ? "NULL" : newComercioExteriorTemp.TipoCambioUSD.ToString())}, {(newComercioExteriorTemp.TotalUSD == null ? "NULL" : newComercioExteriorTemp.TotalUSD.ToString())},");
+                    ComplementoComercioExterior.Append($"'{SqlText(newComercioExteriorTemp.Propietario.NumRegIdTrib)}', '{SqlText(newComercioExteriorTemp.Propietario.ResidenciaFiscal)}',");
+                    ComplementoComercioExterior.Append($"'{SqlText(newComercioExteriorTemp.Destinatario.NumRegIdTrib)}', '{SqlText(newComercioExteriorTemp.Destinatario.Rfc)}', '{SqlText(newComercioExteriorTemp.Destinatario.Curp)}','{SqlText(newComercioExteriorTemp.Destinatario.Nombre)}','{SqlText(newComercioExteriorTemp.Destinatario.Domicilio.Calle)}', '{SqlText(newComercioExteriorTemp.Destinatario.Domicilio.NumeroExterior)}','{SqlText(newComercioExteriorTemp.Destinatario.Domicilio.NumeroInterior)}', '{SqlText(newComercioExteriorTemp.Destinatario.Domicilio.Colonia)}','{SqlText(newComercioExteriorTemp.Destinatario.Domicilio.Localidad)}',");
+                    ComplementoComercioExterior.Append($"'{SqlText(newComercioExteriorTemp.Destinatario.Domicilio.Referencia)}','{SqlText(newComercioExteriorTemp.Destinatario.Domicilio.Municipio)}','{SqlText(newComercioExteriorTemp.Destinatario.Domicilio.Estado)}','{SqlText(newComercioExteriorTemp.Destinatario.Domicilio.Pais)}','{SqlText(newComercioExteriorTemp.Destinatario.Domicilio.CodigoPostal)}',");
+                    ComplementoComercioExterior.Append($"'{SqlText(newComercioExteriorTemp.Emisor.Curp)}', '{SqlText(newComercioExteriorTemp.Emisor.Domicilio.Calle)}', '{SqlText(newComercioExteriorTemp.Emisor.Domicilio.NumeroExterior)}', '{SqlText(newComercioExteriorTemp.Emisor.Domicilio.NumeroInterior)}', '{SqlText(newComercioExteriorTemp.Emisor.Domicilio.Colonia)}', '{SqlText(newComercioExteriorTemp.Emisor.Domicilio.Localidad)}',");
+                    ComplementoComercioExterior.Append($"'{SqlText(newComercioExteriorTemp.Emisor.Domicilio.Referencia)}', '{SqlText(newComercioExteriorTemp.Emisor.Domicilio.Municipio)}', '{SqlText(newComercioExteriorTemp.Emisor.Domicilio.Estado)}', '{SqlText(newComercioExteriorTemp.Emisor.Domicilio.Pais)}', '{SqlText(newComercioExteriorTemp.Emisor.Domicilio.CodigoPostal)}',");
+                    ComplementoComercioExterior.Append($"'{SqlText(newComercioExteriorTemp.Receptor.NumRegIdTrib)}', '{SqlText(newComercioExteriorTemp.Receptor.Domicilio.Calle)}', '{SqlText(newComercioExteriorTemp.Receptor.Domicilio.NumeroExterior)}', '{SqlText(newComercioExteriorTemp.Receptor.Domicilio.NumeroInterior)}', '{SqlText(newComercioExteriorTemp.Receptor.Domicilio.Colonia)}', '{SqlText(newComercioExteriorTemp.Receptor.Domicilio.Localidad)}',");
+                    ComplementoComercioExterior.Append($"'{SqlText(newComercioExteriorTemp.Receptor.Domicilio.Referencia)}', '{SqlText(newComercioExteriorTemp.Receptor.Domicilio.Municipio)}', '{SqlText(newComercioExteriorTemp.Receptor.Domicilio.Estado)}', '{SqlText(newComercioExteriorTemp.Receptor.Domicilio.Pais)}', '{SqlText(newComercioExteriorTemp.Receptor.Domicilio.CodigoPostal)}',");
                     // OperacionId is inserted as NULL and OperacionBookId and OperacionGenericId
                     // as 0. Iniciales records the current user's initials.
                     ComplementoComercioExterior.Append($"NULL, {0}, {0}, '{SqlText(GLOBAL.gUsuario.Iniciales)}'");
@@ -88,15 +89,18 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 
                     // This exception is caught below, and the method then returns the script built
                     // up to this point, with the header insert but without the goods section.
-                    if (ComplementoComercioExteriorList[0].Mercancias.Count <= 0)
+                    if (newComercioExteriorTemp.Mercancias.Count <= 0)
                         throw new Exception("No existe ninguna mercancia asociada");
 
-                    // Declared once per complement, ahead of the goods loop, so every good can
+                    // Declared once, ahead of the first goods loop, so every good can
                     // reassign it.
-                    ComplementoComercioExteriorMercanciasDetalle.AppendLine($"DECLARE @NEWID UNIQUEIDENTIFIER");
-                    ComplementoComercioExteriorMercanciasDetalle.AppendLine($"DECLARE @NEWMERCANCIAID UNIQUEIDENTIFIER");
+                    if (ComplementoComercioExteriorMercanciasDetalle.Length == 0)
+                    {
+                        ComplementoComercioExteriorMercanciasDetalle.AppendLine($"DECLARE @NEWID UNIQUEIDENTIFIER");
+                        ComplementoComercioExteriorMercanciasDetalle.AppendLine($"DECLARE @NEWMERCANCIAID UNIQUEIDENTIFIER");
+                    }
 
-                    foreach (CLS_MercanciaSATInfo Mercancia in ComplementoComercioExteriorList[0].Mercancias)
+                    foreach (CLS_MercanciaSATInfo Mercancia in newComercioExteriorTemp.Mercancias)
                     {
                         // Each good gets a fresh id. The description inserts that follow use
                         // @NEWID as their MercanciaId, so they must stay after this good's insert
@@ -114,7 +118,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 
                         if ((Mercancia.DescripcionesEspecificas.Count > 0))
                         {
-                            ComplementoComercioExteriorMercanciasDetalle.AppendLine($"DECLARE @NEWDETALLESID UNIQUEIDENTIFIER");
+                            if (!declaredDetallesId)
+                            {
+                                ComplementoComercioExteriorMercanciasDetalle.AppendLine($"DECLARE @NEWDETALLESID UNIQUEIDENTIFIER");
+                                declaredDetallesId = true;
+                            }
                             foreach (CLS_DescipcionEspecificaSATInfo DescripcionEspecifica in Mercancia.DescripcionesEspecificas)
                             {
                                 // Append, not AppendLine, so the opening parenthesis follows the
@@ -171,7 +179,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 // On failure the partial script is dropped and replaced by a single comment line.
                 // The text names a null addendum first. Otherwise it gives the exception message
                 // when a table name was supplied, or notes that the table name is blank.
-                addendanumOrden.AppendLine("/******** no se pudo construir los datos de la addendum" + (AddendanumOrden == null ? " AddendanumOrden = null" : (!string.IsNullOrWhiteSpace(TableAddendanumOrden) ? " " + ex.Message : " TableAddendanumOrden vacia")));
+                addendanumOrden.AppendLine("/******** no se pudo construir los datos de la addendum" + (AddendanumOrden == null ? " AddendanumOrden = null" : (!string.IsNullOrWhiteSpace(TableAddendanumOrden) ? " " + ex.Message : " TableAddendanumOrden vacia")) + " ********/");
             }
             return addendanumOrden.ToString();
         }
@@ -192,6 +200,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 ValesDeDespensaAddendum.AppendLine("DELETE [" + TableValesDeDespensa + "] WHERE [UUID] = '" + SqlText(ValesDeDespensa.UUID) + "'");
                 ValesDeDespensaAddendum.AppendLine("INSERT INTO [" + TableValesDeDespensa + "](UUID) VALUES ('" + SqlText(ValesDeDespensa.UUID) + "')");
                 ValesDeDespensaAddendum.AppendLine("DECLARE @_NEWIDVD UNIQUEIDENTIFIER");
+                ValesDeDespensaAddendum.AppendLine("SELECT @_NEWIDVD = NEWID()");
                 // total is written as quoted text, unlike importe in the detail rows.
                 ValesDeDespensaAddendum.AppendLine("UPDATE [" + TableValesDeDespensa + "] SET [Iniciales] = '" + SqlText(GLOBAL.gUsuario.Iniciales) + "',[version] = '" + SqlText(ValesDeDespensa.version) + "',[tipooperacion] = '" + SqlText(ValesDeDespensa.tipoOperacion) + "', [registroPatronal] = '" + SqlText(ValesDeDespensa.registroPatronal) + "',[numeroDeCuenta] = '" + SqlText(ValesDeDespensa.numeroDeCuenta) + "',[total] = '" + SqlText(ValesDeDespensa.total) + "' WHERE [UUID] = '" + SqlText(ValesDeDespensa.UUID) + "'");
                 ValesDeDespensaAddendum.AppendLine("INSERT INTO [" + TableValesDeDespensaDET + "] (UUID) VALUES (@_NEWIDVD)");
