@@ -285,7 +285,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
