@@ -113,12 +113,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 oStringBuilder.AppendLine(string.Format(@"          and YEAR(TM_Comprobante.FechaEmision) = {0}", ANIO));
                 oStringBuilder.AppendLine(string.Format(@"          and MONTH(TM_Comprobante.FechaEmision) = {0}", MES));
                 // Style 112 renders a date as fixed-width yyyyMMdd text, so comparing it as a
-                // string orders the same as comparing dates. The bounds come from the server
-                // clock, not from ANIO. For server year N the accepted range is the text N0101
+                // string orders the same as comparing dates. The bounds come from ANIO, not
+                // from the server clock. For year N the accepted range is the text N0101
                 // through N1231. The payment date comes from TM_Pago.Fecha, or from the related
                 // document's FechaEmision when there is no TM_Pago row.
-                oStringBuilder.AppendLine(string.Format(@"          and Convert(varchar(max),isnull(TM_PAGO.Fecha,TM_PagoDocRelacionado.FechaEmision),112) >=(Convert(varchar(max),DATEPART(year, getdate()))+'0101')"));
-                oStringBuilder.AppendLine(string.Format(@"          and Convert(varchar(max),isnull(TM_PAGO.Fecha,TM_PagoDocRelacionado.FechaEmision),112) <=(Convert(varchar(max),DATEPART(year, getdate()))+'1231')"));
+                oStringBuilder.AppendLine(string.Format(@"          and Convert(varchar(max),isnull(TM_PAGO.Fecha,TM_PagoDocRelacionado.FechaEmision),112) >=(Convert(varchar(max),{0})+'0101')", ANIO));
+                oStringBuilder.AppendLine(string.Format(@"          and Convert(varchar(max),isnull(TM_PAGO.Fecha,TM_PagoDocRelacionado.FechaEmision),112) <=(Convert(varchar(max),{0})+'1231')", ANIO));
                 // AND binds tighter than OR here. The test reads as (E_Trasladado < 1 and
                 // E_Retenido < 1) or Tipo = 'PAGOS' or TipoComprobante = 'PAGOS'. These columns
                 // are unqualified, so adding a joined table that has a column of the same name
