@@ -282,7 +282,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                     if (Row[StringResources.a(87557765)] != null) { _AudEjecucionERPInfo.valor = Row[StringResources.a(87557765)].ToString(); }
                     if (Row[StringResources.a(87557769)] != null) { _AudEjecucionERPInfo.sql = Row[StringResources.a(87557769)].ToString(); }
                     if (Row[StringResources.a(87557875)] != null) { _AudEjecucionERPInfo.seccion = Row[StringResources.a(87557875)].ToString(); }
-                    // Estatus is not read, so the returned object keeps its default status.
+                    if (Row[StringResources.a(87610909)] != null && Row[StringResources.a(87610909)] != DBNull.Value) { _AudEjecucionERPInfo.Estatus = Convert.ToBoolean(Row[StringResources.a(87610909)]); }
                     if (Row[StringResources.a(87557857)] != null) { _AudEjecucionERPInfo.BookName = Row[StringResources.a(87557857)].ToString(); }
 
                     return _AudEjecucionERPInfo;
