@@ -1411,7 +1411,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                         }
 
                         Pago["IdERP"] = PagosBook.Id;
-                        Pago["UsrFechaCre"] = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
+                        Pago["UsrFechaCre"] = DateTime.Now;
                         Pago["UsrCR"] = PROCNASA.GLOBAL.gUsuario.Iniciales;
                         Pago["UsrFechaUact"] = 0;
                         Pago["UsrActu"] = 0;
@@ -1431,7 +1431,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                                 MssgDet = string.Format("GUARDANDO FACTURA {0}", countChild = countChild + 1)
                             });
                             Child["IdERP"] = PagosBook.Id;
-                            Child["UsrFechaCre"] = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
+                            Child["UsrFechaCre"] = DateTime.Now;
                             Child["UsrCR"] = PROCNASA.GLOBAL.gUsuario.Iniciales;
                             Child["UsrFechaUact"] = 0;
                             Child["UsrActu"] = 0;
@@ -2001,10 +2001,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                 }
 
                 StringBuilder sB = new StringBuilder();
-                sB.AppendLine(string.Format("SELECT [{0}],[{1}],[{2}],[{3}],[{4}] ", "NoDocumentoPago", "UUIDFactura", "Mensajes", "Errores", "SugerenciaSolucion"));
-                sB.AppendLine(string.Format("FROM [{0}]", _HeaderTableNameBookPago));
+                sB.AppendLine(string.Format("SELECT D.[{0}],D.[{1}],D.[{2}],D.[{3}],D.[{4}] ", "NoDocumentoPago", "UUIDFactura", "Mensajes", "Errores", "SugerenciaSolucion"));
+                sB.AppendLine(string.Format("FROM [{0}] P", _HeaderTableNameBookPago));
                 sB.AppendLine(string.Format("INNER JOIN [{0}] D", _DetailTableNameBookPago));
-                sB.AppendLine(string.Format("ON D.[{0}] = [{1}] WHERE [{2}] = '{3}' and [{4}] = '{5}' ORDER BY [{6}]", "IdPago", "IdPago", "NoDocumentoPago", _EscapeSql(NoDocumentoPago), "UUIDPagoSAT", _EscapeSql(UUIDPago), "DatosCorrectos"));
+                sB.AppendLine(string.Format("ON D.[{0}] = P.[{1}] WHERE P.[{2}] = '{3}' and P.[{4}] = '{5}' ORDER BY D.[{6}]", "IdPago", "IdPago", "NoDocumentoPago", _EscapeSql(NoDocumentoPago), "UUIDPagoSAT", _EscapeSql(UUIDPago), "DatosCorrectos"));
 
                 return PROCNASA.DataAccess.SqlHelper.ExecuteDatatable(sB.ToString(), ConnectionString);
 
@@ -2059,9 +2059,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                 sB.AppendLine(string.Format("[{0}]='{1}',", "DatosCorrectos", _EscapeSql(EstatusDatosCorrectos)));
                 sB.AppendLine(string.Format("[{0}]='{1}',", "ExisteSAT", _EscapeSql(EstatusSAT)));
                 sB.AppendLine(string.Format("[{0}]='0'", "Conciliado"));
-                sB.AppendLine(string.Format("FROM [{0}]", _HeaderTableNameBookPago));
-                sB.AppendLine(string.Format("INNER JOIN [{0}] D ON D.[{1}] = [{2}]", _DetailTableNameBookPago, "IdPago", "IdPago"));
-                sB.AppendLine(string.Format("WHERE D.[{1}] > 0 AND [{2}] = '{3}' AND D.[{5}] = '{6}' AND [{7}] = '{8}'",
+                sB.AppendLine(string.Format("FROM [{0}] P", _HeaderTableNameBookPago));
+                sB.AppendLine(string.Format("INNER JOIN [{0}] D ON D.[{1}] = P.[{2}]", _DetailTableNameBookPago, "IdPago", "IdPago"));
+                sB.AppendLine(string.Format("WHERE D.[{1}] > 0 AND P.[{2}] = '{3}' AND D.[{5}] = '{6}' AND P.[{7}] = '{8}'",
                     "IdPago", "IdPago", "NoDocumentoPago", _EscapeSql(NoDocumentoPago), "DatosCorrectos", "UUIDFactura", _EscapeSql(UUIDFactura),
                     "UUIDPagoSAT", _EscapeSql(UUIDPago)));
 
@@ -2119,7 +2119,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                 sBuilder.AppendLine("GROUP BY [TablaInnerJoin].[Estado]");
                 sBuilder.AppendLine("HAVING (SUM([TablaInnerJoin].[NoCorrectos]) >= 0)");
                 sBuilder.AppendLine("");
-                sBuilder.AppendLine("SELECT [Estado],([NoCorrectos]*2) as [NoCorrectos],[Seleccion] FROM @TablaTemp");
+                sBuilder.AppendLine("SELECT [Estado],[NoCorrectos],[Seleccion] FROM @TablaTemp");
                 // Sorting by Seleccion puts the per-Estado rows before the pending-count row.
                 sBuilder.AppendLine("ORDER BY [Seleccion] DESC");
 
