@@ -52,6 +52,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
 
         #region Methods
 
+        private static string EscaparTexto(string valor)
+        {
+            return valor == null ? null : valor.Replace("'", "''");
+        }
+
         /// <summary>
         /// Obtiene un objeto del tipo PaperInfo, ontenidos a partir de un DataRow.
         /// </summary>
@@ -682,7 +687,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
                 headerTableName = maestraDB.GetHeaderTableName(BookName);
                 if (!string.IsNullOrEmpty(headerTableName))
                 {
-                    int Resultado = Convert.ToInt32(SqlHelper.ExecuteScalar(string.Format(CoreFunctions.getGlobalVariable("_Q.VerifyUUIDFromTabla"), headerTableName, CFDIUUID, PAYMENTUUID, CFDITotal, PaymentTotal, DocCode), ConnectionString));
+                    int Resultado = Convert.ToInt32(SqlHelper.ExecuteScalar(string.Format(CoreFunctions.getGlobalVariable("_Q.VerifyUUIDFromTabla"), headerTableName, EscaparTexto(CFDIUUID), EscaparTexto(PAYMENTUUID), CFDITotal, PaymentTotal, EscaparTexto(DocCode)), ConnectionString));
                     return Resultado;
                 }
                 else
@@ -769,8 +774,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
 
                 excelApp.Workbooks.Close();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                throw new Exception(ex.Message);
             }
             return Resultado;
         }
@@ -960,7 +966,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
                 if (!string.IsNullOrEmpty(headerTableName))
                 {
 
-                    int Resultado = LORVAVEX.PROCNASA.DataAccess.SqlHelper.ExecuteNonQuery(string.Format(CoreFunctions.getGlobalVariable("_Q.DeleteIntervalosDocumentCode"), headerTableName, DocumentoCode, FechaInicial, FechaFinal), ConnectionString);
+                    int Resultado = LORVAVEX.PROCNASA.DataAccess.SqlHelper.ExecuteNonQuery(string.Format(CoreFunctions.getGlobalVariable("_Q.DeleteIntervalosDocumentCode"), headerTableName, EscaparTexto(DocumentoCode), EscaparTexto(FechaInicial), EscaparTexto(FechaFinal)), ConnectionString);
                     return Resultado;
                 }
             }
@@ -985,11 +991,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
                 {
                     if (!(DocumentoCode == CoreFunctions.getGlobalVariable("_TOD")))
                     {
-                        CONSULTA = string.Format(CoreFunctions.getGlobalVariable("_Q.SelectIntervalosDocumentCode"), DocumentoCode, headerTableName, FechaInicial, FechaFinal);
+                        CONSULTA = string.Format(CoreFunctions.getGlobalVariable("_Q.SelectIntervalosDocumentCode"), EscaparTexto(DocumentoCode), headerTableName, EscaparTexto(FechaInicial), EscaparTexto(FechaFinal));
                     }
                     else
                     {
-                        CONSULTA = string.Format(CoreFunctions.getGlobalVariable("_Q.SelectIntervalosDocumentCode_TOD"), DocumentoCode, headerTableName, FechaInicial, FechaFinal);
+                        CONSULTA = string.Format(CoreFunctions.getGlobalVariable("_Q.SelectIntervalosDocumentCode_TOD"), EscaparTexto(DocumentoCode), headerTableName, EscaparTexto(FechaInicial), EscaparTexto(FechaFinal));
                     }
 
                     Resultado = SqlHelper.ExecuteDatatable(CONSULTA, ConnectionString);
@@ -1217,7 +1223,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
                 headerTableName = maestraDB.GetHeaderTableName(BookName);
                 if (!string.IsNullOrEmpty(headerTableName))
                 {
-                    DataTable Tabla = LORVAVEX.PROCNASA.DataAccess.SqlHelper.ExecuteDatatable(string.Format(CoreFunctions.getGlobalVariable("_Q.GetIDMaestraSAP"), headerTableName, CfdiNumRegistroSAP, DocumentCode, PaymentNumRegistroSAP), ConnectionString);
+                    DataTable Tabla = LORVAVEX.PROCNASA.DataAccess.SqlHelper.ExecuteDatatable(string.Format(CoreFunctions.getGlobalVariable("_Q.GetIDMaestraSAP"), headerTableName, EscaparTexto(CfdiNumRegistroSAP), EscaparTexto(DocumentCode), EscaparTexto(PaymentNumRegistroSAP)), ConnectionString);
                     if (Tabla.Rows.Count > 0)
                     {
                         foreach (DataRow fila in Tabla.Rows)
@@ -1248,7 +1254,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
                 headerTableName = maestraDB.GetHeaderTableName(BookName);
                 if (!string.IsNullOrEmpty(headerTableName))
                 {
-                    DataTable Tabla = LORVAVEX.PROCNASA.DataAccess.SqlHelper.ExecuteDatatable(string.Format(CoreFunctions.getGlobalVariable("_Q.GetIDMaestraSAP_1"), headerTableName, DoctoPago39), ConnectionString);
+                    DataTable Tabla = LORVAVEX.PROCNASA.DataAccess.SqlHelper.ExecuteDatatable(string.Format(CoreFunctions.getGlobalVariable("_Q.GetIDMaestraSAP_1"), headerTableName, EscaparTexto(DoctoPago39)), ConnectionString);
                     if (Tabla.Rows.Count > 0)
                     {
                         foreach (DataRow fila in Tabla.Rows)
@@ -1280,7 +1286,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
 
                 if (!string.IsNullOrEmpty(headerTableName))
                 {
-                    DataTable Resultado = LORVAVEX.PROCNASA.DataAccess.SqlHelper.ExecuteDatatable(string.Format(CoreFunctions.getGlobalVariable("_Q.GetIDMaestraSAP_2"), headerTableName, Filtro, NumRegistro), ConnectionString);
+                    DataTable Resultado = LORVAVEX.PROCNASA.DataAccess.SqlHelper.ExecuteDatatable(string.Format(CoreFunctions.getGlobalVariable("_Q.GetIDMaestraSAP_2"), headerTableName, EscaparTexto(Filtro), EscaparTexto(NumRegistro)), ConnectionString);
                     return Resultado;
                 }
                 else
