@@ -206,7 +206,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper.Catalogos
                     SB.AppendLine(string.Format("FROM {0} c", m_HeaderTable));
                     // The left join keeps payments that have no matching Factura row. For those
                     // rows the invoice column comes back null.
-                    SB.AppendLine("Left Join Factura f on c.IdEncabezado = f.IdComplemento WHERE c.DoctoPago39 NOT IN(SELECT EC.DOCTOPAGO39 FROM [ExcluirComplementosPaper] EC with(nolock))");
+                    SB.AppendLine(string.Format("Left Join {0} f on c.IdEncabezado = f.IdComplemento WHERE c.DoctoPago39 NOT IN(SELECT EC.DOCTOPAGO39 FROM [ExcluirComplementosPaper] EC with(nolock))", string.IsNullOrEmpty(m_Facturas) ? "Factura" : m_Facturas));
                     return SqlHelper.ExecuteDatatable(SB.ToString(), this.ConnectionString);
                 }
                 else
