@@ -58,10 +58,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             //Gets the front of the table
             CLS_MAESTRA _ObjEBookDesigner = new CLS_MAESTRA { ConnectionString = this.ConnectionString };
             sFront = _ObjEBookDesigner.GetHeaderTableName(BookName);
-            // The table name comes from CLS_MAESTRA through ConnectionString, but the SELECT below
-            // runs on CONFIG.SystemConnectionString. Both must point at the same database, or the
-            // name may not match the table being queried. Null is returned when the book has no
-            // header table or no row matches.
+            // The table name comes from CLS_MAESTRA through ConnectionString, and the SELECT below
+            // runs on the same ConnectionString, so the name matches the table being queried.
+            // Null is returned when the book has no header table or no row matches.
             if (!string.IsNullOrEmpty(sFront))
             {
                 //Declaring the result of the query
@@ -69,7 +68,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 DataRow dr = null;
                 //Declare table if it is necesary
                 //Get the datatable
-                DataTable dtble = SqlHelper.ExecuteDatatable(string.Format(@"SELECT * FROM {0} WHERE [num_doc] ={1}", sFront, num_doc), CONFIG.SystemConnectionString);
+                DataTable dtble = SqlHelper.ExecuteDatatable(string.Format(@"SELECT * FROM {0} WHERE [num_doc] ={1}", sFront, num_doc), this.ConnectionString);
                 if (dtble != null && dtble.Rows.Count > 0)
                 {
                     // Only the first row is mapped; any further rows with the same num_doc are
@@ -98,7 +97,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 DataRow dr = null;
                 //Declare table if it is necesary
                 //Get the datatable
-                DataTable dtble = SqlHelper.ExecuteDatatable(string.Format(@"SELECT * FROM {0} WHERE [{1}] ={2}", sFront,CLS_ResultSATProcess_Info.SessionIdField, SessionId), CONFIG.SystemConnectionString);
+                DataTable dtble = SqlHelper.ExecuteDatatable(string.Format(@"SELECT * FROM {0} WHERE [{1}] ={2}", sFront,CLS_ResultSATProcess_Info.SessionIdField, SessionId), this.ConnectionString);
                 // Only the first matching row is returned, so a session with several result
                 // records still yields a single record.
                 if (dtble != null && dtble.Rows.Count > 0)
