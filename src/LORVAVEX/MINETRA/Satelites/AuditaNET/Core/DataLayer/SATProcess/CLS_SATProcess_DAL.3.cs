@@ -26,8 +26,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             List<CLS_PagoSATInfo> Pagos, List<CLS_ComercioExteriorSATInfo> ComercioExterior, CLS_AddendaNumOrden_Info AddendanumOrden,
             CLS_ValesDeDespensa_Info ValesDeDespensa)
         {
+            List<int> rowCounts = null;
             try
             {
+                rowCounts = BooksList.ConvertAll(b => b.DataContent.Rows.Count);
                 #region "Maestra"
                 // These defaults must run first, because the Replace calls below on
                 // RazonSocialEmisor, RazonSocialReceptor and AcuseCancelado would throw on null.
@@ -256,8 +258,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                         }
                         #endregion
                         // The detail row is added only after all of its tax rows. If the inner
-                        // loop throws, tax rows already added refer to a detail id whose row was
-                        // never added.
+                        // loop throws, tax rows already added are removed with the rest of this
+                        // invoice's rows.
                         BooksList.Find(b => b.SATName.Equals("ComprobanteDetalle")).DataContent.Rows.Add(drCommprobanteDetalle);
                         IdDetalleComprobante++;
                     }
@@ -480,7 +482,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                         drCommercioExteriorSAT["Observaciones"] = Funciones.sqlEscape(cme.Observaciones);
                         // Propietario, Emisor, Receptor, Destinatario and each of their Domicilio
                         // objects must be set. A null one throws before this trade row is added,
-                        // but rows from the earlier sections stay.
+                        // and rows from the earlier sections are then removed.
                         drCommercioExteriorSAT["Propietario_NumRegIdTrib"] = Funciones.sqlEscape(cme.Propietario.NumRegIdTrib);
                         drCommercioExteriorSAT["Propietario_ResidenciaFiscal"] = Funciones.sqlEscape(cme.Propietario.ResidenciaFiscal);
                         drCommercioExteriorSAT["Emisor_Curp"] = Funciones.sqlEscape(cme.Emisor.Curp);
@@ -655,7 +657,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 // IdMaestra and IdComprobante advance only here, on the success path, so every row
                 // of one invoice shares them. When an exception is thrown, these two stay
                 // unchanged, while the other counters keep whatever increments they already made.
-                // Rows added before the failure remain in their tables.
+                // Rows added before the failure are removed from their tables.
                 IdMaestra++;
                 IdComprobante++;
                 return string.Empty;
@@ -663,7 +665,16 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             catch (Exception ex1)
             {
                 // Only the message is returned, so the exception type and stack are lost. Rows
-                // already added to the tables are not removed.
+                // already added to the tables by this call are removed.
+                if (rowCounts != null)
+                {
+                    for (int i = 0; i < rowCounts.Count; i++)
+                    {
+                        DataTable dt = BooksList[i].DataContent;
+                        while (dt.Rows.Count > rowCounts[i])
+                            dt.Rows.RemoveAt(dt.Rows.Count - 1);
+                    }
+                }
                 return ex1.Message;
             }
         }
