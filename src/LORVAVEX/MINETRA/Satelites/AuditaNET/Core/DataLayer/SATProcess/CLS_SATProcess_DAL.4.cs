@@ -290,22 +290,22 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                     Mssg = Funciones.StringLimit("SAT " + Mssg, 100, "...");
                 }
 
-                // The fixed global temp name is visible to every connection, so it is dropped
-                // first in case an earlier run left it and dropped again at the end.
+                // The temp table is local to this connection, so it is dropped first in case an
+                // earlier run on the same connection left it and dropped again at the end.
                 ok = Convert.ToBoolean(
 
                     SqlHelper.ExecuteNonQuery(string.Empty +
-                        string.Format("IF EXISTS (SELECT * FROM tempdb.dbo.sysobjects o WHERE o.XTYPE IN ('U') AND o.ID = OBJECT_ID(N'tempdb..##{0}'))", "CFDIs") +
-                          string.Format(" DROP TABLE ##{0}", "CFDIs") +
-                          string.Format(" SELECT CAST(value as varchar(50)) as UUID INTO ##{0} FROM STRING_SPLIT('{3}', '|')" +
+                        string.Format("IF EXISTS (SELECT * FROM tempdb.dbo.sysobjects o WHERE o.XTYPE IN ('U') AND o.ID = OBJECT_ID(N'tempdb..#{0}'))", "CFDIs") +
+                          string.Format(" DROP TABLE #{0}", "CFDIs") +
+                          string.Format(" SELECT CAST(value as varchar(50)) as UUID INTO #{0} FROM STRING_SPLIT('{3}', '|')" +
                                         " DECLARE @IdSesion int = {2}, @Status int = {5}, @Cadena varchar(100) = '{4}'" +
-                                        " update g set g.Status=0,g.Cadena=@Cadena + '; ' + ISNULL(g.Cadena, '') from {1} em join gmaestrav2 g on g.ChildOf_IdGMaestra=em.IdGMaestra where g.UUID in (select UUID from ##{0}) and em.IdSesion=@IdSesion and g.Status<>@Status",
+                                        " update g set g.Status=@Status,g.Cadena=@Cadena + '; ' + ISNULL(g.Cadena, '') from {1} em join gmaestrav2 g on g.ChildOf_IdGMaestra=em.IdGMaestra where g.UUID in (select UUID from #{0}) and em.IdSesion=@IdSesion and g.Status<>@Status",
                                         "CFDIs", "[ixvotiacloud.database.windows.net,1433].conconet.dbo.ft_gemisor", SessionId, StrUUIDs.Replace("'", "''"), Mssg.Replace("'", "''"), Status ? 1 : 0) +
-                          String.Format(" update g set g.Status=0,g.Cadena=@Cadena + '; ' + ISNULL(g.Cadena, '') from gmaestrav2 g where g.ChildOf_IdGMaestra=0 and g.TipoDocto in ('CP') and g.IdGMaestra in (select IdGMaestra from [ixvotiacloud.database.windows.net,1433].conconet.dbo.ft_gemisor where IdSesion=@IdSesion) and g.Status<>@Status and g.UUID in (select UUID from ##{0})", "CFDIs") +
-                          String.Format(" update g set g.Status=0,g.Cadena=@Cadena + '; ' + ISNULL(g.Cadena, '') from gmaestrav2 g where g.ChildOf_IdGMaestra=0 and g.TipoDocto in ('G','N','D') and g.UUID in (select UUID from ##{0}) and g.StatusOLD=0 and g.gsStatus in ('REGISTRADO')", "CFDIs") +
-                          String.Format(" update g set g.Status=1,g.Cadena=@Cadena + '; ' + ISNULL(g.Cadena, '') from gmaestrav2 g where g.ChildOf_IdGMaestra=0 and g.TipoDocto in ('G','N','D') and g.UUID in (select UUID from ##{0}) and g.gsStatus in ('PAGADO')", "CFDIs") +
-                          string.Format(" IF EXISTS (SELECT * FROM tempdb.dbo.sysobjects o WHERE o.XTYPE IN ('U') AND o.ID = OBJECT_ID(N'tempdb..##{0}'))", "CFDIs") +
-                          string.Format(" DROP TABLE ##{0}", "CFDIs"),
+                          String.Format(" update g set g.Status=@Status,g.Cadena=@Cadena + '; ' + ISNULL(g.Cadena, '') from gmaestrav2 g where g.ChildOf_IdGMaestra=0 and g.TipoDocto in ('CP') and g.IdGMaestra in (select IdGMaestra from [ixvotiacloud.database.windows.net,1433].conconet.dbo.ft_gemisor where IdSesion=@IdSesion) and g.Status<>@Status and g.UUID in (select UUID from #{0})", "CFDIs") +
+                          String.Format(" update g set g.Status=0,g.Cadena=@Cadena + '; ' + ISNULL(g.Cadena, '') from gmaestrav2 g where g.ChildOf_IdGMaestra=0 and g.TipoDocto in ('G','N','D') and g.UUID in (select UUID from #{0}) and g.StatusOLD=0 and g.gsStatus in ('REGISTRADO')", "CFDIs") +
+                          String.Format(" update g set g.Status=1,g.Cadena=@Cadena + '; ' + ISNULL(g.Cadena, '') from gmaestrav2 g where g.ChildOf_IdGMaestra=0 and g.TipoDocto in ('G','N','D') and g.UUID in (select UUID from #{0}) and g.gsStatus in ('PAGADO')", "CFDIs") +
+                          string.Format(" IF EXISTS (SELECT * FROM tempdb.dbo.sysobjects o WHERE o.XTYPE IN ('U') AND o.ID = OBJECT_ID(N'tempdb..#{0}'))", "CFDIs") +
+                          string.Format(" DROP TABLE #{0}", "CFDIs"),
                           CONFIG.CONN_STRING_BOOK));
             }
             catch (Exception ex)
