@@ -281,8 +281,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATWSProcess {
         }
 
         /// <summary>
-        /// Maps one daily-book row. The row must carry every column read below, including BOOK_XML,
-        /// or the indexer throws.
+        /// Maps one daily-book row. Columns that the row does not carry keep their default values.
         /// </summary>
         public CFDIInfo.CLS_SatCfdiDiarioInfo GetEntityObject(DataRow Row) {
             try {
@@ -292,7 +291,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATWSProcess {
                     // A SQL NULL arrives as DBNull, whose text is empty. CFDI_ID, CFDI_FECHA and
                     // CFDI_TIPO must therefore hold values for parsing to succeed. The fields
                     // further down test the text and keep their defaults on NULL.
-                    if (Row["CFDI_ID"] != null)
+                    if (Row.Table.Columns.Contains("CFDI_ID") && Row["CFDI_ID"] != null)
                         EntityObject.Id = int.Parse(Row["CFDI_ID"].ToString());
 
                     if (Row["CFDI_FECHA"] != null)
@@ -306,17 +305,17 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATWSProcess {
 
                     // Convert.ToBoolean on text accepts only "True" or "False", so the column must
                     // come back as a bit value, not as the text "1".
-                    if (!string.IsNullOrEmpty(Row["CFDI_QUINIENTOS"].ToString()))
+                    if (Row.Table.Columns.Contains("CFDI_QUINIENTOS") && !string.IsNullOrEmpty(Row["CFDI_QUINIENTOS"].ToString()))
                         EntityObject.MasQuinientos = Convert.ToBoolean(Row["CFDI_QUINIENTOS"].ToString());
 
-                    if (Row["CFDI_ESTATUS"] != null && !string.IsNullOrEmpty(Row["CFDI_ESTATUS"].ToString()))
+                    if (Row.Table.Columns.Contains("CFDI_ESTATUS") && Row["CFDI_ESTATUS"] != null && !string.IsNullOrEmpty(Row["CFDI_ESTATUS"].ToString()))
                         EntityObject.Estatus = (CFDIInfo.CLS_SatCfdiDiarioInfo.TEstatus)Enum.Parse(typeof(CFDIInfo.CLS_SatCfdiDiarioInfo.TEstatus), Row["CFDI_ESTATUS"].ToString());
 
-                    if (Row["CFDI_ID_SOLICITUD"] != null && !string.IsNullOrEmpty(Row["CFDI_ID_SOLICITUD"].ToString()))
+                    if (Row.Table.Columns.Contains("CFDI_ID_SOLICITUD") && Row["CFDI_ID_SOLICITUD"] != null && !string.IsNullOrEmpty(Row["CFDI_ID_SOLICITUD"].ToString()))
                         EntityObject.IdSolicitud = int.Parse(Row["CFDI_ID_SOLICITUD"].ToString());
 
                     // Actualizado means the row has non-blank BOOK_XML content.
-                    if (Row["BOOK_XML"] != null && !string.IsNullOrEmpty(Row["BOOK_XML"].ToString().Trim())) { EntityObject.Actualizado = true; } else { EntityObject.Actualizado = false; }
+                    if (Row.Table.Columns.Contains("BOOK_XML") && Row["BOOK_XML"] != null && !string.IsNullOrEmpty(Row["BOOK_XML"].ToString().Trim())) { EntityObject.Actualizado = true; } else { EntityObject.Actualizado = false; }
                     return EntityObject;
                 } else
                     throw new Exception("Fila no válida");
@@ -470,7 +469,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATWSProcess {
                     sqlQuery = String.Format("SELECT BOOK_HEADER.BOOK_DATE AS CFDI_FECHA, COUNT(BOOK_HEADER.BOOK_ID) AS CANTIDAD FROM SAT_CFDI INNER JOIN BOOK_HEADER ON SAT_CFDI.BOOK_ID = BOOK_HEADER.BOOK_ID WHERE BOOK_HEADER.BOOK_DATE BETWEEN '{0}-{1}-01' AND '{0}-{1}-{2} 23:59:59' AND BOOK_HEADER.BOOK_EMISOR_RFC LIKE '%{3}' GROUP BY BOOK_HEADER.BOOK_DATE", anio, mes, DateTime.DaysInMonth(anio, mes), companyInfo.Rfc.Trim().Replace("'", "''"));
                     sqlQuery2 = String.Format("SELECT BOOK_HEADER.BOOK_DATE AS CFDI_FECHA, COUNT(BOOK_HEADER.BOOK_ID) AS CANTIDAD FROM SAT_CFDI INNER JOIN BOOK_HEADER ON SAT_CFDI.BOOK_ID = BOOK_HEADER.BOOK_ID WHERE BOOK_HEADER.BOOK_DATE BETWEEN '{0}-{1}-01' AND '{0}-{1}-{2} 23:59:59' AND BOOK_HEADER.BOOK_RECEPTOR_RFC = '{3}' GROUP BY BOOK_HEADER.BOOK_DATE", anio, mes, DateTime.DaysInMonth(anio, mes), companyInfo.Rfc.Replace("'", "''"));
                 } else {
-                    sqlQuery = String.Format("SELECT BOOK_HEADER.BOOK_DATE AS CFDI_FECHA, COUNT(BOOK_HEADER.BOOK_ID) AS CANTIDAD FROM SAT_CFDI INNER JOIN BOOK_HEADER ON SAT_CFDI.BOOK_ID = BOOK_HEADER.BOOK_ID WHERE YEAR(BOOK_HEADER.BOOK_DATE) = {0} AND BOOK_HEADER.BOOK_EMISOR_RFC LIKE '%{1}' GROUP BY BOOK_HEADER.BOOK_DATE", anio, companyInfo.Rfc.Replace("'", "''"));
+                    sqlQuery = String.Format("SELECT BOOK_HEADER.BOOK_DATE AS CFDI_FECHA, COUNT(BOOK_HEADER.BOOK_ID) AS CANTIDAD FROM SAT_CFDI INNER JOIN BOOK_HEADER ON SAT_CFDI.BOOK_ID = BOOK_HEADER.BOOK_ID WHERE YEAR(BOOK_HEADER.BOOK_DATE) = {0} AND BOOK_HEADER.BOOK_EMISOR_RFC LIKE '%{1}' GROUP BY BOOK_HEADER.BOOK_DATE", anio, companyInfo.Rfc.Trim().Replace("'", "''"));
                     sqlQuery2 = String.Format("SELECT BOOK_HEADER.BOOK_DATE AS CFDI_FECHA, COUNT(BOOK_HEADER.BOOK_ID) AS CANTIDAD FROM SAT_CFDI INNER JOIN BOOK_HEADER ON SAT_CFDI.BOOK_ID = BOOK_HEADER.BOOK_ID WHERE YEAR(BOOK_HEADER.BOOK_DATE) = {0} AND BOOK_HEADER.BOOK_RECEPTOR_RFC = '{1}'  GROUP BY BOOK_HEADER.BOOK_DATE", anio, companyInfo.Rfc.Trim().Replace("'", "''"));
                 }
 
@@ -517,6 +516,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATWSProcess {
                 // of 1 January of anioinicio.
                 if (aux) {
                     diario.Fecha = new DateTime(anioinicio - 1, 10, 1);
+                    foreach (var days in Enumerable.Range(10, 3)) {
+                        DiasMeses = DiasMeses + DateTime.DaysInMonth(anioinicio - 1, days);
+                    }
                 } else {
                     diario.Fecha = new DateTime(anioinicio, 1, 1);
                 }
