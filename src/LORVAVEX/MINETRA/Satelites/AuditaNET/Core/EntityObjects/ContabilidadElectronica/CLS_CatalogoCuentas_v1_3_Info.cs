@@ -127,12 +127,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ContabilidadEl
                 set { this._Sello = value; }
             }
 
+            [XmlIgnore]
             public string XMLSAT
             {
                 get { return this._XMLSAT; }
                 set { this._XMLSAT = value; }
             }
 
+            [XmlIgnore]
             public int Id
             {
                 get { return id; }
@@ -225,6 +227,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.ContabilidadEl
 
 
 
+            [XmlIgnore]
             public int Id
             {
                 get { return id; }
