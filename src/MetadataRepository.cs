@@ -4,6 +4,7 @@ using AuditaNET.Core;
 using AuditaNET.Core.Utils;
 using System.Data.SqlClient;
 using System.Data.OleDb;
+using System.Globalization;
 using LORVAVEX.PROCNASA.GLOBAL;
 
 /// <summary>
@@ -86,10 +87,9 @@ internal sealed class MetadataRepository
                 //MONTO                    
                 conTotal = pCFDI.Monto;
 
-                // float.ToString() keeps about seven significant digits and uses the current
-                // culture. For example, 1234567.89 is written as "1234568", and 12.5 becomes
-                // "12,5" under a comma-decimal culture.
-                fieldValues.Add(new LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer.CLS_FieldValues(AppConstants.Fields.CLS_fase_documentofac_con_iva, conTotal.ToString(), LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.TEXTO));
+                // The amount is written in round-trip form with the invariant culture, so all
+                // float digits are kept and the decimal separator is always a point.
+                fieldValues.Add(new LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer.CLS_FieldValues(AppConstants.Fields.CLS_fase_documentofac_con_iva, conTotal.ToString("R", CultureInfo.InvariantCulture), LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.TEXTO));
                 //EFECTO CFDi
                 fieldValues.Add(new LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer.CLS_FieldValues(AppConstants.Fields.CLS_fase_documentofac_pitch, pCFDI.EfectoComprobante, LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.TEXTO));
                 //ESTATUS
@@ -154,7 +154,7 @@ internal sealed class MetadataRepository
                 //MONTO                    
                 conTotal = pCFDI.Monto;
 
-                fieldValues.Add(new LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer.CLS_FieldValues(AppConstants.Fields.CLS_fase_documentofac_con_iva, conTotal.ToString(), LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.TEXTO));
+                fieldValues.Add(new LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer.CLS_FieldValues(AppConstants.Fields.CLS_fase_documentofac_con_iva, conTotal.ToString("R", CultureInfo.InvariantCulture), LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.TEXTO));
                 //EFECTO CFDi
                 fieldValues.Add(new LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer.CLS_FieldValues(AppConstants.Fields.CLS_fase_documentofac_pitch, pCFDI.EfectoComprobante, LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.TEXTO));
                 //ESTATUS
