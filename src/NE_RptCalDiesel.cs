@@ -278,16 +278,16 @@ internal sealed class DieselQuotaRepository
                 if (row["Id"] != null)
                 oRecord.Id = int.Parse(row["Id"].ToString());
 
-                if (row["Fecha"] != null)
+                if (!row.IsNull("Fecha"))
                 oRecord.Fecha = DateTime.Parse(row["Fecha"].ToString());
 
-                if (row["Cuota"] != null)
+                if (!row.IsNull("Cuota"))
                 oRecord.Cuota = decimal.Parse(row["Cuota"].ToString());
 
-                if (row["FhaPublicacion"] != null)
+                if (!row.IsNull("FhaPublicacion"))
                 oRecord.FhaPublicacion = DateTime.Parse(row["FhaPublicacion"].ToString());
 
-                if (row["FinAplicacion"] != null)
+                if (!row.IsNull("FinAplicacion"))
                 oRecord.FinAplicacion = DateTime.Parse(row["FinAplicacion"].ToString());
 
                 // A database NULL arrives as DBNull, whose text is empty, so a NULL ReferenciaDOF
