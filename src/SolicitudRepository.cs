@@ -126,7 +126,7 @@ internal sealed class SolicitudRepository
                 lista.Add(new CLS_FieldValues("FCH_Desde", solicitud.FechaInicial.ToString(), FieldType.DateTime));
                 lista.Add(new CLS_FieldValues("FCH_Hasta", solicitud.FechaFinal.ToString(), FieldType.DateTime));
                 lista.Add(new CLS_FieldValues("RFC_Solicitante", solicitud.RFCSolicitante));
-                lista.Add(new CLS_FieldValues("RFC_Emisor", solicitud.RFCEmisor, FieldType.Numeric));
+                lista.Add(new CLS_FieldValues("RFC_Emisor", solicitud.RFCEmisor));
                 lista.Add(new CLS_FieldValues("RFC_Receptor", solicitud.RFCReceptor));
                 lista.Add(new CLS_FieldValues("TipoSolicitud", solicitud.TipoSolicitud));
                 lista.Add(new CLS_FieldValues("IdSolicitud", solicitud.IdSolicitud));
