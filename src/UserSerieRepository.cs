@@ -101,8 +101,7 @@ internal sealed class UserSerieRepository
             if (!string.IsNullOrEmpty(usrName))
             {
 
-                new LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.CLS_MAESTRA().ConnectionString = GetConnectionString();
-                string headerTCONF = LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.Functions.GetHeaderTableName(CLS_UserSerieInfo.OwnertBoundClassName);
+                string headerTCONF = new LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.CLS_MAESTRA() { ConnectionString = GetConnectionString() }.GetHeaderTableName(CLS_UserSerieInfo.OwnertBoundClassName);
                 ctable = headerTCONF;
                 success = SqlHelper.ExecuteNonQuery(string.Format(@"DELETE FROM {0} WHERE USUARIO = '{1}'", ctable, usrName.Replace("'", "''")), GetConnectionString());
 
