@@ -104,7 +104,7 @@ internal sealed class UserSucursalRepository
             if (!string.IsNullOrEmpty(usrName))
             {
 
-                string headerTCONF = LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.Functions.GetHeaderTableName(CLS_UserSucursalInfo.OwnertBoundClassName);
+                string headerTCONF = new LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.CLS_MAESTRA() { ConnectionString = GetConnectionString() }.GetHeaderTableName(CLS_UserSucursalInfo.OwnertBoundClassName);
                 ctable = headerTCONF;
                 success = SqlHelper.ExecuteNonQuery(string.Format(@"DELETE FROM {0} WHERE USUARIO = '{1}'", ctable, usrName.Replace("'", "''")), GetConnectionString());
 
