@@ -93,8 +93,8 @@ internal sealed partial class BookNameFilters
                 // Each call returns the next batch for this period and CFDI type. An empty table
                 // means nothing is waiting yet.
                 DataTable downloadedCFDIs = satProcessDal.GetDownloadedCFDIs(periodId, (int)cfdiType, downloadOffset);
-                rowCount = downloadedCFDIs.Rows.Count;
-                if (downloadedCFDIs.Rows.Count > 0)
+                rowCount = downloadedCFDIs != null ? downloadedCFDIs.Rows.Count : 0;
+                if (downloadedCFDIs != null && downloadedCFDIs.Rows.Count > 0)
                 {
                     foreach (DataRow item in downloadedCFDIs.Rows)
                     {
@@ -146,8 +146,8 @@ internal sealed partial class BookNameFilters
                                 AgrupacionesList = agrupacionesList,
                                 CompanyList = companyList
                             };
-                            // A file that fails IsValid throws nothing, so the finally block
-                            // handles it like a success.
+                            // A file that fails IsValid throws, so the finally block handles it
+                            // as a failure.
                             if (ioXmlBal.IsValid(filePath))
                             {
                                 // A new object for each valid file, so data from the previous file
@@ -384,6 +384,11 @@ internal sealed partial class BookNameFilters
                                 {
                                     importUtil.ReadXML(maestraInfo.XML, 0);
                                 }
+                            }
+                            else
+                            {
+                                maestraInfo = new LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.CLS_gMaestraInfo();
+                                throw new Exception("El archivo XML no es valido");
                             }
                         }
                         catch (Exception fileException)
