@@ -17,8 +17,8 @@ using Xunit;
 
 namespace AuditaNETCore.Tests
 {
-    /// <summary>Article 69 / 69-B: validation through the Dalvatix service (J21), the SAT lists (J22),
-    /// the multi-company e-mail report (J23), investigation status and digitiser (J25).</summary>
+    /// <summary>Article 69 / 69-B: validation through the Dalvatix service, the SAT lists,
+    /// the multi-company e-mail report, investigation status and digitiser.</summary>
     [Collection("Empresa")]
     public class Articulo69Tests
     {

@@ -19,7 +19,7 @@ using Xunit;
 
 namespace AuditaNETCore.Tests
 {
-    /// <summary>CFDI parsing (J17), the SAT master invoices (J18), SATProcess tables (J15), employee catalogues (J40).</summary>
+    /// <summary>CFDI parsing, the SAT master invoices, SATProcess tables, employee catalogues.</summary>
     [Collection("Empresa")]
     public class ComprobantesTests
     {

@@ -15,7 +15,7 @@ using Xunit;
 namespace AuditaNETCore.Tests
 {
     /// <summary>
-    /// SAT bulk download (J5, J10, J12) and the scheduler's DescargarWS (J8) against the web-services stand-in, whose CFDI folder
+    /// SAT bulk download and the scheduler's DescargarWS against the web-services stand-in, whose CFDI folder
     /// (stubs/Services/data/cfdi) has two CFDI issued by AAA010101AAA in January 2019.
     /// </summary>
     [Collection("Empresa")]
@@ -51,7 +51,7 @@ namespace AuditaNETCore.Tests
             Assert.Equal(CLS_SolicitudInfo.Estatus.Terminada, solicitud.EstatusAuditaNET);
             Assert.Equal(2, verificacion.NumeroCFDIs);
 
-            // The download takes its packages from the stored verification (J12).
+            // The download takes its packages from the stored verification.
             new CLS_Verificacion_BAL().Save(verificacion);
             string error = "";
             List<CLS_DescargaInfo> descargas = CLS_SATWSProcess.DownloadFromSWSAT(ref solicitud, carpeta, ref error);

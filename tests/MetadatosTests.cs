@@ -6,7 +6,7 @@ using Xunit;
 namespace AuditaNETCore.Tests
 {
     /// <summary>
-    /// The request-monitor service (J7): it logs in with the service user and refuses to start
+    /// The request-monitor service: it logs in with the service user and refuses to start
     /// without the projects file next to the program (the file is encrypted with the host's key, so
     /// nothing here writes one).
     /// </summary>

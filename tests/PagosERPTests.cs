@@ -48,7 +48,7 @@ namespace AuditaNETCore.Tests
         }
 
         /// <summary>
-        /// J27: el reporte usp_RPT_PAGOS_ERP junta cada pago del ERP con el pago timbrado que relaciona su factura
+        /// El reporte usp_RPT_PAGOS_ERP junta cada pago del ERP con el pago timbrado que relaciona su factura
         /// (complemento de pagos del CFDI de pago del maestro SAT, por UUID) y lo valida contra él: la moneda del pago
         /// es la del complemento (el CFDI de pago dice XXX) y un importe pagado distinto al timbrado se marca.
         /// </summary>

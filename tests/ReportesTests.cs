@@ -19,7 +19,7 @@ using Xunit;
 
 namespace AuditaNETCore.Tests
 {
-    /// <summary>Report definitions (J33), SAT invoice queries (J34), payment-complement books (J35), the yearly dashboard (J36), customer/supplier screens (J39).</summary>
+    /// <summary>Report definitions, SAT invoice queries, payment-complement books, the yearly dashboard, customer/supplier screens.</summary>
     [Collection("Empresa")]
     public class ReportesTests
     {

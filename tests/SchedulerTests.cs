@@ -12,7 +12,7 @@ using Xunit;
 
 namespace AuditaNETCore.Tests
 {
-    /// <summary>The installation (J1), the scheduler's option dispatcher (J3) and its metadata analysis (J6).</summary>
+    /// <summary>The installation, the scheduler's option dispatcher and its metadata analysis.</summary>
     [Collection("Empresa")]
     public class SchedulerTests
     {
