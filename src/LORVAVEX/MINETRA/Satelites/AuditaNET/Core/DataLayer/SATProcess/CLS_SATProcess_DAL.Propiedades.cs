@@ -36,30 +36,30 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
         }
 
         //SET AND GET PARA TABLAS
-        public int IdMaestra { get => BatchSize; set => BatchSize = value; }
+        public int IdMaestra { get => idMaestra; set => idMaestra = value; }
         /// <summary>
-        /// Each identifier is kept in the member named in its accessor, so writing IdComprobante
-        /// also changes BatchCount, and writing BatchCount changes what IdComprobante returns. No
-        /// two properties here share a member, so setting one never overwrites another.
+        /// Each identifier is kept in the private field named after it (IdComprobante in
+        /// idComprobante). No two properties here share a member, so setting one never
+        /// overwrites another.
         /// </summary>
-        public int IdComprobante { get => BatchCount; set => BatchCount = value; }
-        public int IdImpuestoTras { get => PageSize; set => PageSize = value; }
-        public int IdImpuestoRet { get => PageIndex; set => PageIndex = value; }
-        public int IdPago { get => RowCount; set => RowCount = value; }
-        public int IdPagoDocto { get => ColumnCount; set => ColumnCount = value; }
-        public int IdPagoImpuesto { get => RetryDelay; set => RetryDelay = value; }
-        public int IdPagoTras { get => RetryLimit; set => RetryLimit = value; }
-        public int IdPagoRet { get => TimeoutSeconds; set => TimeoutSeconds = value; }
-        public int IdRecibo { get => MaxAttempts; set => MaxAttempts = value; }
-        public int IdBitacora { get => AttemptNumber; set => AttemptNumber = value; }
-        public int IdComercioExteriorSAT { get => SuccessCount; set => SuccessCount = value; }
-        public int IdComercioExteriorMercanciaSAT { get => FailureCount; set => FailureCount = value; }
-        public int IdMercanciaDescripcionEspecificaSAT { get => SkippedCount; set => SkippedCount = value; }
-        public int IdImpuestoProducto { get => InsertedCount; set => InsertedCount = value; }
-        public int IdDetalleComprobante { get => UpdatedCount; set => UpdatedCount = value; }
-        public int IdnumOrden { get => DeletedCount; set => DeletedCount = value; }
-        public int IdValesDeDespensa { get => ProgressPercent; set => ProgressPercent = value; }
-        public int IdValesDeDespensaDET { get => ItemsTotal; set => ItemsTotal = value; }
+        public int IdComprobante { get => idComprobante; set => idComprobante = value; }
+        public int IdImpuestoTras { get => idImpuestoTras; set => idImpuestoTras = value; }
+        public int IdImpuestoRet { get => idImpuestoRet; set => idImpuestoRet = value; }
+        public int IdPago { get => idPago; set => idPago = value; }
+        public int IdPagoDocto { get => idPagoDocto; set => idPagoDocto = value; }
+        public int IdPagoImpuesto { get => idPagoImpuesto; set => idPagoImpuesto = value; }
+        public int IdPagoTras { get => idPagoTras; set => idPagoTras = value; }
+        public int IdPagoRet { get => idPagoRet; set => idPagoRet = value; }
+        public int IdRecibo { get => idRecibo; set => idRecibo = value; }
+        public int IdBitacora { get => idBitacora; set => idBitacora = value; }
+        public int IdComercioExteriorSAT { get => idComercioExteriorSAT; set => idComercioExteriorSAT = value; }
+        public int IdComercioExteriorMercanciaSAT { get => idComercioExteriorMercanciaSAT; set => idComercioExteriorMercanciaSAT = value; }
+        public int IdMercanciaDescripcionEspecificaSAT { get => idMercanciaDescripcionEspecificaSAT; set => idMercanciaDescripcionEspecificaSAT = value; }
+        public int IdImpuestoProducto { get => idImpuestoProducto; set => idImpuestoProducto = value; }
+        public int IdDetalleComprobante { get => idDetalleComprobante; set => idDetalleComprobante = value; }
+        public int IdnumOrden { get => idNumOrden; set => idNumOrden = value; }
+        public int IdValesDeDespensa { get => idValesDeDespensa; set => idValesDeDespensa = value; }
+        public int IdValesDeDespensaDET { get => idValesDeDespensaDET; set => idValesDeDespensaDET = value; }
 
         //SET AND GET COLUMNAS TABLAS
         public int Cve_Maestra { get => ItemsDone; set => ItemsDone = value; }
