@@ -62,28 +62,27 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
         public int IdValesDeDespensaDET { get => idValesDeDespensaDET; set => idValesDeDespensaDET = value; }
 
         //SET AND GET COLUMNAS TABLAS
-        public int Cve_Maestra { get => ItemsDone; set => ItemsDone = value; }
+        public int Cve_Maestra { get => cveMaestra; set => cveMaestra = value; }
         /// <summary>
-        /// The key columns follow the same rule: Cve_Comprobante reads and writes QueueLength, and
-        /// any code that uses QueueLength sees this key.
+        /// The key columns follow the same rule: Cve_Comprobante is kept in cveComprobante.
         /// </summary>
-        public int Cve_Comprobante { get => QueueLength; set => QueueLength = value; }
-        public int Cve_ImpuestoTras { get => WorkerCount; set => WorkerCount = value; }
-        public int Cve_ImpuestoRet { get => ThreadLimit; set => ThreadLimit = value; }
-        public int Cve_Pago { get => DelayMilliseconds; set => DelayMilliseconds = value; }
-        public int Cve_PagoDocto { get => IntervalSeconds; set => IntervalSeconds = value; }
-        public int Cve_PagoImpuesto { get => StartIndex; set => StartIndex = value; }
-        public int Cve_PagoTras { get => EndIndex; set => EndIndex = value; }
-        public int Cve_PagoRet { get => ChunkSize; set => ChunkSize = value; }
-        public int Cve_Recibo { get => ChunkIndex; set => ChunkIndex = value; }
-        public int Cve_Bitacora { get => RecordsRead; set => RecordsRead = value; }
-        public int Cve_ComercioExteriorSAT { get => RecordsWritten; set => RecordsWritten = value; }
-        public int Cve_ComercioExteriorMercanciaSAT { get => ErrorCount; set => ErrorCount = value; }
-        public int Cve_MercanciaDescripcionEspecificaSAT { get => WarningCount; set => WarningCount = value; }
-        public int Cve_ImpuestoProducto { get => ReadCount; set => ReadCount = value; }
-        public int Cve_numOrden { get => WriteCount; set => WriteCount = value; }
-        public int Cve_ValesDeDespensa { get => ProcessStep; set => ProcessStep = value; }
-        public int Cve_ValesDeDespensaDET { get => StepCount; set => StepCount = value; }
+        public int Cve_Comprobante { get => cveComprobante; set => cveComprobante = value; }
+        public int Cve_ImpuestoTras { get => cveImpuestoTras; set => cveImpuestoTras = value; }
+        public int Cve_ImpuestoRet { get => cveImpuestoRet; set => cveImpuestoRet = value; }
+        public int Cve_Pago { get => cvePago; set => cvePago = value; }
+        public int Cve_PagoDocto { get => cvePagoDocto; set => cvePagoDocto = value; }
+        public int Cve_PagoImpuesto { get => cvePagoImpuesto; set => cvePagoImpuesto = value; }
+        public int Cve_PagoTras { get => cvePagoTras; set => cvePagoTras = value; }
+        public int Cve_PagoRet { get => cvePagoRet; set => cvePagoRet = value; }
+        public int Cve_Recibo { get => cveRecibo; set => cveRecibo = value; }
+        public int Cve_Bitacora { get => cveBitacora; set => cveBitacora = value; }
+        public int Cve_ComercioExteriorSAT { get => cveComercioExteriorSAT; set => cveComercioExteriorSAT = value; }
+        public int Cve_ComercioExteriorMercanciaSAT { get => cveComercioExteriorMercanciaSAT; set => cveComercioExteriorMercanciaSAT = value; }
+        public int Cve_MercanciaDescripcionEspecificaSAT { get => cveMercanciaDescripcionEspecificaSAT; set => cveMercanciaDescripcionEspecificaSAT = value; }
+        public int Cve_ImpuestoProducto { get => cveImpuestoProducto; set => cveImpuestoProducto = value; }
+        public int Cve_numOrden { get => cveNumOrden; set => cveNumOrden = value; }
+        public int Cve_ValesDeDespensa { get => cveValesDeDespensa; set => cveValesDeDespensa = value; }
+        public int Cve_ValesDeDespensaDET { get => cveValesDeDespensaDET; set => cveValesDeDespensaDET = value; }
 
         //SET AND GET NOMBRES TABLAS
         public string MaestraTableName { get => CookieValue; set => CookieValue = value; }
