@@ -85,29 +85,29 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
         public int Cve_ValesDeDespensaDET { get => cveValesDeDespensaDET; set => cveValesDeDespensaDET = value; }
 
         //SET AND GET NOMBRES TABLAS
-        public string MaestraTableName { get => CookieValue; set => CookieValue = value; }
+        public string MaestraTableName { get => maestraTableName; set => maestraTableName = value; }
         /// <summary>
-        /// Table names live in string members such as StringTable, so any code that reads or
-        /// changes those members reads or changes the table name used here.
+        /// Table names live in string fields named after their properties, such as
+        /// comprobanteTableName.
         /// </summary>
-        public string ComprobanteTableName { get => StringTable; set => StringTable = value; }
-        public string ComprobanteDETTableName { get => StatusValue; set => StatusValue = value; }
-        public string ImpuestoTrasTableName { get => CommentsValue; set => CommentsValue = value; }
-        public string ImpuestoRetTableName { get => MessageValue; set => MessageValue = value; }
-        public string PagoTableName { get => SessionValue; set => SessionValue = value; }
-        public string PagoDoctoTableName { get => DestinationTable; set => DestinationTable = value; }
-        public string PagoImpuestoTableName { get => ConnectionText; set => ConnectionText = value; }
-        public string PagoTrasTableName { get => FilterText; set => FilterText = value; }
-        public string PagoRetTableName { get => SortText; set => SortText = value; }
-        public string ReciboTableName { get => SearchText; set => SearchText = value; }
-        public string BitacoraTableName { get => ExportPath; set => ExportPath = value; }
-        public string ComercioExteriorSATTableName { get => ImportPath; set => ImportPath = value; }
-        public string ComercioExteriorMercanciaSATTableName { get => TempPath; set => TempPath = value; }
-        public string MercanciaDescripcionEspecificaSATTableName { get => BackupPath; set => BackupPath = value; }
-        public string ImpuestoProductoTableName { get => LogPath; set => LogPath = value; }
-        public string numOrdenTableName { get => ErrorText; set => ErrorText = value; }
-        public string ValesDeDespensaTableName { get => StateText; set => StateText = value; }
-        public string ValesDeDespensaTableNameDET { get => ResultText; set => ResultText = value; }
+        public string ComprobanteTableName { get => comprobanteTableName; set => comprobanteTableName = value; }
+        public string ComprobanteDETTableName { get => comprobanteDETTableName; set => comprobanteDETTableName = value; }
+        public string ImpuestoTrasTableName { get => impuestoTrasTableName; set => impuestoTrasTableName = value; }
+        public string ImpuestoRetTableName { get => impuestoRetTableName; set => impuestoRetTableName = value; }
+        public string PagoTableName { get => pagoTableName; set => pagoTableName = value; }
+        public string PagoDoctoTableName { get => pagoDoctoTableName; set => pagoDoctoTableName = value; }
+        public string PagoImpuestoTableName { get => pagoImpuestoTableName; set => pagoImpuestoTableName = value; }
+        public string PagoTrasTableName { get => pagoTrasTableName; set => pagoTrasTableName = value; }
+        public string PagoRetTableName { get => pagoRetTableName; set => pagoRetTableName = value; }
+        public string ReciboTableName { get => reciboTableName; set => reciboTableName = value; }
+        public string BitacoraTableName { get => bitacoraTableName; set => bitacoraTableName = value; }
+        public string ComercioExteriorSATTableName { get => comercioExteriorSATTableName; set => comercioExteriorSATTableName = value; }
+        public string ComercioExteriorMercanciaSATTableName { get => comercioExteriorMercanciaSATTableName; set => comercioExteriorMercanciaSATTableName = value; }
+        public string MercanciaDescripcionEspecificaSATTableName { get => mercanciaDescripcionEspecificaSATTableName; set => mercanciaDescripcionEspecificaSATTableName = value; }
+        public string ImpuestoProductoTableName { get => impuestoProductoTableName; set => impuestoProductoTableName = value; }
+        public string numOrdenTableName { get => numOrdenTableNameValue; set => numOrdenTableNameValue = value; }
+        public string ValesDeDespensaTableName { get => valesDeDespensaTableName; set => valesDeDespensaTableName = value; }
+        public string ValesDeDespensaTableNameDET { get => valesDeDespensaDETTableName; set => valesDeDespensaDETTableName = value; }
 
         //FOR MISATIX
         public bool IsMISATIX { get => IsRunning; set => IsRunning = value; }
