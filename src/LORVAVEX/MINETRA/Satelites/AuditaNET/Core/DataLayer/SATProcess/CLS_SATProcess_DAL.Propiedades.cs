@@ -110,6 +110,6 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
         public string ValesDeDespensaTableNameDET { get => valesDeDespensaDETTableName; set => valesDeDespensaDETTableName = value; }
 
         //FOR MISATIX
-        public bool IsMISATIX { get => IsRunning; set => IsRunning = value; }
+        public bool IsMISATIX { get => isMISATIX; set => isMISATIX = value; }
     }
 }

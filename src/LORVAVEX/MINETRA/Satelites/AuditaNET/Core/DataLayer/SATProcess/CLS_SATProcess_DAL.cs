@@ -74,7 +74,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
         private string numOrdenTableNameValue;
         private string valesDeDespensaTableName;
         private string valesDeDespensaDETTableName;
-        private bool IsRunning;
+        private bool isMISATIX;
 
         public static CLS_SATProcess_Info GetEntiyObject(int Id)
         {
