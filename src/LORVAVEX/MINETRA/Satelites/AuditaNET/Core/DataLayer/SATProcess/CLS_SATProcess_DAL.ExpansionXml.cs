@@ -662,7 +662,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 IdComprobante++;
                 return string.Empty;
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
                 // Only the message is returned, so the exception type and stack are lost. Rows
                 // already added to the tables by this call are removed.
@@ -675,7 +675,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                             dt.Rows.RemoveAt(dt.Rows.Count - 1);
                     }
                 }
-                return ex1.Message;
+                return ex.Message;
             }
         }
 
