@@ -160,18 +160,16 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
         /// </summary>
         private static string JoinNames(List<string> values)
         {
-            string value;
-            string str = string.Empty;
+            string joined = string.Empty;
             if (values.Count == 0)
             {
                 return string.Empty;
             }
             foreach (string item in values)
             {
-                value = item;
-                str = string.Format("{0},{1}", str, value);
+                joined = string.Format("{0},{1}", joined, item);
             }
-            return str.Substring(1, str.Length - 1);
+            return joined.Substring(1, joined.Length - 1);
         }
         /// <summary>
         /// Doubles single quotes so the value fits inside a quoted SQL literal. Null stays null,
