@@ -328,10 +328,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             {
                 // A negative Top makes the query fail and return null; zero returns an empty
                 // table.
-                DataTable dt1 = SqlHelper.ExecuteDatatable(
+                dt = SqlHelper.ExecuteDatatable(
                                     string.Format("select top {3} * from {0} where IdSesion={1}", "[ixvotiacloud.database.windows.net,1433].conconet.dbo.ft_gemisor", SessionId, CFDIType, Top),
                                     CONFIG.CONN_STRING_BOOK);
-                dt = dt1;
             }
             catch (Exception)
             {
@@ -350,9 +349,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             DataTable dt;
             try
             {
-                DataTable dt1 = SqlHelper.ExecuteDatatable(
+                dt = SqlHelper.ExecuteDatatable(
                                     string.Format("select * from {0} where IdSesion={1} and UUID='{3}'", "[ixvotiacloud.database.windows.net,1433].conconet.dbo.ft_gemisor", SessionId, CFDIType, (UUID ?? string.Empty).Replace("'", "''")), CONFIG.CONN_STRING_BOOK);
-                dt = dt1;
             }
             catch (Exception ex)
             {
