@@ -2047,28 +2047,28 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
                         // invoices do not.
                         if (Convert.ToBoolean(dr[ColumnNames.SATProcessCFDI.Cancelled]) && CurrentCFDIType == CFDIType.Received)
                         {
-                            DataRow dr4 = SATProcessCANC.NewRow();
-                            dr4[ColumnNames.SATProcessCANC.SessionId] = CurrentSettings.Id;
-                            dr4[ColumnNames.SATProcessCANC.UUID] = !String.IsNullOrEmpty(Columns[8].InnerText) ? Columns[8].InnerText : String.Empty;
-                            dr4[ColumnNames.SATProcessCANC.EmisorRFC] = Columns[9].InnerText;
-                            dr4[ColumnNames.SATProcessCANC.EmisorRS] = Columns[10].InnerText;
-                            dr4[ColumnNames.SATProcessCANC.ReceptorRFC] = Columns[11].InnerText;
-                            dr4[ColumnNames.SATProcessCANC.ReceptorRS] = Columns[12].InnerText;
-                            dr4[ColumnNames.SATProcessCANC.FechaEmision] = Convert.ToDateTime(Columns[13].InnerText);
-                            dr4[ColumnNames.SATProcessCANC.FechaTimbrado] = Convert.ToDateTime(Columns[14].InnerText);
-                            dr4[ColumnNames.SATProcessCANC.TipoComprobante] = Columns[17].InnerText;
-                            dr4[ColumnNames.SATProcessCANC.FechaCancelacion] = Convert.ToDateTime(Columns[21].InnerText);
+                            DataRow cancRow = SATProcessCANC.NewRow();
+                            cancRow[ColumnNames.SATProcessCANC.SessionId] = CurrentSettings.Id;
+                            cancRow[ColumnNames.SATProcessCANC.UUID] = !String.IsNullOrEmpty(Columns[8].InnerText) ? Columns[8].InnerText : String.Empty;
+                            cancRow[ColumnNames.SATProcessCANC.EmisorRFC] = Columns[9].InnerText;
+                            cancRow[ColumnNames.SATProcessCANC.EmisorRS] = Columns[10].InnerText;
+                            cancRow[ColumnNames.SATProcessCANC.ReceptorRFC] = Columns[11].InnerText;
+                            cancRow[ColumnNames.SATProcessCANC.ReceptorRS] = Columns[12].InnerText;
+                            cancRow[ColumnNames.SATProcessCANC.FechaEmision] = Convert.ToDateTime(Columns[13].InnerText);
+                            cancRow[ColumnNames.SATProcessCANC.FechaTimbrado] = Convert.ToDateTime(Columns[14].InnerText);
+                            cancRow[ColumnNames.SATProcessCANC.TipoComprobante] = Columns[17].InnerText;
+                            cancRow[ColumnNames.SATProcessCANC.FechaCancelacion] = Convert.ToDateTime(Columns[21].InnerText);
                             try
                             {
                                 // "$" and "MXN" are stripped before Convert.ToDecimal, which
                                 // parses with the current culture.
-                                dr4[ColumnNames.SATProcessCANC.Total] = Convert.ToDecimal(Columns[16].InnerText.Replace("$", String.Empty).Replace("MXN", String.Empty));
+                                cancRow[ColumnNames.SATProcessCANC.Total] = Convert.ToDecimal(Columns[16].InnerText.Replace("$", String.Empty).Replace("MXN", String.Empty));
                             }
                             catch
                             {
-                                dr4[ColumnNames.SATProcessCANC.Total] = DBNull.Value;
+                                cancRow[ColumnNames.SATProcessCANC.Total] = DBNull.Value;
                             }
-                            SATProcessCANC.Rows.Add(dr4);
+                            SATProcessCANC.Rows.Add(cancRow);
                         }
                     }
                 }
@@ -2102,10 +2102,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
                         }
                         if (CurrentCFDIType == CFDIType.Received)
                         {
-                            DataRow dr4 = SATProcessCANC.NewRow();
-                            dr4[ColumnNames.SATProcessCANC.UUID] = Columns[8].InnerText;
-                            dr4[ColumnNames.SATProcessCANC.FechaCancelacion] = Convert.ToDateTime(Columns[21].InnerText);
-                            SATProcessCANC.Rows.Add(dr4);
+                            DataRow cancRow = SATProcessCANC.NewRow();
+                            cancRow[ColumnNames.SATProcessCANC.UUID] = Columns[8].InnerText;
+                            cancRow[ColumnNames.SATProcessCANC.FechaCancelacion] = Convert.ToDateTime(Columns[21].InnerText);
+                            SATProcessCANC.Rows.Add(cancRow);
                         }
                     }
                 }
@@ -2131,22 +2131,22 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
                         // Only an exact "En Proceso" in cell 18 is kept.
                         if (Columns[18].InnerText == "En Proceso")
                         {
-                            DataRow dr4 = CANCEnProceso.NewRow();
-                            dr4[ColumnNames.CANCEnProceso.UUID] = Columns[8].InnerText;
-                            dr4[ColumnNames.CANCEnProceso.EmisorRFC] = Columns[9].InnerText;
-                            dr4[ColumnNames.CANCEnProceso.ReceptorRFC] = Columns[11].InnerText;
+                            DataRow enProcesoRow = CANCEnProceso.NewRow();
+                            enProcesoRow[ColumnNames.CANCEnProceso.UUID] = Columns[8].InnerText;
+                            enProcesoRow[ColumnNames.CANCEnProceso.EmisorRFC] = Columns[9].InnerText;
+                            enProcesoRow[ColumnNames.CANCEnProceso.ReceptorRFC] = Columns[11].InnerText;
                             // This holds the searched CFDIType (0 Invoice, 1 Received), not the
                             // document type text that SATProcessCANC stores.
-                            dr4[ColumnNames.CANCEnProceso.TipoComprobante] = (Int32)CurrentCFDIType;
+                            enProcesoRow[ColumnNames.CANCEnProceso.TipoComprobante] = (Int32)CurrentCFDIType;
                             try
                             {
-                                dr4[ColumnNames.CANCEnProceso.Total] = Convert.ToDecimal(Columns[16].InnerText.Replace("$", String.Empty).Replace("MXN", String.Empty));
+                                enProcesoRow[ColumnNames.CANCEnProceso.Total] = Convert.ToDecimal(Columns[16].InnerText.Replace("$", String.Empty).Replace("MXN", String.Empty));
                             }
                             catch
                             {
-                                dr4[ColumnNames.CANCEnProceso.Total] = DBNull.Value;
+                                enProcesoRow[ColumnNames.CANCEnProceso.Total] = DBNull.Value;
                             }
-                            CANCEnProceso.Rows.Add(dr4);
+                            CANCEnProceso.Rows.Add(enProcesoRow);
                         }
                     }
                 }
@@ -2179,30 +2179,30 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
                         // that side.
                         if (CurrentCFDIType == CFDIType.Invoice || (CurrentCFDIType == CFDIType.Received && Columns[9].InnerText != Columns[11].InnerText))
                         {
-                            DataRow dr4 = dtMetadata.NewRow();
-                            dr4[ColumnNames.Metadata.UUID] = Columns[8].InnerText;
-                            dr4[ColumnNames.Metadata.RFCEmisor] = Columns[9].InnerText;
-                            dr4[ColumnNames.Metadata.RazonSocialEmisor] = Columns[10].InnerText;
-                            dr4[ColumnNames.Metadata.RFCReceptor] = Columns[11].InnerText;
-                            dr4[ColumnNames.Metadata.RazonSocialReceptor] = Columns[12].InnerText;
-                            dr4[ColumnNames.Metadata.FechaEmision] = Columns[13].InnerText;
-                            dr4[ColumnNames.Metadata.FechaCertificacion] = Columns[14].InnerText;
-                            dr4[ColumnNames.Metadata.TipoComprobante] = Columns[17].InnerText;
+                            DataRow metadataRow = dtMetadata.NewRow();
+                            metadataRow[ColumnNames.Metadata.UUID] = Columns[8].InnerText;
+                            metadataRow[ColumnNames.Metadata.RFCEmisor] = Columns[9].InnerText;
+                            metadataRow[ColumnNames.Metadata.RazonSocialEmisor] = Columns[10].InnerText;
+                            metadataRow[ColumnNames.Metadata.RFCReceptor] = Columns[11].InnerText;
+                            metadataRow[ColumnNames.Metadata.RazonSocialReceptor] = Columns[12].InnerText;
+                            metadataRow[ColumnNames.Metadata.FechaEmision] = Columns[13].InnerText;
+                            metadataRow[ColumnNames.Metadata.FechaCertificacion] = Columns[14].InnerText;
+                            metadataRow[ColumnNames.Metadata.TipoComprobante] = Columns[17].InnerText;
                             // Vigente holds 0 when the status cell contains CANCELADO, and 1
                             // otherwise.
-                            dr4[ColumnNames.Metadata.Vigente] = Columns[19].InnerText.ToUpper().Contains("CANCELADO") ? 0 : 1;
-                            if (!Convert.ToBoolean(dr4["Vigente"]) && CurrentCFDIType == CFDIType.Received) {
-                                dr4[ColumnNames.Metadata.FechaCancelacion] = Columns[21].InnerText;
+                            metadataRow[ColumnNames.Metadata.Vigente] = Columns[19].InnerText.ToUpper().Contains("CANCELADO") ? 0 : 1;
+                            if (!Convert.ToBoolean(metadataRow["Vigente"]) && CurrentCFDIType == CFDIType.Received) {
+                                metadataRow[ColumnNames.Metadata.FechaCancelacion] = Columns[21].InnerText;
                             }
                             try
                             {
-                                dr4[ColumnNames.Metadata.Total] = Convert.ToDecimal(Columns[16].InnerText.Replace("$", String.Empty).Replace("MXN", String.Empty));
+                                metadataRow[ColumnNames.Metadata.Total] = Convert.ToDecimal(Columns[16].InnerText.Replace("$", String.Empty).Replace("MXN", String.Empty));
                             }
                             catch
                             {
-                                dr4[ColumnNames.Metadata.Total] = DBNull.Value;
+                                metadataRow[ColumnNames.Metadata.Total] = DBNull.Value;
                             }
-                            dtMetadata.Rows.Add(dr4);
+                            dtMetadata.Rows.Add(metadataRow);
                         }
                     }
                 }              
