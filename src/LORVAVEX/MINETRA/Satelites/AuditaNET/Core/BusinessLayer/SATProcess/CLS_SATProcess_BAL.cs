@@ -10,7 +10,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.SATProcess
 		{
 			try
 			{
-				int ii = CoreFoundation.Common.DataLayer.DataAccess.SQL.SQLDisconectedSchema.ExecuteNonQuery( LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources.script_SATProcessTABLES,LORVAVEX.PROCNASA.GLOBAL.CONFIG.CONN_STRING_BOOK);
+				CoreFoundation.Common.DataLayer.DataAccess.SQL.SQLDisconectedSchema.ExecuteNonQuery( LORVAVEX.MINETRA.Satelites.AuditaNET.Core.Properties.Resources.script_SATProcessTABLES,LORVAVEX.PROCNASA.GLOBAL.CONFIG.CONN_STRING_BOOK);
 			}
 			catch
 			{
