@@ -36,81 +36,80 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
         }
 
         //SET AND GET PARA TABLAS
-        public int IdMaestra { get => BatchSize; set => BatchSize = value; }
+        public int IdMaestra { get => idMaestra; set => idMaestra = value; }
         /// <summary>
-        /// Each identifier is kept in the member named in its accessor, so writing IdComprobante
-        /// also changes BatchCount, and writing BatchCount changes what IdComprobante returns. No
-        /// two properties here share a member, so setting one never overwrites another.
+        /// Each identifier is kept in the private field named after it (IdComprobante in
+        /// idComprobante). No two properties here share a member, so setting one never
+        /// overwrites another.
         /// </summary>
-        public int IdComprobante { get => BatchCount; set => BatchCount = value; }
-        public int IdImpuestoTras { get => PageSize; set => PageSize = value; }
-        public int IdImpuestoRet { get => PageIndex; set => PageIndex = value; }
-        public int IdPago { get => RowCount; set => RowCount = value; }
-        public int IdPagoDocto { get => ColumnCount; set => ColumnCount = value; }
-        public int IdPagoImpuesto { get => RetryDelay; set => RetryDelay = value; }
-        public int IdPagoTras { get => RetryLimit; set => RetryLimit = value; }
-        public int IdPagoRet { get => TimeoutSeconds; set => TimeoutSeconds = value; }
-        public int IdRecibo { get => MaxAttempts; set => MaxAttempts = value; }
-        public int IdBitacora { get => AttemptNumber; set => AttemptNumber = value; }
-        public int IdComercioExteriorSAT { get => SuccessCount; set => SuccessCount = value; }
-        public int IdComercioExteriorMercanciaSAT { get => FailureCount; set => FailureCount = value; }
-        public int IdMercanciaDescripcionEspecificaSAT { get => SkippedCount; set => SkippedCount = value; }
-        public int IdImpuestoProducto { get => InsertedCount; set => InsertedCount = value; }
-        public int IdDetalleComprobante { get => UpdatedCount; set => UpdatedCount = value; }
-        public int IdnumOrden { get => DeletedCount; set => DeletedCount = value; }
-        public int IdValesDeDespensa { get => ProgressPercent; set => ProgressPercent = value; }
-        public int IdValesDeDespensaDET { get => ItemsTotal; set => ItemsTotal = value; }
+        public int IdComprobante { get => idComprobante; set => idComprobante = value; }
+        public int IdImpuestoTras { get => idImpuestoTras; set => idImpuestoTras = value; }
+        public int IdImpuestoRet { get => idImpuestoRet; set => idImpuestoRet = value; }
+        public int IdPago { get => idPago; set => idPago = value; }
+        public int IdPagoDocto { get => idPagoDocto; set => idPagoDocto = value; }
+        public int IdPagoImpuesto { get => idPagoImpuesto; set => idPagoImpuesto = value; }
+        public int IdPagoTras { get => idPagoTras; set => idPagoTras = value; }
+        public int IdPagoRet { get => idPagoRet; set => idPagoRet = value; }
+        public int IdRecibo { get => idRecibo; set => idRecibo = value; }
+        public int IdBitacora { get => idBitacora; set => idBitacora = value; }
+        public int IdComercioExteriorSAT { get => idComercioExteriorSAT; set => idComercioExteriorSAT = value; }
+        public int IdComercioExteriorMercanciaSAT { get => idComercioExteriorMercanciaSAT; set => idComercioExteriorMercanciaSAT = value; }
+        public int IdMercanciaDescripcionEspecificaSAT { get => idMercanciaDescripcionEspecificaSAT; set => idMercanciaDescripcionEspecificaSAT = value; }
+        public int IdImpuestoProducto { get => idImpuestoProducto; set => idImpuestoProducto = value; }
+        public int IdDetalleComprobante { get => idDetalleComprobante; set => idDetalleComprobante = value; }
+        public int IdnumOrden { get => idNumOrden; set => idNumOrden = value; }
+        public int IdValesDeDespensa { get => idValesDeDespensa; set => idValesDeDespensa = value; }
+        public int IdValesDeDespensaDET { get => idValesDeDespensaDET; set => idValesDeDespensaDET = value; }
 
         //SET AND GET COLUMNAS TABLAS
-        public int Cve_Maestra { get => ItemsDone; set => ItemsDone = value; }
+        public int Cve_Maestra { get => cveMaestra; set => cveMaestra = value; }
         /// <summary>
-        /// The key columns follow the same rule: Cve_Comprobante reads and writes QueueLength, and
-        /// any code that uses QueueLength sees this key.
+        /// The key columns follow the same rule: Cve_Comprobante is kept in cveComprobante.
         /// </summary>
-        public int Cve_Comprobante { get => QueueLength; set => QueueLength = value; }
-        public int Cve_ImpuestoTras { get => WorkerCount; set => WorkerCount = value; }
-        public int Cve_ImpuestoRet { get => ThreadLimit; set => ThreadLimit = value; }
-        public int Cve_Pago { get => DelayMilliseconds; set => DelayMilliseconds = value; }
-        public int Cve_PagoDocto { get => IntervalSeconds; set => IntervalSeconds = value; }
-        public int Cve_PagoImpuesto { get => StartIndex; set => StartIndex = value; }
-        public int Cve_PagoTras { get => EndIndex; set => EndIndex = value; }
-        public int Cve_PagoRet { get => ChunkSize; set => ChunkSize = value; }
-        public int Cve_Recibo { get => ChunkIndex; set => ChunkIndex = value; }
-        public int Cve_Bitacora { get => RecordsRead; set => RecordsRead = value; }
-        public int Cve_ComercioExteriorSAT { get => RecordsWritten; set => RecordsWritten = value; }
-        public int Cve_ComercioExteriorMercanciaSAT { get => ErrorCount; set => ErrorCount = value; }
-        public int Cve_MercanciaDescripcionEspecificaSAT { get => WarningCount; set => WarningCount = value; }
-        public int Cve_ImpuestoProducto { get => ReadCount; set => ReadCount = value; }
-        public int Cve_numOrden { get => WriteCount; set => WriteCount = value; }
-        public int Cve_ValesDeDespensa { get => ProcessStep; set => ProcessStep = value; }
-        public int Cve_ValesDeDespensaDET { get => StepCount; set => StepCount = value; }
+        public int Cve_Comprobante { get => cveComprobante; set => cveComprobante = value; }
+        public int Cve_ImpuestoTras { get => cveImpuestoTras; set => cveImpuestoTras = value; }
+        public int Cve_ImpuestoRet { get => cveImpuestoRet; set => cveImpuestoRet = value; }
+        public int Cve_Pago { get => cvePago; set => cvePago = value; }
+        public int Cve_PagoDocto { get => cvePagoDocto; set => cvePagoDocto = value; }
+        public int Cve_PagoImpuesto { get => cvePagoImpuesto; set => cvePagoImpuesto = value; }
+        public int Cve_PagoTras { get => cvePagoTras; set => cvePagoTras = value; }
+        public int Cve_PagoRet { get => cvePagoRet; set => cvePagoRet = value; }
+        public int Cve_Recibo { get => cveRecibo; set => cveRecibo = value; }
+        public int Cve_Bitacora { get => cveBitacora; set => cveBitacora = value; }
+        public int Cve_ComercioExteriorSAT { get => cveComercioExteriorSAT; set => cveComercioExteriorSAT = value; }
+        public int Cve_ComercioExteriorMercanciaSAT { get => cveComercioExteriorMercanciaSAT; set => cveComercioExteriorMercanciaSAT = value; }
+        public int Cve_MercanciaDescripcionEspecificaSAT { get => cveMercanciaDescripcionEspecificaSAT; set => cveMercanciaDescripcionEspecificaSAT = value; }
+        public int Cve_ImpuestoProducto { get => cveImpuestoProducto; set => cveImpuestoProducto = value; }
+        public int Cve_numOrden { get => cveNumOrden; set => cveNumOrden = value; }
+        public int Cve_ValesDeDespensa { get => cveValesDeDespensa; set => cveValesDeDespensa = value; }
+        public int Cve_ValesDeDespensaDET { get => cveValesDeDespensaDET; set => cveValesDeDespensaDET = value; }
 
         //SET AND GET NOMBRES TABLAS
-        public string MaestraTableName { get => CookieValue; set => CookieValue = value; }
+        public string MaestraTableName { get => maestraTableName; set => maestraTableName = value; }
         /// <summary>
-        /// Table names live in string members such as StringTable, so any code that reads or
-        /// changes those members reads or changes the table name used here.
+        /// Table names live in string fields named after their properties, such as
+        /// comprobanteTableName.
         /// </summary>
-        public string ComprobanteTableName { get => StringTable; set => StringTable = value; }
-        public string ComprobanteDETTableName { get => StatusValue; set => StatusValue = value; }
-        public string ImpuestoTrasTableName { get => CommentsValue; set => CommentsValue = value; }
-        public string ImpuestoRetTableName { get => MessageValue; set => MessageValue = value; }
-        public string PagoTableName { get => SessionValue; set => SessionValue = value; }
-        public string PagoDoctoTableName { get => DestinationTable; set => DestinationTable = value; }
-        public string PagoImpuestoTableName { get => ConnectionText; set => ConnectionText = value; }
-        public string PagoTrasTableName { get => FilterText; set => FilterText = value; }
-        public string PagoRetTableName { get => SortText; set => SortText = value; }
-        public string ReciboTableName { get => SearchText; set => SearchText = value; }
-        public string BitacoraTableName { get => ExportPath; set => ExportPath = value; }
-        public string ComercioExteriorSATTableName { get => ImportPath; set => ImportPath = value; }
-        public string ComercioExteriorMercanciaSATTableName { get => TempPath; set => TempPath = value; }
-        public string MercanciaDescripcionEspecificaSATTableName { get => BackupPath; set => BackupPath = value; }
-        public string ImpuestoProductoTableName { get => LogPath; set => LogPath = value; }
-        public string numOrdenTableName { get => ErrorText; set => ErrorText = value; }
-        public string ValesDeDespensaTableName { get => StateText; set => StateText = value; }
-        public string ValesDeDespensaTableNameDET { get => ResultText; set => ResultText = value; }
+        public string ComprobanteTableName { get => comprobanteTableName; set => comprobanteTableName = value; }
+        public string ComprobanteDETTableName { get => comprobanteDETTableName; set => comprobanteDETTableName = value; }
+        public string ImpuestoTrasTableName { get => impuestoTrasTableName; set => impuestoTrasTableName = value; }
+        public string ImpuestoRetTableName { get => impuestoRetTableName; set => impuestoRetTableName = value; }
+        public string PagoTableName { get => pagoTableName; set => pagoTableName = value; }
+        public string PagoDoctoTableName { get => pagoDoctoTableName; set => pagoDoctoTableName = value; }
+        public string PagoImpuestoTableName { get => pagoImpuestoTableName; set => pagoImpuestoTableName = value; }
+        public string PagoTrasTableName { get => pagoTrasTableName; set => pagoTrasTableName = value; }
+        public string PagoRetTableName { get => pagoRetTableName; set => pagoRetTableName = value; }
+        public string ReciboTableName { get => reciboTableName; set => reciboTableName = value; }
+        public string BitacoraTableName { get => bitacoraTableName; set => bitacoraTableName = value; }
+        public string ComercioExteriorSATTableName { get => comercioExteriorSATTableName; set => comercioExteriorSATTableName = value; }
+        public string ComercioExteriorMercanciaSATTableName { get => comercioExteriorMercanciaSATTableName; set => comercioExteriorMercanciaSATTableName = value; }
+        public string MercanciaDescripcionEspecificaSATTableName { get => mercanciaDescripcionEspecificaSATTableName; set => mercanciaDescripcionEspecificaSATTableName = value; }
+        public string ImpuestoProductoTableName { get => impuestoProductoTableName; set => impuestoProductoTableName = value; }
+        public string numOrdenTableName { get => numOrdenTableNameValue; set => numOrdenTableNameValue = value; }
+        public string ValesDeDespensaTableName { get => valesDeDespensaTableName; set => valesDeDespensaTableName = value; }
+        public string ValesDeDespensaTableNameDET { get => valesDeDespensaDETTableName; set => valesDeDespensaDETTableName = value; }
 
         //FOR MISATIX
-        public bool IsMISATIX { get => IsRunning; set => IsRunning = value; }
+        public bool IsMISATIX { get => isMISATIX; set => isMISATIX = value; }
     }
 }
