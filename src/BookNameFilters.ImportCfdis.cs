@@ -61,7 +61,7 @@ internal sealed partial class BookNameFilters
             // folder level.
             this.issuedFolderPath = this.generalConfigInfo.FolderFacturasEmitidas == StringResources.a(87678549) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderFacturasEmitidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) : 
                 this.generalConfigInfo.FolderFacturasEmitidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642);
-            this.lastWarning = this.generalConfigInfo.FolderFacturasRecibidas == StringResources.a(87678650) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderFacturasRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) : 
+            this.receivedFolderPath = this.generalConfigInfo.FolderFacturasRecibidas == StringResources.a(87678650) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderFacturasRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) : 
                 this.generalConfigInfo.FolderFacturasRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642);
             this.issuedRetentionsPath = this.generalConfigInfo.FolderRetencionesEmitidas == StringResources.a(87678594) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderRetencionesEmitidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) : 
                 this.generalConfigInfo.FolderRetencionesEmitidas + StringResources.a(87678642) + this.periodId;
@@ -69,7 +69,7 @@ internal sealed partial class BookNameFilters
                 this.generalConfigInfo.FolderRetencionesRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642);
 
             DirectoryInfo DirEmisor = new DirectoryInfo(this.issuedFolderPath);
-            DirectoryInfo DirReceptor = new DirectoryInfo(this.lastWarning);
+            DirectoryInfo DirReceptor = new DirectoryInfo(this.receivedFolderPath);
             // File paths for the batch are built only from the folder that matches ImportType.
             DirectoryInfo progressDI = ImportType == CLS_SATProcess.CFDIType.Emitted ? DirEmisor : DirReceptor;
 

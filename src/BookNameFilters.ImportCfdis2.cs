@@ -49,11 +49,11 @@ internal sealed partial class BookNameFilters
             // "Main Folder" means a folder under the startup path. Any other value is used as
             // given. In both cases the period id is appended.
             issuedFolderPath = ((generalConfigInfo.FolderFacturasEmitidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderFacturasEmitidas + "/" + periodId + "/") : (generalConfigInfo.FolderFacturasEmitidas + "/" + periodId + "/"));
-            lastWarning = ((generalConfigInfo.FolderFacturasRecibidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderFacturasRecibidas + "/" + periodId + "/") : (generalConfigInfo.FolderFacturasRecibidas + "/" + periodId + "/"));
+            receivedFolderPath = ((generalConfigInfo.FolderFacturasRecibidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderFacturasRecibidas + "/" + periodId + "/") : (generalConfigInfo.FolderFacturasRecibidas + "/" + periodId + "/"));
             issuedRetentionsPath = ((generalConfigInfo.FolderRetencionesEmitidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderRetencionesEmitidas + "/" + periodId + "/") : (generalConfigInfo.FolderRetencionesEmitidas + "/" + periodId));
             lastMessage = ((generalConfigInfo.FolderRetencionesRecibidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderRetencionesRecibidas + "/" + periodId + "/") : (generalConfigInfo.FolderRetencionesRecibidas + "/" + periodId + "/"));
             DirectoryInfo issuedDirectory = new DirectoryInfo(issuedFolderPath);
-            DirectoryInfo receivedDirectory = new DirectoryInfo(lastWarning);
+            DirectoryInfo receivedDirectory = new DirectoryInfo(receivedFolderPath);
             DirectoryInfo sourceDirectory = ((cfdiType == CLS_SATProcess.CFDIType.Emitted) ? issuedDirectory : receivedDirectory);
             // The config table must have at least one row. Without one, this throws and only the
             // outer catch records it.

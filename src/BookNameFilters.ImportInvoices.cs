@@ -88,8 +88,7 @@ internal sealed partial class BookNameFilters
 				this.periodId,
 				"\\"
 			})));
-			// lastWarning holds the received-invoices folder path.
-			this.lastWarning = ((this.generalConfigInfo.FolderFacturasRecibidas == "$APPBASEPATH$") ? (string.Concat(new object[]
+			this.receivedFolderPath = ((this.generalConfigInfo.FolderFacturasRecibidas == "$APPBASEPATH$") ? (string.Concat(new object[]
 			{
 				this.GetStartupPath(),
 				"\\",
@@ -131,7 +130,7 @@ internal sealed partial class BookNameFilters
 			})));
 			// Constructing a DirectoryInfo neither checks nor creates the folder.
 			new DirectoryInfo(this.issuedFolderPath);
-			new DirectoryInfo(this.lastWarning);
+			new DirectoryInfo(this.receivedFolderPath);
 			string bitacoraBook = StringResources.a(87578979);
 			DataTable maestraSchema = maestraSatBal.GetTableSchema("gFacturasMaestra", "BASE");
 			DataTable detSchema = maestraSatBal.GetTableSchema("gFacturasDET", "BASE");

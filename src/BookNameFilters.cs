@@ -49,7 +49,7 @@ internal sealed partial class BookNameFilters
     private CLS_GeneralConfig_BAL generalConfigBal = new CLS_GeneralConfig_BAL();
     private CLS_GeneralConfig_Info generalConfigInfo = new CLS_GeneralConfig_Info();
     private string issuedFolderPath = string.Empty;
-    private string lastWarning = string.Empty;
+    private string receivedFolderPath = string.Empty;
     private string issuedRetentionsPath = string.Empty;
     private string lastMessage = string.Empty;
     private DataTable pendingTable = new DataTable();
