@@ -65,7 +65,7 @@ internal sealed partial class BookNameFilters
                 this.generalConfigInfo.FolderFacturasRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642);
             this.issuedRetentionsPath = this.generalConfigInfo.FolderRetencionesEmitidas == StringResources.a(87678594) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderRetencionesEmitidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) : 
                 this.generalConfigInfo.FolderRetencionesEmitidas + StringResources.a(87678642) + this.periodId;
-            this.lastMessage = this.generalConfigInfo.FolderRetencionesRecibidas == StringResources.a(87678676) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderRetencionesRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) :
+            this.receivedRetentionsPath = this.generalConfigInfo.FolderRetencionesRecibidas == StringResources.a(87678676) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderRetencionesRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) :
                 this.generalConfigInfo.FolderRetencionesRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642);
 
             DirectoryInfo DirEmisor = new DirectoryInfo(this.issuedFolderPath);

@@ -51,7 +51,7 @@ internal sealed partial class BookNameFilters
             issuedFolderPath = ((generalConfigInfo.FolderFacturasEmitidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderFacturasEmitidas + "/" + periodId + "/") : (generalConfigInfo.FolderFacturasEmitidas + "/" + periodId + "/"));
             receivedFolderPath = ((generalConfigInfo.FolderFacturasRecibidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderFacturasRecibidas + "/" + periodId + "/") : (generalConfigInfo.FolderFacturasRecibidas + "/" + periodId + "/"));
             issuedRetentionsPath = ((generalConfigInfo.FolderRetencionesEmitidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderRetencionesEmitidas + "/" + periodId + "/") : (generalConfigInfo.FolderRetencionesEmitidas + "/" + periodId));
-            lastMessage = ((generalConfigInfo.FolderRetencionesRecibidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderRetencionesRecibidas + "/" + periodId + "/") : (generalConfigInfo.FolderRetencionesRecibidas + "/" + periodId + "/"));
+            receivedRetentionsPath = ((generalConfigInfo.FolderRetencionesRecibidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderRetencionesRecibidas + "/" + periodId + "/") : (generalConfigInfo.FolderRetencionesRecibidas + "/" + periodId + "/"));
             DirectoryInfo issuedDirectory = new DirectoryInfo(issuedFolderPath);
             DirectoryInfo receivedDirectory = new DirectoryInfo(receivedFolderPath);
             DirectoryInfo sourceDirectory = ((cfdiType == CLS_SATProcess.CFDIType.Emitted) ? issuedDirectory : receivedDirectory);

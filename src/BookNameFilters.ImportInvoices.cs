@@ -112,8 +112,7 @@ internal sealed partial class BookNameFilters
 				this.periodId,
 				"\\"
 			})) : (string.Concat(this.generalConfigInfo.FolderRetencionesEmitidas, "\\", this.periodId)));
-			// lastMessage holds the received-retentions folder path.
-			this.lastMessage = ((this.generalConfigInfo.FolderRetencionesRecibidas == "$APPBASEPATH$") ? (string.Concat(new object[]
+			this.receivedRetentionsPath = ((this.generalConfigInfo.FolderRetencionesRecibidas == "$APPBASEPATH$") ? (string.Concat(new object[]
 			{
 				this.GetStartupPath(),
 				"\\",

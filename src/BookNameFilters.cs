@@ -51,7 +51,7 @@ internal sealed partial class BookNameFilters
     private string issuedFolderPath = string.Empty;
     private string receivedFolderPath = string.Empty;
     private string issuedRetentionsPath = string.Empty;
-    private string lastMessage = string.Empty;
+    private string receivedRetentionsPath = string.Empty;
     private DataTable pendingTable = new DataTable();
     private string currentPath = string.Empty;
     private string currentUuid = string.Empty;
