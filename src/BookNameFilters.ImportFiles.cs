@@ -174,7 +174,7 @@ internal sealed partial class BookNameFilters
             // Progress per file as a percentage. 400 files give 0.25 per file. With no files the
             // divisor falls back to 1 to avoid dividing by zero.
             progressStep = 100d / (totalFiles > 0 ? totalFiles : 1d);
-            discountAmount = GetPosition();
+            lastReportedProgress = GetPosition();
 
             int voucherId;
 

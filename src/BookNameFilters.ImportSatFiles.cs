@@ -205,7 +205,7 @@ internal sealed partial class BookNameFilters
             // Each file advances progress by 100 / total, for example 0.25 for 400 files. An empty
             // folder divides by 1 instead of 0.
             this.progressStep = 100d / (totalArchivos > 0 ? totalArchivos : 1d);
-            this.discountAmount = GetPosition();
+            this.lastReportedProgress = GetPosition();
 
             List<string> archivosRxP = new List<string>();
             List<string> archivosEncontradosError = new List<string>();

@@ -84,10 +84,10 @@ internal sealed partial class BookNameFilters {
         // Reports only when the rounded total is at least 1 above the last reported value. With
         // step 0.3 and 2.0 last reported, 2.3 rounds to 2 and is skipped, while 2.6 rounds to 3
         // and is reported.
-        if ((Int32)Math.Round(this.progressTotal) - (Int32)Math.Round(this.discountAmount) < 1) {
+        if ((Int32)Math.Round(this.progressTotal) - (Int32)Math.Round(this.lastReportedProgress) < 1) {
             return;
         }
-        this.discountAmount = this.progressTotal;
+        this.lastReportedProgress = this.progressTotal;
         this.SetPosition((Int32)Math.Round(this.progressTotal));
         return;
     }

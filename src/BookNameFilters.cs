@@ -38,7 +38,7 @@ internal sealed partial class BookNameFilters
     private int pendingCount;
     private double progressStep;
     private double progressTotal;
-    private double discountAmount;
+    private double lastReportedProgress;
     private string fileName;
     private DataTable dataTable;
     private int position;
