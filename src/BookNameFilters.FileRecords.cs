@@ -16,7 +16,7 @@ internal sealed partial class BookNameFilters
             DataSet dsAux = new DataSet();
             // The counter restarts at 0 on each call, so the suffixes of one file's tables and
             // relations always start at 0.
-            pendingCount = 0;
+            relationSuffix = 0;
 
             // The handler has to be attached before ReadXml. That way each relation ReadXml infers
             // gets its child table and relation renamed as soon as it is added.
@@ -45,11 +45,11 @@ internal sealed partial class BookNameFilters
         // The cast relies on the handler being attached only to a DataRelationCollection, whose
         // event element is a DataRelation.
         DataRelation dr = (DataRelation)((System.ComponentModel.CollectionChangeEventArgs)e).Element;
-        // A child table "Concepto" added while pendingCount is 2 becomes "Concepto2", and its
+        // A child table "Concepto" added while relationSuffix is 2 becomes "Concepto2", and its
         // relation gets the same suffix. This keeps names unique within one read.
-        dr.ChildTable.TableName = dr.ChildTable.TableName + this.pendingCount.ToString();
-        dr.RelationName = dr.RelationName + this.pendingCount.ToString();
-        this.pendingCount++;
+        dr.ChildTable.TableName = dr.ChildTable.TableName + this.relationSuffix.ToString();
+        dr.RelationName = dr.RelationName + this.relationSuffix.ToString();
+        this.relationSuffix++;
     }
 
     private DataTable FetchExistingTable()

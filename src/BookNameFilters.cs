@@ -35,7 +35,7 @@ internal sealed partial class BookNameFilters
     private CLS_UtilImport importUtil;
     private string connectionString;
     private bool isTimedOut;
-    private int pendingCount;
+    private int relationSuffix;
     private double progressStep;
     private double progressTotal;
     private double lastReportedProgress;
