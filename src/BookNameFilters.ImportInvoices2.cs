@@ -738,8 +738,8 @@ internal sealed partial class BookNameFilters
     public int GetPosition() { return position; }
     public void SetPosition(int value) { position = value; }
 
-    public string GetLabel() { return folderName; }
-    public void SetLabel(string value) { folderName = value; }
+    public string GetLabel() { return label; }
+    public void SetLabel(string value) { label = value; }
 
     public string GetNote() { return note; }
     public void SetNote(string value) { note = value; }

@@ -42,7 +42,7 @@ internal sealed partial class BookNameFilters
     private string fileName;
     private DataTable dataTable;
     private int position;
-    private string folderName;
+    private string label;
     private string note;
     private CLS_SolicitudInfo requestInfo;
     private CLS_MAESTRA maestraData = new CLS_MAESTRA();
