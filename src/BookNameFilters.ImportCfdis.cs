@@ -282,7 +282,7 @@ internal sealed partial class BookNameFilters
                 filesToCopy = new List<string[]>();
                 List<string> filesToProcess = new List<string>();
 
-                DataTable dataResult = DAL.GetDownloadedCFDIs(this.periodId, (int)ImportType, this.downloadOffset);
+                DataTable dataResult = DAL.GetDownloadedCFDIs(this.periodId, (int)ImportType, this.downloadBatchSize);
                 // foundFiles drives both the loop condition and the idle wait at the end of the
                 // batch.
                 if (dataResult != null) foundFiles = dataResult.Rows.Count;

@@ -92,7 +92,7 @@ internal sealed partial class BookNameFilters
                 observationList = new List<string[]>();
                 // Each call returns the next batch for this period and CFDI type. An empty table
                 // means nothing is waiting yet.
-                DataTable downloadedCFDIs = satProcessDal.GetDownloadedCFDIs(periodId, (int)cfdiType, downloadOffset);
+                DataTable downloadedCFDIs = satProcessDal.GetDownloadedCFDIs(periodId, (int)cfdiType, downloadBatchSize);
                 rowCount = downloadedCFDIs != null ? downloadedCFDIs.Rows.Count : 0;
                 if (downloadedCFDIs != null && downloadedCFDIs.Rows.Count > 0)
                 {

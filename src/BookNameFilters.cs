@@ -58,7 +58,7 @@ internal sealed partial class BookNameFilters
     private string currentFileName = string.Empty;
     private string errorMessage = string.Empty;
     private string keyPath = string.Empty;
-    private int downloadOffset = 300;
+    private int downloadBatchSize = 300;
     private int expectedCount = 1000;
     private string completionMessage = global::StringResources.a(87677408);
     private string startupPath = Application.StartupPath;
