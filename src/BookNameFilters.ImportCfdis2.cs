@@ -529,17 +529,17 @@ internal sealed partial class BookNameFilters
     }
 
     /// <summary>
-    /// Opens the book datasets keyed by "Identificador". The primary and secondary sets both use
+    /// Opens the book datasets keyed by "Identificador". The client and supplier sets both use
     /// AgenteRetencion.
     /// </summary>
     private void InitializeDatasets(CLS_gMaestraSAT_BAL maestraSatBal)
     {
-        bookDatasetPrimary = new CLS_BookDataset("AgenteRetencion", "Identificador", null, maestraSatBal.ConnectionString);
-        bookDatasetSecondary = new CLS_BookDataset("AgenteRetencion", "Identificador", null, maestraSatBal.ConnectionString);
-        bookDatasetTertiary = new CLS_BookDataset("ConCatPago", "Identificador", null, maestraSatBal.ConnectionString);
-        bookDatasetArchive = new CLS_BookDataset("Concepto", "Identificador", null, maestraSatBal.ConnectionString);
-        bookDatasetStaging = new CLS_BookDataset("ConceptoImp", "Identificador", null, maestraSatBal.ConnectionString);
-        bookDatasetBackup = new CLS_BookDataset("gGeneral", "Identificador", null, maestraSatBal.ConnectionString);
+        clientBooks = new CLS_BookDataset("AgenteRetencion", "Identificador", null, maestraSatBal.ConnectionString);
+        supplierBooks = new CLS_BookDataset("AgenteRetencion", "Identificador", null, maestraSatBal.ConnectionString);
+        employeeBooks = new CLS_BookDataset("ConCatPago", "Identificador", null, maestraSatBal.ConnectionString);
+        productBooks = new CLS_BookDataset("Concepto", "Identificador", null, maestraSatBal.ConnectionString);
+        supplierProductBooks = new CLS_BookDataset("ConceptoImp", "Identificador", null, maestraSatBal.ConnectionString);
+        employeeConceptBooks = new CLS_BookDataset("gGeneral", "Identificador", null, maestraSatBal.ConnectionString);
     }
 
     /// <summary>

@@ -608,7 +608,7 @@ internal sealed partial class BookNameFilters
 							{
 								// Exceptions from the additional books are swallowed, so they
 								// never mark the file as failed.
-								additionalComponentsBal.FillAdditionalBooks(maestraInfo.Origen, xmlFile, ref this.bookDatasetPrimary, ref this.bookDatasetSecondary, ref this.bookDatasetTertiary, ref this.bookDatasetArchive, ref this.bookDatasetStaging, ref this.bookDatasetBackup);
+								additionalComponentsBal.FillAdditionalBooks(maestraInfo.Origen, xmlFile, ref this.clientBooks, ref this.supplierBooks, ref this.employeeBooks, ref this.productBooks, ref this.supplierProductBooks, ref this.employeeConceptBooks);
 							}
 							catch (Exception)
 							{
@@ -707,29 +707,29 @@ internal sealed partial class BookNameFilters
 					// Each secondary dataset is saved only when its import flag is set and it has
 					// rows. Any exception here is swallowed and does not affect the retry
 					// decision.
-					if (this.importClient && this.bookDatasetPrimary != null && this.bookDatasetPrimary.HeaderTable.Rows.Count > 0)
+					if (this.importClient && this.clientBooks != null && this.clientBooks.HeaderTable.Rows.Count > 0)
 					{
-						this.bookDatasetPrimary.Update();
+						this.clientBooks.Update();
 					}
-					if (this.importSupplier && this.bookDatasetSecondary != null && this.bookDatasetSecondary.HeaderTable.Rows.Count > 0)
+					if (this.importSupplier && this.supplierBooks != null && this.supplierBooks.HeaderTable.Rows.Count > 0)
 					{
-						this.bookDatasetSecondary.Update();
+						this.supplierBooks.Update();
 					}
-					if (this.importEmployee && this.bookDatasetTertiary != null && this.bookDatasetTertiary.HeaderTable.Rows.Count > 0)
+					if (this.importEmployee && this.employeeBooks != null && this.employeeBooks.HeaderTable.Rows.Count > 0)
 					{
-						this.bookDatasetTertiary.Update();
+						this.employeeBooks.Update();
 					}
-					if (this.importProduct && this.bookDatasetArchive != null && this.bookDatasetArchive.HeaderTable.Rows.Count > 0)
+					if (this.importProduct && this.productBooks != null && this.productBooks.HeaderTable.Rows.Count > 0)
 					{
-						this.bookDatasetArchive.Update();
+						this.productBooks.Update();
 					}
-					if (this.importSupplierProduct && this.bookDatasetStaging != null && this.bookDatasetStaging.HeaderTable.Rows.Count > 0)
+					if (this.importSupplierProduct && this.supplierProductBooks != null && this.supplierProductBooks.HeaderTable.Rows.Count > 0)
 					{
-						this.bookDatasetStaging.Update();
+						this.supplierProductBooks.Update();
 					}
-					if (this.importEmployeeConcept && this.bookDatasetBackup != null && this.bookDatasetBackup.HeaderTable.Rows.Count > 0)
+					if (this.importEmployeeConcept && this.employeeConceptBooks != null && this.employeeConceptBooks.HeaderTable.Rows.Count > 0)
 					{
-						this.bookDatasetBackup.Update();
+						this.employeeConceptBooks.Update();
 					}
 				}
 				catch

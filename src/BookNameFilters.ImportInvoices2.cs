@@ -471,7 +471,7 @@ internal sealed partial class BookNameFilters
                                 // Failures while filling the extra books are ignored, so they
                                 // never mark the file as failed. The datasets are passed by ref
                                 // and may be replaced.
-                                automation.FillAdditionalBooks(gMaestraInfo.Origen, fileName, ref bookDatasetPrimary, ref bookDatasetSecondary, ref bookDatasetTertiary, ref bookDatasetArchive, ref bookDatasetStaging, ref bookDatasetBackup);
+                                automation.FillAdditionalBooks(gMaestraInfo.Origen, fileName, ref clientBooks, ref supplierBooks, ref employeeBooks, ref productBooks, ref supplierProductBooks, ref employeeConceptBooks);
                             }
                             catch (Exception)
                             {
@@ -543,33 +543,33 @@ internal sealed partial class BookNameFilters
                 // The extra books are written only after all files are handled. Each book is
                 // written only when its import flag is set and it has header rows. Any failure
                 // here is swallowed.
-                if (importClient && bookDatasetPrimary != null && bookDatasetPrimary.HeaderTable.Rows.Count > 0)
+                if (importClient && clientBooks != null && clientBooks.HeaderTable.Rows.Count > 0)
                 {
-                    bookDatasetPrimary.Update();
+                    clientBooks.Update();
                 }
 
-                if (importSupplier && bookDatasetSecondary != null && bookDatasetSecondary.HeaderTable.Rows.Count > 0)
+                if (importSupplier && supplierBooks != null && supplierBooks.HeaderTable.Rows.Count > 0)
                 {
-                    bookDatasetSecondary.Update();
+                    supplierBooks.Update();
                 }
 
-                if (importEmployee && bookDatasetTertiary != null && bookDatasetTertiary.HeaderTable.Rows.Count > 0)
+                if (importEmployee && employeeBooks != null && employeeBooks.HeaderTable.Rows.Count > 0)
                 {
-                    bookDatasetTertiary.Update();
+                    employeeBooks.Update();
                 }
-                if (importProduct && bookDatasetArchive != null && bookDatasetArchive.HeaderTable.Rows.Count > 0)
+                if (importProduct && productBooks != null && productBooks.HeaderTable.Rows.Count > 0)
                 {
-                    bookDatasetArchive.Update();
-                }
-
-                if (importSupplierProduct && bookDatasetStaging != null && bookDatasetStaging.HeaderTable.Rows.Count > 0)
-                {
-                    bookDatasetStaging.Update();
+                    productBooks.Update();
                 }
 
-                if (importEmployeeConcept && bookDatasetBackup != null && bookDatasetBackup.HeaderTable.Rows.Count > 0)
+                if (importSupplierProduct && supplierProductBooks != null && supplierProductBooks.HeaderTable.Rows.Count > 0)
                 {
-                    bookDatasetBackup.Update();
+                    supplierProductBooks.Update();
+                }
+
+                if (importEmployeeConcept && employeeConceptBooks != null && employeeConceptBooks.HeaderTable.Rows.Count > 0)
+                {
+                    employeeConceptBooks.Update();
                 }
 
             }

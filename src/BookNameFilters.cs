@@ -25,12 +25,12 @@ internal sealed partial class BookNameFilters
     private bool importProduct;
     private bool importSupplierProduct;
     private bool importEmployeeConcept;
-    private CLS_BookDataset bookDatasetPrimary;
-    private CLS_BookDataset bookDatasetSecondary;
-    private CLS_BookDataset bookDatasetTertiary;
-    private CLS_BookDataset bookDatasetArchive;
-    private CLS_BookDataset bookDatasetStaging;
-    private CLS_BookDataset bookDatasetBackup;
+    private CLS_BookDataset clientBooks;
+    private CLS_BookDataset supplierBooks;
+    private CLS_BookDataset employeeBooks;
+    private CLS_BookDataset productBooks;
+    private CLS_BookDataset supplierProductBooks;
+    private CLS_BookDataset employeeConceptBooks;
     private int processedCount;
     private CLS_UtilImport importUtil;
     private string connectionString;
