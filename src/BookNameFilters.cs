@@ -126,8 +126,8 @@ internal sealed partial class BookNameFilters
         // The timer's tick sets isTimedOut after 10000 ms, which ends the wait.
         this.fileWaitTimer.Interval = 10000;
         this.fileWaitTimer.Start();
-        bool flag = true;
-        while (flag)
+        bool waiting = true;
+        while (waiting)
         {
             try
             {
@@ -140,7 +140,7 @@ internal sealed partial class BookNameFilters
                     return global::StringResources.a(87678518);
                 }
                 FileStream fileStream = File.OpenRead(fileFullPath);
-                flag = false;
+                waiting = false;
                 fileStream.Close();
             }
             catch
