@@ -859,8 +859,8 @@ internal sealed partial class BookNameFilters
                 {
                     // Processed UUIDs are marked successful when the insert returned no error.
                     // Otherwise they are marked failed, with the insert error as their message.
-                    if (string.IsNullOrEmpty(insertSqlBuilderError)) DAL.SetCFDIStatusByUUIDs(this.periodId, this.BulkInsertRows(fileUUIDProcessed), true, string.Empty);
-                    else DAL.SetCFDIStatusByUUIDs(this.periodId, this.BulkInsertRows(fileUUIDProcessed), false, insertSqlBuilderError);
+                    if (string.IsNullOrEmpty(insertSqlBuilderError)) DAL.SetCFDIStatusByUUIDs(this.periodId, this.JoinValues(fileUUIDProcessed), true, string.Empty);
+                    else DAL.SetCFDIStatusByUUIDs(this.periodId, this.JoinValues(fileUUIDProcessed), false, insertSqlBuilderError);
                 }
                 if (fileUUIDProcessed.Count > 0)
                 {

@@ -158,7 +158,7 @@ internal sealed partial class BookNameFilters
         this.fileWaitTimer.Stop();
     }
 
-    private string BulkInsertRows(List<string> values)
+    private string JoinValues(List<string> values)
     {
         string text = string.Empty;
         // This early return is required. With no values, text stays empty and Substring(1, -1)
