@@ -160,8 +160,8 @@ internal sealed partial class BookNameFilters
 
     private string JoinValues(List<string> values)
     {
-        string text = string.Empty;
-        // This early return is required. With no values, text stays empty and Substring(1, -1)
+        string joined = string.Empty;
+        // This early return is required. With no values, joined stays empty and Substring(1, -1)
         // would throw.
         if (values.Count == 0)
         {
@@ -169,10 +169,10 @@ internal sealed partial class BookNameFilters
         }
         foreach (string current in values)
         {
-            text = string.Format(global::StringResources.a(87678466), text, current);
+            joined = string.Format(global::StringResources.a(87678466), joined, current);
         }
         // Drops the first character of the joined text.
-        return text.Substring(1, text.Length - 1);
+        return joined.Substring(1, joined.Length - 1);
     }
 
     private CLS_SATProcess_DAL.SATBooks CreateBooks(DataTable table, string bookName)
