@@ -66,30 +66,30 @@ internal sealed partial class BookNameFilters
             SetNote("Inicio...");
             AddInvoiceRow(null);
 
-            CLS_Bitacora_BAL bbal1 = new CLS_Bitacora_BAL();
-            bbal1.ConnectionString = LORVAVEX.PROCNASA.GLOBAL.CONFIG.CONN_STRING_BOOK;
+            CLS_Bitacora_BAL bitacoraBal = new CLS_Bitacora_BAL();
+            bitacoraBal.ConnectionString = LORVAVEX.PROCNASA.GLOBAL.CONFIG.CONN_STRING_BOOK;
 
             CLS_SATProcess_DAL dalSAT = new CLS_SATProcess_DAL();
             dalSAT.IsMISATIX = isMisatix;
 
-            CLS_BitacoraInfo en = new CLS_BitacoraInfo();
+            CLS_BitacoraInfo bitacoraInfo = new CLS_BitacoraInfo();
             CLS_gMaestraInfo gMaestra = new CLS_gMaestraInfo();
-            CLS_gMaestraSAT_BAL bo;
-            CLS_gMaestraSAT_DAL dl;
+            CLS_gMaestraSAT_BAL maestraSatBal;
+            CLS_gMaestraSAT_DAL maestraSatDal;
 
-            bo = new CLS_gMaestraSAT_BAL();
-            bo.SetIsMisatix(isMisatix);
+            maestraSatBal = new CLS_gMaestraSAT_BAL();
+            maestraSatBal.SetIsMisatix(isMisatix);
 
-            dl = new CLS_gMaestraSAT_DAL();
-            CLS_CompaniaBAL compBal = new CLS_CompaniaBAL();
-            CLS_CompaniaInfo compaInfo = compBal.GetCompaniaInfo();
+            maestraSatDal = new CLS_gMaestraSAT_DAL();
+            CLS_CompaniaBAL companiaBal = new CLS_CompaniaBAL();
+            CLS_CompaniaInfo companiaInfo = companiaBal.GetCompaniaInfo();
             generalConfigInfo = this.generalConfigBal.GetGeneralConfigInfo();
 
-            CLS_AgrupacionesSAT_BAL agSATBal = new CLS_AgrupacionesSAT_BAL();
-            List<CLS_AgrupacionesInfo> agrupacionesDefaultList = agSATBal.GetAgreupacionesDefault();
+            CLS_AgrupacionesSAT_BAL agrupacionesBal = new CLS_AgrupacionesSAT_BAL();
+            List<CLS_AgrupacionesInfo> agrupacionesDefaultList = agrupacionesBal.GetAgreupacionesDefault();
 
-            CLS_ComConBAL balcc = new CLS_ComConBAL();
-            List<CLS_CompConInfo> comConList = balcc.GetEntityObjects();
+            CLS_ComConBAL comConBal = new CLS_ComConBAL();
+            List<CLS_CompConInfo> comConList = comConBal.GetEntityObjects();
 
             #region ImportAssistant
 
@@ -105,7 +105,7 @@ internal sealed partial class BookNameFilters
 
             importUtil = new CLS_UtilImport();
             importUtil.CallBack = new CLS_BackgroundCallBack();
-            importUtil.CompanyInfo = compaInfo;
+            importUtil.CompanyInfo = companiaInfo;
             importUtil.ImportClient = this.GetRequestInfo().ImportClients;
             importUtil.ImportProduct = this.GetRequestInfo().ImportProducts;
             importUtil.ImportSupplier = this.GetRequestInfo().ImportSuppliers;
@@ -181,7 +181,7 @@ internal sealed partial class BookNameFilters
             foreach (List<string> lstfs in lstSlices)
             {
                 // Called once per slice, before any of its files.
-                InitializeDatasets(bo);
+                InitializeDatasets(maestraSatBal);
                 SetNote("Comenzando el saqueo de datos... ");
                 foreach (string file in lstfs)
                 {
@@ -214,10 +214,10 @@ internal sealed partial class BookNameFilters
 
                         AdvanceProgress();
 
-                        en = new CLS_BitacoraInfo();
+                        bitacoraInfo = new CLS_BitacoraInfo();
                         CLS_IoXML_BAL balIo = new CLS_IoXML_BAL
                         {
-                            DalvatixInfo = compaInfo,
+                            DalvatixInfo = companiaInfo,
                             GralConfig = generalConfigInfo,
                             AgrupacionesList = agrupacionesDefaultList,
                             CompanyList = comConList
@@ -230,11 +230,11 @@ internal sealed partial class BookNameFilters
                             gMaestra = new CLS_gMaestraInfo();
 
                             gMaestra.XML = balIo.ReadTextFile(file, null);
-                            CLS_gComprobanteInfo gc = CLS_IoXMLBAL.CreategComprobanteObject(null, gMaestra, 0);
+                            CLS_gComprobanteInfo comprobanteInfo = CLS_IoXMLBAL.CreategComprobanteObject(null, gMaestra, 0);
                             Comprobante33 c33 = new Comprobante33();
                             Comprobante32 c32 = new Comprobante32();
 
-                            string version = bo.GetVersionComprobante(gMaestra.XML);
+                            string version = maestraSatBal.GetVersionComprobante(gMaestra.XML);
 
                             // Any version other than strVersion33 is handled as 3.2.
                             if (version == strVersion33)
@@ -242,12 +242,12 @@ internal sealed partial class BookNameFilters
                                 // The file is read a second time into the typed 3.3 object; the
                                 // text read earlier only served to detect the version.
                                 c33 = Comprobante33.LoadFromFile(file);
-                                gMaestra = balIo.GetXMLInfo3_3(gMaestra, c33, en);
+                                gMaestra = balIo.GetXMLInfo3_3(gMaestra, c33, bitacoraInfo);
 
                                 balIo.SetRetencionesLocales33(c33);
                                 balIo.SetImpuestoISH(ref gMaestra, c33);
                                 balIo.SetTrasladosLocales33(c33);
-                                gc = balIo.CreategComprobanteObject3_3(gc, c33, file);
+                                comprobanteInfo = balIo.CreategComprobanteObject3_3(comprobanteInfo, c33, file);
 
                                 // From here the status key is the UUID read from the document
                                 // rather than the file name.
@@ -262,11 +262,11 @@ internal sealed partial class BookNameFilters
                             else
                             {
                                 c32 = Comprobante32.LoadFromFile(file);
-                                gMaestra = balIo.GetXMLInfo(gMaestra, c32, en);
+                                gMaestra = balIo.GetXMLInfo(gMaestra, c32, bitacoraInfo);
 
                                 balIo.SetImpuestoISH(ref gMaestra, c32);
                                 balIo.SetTrasladosLocales32(c32);
-                                gc = CLS_IoXMLBAL.CreategComprobanteObject(gc, c32, file);
+                                comprobanteInfo = CLS_IoXMLBAL.CreategComprobanteObject(comprobanteInfo, c32, file);
 
                                 this.currentUuid = gMaestra.uuid;
 
@@ -279,14 +279,14 @@ internal sealed partial class BookNameFilters
 
                             AddInvoiceRow(gMaestra);
 
-                            List<CLS_ImpuestosTrasladosInfo> lite4 = balIo.GetImpuestosTrasladados();
-                            List<CLS_ImpuestosRetencionesInfo> lite3 = balIo.GetImpuestosRetenidos();
+                            List<CLS_ImpuestosTrasladosInfo> impuestosTrasladados = balIo.GetImpuestosTrasladados();
+                            List<CLS_ImpuestosRetencionesInfo> impuestosRetenidos = balIo.GetImpuestosRetenidos();
                             List<CLS_PagoSATInfo> pagoSatList = balIo.GetPagos();
                             List<CLS_ComercioExteriorSATInfo> lstComercioExterior = balIo.GetComercioExteriorList();
 
                             CLS_ReciboSAT_BAL bNomina = new CLS_ReciboSAT_BAL();
 
-                            Comprobante32 cReceptor = new Comprobante32();
+                            Comprobante32 comprobanteNomina = new Comprobante32();
                             List<Nomina12Entity> nomina12List = new List<Nomina12Entity>();
                             NominaEntity nomina = new NominaEntity();
                             List<NominaEntity> nominaList = new List<NominaEntity>();
@@ -299,37 +299,37 @@ internal sealed partial class BookNameFilters
                             {
                                 if (version == strVersion33)
                                 {
-                                    cReceptor.Complemento = new ComprobanteComplemento();
-                                    cReceptor.Complemento.Any = c33.Complemento.Any;
-                                    cReceptor.Emisor = new ComprobanteEmisor();
-                                    cReceptor.Emisor.rfc = c33.Emisor.Rfc;
-                                    cReceptor.Emisor.nombre = c33.Emisor.Nombre;
+                                    comprobanteNomina.Complemento = new ComprobanteComplemento();
+                                    comprobanteNomina.Complemento.Any = c33.Complemento.Any;
+                                    comprobanteNomina.Emisor = new ComprobanteEmisor();
+                                    comprobanteNomina.Emisor.rfc = c33.Emisor.Rfc;
+                                    comprobanteNomina.Emisor.nombre = c33.Emisor.Nombre;
 
-                                    cReceptor.Receptor = new ComprobanteReceptor();
-                                    cReceptor.Receptor.rfc = c33.Receptor.Rfc;
-                                    cReceptor.Receptor.nombre = c33.Receptor.Nombre;
-                                    cReceptor.Receptor.Domicilio = new t_Ubicacion();
-                                    cReceptor.Receptor.Domicilio.calle = string.Empty;
-                                    cReceptor.Receptor.Domicilio.noExterior = string.Empty;
-                                    cReceptor.Receptor.Domicilio.noInterior = string.Empty;
-                                    cReceptor.Receptor.Domicilio.referencia = string.Empty;
-                                    cReceptor.Receptor.Domicilio.colonia = string.Empty;
-                                    cReceptor.Receptor.Domicilio.localidad = string.Empty;
-                                    cReceptor.Receptor.Domicilio.municipio = string.Empty;
-                                    cReceptor.Receptor.Domicilio.estado = string.Empty;
-                                    cReceptor.Receptor.Domicilio.pais = string.Empty;
-                                    cReceptor.Receptor.Domicilio.codigoPostal = string.Empty;
-                                    cReceptor.serie = c33.Serie;
-                                    cReceptor.folio = c33.Folio;
-                                    cReceptor.Moneda = c33.Moneda;
-                                    cReceptor.TipoCambio = c33.TipoCambio.ToString();
-                                    cReceptor.metodoDePago = c33.MetodoPago;
-                                    cReceptor.condicionesDePago = c33.CondicionesDePago;
-                                    cReceptor.formaDePago = c33.FormaPago;
-                                    cReceptor.subTotal = c33.SubTotal;
-                                    cReceptor.total = c33.Total;
+                                    comprobanteNomina.Receptor = new ComprobanteReceptor();
+                                    comprobanteNomina.Receptor.rfc = c33.Receptor.Rfc;
+                                    comprobanteNomina.Receptor.nombre = c33.Receptor.Nombre;
+                                    comprobanteNomina.Receptor.Domicilio = new t_Ubicacion();
+                                    comprobanteNomina.Receptor.Domicilio.calle = string.Empty;
+                                    comprobanteNomina.Receptor.Domicilio.noExterior = string.Empty;
+                                    comprobanteNomina.Receptor.Domicilio.noInterior = string.Empty;
+                                    comprobanteNomina.Receptor.Domicilio.referencia = string.Empty;
+                                    comprobanteNomina.Receptor.Domicilio.colonia = string.Empty;
+                                    comprobanteNomina.Receptor.Domicilio.localidad = string.Empty;
+                                    comprobanteNomina.Receptor.Domicilio.municipio = string.Empty;
+                                    comprobanteNomina.Receptor.Domicilio.estado = string.Empty;
+                                    comprobanteNomina.Receptor.Domicilio.pais = string.Empty;
+                                    comprobanteNomina.Receptor.Domicilio.codigoPostal = string.Empty;
+                                    comprobanteNomina.serie = c33.Serie;
+                                    comprobanteNomina.folio = c33.Folio;
+                                    comprobanteNomina.Moneda = c33.Moneda;
+                                    comprobanteNomina.TipoCambio = c33.TipoCambio.ToString();
+                                    comprobanteNomina.metodoDePago = c33.MetodoPago;
+                                    comprobanteNomina.condicionesDePago = c33.CondicionesDePago;
+                                    comprobanteNomina.formaDePago = c33.FormaPago;
+                                    comprobanteNomina.subTotal = c33.SubTotal;
+                                    comprobanteNomina.total = c33.Total;
 
-                                    cReceptor.Conceptos = new List<ComprobanteConcepto>();
+                                    comprobanteNomina.Conceptos = new List<ComprobanteConcepto>();
 
                                     foreach (var item in c33.Conceptos)
                                     {
@@ -340,14 +340,14 @@ internal sealed partial class BookNameFilters
                                         concepto.noIdentificacion = item.NoIdentificacion;
                                         concepto.unidad = item.ClaveUnidad;
                                         concepto.valorUnitario = item.ValorUnitario;
-                                        cReceptor.Conceptos.Add(concepto);
+                                        comprobanteNomina.Conceptos.Add(concepto);
                                     }
 
-                                    cReceptor.Conceptos[0].descripcion = c33.Conceptos[0].Descripcion;
+                                    comprobanteNomina.Conceptos[0].descripcion = c33.Conceptos[0].Descripcion;
                                 }
                                 else
                                 {
-                                    cReceptor = c32;
+                                    comprobanteNomina = c32;
                                 }
 
                                 DataSet dsReader = new DataSet();
@@ -364,11 +364,11 @@ internal sealed partial class BookNameFilters
                                     // parsed again from the file.
                                     if (nominaVesion == strLabelVersion2)
                                     {
-                                        nomina12List = bNomina.CreateNomina12Object3_3_List(dsReader, cReceptor);
+                                        nomina12List = bNomina.CreateNomina12Object3_3_List(dsReader, comprobanteNomina);
                                     }
                                     else
                                     {
-                                        nominaList = bNomina.CreateNominaObject_List(file, cReceptor);
+                                        nominaList = bNomina.CreateNominaObject_List(file, comprobanteNomina);
                                     }
                                 }
                             }
@@ -379,10 +379,10 @@ internal sealed partial class BookNameFilters
                             // null or empty for them.
                             if (pagoSatList.Count == 0 && nomina12List.Count == 0 && nominaList.Count == 0)
                             {
-                                string responseMessage = dl.Save2(gMaestra, gc, lite4, lite3, "TableName", "TableNameBlob",
+                                string responseMessage = maestraSatDal.Save2(gMaestra, comprobanteInfo, impuestosTrasladados, impuestosRetenidos, "TableName", "TableNameBlob",
                                     voucherHeaderTable, voucherDetailTable, moduleVoucherName, freightMoveTable, approvalHeaderTable,
                                     adjustmentsHeaderTable, adjustmentsAccomplishedHeaderTable, adjustmentsSendFromHeaderTable, ref voucherId,
-                                    pagoSatList, nomina12List, adjustmentForConceptHeaderTable, cReceptor, nomina, lstComercioExterior,
+                                    pagoSatList, nomina12List, adjustmentForConceptHeaderTable, comprobanteNomina, nomina, lstComercioExterior,
                                     adjustmentsItemHeaderTable, pendingCollectionHeaderTable, valesTableHeaderTable, addendaNumOrden,
                                     feAuthorizationsHeaderTable, vales, satDownloadHeaderTable, satDownloadItemHeaderTable);
 
@@ -417,13 +417,13 @@ internal sealed partial class BookNameFilters
                                         {
                                             gMaestra.XML = null;
                                             gMaestra.uuid = string.Format(strSqlFormat201, UUID, iPag.ToString());
-                                            gc.UUID = string.Format(strSqlFormat201, UUID, iPag.ToString());
+                                            comprobanteInfo.UUID = string.Format(strSqlFormat201, UUID, iPag.ToString());
                                         }
 
-                                        string responseMessage = dl.Save2(gMaestra, gc, lite4, lite3, "TableName", "TableNameBlob",
+                                        string responseMessage = maestraSatDal.Save2(gMaestra, comprobanteInfo, impuestosTrasladados, impuestosRetenidos, "TableName", "TableNameBlob",
                                             voucherHeaderTable, voucherDetailTable, moduleVoucherName, freightMoveTable, approvalHeaderTable,
                                             adjustmentsHeaderTable, adjustmentsAccomplishedHeaderTable, adjustmentsSendFromHeaderTable, ref voucherId,
-                                            auxPagosList, nomina12List, adjustmentForConceptHeaderTable, cReceptor, nomina, lstComercioExterior,
+                                            auxPagosList, nomina12List, adjustmentForConceptHeaderTable, comprobanteNomina, nomina, lstComercioExterior,
                                             adjustmentsItemHeaderTable, pendingCollectionHeaderTable, valesTableHeaderTable, null,
                                             string.Empty, null, string.Empty, string.Empty);
 
@@ -453,13 +453,13 @@ internal sealed partial class BookNameFilters
                                         {
                                             gMaestra.XML = null;
                                             gMaestra.uuid = string.Format(strSqlFormat201, UUID, iNom.ToString());
-                                            gc.UUID = string.Format(strSqlFormat201, UUID, iNom.ToString());
+                                            comprobanteInfo.UUID = string.Format(strSqlFormat201, UUID, iNom.ToString());
                                         }
 
-                                        string responseMessage = dl.Save2(gMaestra, gc, lite4, lite3, "TableName", "TableNameBlob",
+                                        string responseMessage = maestraSatDal.Save2(gMaestra, comprobanteInfo, impuestosTrasladados, impuestosRetenidos, "TableName", "TableNameBlob",
                                             voucherHeaderTable, voucherDetailTable, moduleVoucherName, freightMoveTable, approvalHeaderTable,
                                             adjustmentsHeaderTable, adjustmentsAccomplishedHeaderTable, adjustmentsSendFromHeaderTable, ref voucherId,
-                                            pagoSatList, auxNominaList, adjustmentForConceptHeaderTable, cReceptor, nomina, lstComercioExterior,
+                                            pagoSatList, auxNominaList, adjustmentForConceptHeaderTable, comprobanteNomina, nomina, lstComercioExterior,
                                             adjustmentsItemHeaderTable, pendingCollectionHeaderTable, valesTableHeaderTable, null,
                                             string.Empty, null, string.Empty, string.Empty);
 
@@ -486,13 +486,13 @@ internal sealed partial class BookNameFilters
                                         {
                                             gMaestra.XML = null;
                                             gMaestra.uuid = string.Format(strSqlFormat201, UUID, iNom.ToString());
-                                            gc.UUID = string.Format(strSqlFormat201, UUID, iNom.ToString());
+                                            comprobanteInfo.UUID = string.Format(strSqlFormat201, UUID, iNom.ToString());
                                         }
 
-                                        string responseMessage = dl.Save2(gMaestra, gc, lite4, lite3, "TableName", "TableNameBlob",
+                                        string responseMessage = maestraSatDal.Save2(gMaestra, comprobanteInfo, impuestosTrasladados, impuestosRetenidos, "TableName", "TableNameBlob",
                                             voucherHeaderTable, voucherDetailTable, moduleVoucherName, freightMoveTable, approvalHeaderTable,
                                             adjustmentsHeaderTable, adjustmentsAccomplishedHeaderTable, adjustmentsSendFromHeaderTable, ref voucherId,
-                                            pagoSatList, nomina12List, adjustmentForConceptHeaderTable, cReceptor, nominaList[iNom], lstComercioExterior,
+                                            pagoSatList, nomina12List, adjustmentForConceptHeaderTable, comprobanteNomina, nominaList[iNom], lstComercioExterior,
                                             adjustmentsItemHeaderTable, pendingCollectionHeaderTable, valesTableHeaderTable, null,
                                             string.Empty, null, string.Empty, string.Empty);
 
@@ -593,24 +593,24 @@ internal sealed partial class BookNameFilters
                             this.UpsertInvoiceStatus(this.currentUuid, message, false);
                         }
 
-                        en = new CLS_BitacoraInfo();
+                        bitacoraInfo = new CLS_BitacoraInfo();
                         // An empty message is logged as strSuccess.
-                        en.Message = String.IsNullOrEmpty(message) ? strSuccess : message;
-                        en.Evento = strProcessLog;
-                        en.FileName = string.Format(strSqlFormat4, currentFileName);
-                        en.FullFileName = file;
-                        en.FechaImportacion = DateTime.Now;
+                        bitacoraInfo.Message = String.IsNullOrEmpty(message) ? strSuccess : message;
+                        bitacoraInfo.Evento = strProcessLog;
+                        bitacoraInfo.FileName = string.Format(strSqlFormat4, currentFileName);
+                        bitacoraInfo.FullFileName = file;
+                        bitacoraInfo.FechaImportacion = DateTime.Now;
                         // A UUID longer than 36 characters (the length of a standard UUID) gets no
                         // XML in the log, so only the record holding the real identifier stores
                         // the document.
-                        en.XML = gMaestra == null || String.IsNullOrEmpty(gMaestra.XML) ? String.Empty : (gMaestra.uuid ?? String.Empty).Length > 36 ? String.Empty : gMaestra.XML;
+                        bitacoraInfo.XML = gMaestra == null || String.IsNullOrEmpty(gMaestra.XML) ? String.Empty : (gMaestra.uuid ?? String.Empty).Length > 36 ? String.Empty : gMaestra.XML;
                         // Falls back to strLabelFile when the document gave no origin.
-                        en.Origen = String.IsNullOrEmpty(gMaestra.Origen) ? strLabelFile : gMaestra.Origen;
-                        en.FechaDeEvento = DateTime.Now;
-                        en.Usuario = LORVAVEX.PROCNASA.GLOBAL.gUsuario.Login;
-                        en.SolicitudId = GetRequestInfo().Id;
-                        en.IdgMaestra = voucherId;
-                        bbal1.Save(en);
+                        bitacoraInfo.Origen = String.IsNullOrEmpty(gMaestra.Origen) ? strLabelFile : gMaestra.Origen;
+                        bitacoraInfo.FechaDeEvento = DateTime.Now;
+                        bitacoraInfo.Usuario = LORVAVEX.PROCNASA.GLOBAL.gUsuario.Login;
+                        bitacoraInfo.SolicitudId = GetRequestInfo().Id;
+                        bitacoraInfo.IdgMaestra = voucherId;
+                        bitacoraBal.Save(bitacoraInfo);
                     }
                 }
             }
