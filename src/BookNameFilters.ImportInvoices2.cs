@@ -38,7 +38,7 @@ internal sealed partial class BookNameFilters
 
         CLS_BitacoraInfo bitacoraInfo = new CLS_BitacoraInfo();
         CLS_IoXML_BAL ioXML = null;
-        var aux = new CLS_AddendaNumOrden_Info();
+        var addendaNumOrden = new CLS_AddendaNumOrden_Info();
         var auxValesDespensa = new CLS_ValesDeDespensa_Info();
 
         CLS_gComprobanteInfo gComprobanteInfo;
@@ -46,7 +46,7 @@ internal sealed partial class BookNameFilters
         List<NominaEntity> Nomina12List;
 
 
-        string tmp;
+        string settings;
         DataSet xmlDataSet;
         cfdv3_2.ComprobanteConcepto concepto;
 
@@ -57,40 +57,40 @@ internal sealed partial class BookNameFilters
         #endregion
 
         #region 1- llenado de parametros
-        tmp = PromptForSettings(StringResources.GetString(87681123));
+        settings = PromptForSettings(StringResources.GetString(87681123));
 
         // The result is empty when the dialog was closed without passing OnOkClick validation,
         // because only that handler sets lblResult.
-        if (string.IsNullOrEmpty(tmp))
+        if (string.IsNullOrEmpty(settings))
         {
             return;
         }
 
         // Args = AGRUPADOR | ERROR PATH | DEBUGVISUAL | BITACORA
-        filePath = tmp.Split('|')[0];
+        filePath = settings.Split('|')[0];
 
         // The log folder may be empty, since OnOkClick demands one only when "Show Errors" is
         // checked.
-        if (string.IsNullOrEmpty(tmp.Split('|')[1]))
+        if (string.IsNullOrEmpty(settings.Split('|')[1]))
         {
             ErrorPath = string.Empty;
         }
         else
         {
             // The chosen folder is combined with a file name formatted from the current time.
-            ErrorPath = System.IO.Path.Combine(tmp.Split('|')[1], string.Format(StringResources.GetString(87681028), DateTime.Now.ToString(StringResources.GetString(87681143))));
+            ErrorPath = System.IO.Path.Combine(settings.Split('|')[1], string.Format(StringResources.GetString(87681028), DateTime.Now.ToString(StringResources.GetString(87681143))));
         }
 
         // Both flags were written with bool formatting in OnOkClick, so they come back as "True"
         // or "False", which Convert.ToBoolean parses.
-        debugVisual = System.Convert.ToBoolean(tmp.Split('|')[2]);
-        bitacora = System.Convert.ToBoolean(tmp.Split('|')[3]);
+        debugVisual = System.Convert.ToBoolean(settings.Split('|')[2]);
+        bitacora = System.Convert.ToBoolean(settings.Split('|')[3]);
         #endregion
 
         try
         {
             #region instancias
-            CLS_Bitacora_BAL aux_BAL = new CLS_Bitacora_BAL() { ConnectionString = LORVAVEX.PROCNASA.GLOBAL.CONFIG.CONN_STRING_BOOK };
+            CLS_Bitacora_BAL bitacoraBal = new CLS_Bitacora_BAL() { ConnectionString = LORVAVEX.PROCNASA.GLOBAL.CONFIG.CONN_STRING_BOOK };
             CLS_SATProcess_DAL satDAL = new CLS_SATProcess_DAL();
             bitacoraInfo = new CLS_BitacoraInfo();
             gMaestraInfo = new CLS_gMaestraInfo();
@@ -100,8 +100,8 @@ internal sealed partial class BookNameFilters
             CLS_CompaniaInfo CompaniaInfo = compania_BAL.GetCompaniaInfo();
             generalConfigInfo = generalConfigBal.GetGeneralConfigInfo();
 
-            var aux_auxAgrupacionesInfoList = new CLS_AgrupacionesSAT_BAL().GetAgreupacionesDefault();
-            var aux_CompConInfoList = new CLS_ComConBAL().GetEntityObjects();
+            var agrupacionesList = new CLS_AgrupacionesSAT_BAL().GetAgreupacionesDefault();
+            var companyList = new CLS_ComConBAL().GetEntityObjects();
 
 
             generalConfigInfo = generalConfigBal.GetGeneralConfigInfo();
@@ -151,7 +151,7 @@ internal sealed partial class BookNameFilters
                     }
 
                     bitacoraInfo = new CLS_BitacoraInfo();
-                    ioXML = new CLS_IoXML_BAL() { DalvatixInfo = CompaniaInfo, GralConfig = generalConfigInfo, AgrupacionesList = aux_auxAgrupacionesInfoList, CompanyList = aux_CompConInfoList };
+                    ioXML = new CLS_IoXML_BAL() { DalvatixInfo = CompaniaInfo, GralConfig = generalConfigInfo, AgrupacionesList = agrupacionesList, CompanyList = companyList };
 
                     // When IsValid is false, nothing is parsed or saved and an exception is
                     // raised, so errores records the file as failed for the log entry.
@@ -185,7 +185,7 @@ internal sealed partial class BookNameFilters
                                 System.Windows.Forms.MessageBox.Show(string.Format("{0} - Se ha detectado {1}: {2} con origen {3} y el tipo {4}", DateTime.Now, "Agrupador a relacionar", gMaestraInfo.AgrupacionId, gMaestraInfo.Origen, gMaestraInfo.TipoComprobante));
                             }
 
-                            aux = ReadOrderNumber(gMaestraInfo, aux);
+                            addendaNumOrden = ReadOrderNumber(gMaestraInfo, addendaNumOrden);
 
                             ParseVoucherXml(gMaestraInfo);
 
@@ -193,9 +193,9 @@ internal sealed partial class BookNameFilters
                             // application folder.
                             using (StreamWriter sw = File.AppendText(string.Format(@"{0}\Logs.Log.{1}", System.Windows.Forms.Application.StartupPath, DateTime.Now.Ticks)))
                             {
-                                if (aux != null)
+                                if (addendaNumOrden != null)
                                 {
-                                    sw.WriteLine("IDCompNum: " + aux.numOrden + " UUID: " + aux.UUID);
+                                    sw.WriteLine("IDCompNum: " + addendaNumOrden.numOrden + " UUID: " + addendaNumOrden.UUID);
                                 }
                                 else
                                 {
@@ -225,7 +225,7 @@ internal sealed partial class BookNameFilters
 
                             currentUuid = gMaestraInfo.uuid;
 
-                            aux = ReadOrderNumber(gMaestraInfo, aux);
+                            addendaNumOrden = ReadOrderNumber(gMaestraInfo, addendaNumOrden);
 
                             ParseVoucherXml(gMaestraInfo);
                         }
@@ -490,7 +490,7 @@ internal sealed partial class BookNameFilters
                 {
                     System.Windows.Forms.MessageBox.Show(ex.Message);
                     // The stored message is cut to 100 characters with "..." and SQL-escaped,
-                    // because it ends up in the log table through aux_BAL.
+                    // because it ends up in the log table through bitacoraBal.
                     errores = LORVAVEX.PROCNASA.Funciones.sqlEscape(LORVAVEX.PROCNASA.Funciones.StringLimit(ex.Message, 100, "..."));
                 }
                 finally
@@ -534,7 +534,7 @@ internal sealed partial class BookNameFilters
                     bitacoraInfo.Origen = string.IsNullOrEmpty(gMaestraInfo.Origen) ? "CFD" : gMaestraInfo.Origen;
                     bitacoraInfo.FechaDeEvento = DateTime.Now;
                     bitacoraInfo.Usuario = LORVAVEX.PROCNASA.GLOBAL.gUsuario.Login;
-                    aux_BAL.Save(bitacoraInfo);                  }
+                    bitacoraBal.Save(bitacoraInfo);                  }
 
             }
 
