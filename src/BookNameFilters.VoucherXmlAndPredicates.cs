@@ -14,16 +14,16 @@ internal sealed partial class BookNameFilters
     /// </summary>
     public CLS_ValesDeDespensa_Info ParseVoucherXml(CLS_gMaestraInfo item)
     {
-        CLS_ValesDeDespensa_Info cLS_ValesDeDespensa_Info = new CLS_ValesDeDespensa_Info();
+        CLS_ValesDeDespensa_Info valesDeDespensa = new CLS_ValesDeDespensa_Info();
         List<CLS_ValesDeDespensaDET_Info> detalles = new List<CLS_ValesDeDespensaDET_Info>();
-        string xML = item.XML;
+        string xml = item.XML;
         XmlDocument xmlDocument = new XmlDocument();
         // With no resolver, DTDs or external entities referenced by the stored XML are not fetched
         // while loading.
         xmlDocument.XmlResolver = null;
         try
         {
-            xmlDocument.LoadXml(xML);
+            xmlDocument.LoadXml(xml);
         }
         catch (Exception)
         {
@@ -44,26 +44,26 @@ internal sealed partial class BookNameFilters
                     string name = node.Name.ToLower();
                     if (name == StringResources.a(87618638))
                     {
-                        cLS_ValesDeDespensa_Info.version = Convert.ToDouble(node.Value);
+                        valesDeDespensa.version = Convert.ToDouble(node.Value);
                     }
                     else if (name == StringResources.a(87618669))
                     {
-                        cLS_ValesDeDespensa_Info.tipoOperacion = node.Value;
+                        valesDeDespensa.tipoOperacion = node.Value;
                     }
                     else if (name == StringResources.a(87682500))
                     {
-                        cLS_ValesDeDespensa_Info.registroPatronal = node.Value;
+                        valesDeDespensa.registroPatronal = node.Value;
                     }
                     else if (name == StringResources.a(87679549))
                     {
-                        cLS_ValesDeDespensa_Info.numeroDeCuenta = node.Value;
+                        valesDeDespensa.numeroDeCuenta = node.Value;
                     }
                     else if (name == StringResources.a(87603392))
                     {
-                        cLS_ValesDeDespensa_Info.total = Convert.ToDouble(node.Value);
+                        valesDeDespensa.total = Convert.ToDouble(node.Value);
                         // UUID is copied only when the total attribute is present. A header
                         // without it leaves UUID unset.
-                        cLS_ValesDeDespensa_Info.UUID = item.uuid;
+                        valesDeDespensa.UUID = item.uuid;
                     }
                 }
             }
@@ -73,48 +73,48 @@ internal sealed partial class BookNameFilters
             {
                 // Every detail element produces a record, even one with no recognised attributes.
                 // Its fields then keep their defaults.
-                CLS_ValesDeDespensaDET_Info instance = new CLS_ValesDeDespensaDET_Info();
+                CLS_ValesDeDespensaDET_Info detalle = new CLS_ValesDeDespensaDET_Info();
                 foreach (XmlAttribute node in detailNode.Attributes)
                 {
                     string name = node.Name.ToLower();
                     if (name == StringResources.a(87603501))
                     {
-                        instance.identificador = node.Value;
+                        detalle.identificador = node.Value;
                     }
                     else if (name == StringResources.a(87619436))
                     {
                         // Convert.ToDateTime also uses the current culture. A date it cannot read
                         // makes the method return null.
-                        instance.fecha = Convert.ToDateTime(node.Value);
+                        detalle.fecha = Convert.ToDateTime(node.Value);
                     }
                     else if (name == StringResources.a(87619028))
                     {
-                        instance.rfc = node.Value;
+                        detalle.rfc = node.Value;
                     }
                     else if (name == StringResources.a(87618693))
                     {
-                        instance.curp = node.Value;
+                        detalle.curp = node.Value;
                     }
                     else if (name == StringResources.a(87619038))
                     {
-                        instance.nombre = node.Value;
+                        detalle.nombre = node.Value;
                     }
                     else if (name == StringResources.a(87679593))
                     {
-                        instance.numSeguridadSocial = node.Value;
+                        detalle.numSeguridadSocial = node.Value;
                     }
                     else if (name == StringResources.a(87619096))
                     {
-                        instance.importe = Convert.ToDouble(node.Value);
+                        detalle.importe = Convert.ToDouble(node.Value);
                     }
                 }
-                detalles.Add(instance);
+                detalles.Add(detalle);
             }
             // Detalles is assigned only when at least one detail line was read. The final count
             // check depends on this.
             if (detalles.Count > 0)
             {
-                cLS_ValesDeDespensa_Info.Detalles = detalles;
+                valesDeDespensa.Detalles = detalles;
             }
         }
         catch (Exception)
@@ -122,11 +122,11 @@ internal sealed partial class BookNameFilters
             // A failure anywhere in the header or detail pass discards everything read so far.
             return null;
         }
-        if (cLS_ValesDeDespensa_Info == null || cLS_ValesDeDespensa_Info.Detalles.Count <= 0)
+        if (valesDeDespensa == null || valesDeDespensa.Detalles.Count <= 0)
         {
             return null;
         }
-        return cLS_ValesDeDespensa_Info;
+        return valesDeDespensa;
     }
 
     [Serializable]
