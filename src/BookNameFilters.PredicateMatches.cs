@@ -19,13 +19,11 @@ internal sealed partial class BookNameFilters
         /// </summary>
         internal bool MatchesBookName01(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
             // This is exact equality. A book name that differs only in case or in surrounding
             // spaces does not match.
-            var isMatch = current.BookName == StringResources.a(87578979);
             // Any other name gives false, including a name of a different group. A caller that
             // tries several predicates needs the one whose key names its sheet.
-            return isMatch;
+            return book.BookName == StringResources.a(87578979);
         }
 
         /// <summary>
@@ -34,16 +32,12 @@ internal sealed partial class BookNameFilters
         /// </summary>
         internal bool MatchesBookName02(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         internal bool MatchesBookName03(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         /// <summary>
@@ -52,16 +46,12 @@ internal sealed partial class BookNameFilters
         /// </summary>
         internal bool MatchesBookName04(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         internal bool MatchesBookName05(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         /// <summary>
@@ -69,72 +59,52 @@ internal sealed partial class BookNameFilters
         /// </summary>
         internal bool MatchesBookName06(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87579059);
-            return isMatch;
+            return book.BookName == StringResources.a(87579059);
         }
 
         internal bool MatchesBookName07(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87579059);
-            return isMatch;
+            return book.BookName == StringResources.a(87579059);
         }
 
         internal bool MatchesBookName08(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87579059);
-            return isMatch;
+            return book.BookName == StringResources.a(87579059);
         }
 
         internal bool MatchesBookName09(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87579059);
-            return isMatch;
+            return book.BookName == StringResources.a(87579059);
         }
 
         internal bool MatchesBookName10(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87579059);
-            return isMatch;
+            return book.BookName == StringResources.a(87579059);
         }
 
         internal bool MatchesBookName11(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87579059);
-            return isMatch;
+            return book.BookName == StringResources.a(87579059);
         }
 
         internal bool MatchesBookName12(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87579059);
-            return isMatch;
+            return book.BookName == StringResources.a(87579059);
         }
 
         internal bool MatchesBookName13(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87579059);
-            return isMatch;
+            return book.BookName == StringResources.a(87579059);
         }
 
         internal bool MatchesBookName14(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87579059);
-            return isMatch;
+            return book.BookName == StringResources.a(87579059);
         }
 
         internal bool MatchesBookName15(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87579059);
-            return isMatch;
+            return book.BookName == StringResources.a(87579059);
         }
 
         /// <summary>
@@ -143,30 +113,22 @@ internal sealed partial class BookNameFilters
         /// </summary>
         internal bool MatchesBookName16(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         internal bool MatchesBookName17(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         internal bool MatchesBookName18(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         internal bool MatchesBookName19(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         /// <summary>
@@ -174,72 +136,52 @@ internal sealed partial class BookNameFilters
         /// </summary>
         internal bool MatchesBookName20(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         internal bool MatchesBookName21(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         internal bool MatchesBookName22(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         internal bool MatchesBookName23(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         internal bool MatchesBookName24(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         internal bool MatchesBookName25(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         internal bool MatchesBookName26(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         internal bool MatchesBookName27(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         internal bool MatchesBookName28(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         internal bool MatchesBookName29(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87677430);
-            return isMatch;
+            return book.BookName == StringResources.a(87677430);
         }
 
         /// <summary>
@@ -247,37 +189,27 @@ internal sealed partial class BookNameFilters
         /// </summary>
         internal bool MatchesBookName30(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         internal bool MatchesBookName31(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         internal bool MatchesBookName32(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         internal bool MatchesBookName33(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         internal bool MatchesBookName34(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87615373);
-            return isMatch;
+            return book.BookName == StringResources.a(87615373);
         }
 
         /// <summary>
@@ -285,16 +217,12 @@ internal sealed partial class BookNameFilters
         /// </summary>
         internal bool MatchesBookName35(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87578979);
-            return isMatch;
+            return book.BookName == StringResources.a(87578979);
         }
 
         internal bool MatchesBookName36(CLS_SATProcess_DAL.SATBooks book)
         {
-            CLS_SATProcess_DAL.SATBooks current = book;
-            var isMatch = current.BookName == StringResources.a(87578979);
-            return isMatch;
+            return book.BookName == StringResources.a(87578979);
         }
     }
 }
