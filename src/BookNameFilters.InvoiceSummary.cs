@@ -31,12 +31,11 @@ internal sealed partial class BookNameFilters {
             this.GetDataTable().Columns.Add(new DataColumn(StringResources.a(87567625), typeof(Boolean)));
             this.GetDataTable().Columns.Add(new DataColumn(StringResources.a(87573335), typeof(String)));
             DataTable dataTable = this.GetDataTable();
-            DataColumn[] array = new DataColumn[1];
-            int num = 0;
-            array[num] = dataTable.Columns[StringResources.a(87612991)];
+            DataColumn[] primaryKey = new DataColumn[1];
+            primaryKey[0] = dataTable.Columns[StringResources.a(87612991)];
             // The column that holds info.uuid is the primary key, so adding a duplicate uuid
             // throws, and Find looks rows up by uuid.
-            dataTable.PrimaryKey = array;
+            dataTable.PrimaryKey = primaryKey;
         }
         // A null info still makes sure the table and schema exist, but adds no row.
         if (info != null) {
