@@ -154,7 +154,7 @@ internal sealed partial class BookNameFilters
                                 // does not carry over into the save.
                                 maestraInfo = new LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.CLS_gMaestraInfo();
                                 maestraInfo.XML = ioXmlBal.ReadTextFile(filePath, null);
-                                CLS_gComprobanteInfo comp = CLS_IoXMLBAL.CreategComprobanteObject((CLS_gComprobanteInfo)null, maestraInfo, 0);
+                                CLS_gComprobanteInfo comp = CLS_IoXMLBAL.CreategComprobanteObject(null, maestraInfo, 0);
                                 Cfdv33.Comprobante comprobante33 = new Cfdv33.Comprobante();
                                 Cfdv32.Comprobante comprobante32 = new Cfdv32.Comprobante();
                                 string nameSpace = maestraSatBal.GetVersionComprobante(maestraInfo.XML);
