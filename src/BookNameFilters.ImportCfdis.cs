@@ -61,15 +61,15 @@ internal sealed partial class BookNameFilters
             // folder level.
             this.issuedFolderPath = this.generalConfigInfo.FolderFacturasEmitidas == StringResources.a(87678549) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderFacturasEmitidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) : 
                 this.generalConfigInfo.FolderFacturasEmitidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642);
-            this.lastWarning = this.generalConfigInfo.FolderFacturasRecibidas == StringResources.a(87678650) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderFacturasRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) : 
+            this.receivedFolderPath = this.generalConfigInfo.FolderFacturasRecibidas == StringResources.a(87678650) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderFacturasRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) : 
                 this.generalConfigInfo.FolderFacturasRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642);
             this.issuedRetentionsPath = this.generalConfigInfo.FolderRetencionesEmitidas == StringResources.a(87678594) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderRetencionesEmitidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) : 
                 this.generalConfigInfo.FolderRetencionesEmitidas + StringResources.a(87678642) + this.periodId;
-            this.lastMessage = this.generalConfigInfo.FolderRetencionesRecibidas == StringResources.a(87678676) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderRetencionesRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) :
+            this.receivedRetentionsPath = this.generalConfigInfo.FolderRetencionesRecibidas == StringResources.a(87678676) ? this.GetStartupPath() + StringResources.a(87678642) + this.generalConfigInfo.FolderRetencionesRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642) :
                 this.generalConfigInfo.FolderRetencionesRecibidas + StringResources.a(87678642) + this.periodId + StringResources.a(87678642);
 
             DirectoryInfo DirEmisor = new DirectoryInfo(this.issuedFolderPath);
-            DirectoryInfo DirReceptor = new DirectoryInfo(this.lastWarning);
+            DirectoryInfo DirReceptor = new DirectoryInfo(this.receivedFolderPath);
             // File paths for the batch are built only from the folder that matches ImportType.
             DirectoryInfo progressDI = ImportType == CLS_SATProcess.CFDIType.Emitted ? DirEmisor : DirReceptor;
 
@@ -282,7 +282,7 @@ internal sealed partial class BookNameFilters
                 filesToCopy = new List<string[]>();
                 List<string> filesToProcess = new List<string>();
 
-                DataTable dataResult = DAL.GetDownloadedCFDIs(this.periodId, (int)ImportType, this.downloadOffset);
+                DataTable dataResult = DAL.GetDownloadedCFDIs(this.periodId, (int)ImportType, this.downloadBatchSize);
                 // foundFiles drives both the loop condition and the idle wait at the end of the
                 // batch.
                 if (dataResult != null) foundFiles = dataResult.Rows.Count;
@@ -859,8 +859,8 @@ internal sealed partial class BookNameFilters
                 {
                     // Processed UUIDs are marked successful when the insert returned no error.
                     // Otherwise they are marked failed, with the insert error as their message.
-                    if (string.IsNullOrEmpty(insertSqlBuilderError)) DAL.SetCFDIStatusByUUIDs(this.periodId, this.BulkInsertRows(fileUUIDProcessed), true, string.Empty);
-                    else DAL.SetCFDIStatusByUUIDs(this.periodId, this.BulkInsertRows(fileUUIDProcessed), false, insertSqlBuilderError);
+                    if (string.IsNullOrEmpty(insertSqlBuilderError)) DAL.SetCFDIStatusByUUIDs(this.periodId, this.JoinValues(fileUUIDProcessed), true, string.Empty);
+                    else DAL.SetCFDIStatusByUUIDs(this.periodId, this.JoinValues(fileUUIDProcessed), false, insertSqlBuilderError);
                 }
                 if (fileUUIDProcessed.Count > 0)
                 {

@@ -49,11 +49,11 @@ internal sealed partial class BookNameFilters
             // "Main Folder" means a folder under the startup path. Any other value is used as
             // given. In both cases the period id is appended.
             issuedFolderPath = ((generalConfigInfo.FolderFacturasEmitidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderFacturasEmitidas + "/" + periodId + "/") : (generalConfigInfo.FolderFacturasEmitidas + "/" + periodId + "/"));
-            lastWarning = ((generalConfigInfo.FolderFacturasRecibidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderFacturasRecibidas + "/" + periodId + "/") : (generalConfigInfo.FolderFacturasRecibidas + "/" + periodId + "/"));
+            receivedFolderPath = ((generalConfigInfo.FolderFacturasRecibidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderFacturasRecibidas + "/" + periodId + "/") : (generalConfigInfo.FolderFacturasRecibidas + "/" + periodId + "/"));
             issuedRetentionsPath = ((generalConfigInfo.FolderRetencionesEmitidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderRetencionesEmitidas + "/" + periodId + "/") : (generalConfigInfo.FolderRetencionesEmitidas + "/" + periodId));
-            lastMessage = ((generalConfigInfo.FolderRetencionesRecibidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderRetencionesRecibidas + "/" + periodId + "/") : (generalConfigInfo.FolderRetencionesRecibidas + "/" + periodId + "/"));
+            receivedRetentionsPath = ((generalConfigInfo.FolderRetencionesRecibidas == "Main Folder") ? (GetStartupPath() + "/" + generalConfigInfo.FolderRetencionesRecibidas + "/" + periodId + "/") : (generalConfigInfo.FolderRetencionesRecibidas + "/" + periodId + "/"));
             DirectoryInfo issuedDirectory = new DirectoryInfo(issuedFolderPath);
-            DirectoryInfo receivedDirectory = new DirectoryInfo(lastWarning);
+            DirectoryInfo receivedDirectory = new DirectoryInfo(receivedFolderPath);
             DirectoryInfo sourceDirectory = ((cfdiType == CLS_SATProcess.CFDIType.Emitted) ? issuedDirectory : receivedDirectory);
             // The config table must have at least one row. Without one, this throws and only the
             // outer catch records it.
@@ -92,7 +92,7 @@ internal sealed partial class BookNameFilters
                 observationList = new List<string[]>();
                 // Each call returns the next batch for this period and CFDI type. An empty table
                 // means nothing is waiting yet.
-                DataTable downloadedCFDIs = satProcessDal.GetDownloadedCFDIs(periodId, (int)cfdiType, downloadOffset);
+                DataTable downloadedCFDIs = satProcessDal.GetDownloadedCFDIs(periodId, (int)cfdiType, downloadBatchSize);
                 rowCount = downloadedCFDIs != null ? downloadedCFDIs.Rows.Count : 0;
                 if (downloadedCFDIs != null && downloadedCFDIs.Rows.Count > 0)
                 {
@@ -154,7 +154,7 @@ internal sealed partial class BookNameFilters
                                 // does not carry over into the save.
                                 maestraInfo = new LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.CLS_gMaestraInfo();
                                 maestraInfo.XML = ioXmlBal.ReadTextFile(filePath, null);
-                                CLS_gComprobanteInfo comp = CLS_IoXMLBAL.CreategComprobanteObject((CLS_gComprobanteInfo)null, maestraInfo, 0);
+                                CLS_gComprobanteInfo comp = CLS_IoXMLBAL.CreategComprobanteObject(null, maestraInfo, 0);
                                 Cfdv33.Comprobante comprobante33 = new Cfdv33.Comprobante();
                                 Cfdv32.Comprobante comprobante32 = new Cfdv32.Comprobante();
                                 string nameSpace = maestraSatBal.GetVersionComprobante(maestraInfo.XML);
@@ -529,17 +529,17 @@ internal sealed partial class BookNameFilters
     }
 
     /// <summary>
-    /// Opens the book datasets keyed by "Identificador". The primary and secondary sets both use
+    /// Opens the book datasets keyed by "Identificador". The client and supplier sets both use
     /// AgenteRetencion.
     /// </summary>
     private void InitializeDatasets(CLS_gMaestraSAT_BAL maestraSatBal)
     {
-        bookDatasetPrimary = new CLS_BookDataset("AgenteRetencion", "Identificador", null, maestraSatBal.ConnectionString);
-        bookDatasetSecondary = new CLS_BookDataset("AgenteRetencion", "Identificador", null, maestraSatBal.ConnectionString);
-        bookDatasetTertiary = new CLS_BookDataset("ConCatPago", "Identificador", null, maestraSatBal.ConnectionString);
-        bookDatasetArchive = new CLS_BookDataset("Concepto", "Identificador", null, maestraSatBal.ConnectionString);
-        bookDatasetStaging = new CLS_BookDataset("ConceptoImp", "Identificador", null, maestraSatBal.ConnectionString);
-        bookDatasetBackup = new CLS_BookDataset("gGeneral", "Identificador", null, maestraSatBal.ConnectionString);
+        clientBooks = new CLS_BookDataset("AgenteRetencion", "Identificador", null, maestraSatBal.ConnectionString);
+        supplierBooks = new CLS_BookDataset("AgenteRetencion", "Identificador", null, maestraSatBal.ConnectionString);
+        employeeBooks = new CLS_BookDataset("ConCatPago", "Identificador", null, maestraSatBal.ConnectionString);
+        productBooks = new CLS_BookDataset("Concepto", "Identificador", null, maestraSatBal.ConnectionString);
+        supplierProductBooks = new CLS_BookDataset("ConceptoImp", "Identificador", null, maestraSatBal.ConnectionString);
+        employeeConceptBooks = new CLS_BookDataset("gGeneral", "Identificador", null, maestraSatBal.ConnectionString);
     }
 
     /// <summary>

@@ -31,12 +31,11 @@ internal sealed partial class BookNameFilters {
             this.GetDataTable().Columns.Add(new DataColumn(StringResources.a(87567625), typeof(Boolean)));
             this.GetDataTable().Columns.Add(new DataColumn(StringResources.a(87573335), typeof(String)));
             DataTable dataTable = this.GetDataTable();
-            DataColumn[] array = new DataColumn[1];
-            int num = 0;
-            array[num] = dataTable.Columns[StringResources.a(87612991)];
+            DataColumn[] primaryKey = new DataColumn[1];
+            primaryKey[0] = dataTable.Columns[StringResources.a(87612991)];
             // The column that holds info.uuid is the primary key, so adding a duplicate uuid
             // throws, and Find looks rows up by uuid.
-            dataTable.PrimaryKey = array;
+            dataTable.PrimaryKey = primaryKey;
         }
         // A null info still makes sure the table and schema exist, but adds no row.
         if (info != null) {
@@ -84,10 +83,10 @@ internal sealed partial class BookNameFilters {
         // Reports only when the rounded total is at least 1 above the last reported value. With
         // step 0.3 and 2.0 last reported, 2.3 rounds to 2 and is skipped, while 2.6 rounds to 3
         // and is reported.
-        if ((Int32)Math.Round(this.progressTotal) - (Int32)Math.Round(this.discountAmount) < 1) {
+        if ((Int32)Math.Round(this.progressTotal) - (Int32)Math.Round(this.lastReportedProgress) < 1) {
             return;
         }
-        this.discountAmount = this.progressTotal;
+        this.lastReportedProgress = this.progressTotal;
         this.SetPosition((Int32)Math.Round(this.progressTotal));
         return;
     }

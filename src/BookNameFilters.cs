@@ -25,40 +25,40 @@ internal sealed partial class BookNameFilters
     private bool importProduct;
     private bool importSupplierProduct;
     private bool importEmployeeConcept;
-    private CLS_BookDataset bookDatasetPrimary;
-    private CLS_BookDataset bookDatasetSecondary;
-    private CLS_BookDataset bookDatasetTertiary;
-    private CLS_BookDataset bookDatasetArchive;
-    private CLS_BookDataset bookDatasetStaging;
-    private CLS_BookDataset bookDatasetBackup;
+    private CLS_BookDataset clientBooks;
+    private CLS_BookDataset supplierBooks;
+    private CLS_BookDataset employeeBooks;
+    private CLS_BookDataset productBooks;
+    private CLS_BookDataset supplierProductBooks;
+    private CLS_BookDataset employeeConceptBooks;
     private int processedCount;
     private CLS_UtilImport importUtil;
     private string connectionString;
     private bool isTimedOut;
-    private int pendingCount;
+    private int relationSuffix;
     private double progressStep;
     private double progressTotal;
-    private double discountAmount;
+    private double lastReportedProgress;
     private string fileName;
     private DataTable dataTable;
     private int position;
-    private string folderName;
+    private string label;
     private string note;
     private CLS_SolicitudInfo requestInfo;
     private CLS_MAESTRA maestraData = new CLS_MAESTRA();
     private CLS_GeneralConfig_BAL generalConfigBal = new CLS_GeneralConfig_BAL();
     private CLS_GeneralConfig_Info generalConfigInfo = new CLS_GeneralConfig_Info();
     private string issuedFolderPath = string.Empty;
-    private string lastWarning = string.Empty;
+    private string receivedFolderPath = string.Empty;
     private string issuedRetentionsPath = string.Empty;
-    private string lastMessage = string.Empty;
+    private string receivedRetentionsPath = string.Empty;
     private DataTable pendingTable = new DataTable();
     private string currentPath = string.Empty;
     private string currentUuid = string.Empty;
     private string currentFileName = string.Empty;
     private string errorMessage = string.Empty;
     private string keyPath = string.Empty;
-    private int downloadOffset = 300;
+    private int downloadBatchSize = 300;
     private int expectedCount = 1000;
     private string completionMessage = global::StringResources.a(87677408);
     private string startupPath = Application.StartupPath;
@@ -126,8 +126,8 @@ internal sealed partial class BookNameFilters
         // The timer's tick sets isTimedOut after 10000 ms, which ends the wait.
         this.fileWaitTimer.Interval = 10000;
         this.fileWaitTimer.Start();
-        bool flag = true;
-        while (flag)
+        bool waiting = true;
+        while (waiting)
         {
             try
             {
@@ -140,7 +140,7 @@ internal sealed partial class BookNameFilters
                     return global::StringResources.a(87678518);
                 }
                 FileStream fileStream = File.OpenRead(fileFullPath);
-                flag = false;
+                waiting = false;
                 fileStream.Close();
             }
             catch
@@ -158,10 +158,10 @@ internal sealed partial class BookNameFilters
         this.fileWaitTimer.Stop();
     }
 
-    private string BulkInsertRows(List<string> values)
+    private string JoinValues(List<string> values)
     {
-        string text = string.Empty;
-        // This early return is required. With no values, text stays empty and Substring(1, -1)
+        string joined = string.Empty;
+        // This early return is required. With no values, joined stays empty and Substring(1, -1)
         // would throw.
         if (values.Count == 0)
         {
@@ -169,10 +169,10 @@ internal sealed partial class BookNameFilters
         }
         foreach (string current in values)
         {
-            text = string.Format(global::StringResources.a(87678466), text, current);
+            joined = string.Format(global::StringResources.a(87678466), joined, current);
         }
         // Drops the first character of the joined text.
-        return text.Substring(1, text.Length - 1);
+        return joined.Substring(1, joined.Length - 1);
     }
 
     private CLS_SATProcess_DAL.SATBooks CreateBooks(DataTable table, string bookName)
