@@ -42,14 +42,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
         #region Attributes 
 
-        private CLS_Solicitud_BAL cLS_Solicitud_BAL = new CLS_Solicitud_BAL();
-        private CLS_GeneralConfig_Info cLS_GeneralConfig_Info;
-        private CLS_GeneralConfig_BAL cLS_GeneralConfig_BAL = new CLS_GeneralConfig_BAL();
+        private CLS_Solicitud_BAL solicitudBAL = new CLS_Solicitud_BAL();
+        private CLS_GeneralConfig_Info generalConfigInfo;
+        private CLS_GeneralConfig_BAL generalConfigBAL = new CLS_GeneralConfig_BAL();
 
-        private CLS_CompaniaInfo cLS_CompaniaInfo;
+        private CLS_CompaniaInfo companiaInfo;
         private bool active;
         private bool paused;
-        private CLS_SolicitudInfo cLS_SolicitudInfo;
+        private CLS_SolicitudInfo solicitudInfo;
         private List<StepProcess> lstPasos;
         /// <summary>
         /// Values start at 1, while the step list is indexed from 0, so Descargando sits at index
@@ -97,31 +97,31 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
 
                 Log("Se realiza solicitud CompaniaBAL");
                 CLS_CompaniaBAL cLS_CompaniaBAL = new CLS_CompaniaBAL();
-                cLS_CompaniaInfo = cLS_CompaniaBAL.GetCompaniaInfo();
-                if (cLS_CompaniaInfo == null)
+                companiaInfo = cLS_CompaniaBAL.GetCompaniaInfo();
+                if (companiaInfo == null)
                 {
                     throw new Exception("No se encontro la empresa default del audita.net, revise la configuración y verifique");
                 }
 
-                if (string.IsNullOrEmpty(cLS_CompaniaInfo.Rfc))
+                if (string.IsNullOrEmpty(companiaInfo.Rfc))
                 {
                     throw new Exception("No se encontro el rfc de la empresa del audita.net, actualice en la ventana de: Datos de la Empresa/Comercial/RFC");
                 }
 
                 Log("Se realiza solicitud GetGeneralConfigInfo");
-                cLS_GeneralConfig_Info = cLS_GeneralConfig_BAL.GetGeneralConfigInfo();
+                generalConfigInfo = generalConfigBAL.GetGeneralConfigInfo();
 
                 Log("Se realiza solicitud CLS_GrupoBAL");
                 
                 // This is checked before ValidaRuta, because an empty setting would otherwise
                 // resolve to ExecutionPath itself.
-                if (string.IsNullOrEmpty(cLS_GeneralConfig_Info.DownloadZipPath))
+                if (string.IsNullOrEmpty(generalConfigInfo.DownloadZipPath))
                 {
                     throw new Exception("No se ha configurado la ruta de descargar de SWSAT");
                 }
                 // The resolved path is written back into the loaded config, so
                 // StartDescargaPaquetes reads the absolute folder.
-                cLS_GeneralConfig_Info.DownloadZipPath = ValidaRuta(cLS_GeneralConfig_Info.DownloadZipPath);
+                generalConfigInfo.DownloadZipPath = ValidaRuta(generalConfigInfo.DownloadZipPath);
                 Log("Ok DownloadZipPath");
 
                 // InitObjects must load the request before StartProcess, which throws when no
@@ -153,13 +153,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         {
             active = true;
 
-            if (cLS_SolicitudInfo == null || cLS_SolicitudInfo.Id <= 0)
+            if (solicitudInfo == null || solicitudInfo.Id <= 0)
             {
                 throw new Exception("No existe ningun objeto que se debe de procesar el estatus SWSAT");
             }
             // This local copy is passed by ref through the download and status calls. The field
             // itself is replaced by InitObjects inside StatusAfter.
-            CLS_SolicitudInfo cLS_SolicitudInfo1 = cLS_SolicitudInfo;
+            CLS_SolicitudInfo cLS_SolicitudInfo1 = solicitudInfo;
 
             try
             {
@@ -261,7 +261,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         {
             if (solicitudId > 0)
             {
-                cLS_SolicitudInfo = cLS_Solicitud_BAL.GetEntityObject(solicitudId, ConfigurationWCF.CONN_STRING_BOOK);
+                solicitudInfo = solicitudBAL.GetEntityObject(solicitudId, ConfigurationWCF.CONN_STRING_BOOK);
             }
         }
 
@@ -296,7 +296,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             List<string> lstRutas = new List<string>();
             string errorDownload = string.Empty;
             
-            string folderDescarga = cLS_GeneralConfig_Info.DownloadZipPath;
+            string folderDescarga = generalConfigInfo.DownloadZipPath;
             // This folder is created and reported when the step completes. The packages themselves
             // are downloaded with folderDescarga.
             string downloadPath = Path.Combine(folderDescarga, pSolicitud.IdSolicitud);
@@ -405,10 +405,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             // when the request was leaving EsperaDescarga or EsperaRecuperacion.
             bool flag = cLS_SolicitudInfo.EstatusAuditaNET == CLS_SolicitudInfo.Estatus.EsperaDescarga || cLS_SolicitudInfo.EstatusAuditaNET == CLS_SolicitudInfo.Estatus.EsperaRecuperacion;
             cLS_SolicitudInfo.EstatusAuditaNET = estatus;
-            cLS_Solicitud_BAL.Save(cLS_SolicitudInfo);
+            solicitudBAL.Save(cLS_SolicitudInfo);
             if (flag)
             {
-                cLS_Solicitud_BAL.RemovePriority(cLS_SolicitudInfo.Id);
+                solicitudBAL.RemovePriority(cLS_SolicitudInfo.Id);
             }
             // This reloads the field from the database. The caller's ref variable keeps the object
             // that was just saved, not the reloaded one.
