@@ -96,8 +96,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 }
 
                 Log("Se realiza solicitud CompaniaBAL");
-                CLS_CompaniaBAL cLS_CompaniaBAL = new CLS_CompaniaBAL();
-                companiaInfo = cLS_CompaniaBAL.GetCompaniaInfo();
+                CLS_CompaniaBAL companiaBAL = new CLS_CompaniaBAL();
+                companiaInfo = companiaBAL.GetCompaniaInfo();
                 if (companiaInfo == null)
                 {
                     throw new Exception("No se encontro la empresa default del audita.net, revise la configuración y verifique");
@@ -159,14 +159,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             }
             // This local copy is passed by ref through the download and status calls. The field
             // itself is replaced by InitObjects inside StatusAfter.
-            CLS_SolicitudInfo cLS_SolicitudInfo1 = solicitudInfo;
+            CLS_SolicitudInfo solicitud = solicitudInfo;
 
             try
             {
                 Log("Inicia proceso de SWSAT");
                 // This rebuilds the step list, so progress always starts at 0 for each run.
                 CreateSteps();
-                StartDescargaPaquetes(ref cLS_SolicitudInfo1);
+                StartDescargaPaquetes(ref solicitud);
 
                 CLS_SolicitudInfo.Estatus estatus;
                 if (paused)
@@ -177,7 +177,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 {
                     estatus = CLS_SolicitudInfo.Estatus.Descargada;
                 }
-                StatusAfter(ref cLS_SolicitudInfo1, estatus);
+                StatusAfter(ref solicitud, estatus);
                 // This reloads the request after the final status is saved, leaving the field in
                 // step with the database.
                 InitObjects();
@@ -188,44 +188,44 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 Log("Error: " + error.Message);
                 // Only a failure during Descargando records the error on the step list. Statuses
                 // not listed here are saved unchanged.
-                switch (cLS_SolicitudInfo1.EstatusAuditaNET)
+                switch (solicitud.EstatusAuditaNET)
                 {
                     case CLS_SolicitudInfo.Estatus.Descargando:
-                        cLS_SolicitudInfo1.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.DescargaFallida;
+                        solicitud.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.DescargaFallida;
                         SetStep(0, 0, "Error", error.Message);
                         break;
                     case CLS_SolicitudInfo.Estatus.Extrayendo:
-                        cLS_SolicitudInfo1.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.ExtraccionFallida;
+                        solicitud.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.ExtraccionFallida;
                         break;
                     case CLS_SolicitudInfo.Estatus.Importando:
-                        cLS_SolicitudInfo1.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.ImportacionFallida;
+                        solicitud.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.ImportacionFallida;
                         break;
                     case CLS_SolicitudInfo.Estatus.Recuperando:
-                        cLS_SolicitudInfo1.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.RecuperacionFallida;
+                        solicitud.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.RecuperacionFallida;
                         break;
                 }
-                if (cLS_SolicitudInfo1.EstatusAuditaNET == CLS_SolicitudInfo.Estatus.DescargaFallida)
+                if (solicitud.EstatusAuditaNET == CLS_SolicitudInfo.Estatus.DescargaFallida)
                 {
                     // VerifyRequestWSSAT may change the status. Vencida is the only result kept;
                     // any other outcome is forced back to DescargaFallida.
-                    CLS_SATWSProcess.VerifyRequestWSSAT(ref cLS_SolicitudInfo1);
-                    if (cLS_SolicitudInfo1.EstatusAuditaNET != CLS_SolicitudInfo.Estatus.Vencida)
+                    CLS_SATWSProcess.VerifyRequestWSSAT(ref solicitud);
+                    if (solicitud.EstatusAuditaNET != CLS_SolicitudInfo.Estatus.Vencida)
                     {
-                        cLS_SolicitudInfo1.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.DescargaFallida;
+                        solicitud.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.DescargaFallida;
                     }
                     // Only errors whose message contains this text get the 72-hour check. The
                     // errors thrown in StartDescargaPaquetes use other wording, so they end as
                     // DescargaFallida or Vencida.
                     if (error.Message.Contains("No se encontro ningun paquete"))
                     {
-                        CLS_BookDataset cLS_BookDataset = new CLS_BookDataset("", string.Format("{0}={1}", "tblSWSAT_Solicitudes_Id", cLS_SolicitudInfo1.IdSolicitud));
-                        if (cLS_BookDataset != null && cLS_BookDataset.HeaderTable != null && cLS_BookDataset.HeaderTable.Rows.Count > 0)
+                        CLS_BookDataset solicitudDataset = new CLS_BookDataset("", string.Format("{0}={1}", "tblSWSAT_Solicitudes_Id", solicitud.IdSolicitud));
+                        if (solicitudDataset != null && solicitudDataset.HeaderTable != null && solicitudDataset.HeaderTable.Rows.Count > 0)
                         {
-                            DateTime date = Convert.ToDateTime(cLS_BookDataset.HeaderTable.Rows[0]["RegistryDate"]);
+                            DateTime date = Convert.ToDateTime(solicitudDataset.HeaderTable.Rows[0]["RegistryDate"]);
                             // 259200 seconds is 72 hours, so the deadline is three days after the
                             // request's RegistryDate. For example, a request registered Monday at
                             // 10:00 stays Aceptada until Thursday at 10:00.
-                            DateTime date2 = date.AddSeconds(259200);
+                            DateTime deadline = date.AddSeconds(259200);
                             date = DateTime.Now;
                             int year = date.Year;
                             date = DateTime.Now;
@@ -240,14 +240,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                             // The current time is rebuilt without milliseconds. If the deadline
                             // has not passed, the request goes back to Aceptada instead of staying
                             // DescargaFallida or Vencida.
-                            if (date2 >= new DateTime(year, month, day, hour, minute, date.Second))
+                            if (deadline >= new DateTime(year, month, day, hour, minute, date.Second))
                             {
-                                cLS_SolicitudInfo1.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.Aceptada;
+                                solicitud.EstatusAuditaNET = CLS_SolicitudInfo.Estatus.Aceptada;
                             }
                         }
                     }
                 }
-                StatusAfter(ref cLS_SolicitudInfo1, cLS_SolicitudInfo1.EstatusAuditaNET);
+                StatusAfter(ref solicitud, solicitud.EstatusAuditaNET);
                 active = false;
             }
         }
@@ -343,19 +343,19 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                     // errorDownload is shared by ref across iterations, and the first non-empty
                     // value stops the loop. Packages handled before the failure stay saved and
                     // registered.
-                    CLS_DescargaInfo cLS_DescargaInfo = CLS_SATWSProcess.DownloadFromSWSATOneByOne(ref pSolicitud, folderDescarga, ref errorDownload, item);
+                    CLS_DescargaInfo descargaInfo = CLS_SATWSProcess.DownloadFromSWSATOneByOne(ref pSolicitud, folderDescarga, ref errorDownload, item);
                     if (!string.IsNullOrEmpty(errorDownload))
                     {
                         throw new Exception(errorDownload);
                     }
-                    lstDescarga.Add(cLS_DescargaInfo);
-                    Log("Agrega RutaZip: " + cLS_DescargaInfo.RutaZip);
-                    lstRutas.Add(cLS_DescargaInfo.RutaZip);
-                    download_BAL.Save(cLS_DescargaInfo);
+                    lstDescarga.Add(descargaInfo);
+                    Log("Agrega RutaZip: " + descargaInfo.RutaZip);
+                    lstRutas.Add(descargaInfo.RutaZip);
+                    download_BAL.Save(descargaInfo);
 
                     // The result is ignored. A failed server registration returns -1 and does not
                     // stop the remaining packages.
-                    RequestDownloadSAT(cLS_DescargaInfo, pSolicitud);
+                    RequestDownloadSAT(descargaInfo, pSolicitud);
 
                     x++;
                     // Integer division rounds down. With 3 packages, progress goes 33, 66, 100.
@@ -397,18 +397,18 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
         /// <summary>
         /// Metodo utilizado para cambiar el estatus de la solicitud porque se puede enganchar en esperas de la integracion.
         /// </summary>
-        /// <param name="cLS_SolicitudInfo"></param>
+        /// <param name="solicitud"></param>
         /// <param name="estatus"></param>
-        private void StatusAfter(ref CLS_SolicitudInfo cLS_SolicitudInfo, CLS_SolicitudInfo.Estatus estatus)
+        private void StatusAfter(ref CLS_SolicitudInfo solicitud, CLS_SolicitudInfo.Estatus estatus)
         {
             // The previous status must be read before it is overwritten. Priority is removed only
             // when the request was leaving EsperaDescarga or EsperaRecuperacion.
-            bool flag = cLS_SolicitudInfo.EstatusAuditaNET == CLS_SolicitudInfo.Estatus.EsperaDescarga || cLS_SolicitudInfo.EstatusAuditaNET == CLS_SolicitudInfo.Estatus.EsperaRecuperacion;
-            cLS_SolicitudInfo.EstatusAuditaNET = estatus;
-            solicitudBAL.Save(cLS_SolicitudInfo);
-            if (flag)
+            bool removePriority = solicitud.EstatusAuditaNET == CLS_SolicitudInfo.Estatus.EsperaDescarga || solicitud.EstatusAuditaNET == CLS_SolicitudInfo.Estatus.EsperaRecuperacion;
+            solicitud.EstatusAuditaNET = estatus;
+            solicitudBAL.Save(solicitud);
+            if (removePriority)
             {
-                solicitudBAL.RemovePriority(cLS_SolicitudInfo.Id);
+                solicitudBAL.RemovePriority(solicitud.Id);
             }
             // This reloads the field from the database. The caller's ref variable keeps the object
             // that was just saved, not the reloaded one.
