@@ -47,24 +47,24 @@ internal sealed class VerificationRepository
 
     public int InsertVerification(CLS_VerificacionInfo Info)
     {
-        List<List<CLS_FieldValues>> list;
-        List<CLS_FieldValues> list2;
+        List<List<CLS_FieldValues>> packageRows;
+        List<CLS_FieldValues> headerFields;
         int returnCode;
         try
         {
             if (Info != null)
             {
-                list2 = new List<CLS_FieldValues>();
-                list2.Add(new CLS_FieldValues("IdSolicitud", Info.IdSolicitud, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("RFCSolicitante", Info.RFCSolicitante, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("IdsPaquete", Info.IdsPaquete, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("NumeroCFDIs", Info.NumeroCFDIs.ToString(), FieldType.Numeric));
-                list2.Add(new CLS_FieldValues("EstadoSolicitud", Info.EstadoSolicitud, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("CodigoEstadoSolicitud", Info.CodigoEstadoSolicitud, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("CodEstatus", Info.CodEstatus, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("Mensaje", Info.Mensaje, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("EstatusAuditaNET", Info.EstatusAuditaNET.ToString(), FieldType.Numeric));
-                list = new List<List<CLS_FieldValues>>();
+                headerFields = new List<CLS_FieldValues>();
+                headerFields.Add(new CLS_FieldValues("IdSolicitud", Info.IdSolicitud, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("RFCSolicitante", Info.RFCSolicitante, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("IdsPaquete", Info.IdsPaquete, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("NumeroCFDIs", Info.NumeroCFDIs.ToString(), FieldType.Numeric));
+                headerFields.Add(new CLS_FieldValues("EstadoSolicitud", Info.EstadoSolicitud, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("CodigoEstadoSolicitud", Info.CodigoEstadoSolicitud, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("CodEstatus", Info.CodEstatus, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("Mensaje", Info.Mensaje, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("EstatusAuditaNET", Info.EstatusAuditaNET.ToString(), FieldType.Numeric));
+                packageRows = new List<List<CLS_FieldValues>>();
                 // A null Paquetes passes null as the detail argument, while an empty Paquetes
                 // passes an empty list. InsertinBook receives these two cases differently. Each
                 // package becomes its own one-field detail row holding IdPaquete.
@@ -72,16 +72,16 @@ internal sealed class VerificationRepository
                 {
                     foreach (CLS_PaqueteInfo item in Info.Paquetes)
                     {
-                        List<CLS_FieldValues> list3 = new List<CLS_FieldValues>();
-                        list3.Add(new CLS_FieldValues("IdPaquete", item.IdPaquete, FieldType.NVarchar));
-                        list.Add(list3);
+                        List<CLS_FieldValues> packageRow = new List<CLS_FieldValues>();
+                        packageRow.Add(new CLS_FieldValues("IdPaquete", item.IdPaquete, FieldType.NVarchar));
+                        packageRows.Add(packageRow);
                     }
                 }
                 else
                 {
-                    list = null;
+                    packageRows = null;
                 }
-                returnCode = Functions.InsertinBook("Verificacion", list2, list, this.GetConnectionString());
+                returnCode = Functions.InsertinBook("Verificacion", headerFields, packageRows, this.GetConnectionString());
                 return returnCode;
             }
             throw new Exception("No se seleccionó la información correcta de Verificacion a guardar.");
@@ -97,42 +97,42 @@ internal sealed class VerificationRepository
 
     public int UpdateVerification(CLS_VerificacionInfo Info)
     {
-        List<List<CLS_FieldValues>> list;
-        List<CLS_FieldValues> list2;
+        List<List<CLS_FieldValues>> packageRows;
+        List<CLS_FieldValues> headerFields;
         int returnCode;
         try
         {
             if (Info != null)
             {
-                list2 = new List<CLS_FieldValues>();
-                list2.Add(new CLS_FieldValues("IdSolicitud", Info.IdSolicitud, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("RFCSolicitante", Info.RFCSolicitante, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("IdsPaquete", Info.IdsPaquete, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("NumeroCFDIs", Info.NumeroCFDIs.ToString(), FieldType.Numeric));
-                list2.Add(new CLS_FieldValues("EstadoSolicitud", Info.EstadoSolicitud, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("CodigoEstadoSolicitud", Info.CodigoEstadoSolicitud, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("CodEstatus", Info.CodEstatus, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("Mensaje", Info.Mensaje, FieldType.NVarchar));
-                list2.Add(new CLS_FieldValues("EstatusAuditaNET", Info.EstatusAuditaNET.ToString(), FieldType.NVarchar));
-                list = new List<List<CLS_FieldValues>>();
+                headerFields = new List<CLS_FieldValues>();
+                headerFields.Add(new CLS_FieldValues("IdSolicitud", Info.IdSolicitud, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("RFCSolicitante", Info.RFCSolicitante, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("IdsPaquete", Info.IdsPaquete, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("NumeroCFDIs", Info.NumeroCFDIs.ToString(), FieldType.Numeric));
+                headerFields.Add(new CLS_FieldValues("EstadoSolicitud", Info.EstadoSolicitud, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("CodigoEstadoSolicitud", Info.CodigoEstadoSolicitud, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("CodEstatus", Info.CodEstatus, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("Mensaje", Info.Mensaje, FieldType.NVarchar));
+                headerFields.Add(new CLS_FieldValues("EstatusAuditaNET", Info.EstatusAuditaNET.ToString(), FieldType.NVarchar));
+                packageRows = new List<List<CLS_FieldValues>>();
                 // Same null-versus-empty rule as the insert: a null Paquetes sends null details to
                 // UpdateinBook.
                 if (Info.Paquetes != null)
                 {
                     foreach (CLS_PaqueteInfo item in Info.Paquetes)
                     {
-                        List<CLS_FieldValues> list3 = new List<CLS_FieldValues>();
-                        list3.Add(new CLS_FieldValues("IdPaquete", item.IdPaquete, FieldType.NVarchar));
-                        list.Add(list3);
+                        List<CLS_FieldValues> packageRow = new List<CLS_FieldValues>();
+                        packageRow.Add(new CLS_FieldValues("IdPaquete", item.IdPaquete, FieldType.NVarchar));
+                        packageRows.Add(packageRow);
                     }
                 }
                 else
                 {
-                    list = null;
+                    packageRows = null;
                 }
                 // Info.Id selects the header row to update, so it must be the Id of an existing
                 // record.
-                returnCode = Functions.UpdateinBook("Verificacion", list2, list, Info.Id, this.GetConnectionString());
+                returnCode = Functions.UpdateinBook("Verificacion", headerFields, packageRows, Info.Id, this.GetConnectionString());
                 return returnCode;
             }
             throw new Exception("No se seleccionó la información correcta de Verificacion a guardar.");
@@ -146,7 +146,6 @@ internal sealed class VerificationRepository
     public CLS_VerificacionInfo GetVerificationById(long Id)
     {
         DataTable table;
-        CLS_VerificacionInfo returnValue;
         try
         {
             if (!string.IsNullOrEmpty(this.headerTableName))
@@ -158,14 +157,10 @@ internal sealed class VerificationRepository
                 {
                     if (table.Rows.Count > 0)
                     {
-                        CLS_VerificacionInfo cLS_VerificacionInfo = this.MapVerification(table.Rows[0]);
-                        returnValue = cLS_VerificacionInfo;
-                        return returnValue;
+                        return this.MapVerification(table.Rows[0]);
                     }
                 }
-                CLS_VerificacionInfo cLS_VerificacionInfo2 = null;
-                returnValue = cLS_VerificacionInfo2;
-                return returnValue;
+                return null;
             }
             throw new Exception(string.Format("No se localizó el nombre de la tabla {0}", "Verificacion"));
         }
@@ -177,12 +172,11 @@ internal sealed class VerificationRepository
 
     public CLS_VerificacionInfo MapVerification(DataRow DR)
     {
-        CLS_VerificacionInfo returnValue;
         try
         {
             if (DR != null)
             {
-                CLS_VerificacionInfo cLS_VerificacionInfo = new CLS_VerificacionInfo();
+                CLS_VerificacionInfo verificacion = new CLS_VerificacionInfo();
                 // A DataRow indexer returns DBNull.Value, not null, for a NULL cell, so these
                 // checks pass for every column the row has. Id, NumeroCFDIs and EstatusAuditaNET
                 // must be non-NULL, because DBNull becomes an empty string that int.Parse rejects.
@@ -191,60 +185,57 @@ internal sealed class VerificationRepository
                 {
                     // Id is parsed as int even though lookups take a long, so stored ids above
                     // 2,147,483,647 throw OverflowException here.
-                    cLS_VerificacionInfo.Id = int.Parse(DR["Id"].ToString());
+                    verificacion.Id = int.Parse(DR["Id"].ToString());
                 }
                 if (DR["IdSolicitud"] != null)
                 {
-                    cLS_VerificacionInfo.IdSolicitud = DR["IdSolicitud"].ToString();
+                    verificacion.IdSolicitud = DR["IdSolicitud"].ToString();
                 }
                 if (DR["RFCSolicitante"] != null)
                 {
-                    cLS_VerificacionInfo.RFCSolicitante = DR["RFCSolicitante"].ToString();
+                    verificacion.RFCSolicitante = DR["RFCSolicitante"].ToString();
                 }
                 if (DR["IdsPaquete"] != null)
                 {
-                    cLS_VerificacionInfo.IdsPaquete = DR["IdsPaquete"].ToString();
+                    verificacion.IdsPaquete = DR["IdsPaquete"].ToString();
                 }
                 if (DR["NumeroCFDIs"] != null)
                 {
-                    cLS_VerificacionInfo.NumeroCFDIs = int.Parse(DR["NumeroCFDIs"].ToString());
+                    verificacion.NumeroCFDIs = int.Parse(DR["NumeroCFDIs"].ToString());
                 }
                 if (DR["EstadoSolicitud"] != null)
                 {
-                    cLS_VerificacionInfo.EstadoSolicitud = DR["EstadoSolicitud"].ToString();
+                    verificacion.EstadoSolicitud = DR["EstadoSolicitud"].ToString();
                 }
                 if (DR["CodigoEstadoSolicitud"] != null)
                 {
-                    cLS_VerificacionInfo.CodigoEstadoSolicitud = DR["CodigoEstadoSolicitud"].ToString();
+                    verificacion.CodigoEstadoSolicitud = DR["CodigoEstadoSolicitud"].ToString();
                 }
                 if (DR["CodEstatus"] != null)
                 {
-                    cLS_VerificacionInfo.CodEstatus = DR["CodEstatus"].ToString();
+                    verificacion.CodEstatus = DR["CodEstatus"].ToString();
                 }
                 if (DR["Mensaje"] != null)
                 {
-                    cLS_VerificacionInfo.Mensaje = DR["Mensaje"].ToString();
+                    verificacion.Mensaje = DR["Mensaje"].ToString();
                 }
                 if (DR["EstatusAuditaNET"] != null)
                 {
-                    cLS_VerificacionInfo.EstatusAuditaNET = int.Parse(DR["EstatusAuditaNET"].ToString());
+                    verificacion.EstatusAuditaNET = int.Parse(DR["EstatusAuditaNET"].ToString());
                 }
                 // Packages load only for a positive Id. Otherwise Paquetes keeps the value
                 // CLS_VerificacionInfo starts with.
-                if (cLS_VerificacionInfo.Id > 0)
+                if (verificacion.Id > 0)
                 {
-                    cLS_VerificacionInfo.Paquetes = this.GetPackages(cLS_VerificacionInfo.Id);
+                    verificacion.Paquetes = this.GetPackages(verificacion.Id);
                 }
-                CLS_VerificacionInfo cLS_VerificacionInfo2 = cLS_VerificacionInfo;
-                returnValue = cLS_VerificacionInfo2;
-                return returnValue;
+                return verificacion;
             }
             throw new Exception("No se seleccionó el DataRow válido.");
         }
         catch (Exception ex)
         {
-            Exception ex3 = ex;
-            throw new Exception($"Verificación .a(long Id) - {ex3.Message}");
+            throw new Exception($"Verificación .a(long Id) - {ex.Message}");
         }
     }
 
@@ -289,10 +280,10 @@ internal sealed class VerificationRepository
         CLS_PaqueteInfo returnValue;
         try
         {
-            CLS_PaqueteInfo cLS_PaqueteInfo = new CLS_PaqueteInfo();
+            CLS_PaqueteInfo paquete = new CLS_PaqueteInfo();
             // A NULL IdPaquete becomes an empty string, never null.
-            cLS_PaqueteInfo.IdPaquete = ((!(row["IdPaquete"] != DBNull.Value)) ? string.Empty : row["IdPaquete"].ToString());
-            returnValue = cLS_PaqueteInfo;
+            paquete.IdPaquete = ((!(row["IdPaquete"] != DBNull.Value)) ? string.Empty : row["IdPaquete"].ToString());
+            returnValue = paquete;
         }
         catch (Exception ex)
         {
@@ -305,17 +296,16 @@ internal sealed class VerificationRepository
     {
         DataTable table;
         CLS_VerificacionInfo result;
-        Exception ex;
         try
         {
-            CLS_VerificacionInfo cLS_VerificacionInfo;
+            CLS_VerificacionInfo verificacion;
 
             // A null or empty request id returns null without querying. The return after the try
             // block is reached only from this branch.
             if (string.IsNullOrEmpty(requestId))
             {
-                cLS_VerificacionInfo = null;
-                result = cLS_VerificacionInfo;
+                verificacion = null;
+                result = verificacion;
             }
             else
             {
@@ -329,21 +319,20 @@ internal sealed class VerificationRepository
                     {
                         if (table.Rows.Count > 0)
                         {
-                            cLS_VerificacionInfo = this.MapVerification(table.Rows[0]);
-                            result = cLS_VerificacionInfo;
+                            verificacion = this.MapVerification(table.Rows[0]);
+                            result = verificacion;
                             return result;
                         }
                     }
-                    cLS_VerificacionInfo = null;
-                    result = cLS_VerificacionInfo;
+                    verificacion = null;
+                    result = verificacion;
                     return result;
                 }
                 throw new Exception($"No se localizó el nombre de la tabla {"Verificacion"}");
             }
         }
-        catch (Exception ex3)
+        catch (Exception ex)
         {
-            ex = ex3;
             throw new Exception($"Verificación .a(long Id) - {ex.Message}");
         }
         return result;
@@ -358,7 +347,7 @@ internal sealed class VerificationRepository
             // Any exception is swallowed and the affected row count is discarded, so callers get
             // no result either way.
             string commandText = $"delete {this.headerTableName} where {"IdsPaquete"}_IdDetalle is null and {"IdsPaquete"}_IdMaestro = Id";
-            int num = SqlHelper.ExecuteNonQuery(commandText, this.GetConnectionString());
+            SqlHelper.ExecuteNonQuery(commandText, this.GetConnectionString());
         }
         catch (Exception)
         {
