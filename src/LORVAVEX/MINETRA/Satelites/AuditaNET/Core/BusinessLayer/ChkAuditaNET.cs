@@ -405,14 +405,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
             }
             objClsClientesBAL.getOrCreateProductClientSubset();
             objClsProveedoresBAL.getOrCreateProductSupplierSubset();
-            var objTemp = new CLS_ClavesDiesel_BAL();
-            objTemp.GetOrCreateDefaultSubset();
-            var objTemp2 = new CLS_CuotaAnualDiesel_BAL();
-            objTemp2.GetOrCreateDefaultSubset();
-            var objTemp3 = new CLS_CuotaDiesel_BAL();
-            objTemp3.GetOrCreateDefaultSubset();
-            var objTemp4 = new CLS_FormaDePagoDiesel_BAL();
-            objTemp4.GetOrCreateDefaultSubset();
+            var clavesDieselBal = new CLS_ClavesDiesel_BAL();
+            clavesDieselBal.GetOrCreateDefaultSubset();
+            var cuotaAnualDieselBal = new CLS_CuotaAnualDiesel_BAL();
+            cuotaAnualDieselBal.GetOrCreateDefaultSubset();
+            var cuotaDieselBal = new CLS_CuotaDiesel_BAL();
+            cuotaDieselBal.GetOrCreateDefaultSubset();
+            var formaDePagoDieselBal = new CLS_FormaDePagoDiesel_BAL();
+            formaDePagoDieselBal.GetOrCreateDefaultSubset();
         }
 
         /// <summary>
