@@ -56,15 +56,15 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
         {
             List<CLS_BookStructure> assemblyStruct = new List<CLS_BookStructure>();
 
-            CLS_Paper_BAL genericDefaultBook = new CLS_Paper_BAL();
-            assemblyStruct.Add(genericDefaultBook.GetBookStructure(StringResources.a(87581438)));
+            CLS_Paper_BAL paperBal = new CLS_Paper_BAL();
+            assemblyStruct.Add(paperBal.GetBookStructure(StringResources.a(87581438)));
 
-            CLS_ConfPaper_BAL genericDefaultBook2 = new CLS_ConfPaper_BAL();
-            assemblyStruct.Add(genericDefaultBook2.GetBookStructure(StringResources.a(87581438)));
+            CLS_ConfPaper_BAL confPaperBal = new CLS_ConfPaper_BAL();
+            assemblyStruct.Add(confPaperBal.GetBookStructure(StringResources.a(87581438)));
 
-            CLS_PaperB2B_BAL genericDefaultBook3 = new CLS_PaperB2B_BAL();
+            CLS_PaperB2B_BAL paperB2BBal = new CLS_PaperB2B_BAL();
 
-            assemblyStruct.Add(genericDefaultBook3.GetBookStructure(StringResources.a(87581438)));
+            assemblyStruct.Add(paperB2BBal.GetBookStructure(StringResources.a(87581438)));
 
             CLS_PDirectorio_BAL ws_PD_BAL = new CLS_PDirectorio_BAL();
             assemblyStruct.Add(ws_PD_BAL.GetBookStructure(StringResources.a(87581438)));
@@ -84,8 +84,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
             CLS_ExcluirComplementosPaper_BAL defaultExcluirCoplementoPaper_BAL = new CLS_ExcluirComplementosPaper_BAL();
             assemblyStruct.Add(defaultExcluirCoplementoPaper_BAL.GetBookStructure(StringResources.a(87581438)));
 
-            CLS_Bitacora_UpdateAndExclude_PaperBAL cLS_Bitacora_UpdateAndExclude_PaperBAL = new CLS_Bitacora_UpdateAndExclude_PaperBAL();
-            assemblyStruct.Add(cLS_Bitacora_UpdateAndExclude_PaperBAL.GetBookStructure(StringResources.a(87581438)));
+            CLS_Bitacora_UpdateAndExclude_PaperBAL bitacoraPaperBal = new CLS_Bitacora_UpdateAndExclude_PaperBAL();
+            assemblyStruct.Add(bitacoraPaperBal.GetBookStructure(StringResources.a(87581438)));
 
             CLS_ExcluirProveedoresAndErroresBAL defaultExcluirProveedoresAndErroresBAL = new CLS_ExcluirProveedoresAndErroresBAL();
             assemblyStruct.Add(defaultExcluirProveedoresAndErroresBAL.GetBookStructure(StringResources.a(87581438)));
@@ -332,7 +332,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
                 // completed here.
                 if (simpleTable.Select(StringResources.a(87677669)).Length <= 0)
                 {
-                    Int32 parentId4 = 0;
+                    Int32 parentId = 0;
 
                     CLS_RibbonConfigurationInfo ribbonConfigurationInfo = new CLS_RibbonConfigurationInfo();
 
@@ -342,19 +342,19 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
                     ribbonConfigurationInfo.ItemType = 0;
                     ribbonConfigurationInfo.ProgramCode = StringResources.a(87581438);
 
-                    // The new root id becomes the parent of the next node. parentId4 is then
+                    // The new root id becomes the parent of the next node. parentId is then
                     // overwritten with that node's id, so the children hang under the second
                     // level.
-                    parentId4 = ribbonConfiguration.InsertParent(ribbonConfigurationInfo);
+                    parentId = ribbonConfiguration.InsertParent(ribbonConfigurationInfo);
 
                     ribbonConfigurationInfo = new CLS_RibbonConfigurationInfo();
 
                     ribbonConfigurationInfo.Descripcion = StringResources.a(87580750);
-                    ribbonConfigurationInfo.ParentId = parentId4;
+                    ribbonConfigurationInfo.ParentId = parentId;
                     ribbonConfigurationInfo.Order = 0;
                     ribbonConfigurationInfo.ItemType = 1;
 
-                    parentId4 = ribbonConfiguration.InsertParent(ribbonConfigurationInfo);
+                    parentId = ribbonConfiguration.InsertParent(ribbonConfigurationInfo);
 
                     List<String> childrenList = new List<String>();
                     childrenList.Add(StringResources.a(87677752));
@@ -379,7 +379,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
                         ribbonConfigurationInfo.ItemType = 2;
                         ribbonConfigurationInfo.MenuOptionId = resultID;
                         ribbonConfigurationInfo.Order = 0;
-                        ribbonConfigurationInfo.ParentId = parentId4;
+                        ribbonConfigurationInfo.ParentId = parentId;
                         ribbonConfigurationInfo.ProgramCode = StringResources.a(87581438);
 
                         ribbonConfiguration.InsertChild(ribbonConfigurationInfo);
@@ -635,11 +635,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
 
         private void CreateBookStructPaper()
         {
-            CLS_Bitacora_UpdateAndExclude_PaperBAL cLS_Bitacora_UpdateAndExclude_PaperBAL = new CLS_Bitacora_UpdateAndExclude_PaperBAL();
-            CLS_SubsetInfo cLS_SubsetInfo = cLS_Bitacora_UpdateAndExclude_PaperBAL.GetSubsetBitacoraExclusiones();
-            CLS_SubsetInfo subsetBitacoraModificaciones = cLS_Bitacora_UpdateAndExclude_PaperBAL.GetSubsetBitacoraModificaciones();
-            CLS_SubsetInfo subsetProveedoresPaper = cLS_Bitacora_UpdateAndExclude_PaperBAL.GetSubsetProveedoresPaper();
-            CLS_SubsetInfo subsetContactoPaper = cLS_Bitacora_UpdateAndExclude_PaperBAL.GetSubsetContactosPaper();
+            CLS_Bitacora_UpdateAndExclude_PaperBAL bitacoraPaperBal = new CLS_Bitacora_UpdateAndExclude_PaperBAL();
+            CLS_SubsetInfo subsetBitacoraExclusiones = bitacoraPaperBal.GetSubsetBitacoraExclusiones();
+            CLS_SubsetInfo subsetBitacoraModificaciones = bitacoraPaperBal.GetSubsetBitacoraModificaciones();
+            CLS_SubsetInfo subsetProveedoresPaper = bitacoraPaperBal.GetSubsetProveedoresPaper();
+            CLS_SubsetInfo subsetContactoPaper = bitacoraPaperBal.GetSubsetContactosPaper();
         }
 
         #region helpers
