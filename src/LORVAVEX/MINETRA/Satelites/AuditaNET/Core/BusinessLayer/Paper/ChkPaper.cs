@@ -134,9 +134,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Paper
         private void AddOrCreateReportsDefaultPaper()
         {
             CLS_Reports_BAL reports_BAL = new CLS_Reports_BAL();
-            Int32 reportNumber = reports_BAL.getCreateReportPaper();
-            Int32 reportNumber2 = reports_BAL.getOrCreateReportBitacoraExclusiones();
-            Int32 reportNumber3 = reports_BAL.getOrCreateReportBitacoraModificaciones();
+            reports_BAL.getCreateReportPaper();
+            reports_BAL.getOrCreateReportBitacoraExclusiones();
+            reports_BAL.getOrCreateReportBitacoraModificaciones();
         }
 
         /// <summary>
