@@ -697,7 +697,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             Process _process = new Process();
             _process.StartInfo.FileName = Resources.AudutaNetRunWaitLauncher;
 
-            string builder3 = string.Format(Resources.DescargaHistorica,
+            string arguments = string.Format(Resources.DescargaHistorica,
                                     AppDomain.CurrentDomain.BaseDirectory,
                                     Resources.GuardataCore,
                                     GLOBAL.gUsuario.Login,
@@ -707,7 +707,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                                     _solicitudInfo.ProjectId
                                 );
 
-            _process.StartInfo.Arguments = builder3;
+            _process.StartInfo.Arguments = arguments;
             _process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             _process.Start();
         }
@@ -723,7 +723,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
             Process _process = new Process();
             _process.StartInfo.FileName = Resources.AudutaNetRunWaitLauncher;
 
-            string builder3 = string.Format(Resources.DescargaHistorica,
+            string arguments = string.Format(Resources.DescargaHistorica,
                                     AppDomain.CurrentDomain.BaseDirectory,
                                     Resources.GuardataCore,
                                     GLOBAL.gUsuario.Login,
@@ -733,7 +733,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                                     _solicitudInfo.ProjectId
                                 );
 
-            _process.StartInfo.Arguments = builder3;
+            _process.StartInfo.Arguments = arguments;
             _process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             _process.Start();
         }
