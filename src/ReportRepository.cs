@@ -38,22 +38,22 @@ internal sealed class ReportRepository
             DataTable dataTable;
             if (reportOption.Length > 10)
             {
-                string sQL = Resources.SP_RPT_PAGOSRECIBIDOSEXCEL_AUDITANET.ToString();
+                string sql = Resources.SP_RPT_PAGOSRECIBIDOSEXCEL_AUDITANET.ToString();
                 new CLS_MAESTRA
                 {
                     ConnectionString = this.GetConnectionString()
                 };
-                dataTable = SqlHelper.ExecuteDatatable(sQL.Replace("@_EMPRESA", EscapeSqlLiteral(company)).Replace("@_ACTUALIZADO", EscapeSqlLiteral(updated)).Replace("@_DESDE",
+                dataTable = SqlHelper.ExecuteDatatable(sql.Replace("@_EMPRESA", EscapeSqlLiteral(company)).Replace("@_ACTUALIZADO", EscapeSqlLiteral(updated)).Replace("@_DESDE",
                         "'" + EscapeSqlLiteral(fromDate.ToUpper()) + "'").Replace("@_HASTA", "'" + EscapeSqlLiteral(toDate.ToUpper()) + "'"), this.GetConnectionString());
             }
             else
             {
-                string sQL = Resources.SP_RPT_PAGOSAUDITANET.ToString();
+                string sql = Resources.SP_RPT_PAGOSAUDITANET.ToString();
                 new CLS_MAESTRA
                 {
                     ConnectionString = this.GetConnectionString()
                 };
-                dataTable = SqlHelper.ExecuteDatatable(sQL.Replace("@_EMPRESA", EscapeSqlLiteral(company)).Replace("@_ACTUALIZADO", EscapeSqlLiteral(updated)).Replace("@_DESDE",
+                dataTable = SqlHelper.ExecuteDatatable(sql.Replace("@_EMPRESA", EscapeSqlLiteral(company)).Replace("@_ACTUALIZADO", EscapeSqlLiteral(updated)).Replace("@_DESDE",
                         "'" + EscapeSqlLiteral(fromDate.ToUpper()) + "'").Replace("@_HASTA", "'" + EscapeSqlLiteral(toDate.ToUpper()) + "'"), this.GetConnectionString());
             }
             result = dataTable;
