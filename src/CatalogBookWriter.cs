@@ -56,38 +56,38 @@ internal sealed class CatalogBookWriter
             if (catalog != null)
             {
                 // Stays null when there are no accounts, so only the header is written.
-                List<List<CLS_FieldValues>> list = null;
-                List<CLS_FieldValues> fv = new List<CLS_FieldValues>();
-                fv.Add(new CLS_FieldValues(StringResources.a(87580519), catalog.Anio, ModEnums.FieldType.Integer));
-                fv.Add(new CLS_FieldValues(StringResources.a(87580501), catalog.Mes, ModEnums.FieldType.String));
-                fv.Add(new CLS_FieldValues(StringResources.a(87608814), catalog.RFC, ModEnums.FieldType.String));
-                fv.Add(new CLS_FieldValues(StringResources.a(87584969), catalog.Certificado, ModEnums.FieldType.String));
-                fv.Add(new CLS_FieldValues(StringResources.a(87585017), catalog.NoCertificado, ModEnums.FieldType.String));
-                fv.Add(new CLS_FieldValues(StringResources.a(87585083), catalog.Sello, ModEnums.FieldType.String));
-                fv.Add(new CLS_FieldValues(StringResources.a(87573322), catalog.Version, ModEnums.FieldType.String));
+                List<List<CLS_FieldValues>> cuentas = null;
+                List<CLS_FieldValues> fields = new List<CLS_FieldValues>();
+                fields.Add(new CLS_FieldValues(StringResources.a(87580519), catalog.Anio, ModEnums.FieldType.Integer));
+                fields.Add(new CLS_FieldValues(StringResources.a(87580501), catalog.Mes, ModEnums.FieldType.String));
+                fields.Add(new CLS_FieldValues(StringResources.a(87608814), catalog.RFC, ModEnums.FieldType.String));
+                fields.Add(new CLS_FieldValues(StringResources.a(87584969), catalog.Certificado, ModEnums.FieldType.String));
+                fields.Add(new CLS_FieldValues(StringResources.a(87585017), catalog.NoCertificado, ModEnums.FieldType.String));
+                fields.Add(new CLS_FieldValues(StringResources.a(87585083), catalog.Sello, ModEnums.FieldType.String));
+                fields.Add(new CLS_FieldValues(StringResources.a(87573322), catalog.Version, ModEnums.FieldType.String));
                 if (catalog.Ctas != null)
                 {
                     if (catalog.Ctas.Count > 0)
                     {
-                        list = new List<List<CLS_FieldValues>>();
-                        foreach (Ctas current in catalog.Ctas)
+                        cuentas = new List<List<CLS_FieldValues>>();
+                        foreach (Ctas cuenta in catalog.Ctas)
                         {
-                            List<CLS_FieldValues> item = new List<CLS_FieldValues>
+                            List<CLS_FieldValues> cuentaFields = new List<CLS_FieldValues>
                             {
-                                new CLS_FieldValues(StringResources.a(87585206), current.NumCta, ModEnums.FieldType.String),
-                                new CLS_FieldValues(StringResources.a(87586412), current.Natur, ModEnums.FieldType.String),
-                                new CLS_FieldValues(StringResources.a(87586313), current.Desc, ModEnums.FieldType.String),
-                                new CLS_FieldValues(StringResources.a(87586343), current.CodAgrup, ModEnums.FieldType.Integer),
-                                new CLS_FieldValues(StringResources.a(87586384), current.Nivel, ModEnums.FieldType.Integer),
-                                new CLS_FieldValues(StringResources.a(87586372), current.SubCtaDe, ModEnums.FieldType.String)
+                                new CLS_FieldValues(StringResources.a(87585206), cuenta.NumCta, ModEnums.FieldType.String),
+                                new CLS_FieldValues(StringResources.a(87586412), cuenta.Natur, ModEnums.FieldType.String),
+                                new CLS_FieldValues(StringResources.a(87586313), cuenta.Desc, ModEnums.FieldType.String),
+                                new CLS_FieldValues(StringResources.a(87586343), cuenta.CodAgrup, ModEnums.FieldType.Integer),
+                                new CLS_FieldValues(StringResources.a(87586384), cuenta.Nivel, ModEnums.FieldType.Integer),
+                                new CLS_FieldValues(StringResources.a(87586372), cuenta.SubCtaDe, ModEnums.FieldType.String)
                             };
 
-                            list.Add(item);
+                            cuentas.Add(cuentaFields);
                         }
                     }
                 }
 
-                result = Functions.InsertinBook(StringResources.a(87585251), fv, list, this.GetConnectionString());
+                result = Functions.InsertinBook(StringResources.a(87585251), fields, cuentas, this.GetConnectionString());
                 return result;
             }
 
@@ -115,26 +115,26 @@ internal sealed class CatalogBookWriter
             {
                 // Stays null when the catalog has no accounts, and that null is what UpdateinBook
                 // receives.
-                List<List<CLS_FieldValues>> list = null;
-                List<CLS_FieldValues> fv = new List<CLS_FieldValues>{ new CLS_FieldValues(StringResources.a(87580519), catalog.Anio, ModEnums.FieldType.Integer), new CLS_FieldValues(StringResources.a(87580501), catalog.Mes, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87608814), catalog.RFC, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87584969), catalog.Certificado, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87585017), catalog.NoCertificado, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87585083), catalog.Sello, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87573322), catalog.Version, ModEnums.FieldType.String) };
+                List<List<CLS_FieldValues>> cuentas = null;
+                List<CLS_FieldValues> fields = new List<CLS_FieldValues>{ new CLS_FieldValues(StringResources.a(87580519), catalog.Anio, ModEnums.FieldType.Integer), new CLS_FieldValues(StringResources.a(87580501), catalog.Mes, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87608814), catalog.RFC, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87584969), catalog.Certificado, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87585017), catalog.NoCertificado, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87585083), catalog.Sello, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87573322), catalog.Version, ModEnums.FieldType.String) };
                 if (catalog.Ctas != null)
                 {
                     if (catalog.Ctas.Count > 0)
                     {
-                        list = new List<List<CLS_FieldValues>>();
+                        cuentas = new List<List<CLS_FieldValues>>();
                         using (List<Ctas>.Enumerator enumerator = catalog.Ctas.GetEnumerator())
                         {
                             while (enumerator.MoveNext())
                             {
-                                Ctas current = enumerator.Current;
-                                List<CLS_FieldValues> item = new List<CLS_FieldValues>{ new CLS_FieldValues(StringResources.a(87585206), current.NumCta, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87586412), current.Natur, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87586313), current.Desc, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87586343), current.CodAgrup, ModEnums.FieldType.Integer), new CLS_FieldValues(StringResources.a(87586384), current.Nivel, ModEnums.FieldType.Integer), new CLS_FieldValues(StringResources.a(87586372), current.SubCtaDe, ModEnums.FieldType.String) };
-                                list.Add(item);
+                                Ctas cuenta = enumerator.Current;
+                                List<CLS_FieldValues> cuentaFields = new List<CLS_FieldValues>{ new CLS_FieldValues(StringResources.a(87585206), cuenta.NumCta, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87586412), cuenta.Natur, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87586313), cuenta.Desc, ModEnums.FieldType.String), new CLS_FieldValues(StringResources.a(87586343), cuenta.CodAgrup, ModEnums.FieldType.Integer), new CLS_FieldValues(StringResources.a(87586384), cuenta.Nivel, ModEnums.FieldType.Integer), new CLS_FieldValues(StringResources.a(87586372), cuenta.SubCtaDe, ModEnums.FieldType.String) };
+                                cuentas.Add(cuentaFields);
                             }
                         }
                     }
                 }
 
-                result = Functions.UpdateinBook(StringResources.a(87585251), fv, list, (long)catalog.Id, this.GetConnectionString());
+                result = Functions.UpdateinBook(StringResources.a(87585251), fields, cuentas, (long)catalog.Id, this.GetConnectionString());
                 return result;
             }
 
