@@ -2141,15 +2141,15 @@ ORDER BY RazonSocial
             }
         }
 
-        private void GetLegacyFile(string a, string b)
+        private void GetLegacyFile(string ruta, string file)
         {
-            string[] y = b.Split('|');
+            string[] aux = file.Split('|');
 
-            string s = y[0];
+            string archivo = aux[0];
 
             try
             {
-                string Url = string.Format("{0}{1}", a, s);
+                string Url = string.Format("{0}{1}", ruta, archivo);
 
                 if (File.Exists(Url))
                 {
@@ -2162,7 +2162,7 @@ ORDER BY RazonSocial
             }
         }
 
-        private void GetFile ( string a , string b )
+        private void GetFile ( string ruta , string file )
         {
             string URLDescarga = "" , archivo = "";
 
@@ -2170,13 +2170,13 @@ ORDER BY RazonSocial
             {
                 this._configListasNegras = getGlobalSetting ();
 
-                string[] aux = b.Split ( '|' );
+                string[] aux = file.Split ( '|' );
                 archivo = aux [ 0 ];
 
                 PropertyInfo propiedad = this._configListasNegras.GetType ().GetProperty ( aux [ 3 ] );
                 URLDescarga = propiedad.GetValue ( this._configListasNegras , null ).ToString ();
 
-                string rutaArchivo = string.Format ( "{0}{1}" , a , archivo );
+                string rutaArchivo = string.Format ( "{0}{1}" , ruta , archivo );
 
                 if ( File.Exists ( rutaArchivo ) )
                 {
@@ -2184,7 +2184,7 @@ ORDER BY RazonSocial
                 }
 
                 WebClient WC = new WebClient ();
-                WC.DownloadFile ( URLDescarga , string.Format ( "{0}{1}" , a , archivo ) );
+                WC.DownloadFile ( URLDescarga , string.Format ( "{0}{1}" , ruta , archivo ) );
             }
             catch ( Exception ex )
             {
