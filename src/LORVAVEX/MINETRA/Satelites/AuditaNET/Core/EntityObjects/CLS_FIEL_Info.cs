@@ -59,9 +59,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
             get { return _CerFilePath; }
         }
 
-        private void _SetCerFilePath(string a)
+        private void _SetCerFilePath(string value)
         {
-            _CerFilePath = a;
+            _CerFilePath = value;
         }
 
         public string KeyFilePath
@@ -69,9 +69,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
             get { return _KeyFilePath; }
         }
 
-        private void _SetKeyFilePath(string a)
+        private void _SetKeyFilePath(string value)
         {
-            _KeyFilePath = a;
+            _KeyFilePath = value;
         }
 
         protected static string GetTempPath()
@@ -397,9 +397,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
                 get { return _PfxFilePath; }
             }
 
-            private void _SetPfxFilePath(string a)
+            private void _SetPfxFilePath(string value)
             {
-                _PfxFilePath = a;
+                _PfxFilePath = value;
             }
 
             private string _GetPfxFilePath()
