@@ -1223,8 +1223,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
             cad_subject.AppendLine();
             cad_subject.AppendLine(StringResources.a(87611223));
             cad_subject.AppendLine(StringResources.a(87612583));
-            string a = cad_subject.ToString();
-            return a;
+            return cad_subject.ToString();
         }
 
         /// <summary>
@@ -1274,8 +1273,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
                 {
                     cad_subject.AppendLine(StringResources.a(87612563));
                 }
-                string a = cad_subject.ToString();
-                return a;
+                return cad_subject.ToString();
             }
             catch (Exception err)
             {
