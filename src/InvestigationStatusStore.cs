@@ -190,7 +190,7 @@ internal sealed class InvestigationStatusStore
             query.AppendLine(StringResources.a(87746654));
             query.AppendLine(string.Format(StringResources.a(87746779), headerTableName));
             query.AppendLine(string.Format(StringResources.a(87746760), filter));
-            return result = LORVAVEX.EVRERA.DataAccess.SqlHelper.ExecuteDatatable(query.ToString(), this.GetConnectionString());
+            return LORVAVEX.EVRERA.DataAccess.SqlHelper.ExecuteDatatable(query.ToString(), this.GetConnectionString());
         }
         catch (Exception ex)
         {
