@@ -52,14 +52,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core
 
                     List<CLS_FieldValues> f = new List<CLS_FieldValues>();
                     f.Add(new CLS_FieldValues(Ze.b, Convert.ToInt32(balanza.Anio), ModEnums.FieldType.ftInt));
-                    f.Add(new CLS_FieldValues(Ze.d, (string)balanza.Mes, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.a, (string)balanza.RFC, ModEnums.FieldType.ftText));
-                    f.Add(new CLS_FieldValues(Ze.k, (string)balanza.TipoEnvio, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.l, (string)balanza.Certificado, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.m, (string)balanza.NoCertificado, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.n, (string)balanza.Sello, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.hj, (string)balanza.Version, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.mn, (string)balanza.XMLSAT, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.d, balanza.Mes, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.a, balanza.RFC, ModEnums.FieldType.ftText));
+                    f.Add(new CLS_FieldValues(Ze.k, balanza.TipoEnvio, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.l, balanza.Certificado, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.m, balanza.NoCertificado, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.n, balanza.Sello, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.hj, balanza.Version, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.mn, balanza.XMLSAT, ModEnums.FieldType.ftString));
 
 
                     // The detail list stays null when there are no accounts, so only the header is
@@ -75,7 +75,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core
                                 d.Add(new CLS_FieldValues(Ze.e, Convert.ToDecimal(sd.SaldoFin), ModEnums.FieldType.ftInt));
                                 d.Add(new CLS_FieldValues(Ze.g, Convert.ToDecimal(sd.Haber), ModEnums.FieldType.ftInt));
                                 d.Add(new CLS_FieldValues(Ze.f, Convert.ToDecimal(sd.Debe), ModEnums.FieldType.ftInt));
-                                d.Add(new CLS_FieldValues(Ze.h, (string)sd.NumCta, ModEnums.FieldType.ftText));
+                                d.Add(new CLS_FieldValues(Ze.h, sd.NumCta, ModEnums.FieldType.ftText));
 
                                 dv.Add(d);
                             }
@@ -103,14 +103,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core
                     List<CLS_FieldValues> f = new List<CLS_FieldValues>();
                     
                     f.Add(new CLS_FieldValues(Ze.b, Convert.ToInt32(balanza.Anio), ModEnums.FieldType.ftInt));
-                    f.Add(new CLS_FieldValues(Ze.d, (string)balanza.Mes, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.a, (string)balanza.RFC, ModEnums.FieldType.ftText));
-                    f.Add(new CLS_FieldValues(Ze.k, (string)balanza.TipoEnvio, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.l, (string)balanza.Certificado, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.m, (string)balanza.NoCertificado, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.n, (string)balanza.Sello, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.hj, (string)balanza.Version, ModEnums.FieldType.ftString));
-                    f.Add(new CLS_FieldValues(Ze.mn, (string)balanza.XMLSAT, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.d, balanza.Mes, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.a, balanza.RFC, ModEnums.FieldType.ftText));
+                    f.Add(new CLS_FieldValues(Ze.k, balanza.TipoEnvio, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.l, balanza.Certificado, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.m, balanza.NoCertificado, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.n, balanza.Sello, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.hj, balanza.Version, ModEnums.FieldType.ftString));
+                    f.Add(new CLS_FieldValues(Ze.mn, balanza.XMLSAT, ModEnums.FieldType.ftString));
 
 
                     // Null here means no account rows are sent with the header.
@@ -126,7 +126,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core
                                 d.Add(new CLS_FieldValues(Ze.e, Convert.ToDecimal(sd.SaldoFin), ModEnums.FieldType.ftInt));
                                 d.Add(new CLS_FieldValues(Ze.g, Convert.ToDecimal(sd.Haber), ModEnums.FieldType.ftInt));
                                 d.Add(new CLS_FieldValues(Ze.f, Convert.ToDecimal(sd.Debe), ModEnums.FieldType.ftInt));
-                                d.Add(new CLS_FieldValues(Ze.h, (string)sd.NumCta, ModEnums.FieldType.ftText));
+                                d.Add(new CLS_FieldValues(Ze.h, sd.NumCta, ModEnums.FieldType.ftText));
 
                                 dv.Add(d);
                             }
