@@ -59,14 +59,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 DateTime dateTime = Nomina12[0].FechaInicialPago;
                 date = dateTime;
                 string str1 = date.ToString("dd-MM-yyyy");
-                objArray[index1] = (object)str1;
+                objArray[index1] = str1;
                 int index2 = 3;
                 dateTime = Nomina12[0].FechaFinalPago;
                 date = dateTime;
                 string str2 = date.ToString("dd-MM-yyyy");
-                objArray[index2] = (object)str2;
-                objArray[4] = (object)MaestraInfo.uuid.Replace("-", string.Empty);
-                objArray[5] = (object)MaestraInfo.TipoNomina.Replace(" ", string.Empty);
+                objArray[index2] = str2;
+                objArray[4] = MaestraInfo.uuid.Replace("-", string.Empty);
+                objArray[5] = MaestraInfo.TipoNomina.Replace(" ", string.Empty);
                 string str3 = string.Format(format, objArray);
                 clsGMaestraInfo.ClaveNomina = str3;
             }
@@ -84,14 +84,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 DateTime fechaInicialPago = Nomina11.FechaInicialPago;
                 date = fechaInicialPago;
                 string str1 = date.ToString("dd-MM-yyyy");
-                objArray[index1] = (object)str1;
+                objArray[index1] = str1;
                 int index2 = 3;
                 fechaInicialPago = Nomina11.FechaFinalPago;
                 date = fechaInicialPago;
                 string str2 = date.ToString("dd-MM-yyyy");
-                objArray[index2] = (object)str2;
-                objArray[4] = (object)MaestraInfo.uuid.Replace("-", string.Empty);
-                objArray[5] = (object)MaestraInfo.TipoNomina.Replace(" ", string.Empty);
+                objArray[index2] = str2;
+                objArray[4] = MaestraInfo.uuid.Replace("-", string.Empty);
+                objArray[5] = MaestraInfo.TipoNomina.Replace(" ", string.Empty);
                 string str3 = string.Format(format, objArray);
                 clsGMaestraInfo.ClaveNomina = str3;
             }
@@ -103,14 +103,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             date = MaestraInfo.FechaPago;
             string str4 = date.ToString("yyyy-MM-dd");
             date = MaestraInfo.FechaPago;
-            string str5 = date.Year != 1 ? string.Format("N'{0}'", (object)str4) : "NULL";
+            string str5 = date.Year != 1 ? string.Format("N'{0}'", str4) : "NULL";
             objFieldNames = new CLS_gMaestraSATFieldNames();
             objQuery.AppendLine("set language 'Español'");
             objQuery.AppendLine("set dateformat dmy");
             objQuery.AppendLine("declare @DML varchar(max)");
             objQuery.AppendLine("declare @headerUUID int ");
             objQuery.AppendLine(StringResources.GetString(87722274));
-            objQuery.AppendLine(string.Format(StringResources.GetString(87733975), (object)Funciones.sqlEscape(MaestraInfo.uuid)));
+            objQuery.AppendLine(string.Format(StringResources.GetString(87733975), Funciones.sqlEscape(MaestraInfo.uuid)));
             objQuery.AppendLine(StringResources.GetString(87734131));
             objQuery.AppendLine(StringResources.GetString(87750594));
             objQuery.AppendLine(StringResources.GetString(87734101));
@@ -130,18 +130,18 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             objQuery.Append(objFieldNames.AgrupacionId + " = " + MaestraInfo.AgrupacionId + ", ");
             objQuery.Append(objFieldNames.Año + " = " + MaestraInfo.Año + ", ");
             objQuery.Append(objFieldNames.Mes + " = '" + MaestraInfo.Mes + "', ");
-            objQuery.Append(string.Format(StringResources.GetString(87734184), (object)objFieldNames.Cancelado, (object)(MaestraInfo.Cancelado ? "1" : "0")));
+            objQuery.Append(string.Format(StringResources.GetString(87734184), objFieldNames.Cancelado, (MaestraInfo.Cancelado ? "1" : "0")));
             objQuery.Append(objFieldNames.Moneda + " = '" + Funciones.sqlEscape(MaestraInfo.Moneda) + "', ");
             objQuery.Append(objFieldNames.TipoDeCambio + " = " + MaestraInfo.TipoDeCambio + ", ");
             objQuery.Append(objFieldNames.Informacion + " = '" + Funciones.sqlEscape(MaestraInfo.Informacion) + "', ");
-            objQuery.Append(string.Format(StringResources.GetString(87734184), (object)objFieldNames.IsValid, (object)(MaestraInfo.IsValid ? "1" : "0")));
+            objQuery.Append(string.Format(StringResources.GetString(87734184), objFieldNames.IsValid, (MaestraInfo.IsValid ? "1" : "0")));
             objQuery.Append(objFieldNames.ClaveNomina + " = '" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.ClaveNomina)) + "', ");
             objQuery.Append(objFieldNames.TipoNomina + " = '" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.TipoNomina)) + "', ");
             objQuery.Append(objFieldNames.PeriodicidadPago + " = '" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.PeriodicidadPago)) + "', ");
             objQuery.Append(objFieldNames.FechaPago + " = " + str5 + ", ");
             date = MaestraInfo.FechaFacturacion;
             objQuery.Append(objFieldNames.FechaFacturacion + " = '" + date.ToString("yyyy-MM-dd") + "', ");
-            objQuery.Append(string.Format(StringResources.GetString(87734184), (object)objFieldNames.CanceladoContabilizado, (object)(MaestraInfo.CanceladoContabilizado ? "1" : "0")));
+            objQuery.Append(string.Format(StringResources.GetString(87734184), objFieldNames.CanceladoContabilizado, (MaestraInfo.CanceladoContabilizado ? "1" : "0")));
             objQuery.Append(objFieldNames.AcuseCancelado + " = '" + Funciones.sqlEscape(MaestraInfo.AcuseCancelado.Replace("'", "''")) + "', ");
             objQuery.Append(objFieldNames.Iva + " = " + MaestraInfo.Iva + ", ");
             objQuery.Append(objFieldNames.uuid + " = '" + Funciones.sqlEscape(MaestraInfo.uuid) + "', ");
@@ -163,7 +163,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             objQuery.AppendLine(StringResources.GetString(87749761));
             objQuery.AppendLine(StringResources.GetString(87734233));
             objQuery.AppendLine(StringResources.GetString(87750594));
-            objQuery.AppendLine(string.Format(StringResources.GetString(87734210), (object)BookName));
+            objQuery.AppendLine(string.Format(StringResources.GetString(87734210), BookName));
             objQuery.AppendLine(StringResources.GetString(87733330));
             objQuery.Append(objFieldNames.FechaTimbrado + ", " + objFieldNames.Folio + ", " + objFieldNames.Origen + ", " + objFieldNames.IdPDF + ", " + objFieldNames.RazonSocialEmisor + ", ");
             objQuery.Append(objFieldNames.RazonSocialReceptor + ", " + objFieldNames.RFCEmisor + ", " + objFieldNames.RFCReceptor + ", " + objFieldNames.Serie + ", " + objFieldNames.Subtotal + ", ");
@@ -196,132 +196,132 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             objQuery.AppendLine(StringResources.GetString(87733553));
             objQuery.AppendLine(StringResources.GetString(87733561));
             objQuery.AppendLine(StringResources.GetString(87749761));
-            objQuery.AppendLine(string.Format(StringResources.GetString(87733651), (object)ComprobanteHeaderTableName, (object)Funciones.sqlEscape(MaestraInfo.uuid)));
+            objQuery.AppendLine(string.Format(StringResources.GetString(87733651), ComprobanteHeaderTableName, Funciones.sqlEscape(MaestraInfo.uuid)));
             objQuery.AppendLine(StringResources.GetString(87706134));
             objQuery.AppendLine(StringResources.GetString(87750594));
-            objQuery.AppendLine(string.Format("update {0} set usuario = '{1}'", (object)ComprobanteHeaderTableName, (object)GLOBAL.gUsuario.Iniciales));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.CantidadConLetra, (object)Funciones.sqlEscape(ComprobanteInfo.CantidadConLetra)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.CondicionesDePago, (object)Funciones.sqlEscape(ComprobanteInfo.CondicionesDePago)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.Descuento, (object)ComprobanteInfo.Descuento));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.EmisorCalle, (object)Funciones.sqlEscape(ComprobanteInfo.EmisorCalle)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.EmisorCodigoPostal, (object)Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.EmisorCodigoPostal))));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.EmisorColonia, (object)Funciones.sqlEscape(ComprobanteInfo.EmisorColonia)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.EmisorEstado, (object)Funciones.sqlEscape(ComprobanteInfo.EmisorEstado)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.EmisorMunicipio, (object)Funciones.sqlEscape(ComprobanteInfo.EmisorMunicipio)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.EmisorNoExterior, (object)Funciones.sqlEscape(ComprobanteInfo.EmisorNoExterior)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.EmisorPais, (object)Funciones.sqlEscape(ComprobanteInfo.EmisorPais)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.EmisorRazonSocial, (object)Funciones.sqlEscape(ComprobanteInfo.EmisorRazonSocial)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.EmisorRFC, (object)Funciones.sqlEscape(ComprobanteInfo.EmisorRFC)));
+            objQuery.AppendLine(string.Format("update {0} set usuario = '{1}'", ComprobanteHeaderTableName, GLOBAL.gUsuario.Iniciales));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.CantidadConLetra, Funciones.sqlEscape(ComprobanteInfo.CantidadConLetra)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.CondicionesDePago, Funciones.sqlEscape(ComprobanteInfo.CondicionesDePago)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.Descuento, ComprobanteInfo.Descuento));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorCalle, Funciones.sqlEscape(ComprobanteInfo.EmisorCalle)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorCodigoPostal, Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.EmisorCodigoPostal))));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorColonia, Funciones.sqlEscape(ComprobanteInfo.EmisorColonia)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorEstado, Funciones.sqlEscape(ComprobanteInfo.EmisorEstado)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorMunicipio, Funciones.sqlEscape(ComprobanteInfo.EmisorMunicipio)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorNoExterior, Funciones.sqlEscape(ComprobanteInfo.EmisorNoExterior)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorPais, Funciones.sqlEscape(ComprobanteInfo.EmisorPais)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorRazonSocial, Funciones.sqlEscape(ComprobanteInfo.EmisorRazonSocial)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorRFC, Funciones.sqlEscape(ComprobanteInfo.EmisorRFC)));
             StringBuilder stringBuilder21 = objQuery;
             string format1 = "{0} = '{1}', ";
             string emisorRegimenFiscal = objFieldNames.EmisorRegimenFiscal;
             string format2 = "dd-MM-yyyy HH:mm:ss";
             date = ComprobanteInfo.FechaTimbrado;
             string str6 = date.ToString(format2);
-            object[] objArray1 = new object[2]{ (object) emisorRegimenFiscal, (object) str6 };
+            object[] objArray1 = new object[2]{ emisorRegimenFiscal, str6 };
             string str7 = string.Format(format1, objArray1);
             stringBuilder21.Append(str7);
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.Folio, (object)Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.Folio))));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.FormaDePago, (object)Funciones.sqlEscape(ComprobanteInfo.FormaDePago)));
-            objQuery.Append(string.Format(StringResources.GetString(87706266), (object)objFieldNames.FormaDePagoLey));
-            objQuery.Append(string.Format("{0} = {1}, ", (object)objFieldNames.Iva, (object)ComprobanteInfo.Iva));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.NoCertificadoSAT, (object)Funciones.sqlEscape(ComprobanteInfo.NoCertificadoSAT)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorCalle, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorCalle)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorCodigoPostal, (object)Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.ReceptorCodigoPostal))));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorColonia, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorColonia)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorEstado, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorEstado)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorMunicipio, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorMunicipio)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorNoExterior, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorNoExterior)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorPais, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorPais)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorRazonSocial, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorRazonSocial)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorRFC, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorRFC)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.SelloCFD, (object)Funciones.sqlEscape(ComprobanteInfo.SelloCFD)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.SelloSAT, (object)Funciones.sqlEscape(ComprobanteInfo.SelloSAT)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.Serie, (object)Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.Serie))));
-            objQuery.Append(string.Format("{0} = {1}, ", (object)objFieldNames.Subtotal, (object)Subtotal));
-            objQuery.Append(string.Format("{0} = {1}, ", (object)objFieldNames.Total, (object)Total));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.Confirmacion, (object)Funciones.sqlEscape(ComprobanteInfo.Confirmacion)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.CfdiRelacionadoTipoRelacion, (object)Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoTipoRelacion)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.CfdiRelacionadoUUID, (object)Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoUUID)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorResidenciafiscal, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorResidenciafiscal)));
-            objQuery.Append(string.Format("{0} = '{1}', ", (object)objFieldNames.ReceptorNumregidtrib, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorNumregidtrib)));
-            objQuery.Append(string.Format("{0} = '{1}' ", (object)objFieldNames.ReceptorUsoCFDI, (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorUsoCFDI)));
-            objQuery.AppendLine(string.Format(StringResources.GetString(87706328), (object)StringResources.GetString(87749630)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.Folio, Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.Folio))));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.FormaDePago, Funciones.sqlEscape(ComprobanteInfo.FormaDePago)));
+            objQuery.Append(string.Format(StringResources.GetString(87706266), objFieldNames.FormaDePagoLey));
+            objQuery.Append(string.Format("{0} = {1}, ", objFieldNames.Iva, ComprobanteInfo.Iva));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.NoCertificadoSAT, Funciones.sqlEscape(ComprobanteInfo.NoCertificadoSAT)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorCalle, Funciones.sqlEscape(ComprobanteInfo.ReceptorCalle)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorCodigoPostal, Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.ReceptorCodigoPostal))));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorColonia, Funciones.sqlEscape(ComprobanteInfo.ReceptorColonia)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorEstado, Funciones.sqlEscape(ComprobanteInfo.ReceptorEstado)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorMunicipio, Funciones.sqlEscape(ComprobanteInfo.ReceptorMunicipio)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorNoExterior, Funciones.sqlEscape(ComprobanteInfo.ReceptorNoExterior)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorPais, Funciones.sqlEscape(ComprobanteInfo.ReceptorPais)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorRazonSocial, Funciones.sqlEscape(ComprobanteInfo.ReceptorRazonSocial)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorRFC, Funciones.sqlEscape(ComprobanteInfo.ReceptorRFC)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.SelloCFD, Funciones.sqlEscape(ComprobanteInfo.SelloCFD)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.SelloSAT, Funciones.sqlEscape(ComprobanteInfo.SelloSAT)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.Serie, Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.Serie))));
+            objQuery.Append(string.Format("{0} = {1}, ", objFieldNames.Subtotal, Subtotal));
+            objQuery.Append(string.Format("{0} = {1}, ", objFieldNames.Total, Total));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.Confirmacion, Funciones.sqlEscape(ComprobanteInfo.Confirmacion)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.CfdiRelacionadoTipoRelacion, Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoTipoRelacion)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.CfdiRelacionadoUUID, Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoUUID)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorResidenciafiscal, Funciones.sqlEscape(ComprobanteInfo.ReceptorResidenciafiscal)));
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.ReceptorNumregidtrib, Funciones.sqlEscape(ComprobanteInfo.ReceptorNumregidtrib)));
+            objQuery.Append(string.Format("{0} = '{1}' ", objFieldNames.ReceptorUsoCFDI, Funciones.sqlEscape(ComprobanteInfo.ReceptorUsoCFDI)));
+            objQuery.AppendLine(string.Format(StringResources.GetString(87706328), StringResources.GetString(87749630)));
             objQuery.AppendLine(StringResources.GetString(87749761));
             objQuery.AppendLine(StringResources.GetString(87734233));
             objQuery.AppendLine(StringResources.GetString(87750594));
-            objQuery.AppendLine(string.Format(StringResources.GetString(87706405), (object)StringResources.GetString(87615373)));
-            objQuery.AppendLine(string.Format(StringResources.GetString(87706545), (object)ComprobanteHeaderTableName));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.CantidadConLetra, (object)objFieldNames.CondicionesDePago, (object)objFieldNames.Descuento));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.EmisorCalle, (object)objFieldNames.EmisorCodigoPostal, (object)objFieldNames.EmisorColonia));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.EmisorEstado, (object)objFieldNames.EmisorMunicipio, (object)objFieldNames.EmisorNoExterior));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.EmisorPais, (object)objFieldNames.EmisorRazonSocial, (object)objFieldNames.EmisorRFC));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.EmisorRegimenFiscal, (object)objFieldNames.Folio, (object)objFieldNames.FormaDePago));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.FormaDePagoLey, (object)objFieldNames.Iva, (object)objFieldNames.NoCertificadoSAT));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.ReceptorCalle, (object)objFieldNames.ReceptorCodigoPostal, (object)objFieldNames.ReceptorColonia));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.ReceptorEstado, (object)objFieldNames.ReceptorMunicipio, (object)objFieldNames.ReceptorNoExterior));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.ReceptorPais, (object)objFieldNames.ReceptorRazonSocial, (object)objFieldNames.ReceptorRFC));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.SelloCFD, (object)objFieldNames.SelloSAT, (object)objFieldNames.Serie));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.Subtotal, (object)objFieldNames.Total, (object)objFieldNames.uuid));
-            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.Confirmacion, (object)objFieldNames.CfdiRelacionadoTipoRelacion, (object)objFieldNames.CfdiRelacionadoUUID));
-            objQuery.Append(string.Format(StringResources.GetString(87706603), (object)objFieldNames.ReceptorResidenciafiscal, (object)objFieldNames.ReceptorNumregidtrib, (object)objFieldNames.ReceptorUsoCFDI));
-            objQuery.AppendLine(string.Format(StringResources.GetString(87706564), (object)GLOBAL.gUsuario.Iniciales));
-            objQuery.Append(string.Format(StringResources.GetString(87705629), (object)Funciones.sqlEscape(ComprobanteInfo.CantidadConLetra), (object)Funciones.sqlEscape(ComprobanteInfo.CondicionesDePago), (object)ComprobanteInfo.Descuento));
-            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(ComprobanteInfo.EmisorCalle), (object)Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.EmisorCodigoPostal)), (object)Funciones.sqlEscape(ComprobanteInfo.EmisorColonia)));
-            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(ComprobanteInfo.EmisorEstado), (object)Funciones.sqlEscape(ComprobanteInfo.EmisorMunicipio), (object)Funciones.sqlEscape(ComprobanteInfo.EmisorNoExterior)));
-            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(ComprobanteInfo.EmisorPais), (object)Funciones.sqlEscape(ComprobanteInfo.EmisorRazonSocial), (object)Funciones.sqlEscape(ComprobanteInfo.EmisorRFC)));
+            objQuery.AppendLine(string.Format(StringResources.GetString(87706405), StringResources.GetString(87615373)));
+            objQuery.AppendLine(string.Format(StringResources.GetString(87706545), ComprobanteHeaderTableName));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.CantidadConLetra, objFieldNames.CondicionesDePago, objFieldNames.Descuento));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.EmisorCalle, objFieldNames.EmisorCodigoPostal, objFieldNames.EmisorColonia));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.EmisorEstado, objFieldNames.EmisorMunicipio, objFieldNames.EmisorNoExterior));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.EmisorPais, objFieldNames.EmisorRazonSocial, objFieldNames.EmisorRFC));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.EmisorRegimenFiscal, objFieldNames.Folio, objFieldNames.FormaDePago));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.FormaDePagoLey, objFieldNames.Iva, objFieldNames.NoCertificadoSAT));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.ReceptorCalle, objFieldNames.ReceptorCodigoPostal, objFieldNames.ReceptorColonia));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.ReceptorEstado, objFieldNames.ReceptorMunicipio, objFieldNames.ReceptorNoExterior));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.ReceptorPais, objFieldNames.ReceptorRazonSocial, objFieldNames.ReceptorRFC));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.SelloCFD, objFieldNames.SelloSAT, objFieldNames.Serie));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.Subtotal, objFieldNames.Total, objFieldNames.uuid));
+            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.Confirmacion, objFieldNames.CfdiRelacionadoTipoRelacion, objFieldNames.CfdiRelacionadoUUID));
+            objQuery.Append(string.Format(StringResources.GetString(87706603), objFieldNames.ReceptorResidenciafiscal, objFieldNames.ReceptorNumregidtrib, objFieldNames.ReceptorUsoCFDI));
+            objQuery.AppendLine(string.Format(StringResources.GetString(87706564), GLOBAL.gUsuario.Iniciales));
+            objQuery.Append(string.Format(StringResources.GetString(87705629), Funciones.sqlEscape(ComprobanteInfo.CantidadConLetra), Funciones.sqlEscape(ComprobanteInfo.CondicionesDePago), ComprobanteInfo.Descuento));
+            objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(ComprobanteInfo.EmisorCalle), Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.EmisorCodigoPostal)), Funciones.sqlEscape(ComprobanteInfo.EmisorColonia)));
+            objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(ComprobanteInfo.EmisorEstado), Funciones.sqlEscape(ComprobanteInfo.EmisorMunicipio), Funciones.sqlEscape(ComprobanteInfo.EmisorNoExterior)));
+            objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(ComprobanteInfo.EmisorPais), Funciones.sqlEscape(ComprobanteInfo.EmisorRazonSocial), Funciones.sqlEscape(ComprobanteInfo.EmisorRFC)));
             date = ComprobanteInfo.FechaTimbrado;
-            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)date.ToString("dd-MM-yyyy HH:mm:ss"), (object)Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.Folio)), (object)Funciones.sqlEscape(ComprobanteInfo.FormaDePago)));
-            objQuery.Append(string.Format(StringResources.GetString(87705709), (object)ComprobanteInfo.Iva, (object)Funciones.sqlEscape(ComprobanteInfo.NoCertificadoSAT)));
-            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorCalle), (object)Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.ReceptorCodigoPostal)), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorColonia)));
-            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorEstado), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorMunicipio), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorNoExterior)));
-            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorPais), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorRazonSocial), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorRFC)));
-            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(ComprobanteInfo.SelloCFD), (object)Funciones.sqlEscape(ComprobanteInfo.SelloSAT), (object)Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.Serie))));
-            objQuery.Append(string.Format(StringResources.GetString(87705665), (object)Subtotal, (object)Total, (object)Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.UUID))));
-            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(ComprobanteInfo.Confirmacion), (object)Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoTipoRelacion), (object)Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoUUID)));
-            objQuery.Append(string.Format(StringResources.GetString(87705788), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorResidenciafiscal), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorNumregidtrib), (object)Funciones.sqlEscape(ComprobanteInfo.ReceptorUsoCFDI)));
+            objQuery.Append(string.Format(StringResources.GetString(87705610), date.ToString("dd-MM-yyyy HH:mm:ss"), Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.Folio)), Funciones.sqlEscape(ComprobanteInfo.FormaDePago)));
+            objQuery.Append(string.Format(StringResources.GetString(87705709), ComprobanteInfo.Iva, Funciones.sqlEscape(ComprobanteInfo.NoCertificadoSAT)));
+            objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(ComprobanteInfo.ReceptorCalle), Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.ReceptorCodigoPostal)), Funciones.sqlEscape(ComprobanteInfo.ReceptorColonia)));
+            objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(ComprobanteInfo.ReceptorEstado), Funciones.sqlEscape(ComprobanteInfo.ReceptorMunicipio), Funciones.sqlEscape(ComprobanteInfo.ReceptorNoExterior)));
+            objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(ComprobanteInfo.ReceptorPais), Funciones.sqlEscape(ComprobanteInfo.ReceptorRazonSocial), Funciones.sqlEscape(ComprobanteInfo.ReceptorRFC)));
+            objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(ComprobanteInfo.SelloCFD), Funciones.sqlEscape(ComprobanteInfo.SelloSAT), Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.Serie))));
+            objQuery.Append(string.Format(StringResources.GetString(87705665), Subtotal, Total, Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.UUID))));
+            objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(ComprobanteInfo.Confirmacion), Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoTipoRelacion), Funciones.sqlEscape(ComprobanteInfo.CfdiRelacionadoUUID)));
+            objQuery.Append(string.Format(StringResources.GetString(87705788), Funciones.sqlEscape(ComprobanteInfo.ReceptorResidenciafiscal), Funciones.sqlEscape(ComprobanteInfo.ReceptorNumregidtrib), Funciones.sqlEscape(ComprobanteInfo.ReceptorUsoCFDI)));
             objQuery.AppendLine(StringResources.GetString(87705750));
             objQuery.AppendLine(StringResources.GetString(87733561));
             objQuery.AppendLine(StringResources.GetString(87749761));
-            objQuery.AppendLine(string.Format(StringResources.GetString(87705848), (object)ComprobanteDetailTableName, (object)StringResources.GetString(87749630)));
+            objQuery.AppendLine(string.Format(StringResources.GetString(87705848), ComprobanteDetailTableName, StringResources.GetString(87749630)));
             if (ComprobanteInfo.Detalle != null && ComprobanteInfo.Detalle.Count > 0)
             {
                 foreach (CLS_gComprobanteDetalleInfo comprobanteDetalleInfo in ComprobanteInfo.Detalle)
                 {
-                    objQuery.AppendLine(string.Format(StringResources.GetString(87711373), (object)StringResources.GetString(87615373)));
-                    objQuery.AppendLine(string.Format(StringResources.GetString(87705804), (object)ComprobanteDetailTableName));
-                    objQuery.Append(string.Format(StringResources.GetString(87705974), (object)objFieldNames.Cantidad, (object)objFieldNames.Descripcion));
-                    objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.Importe, (object)objFieldNames.NoIdentificacion, (object)objFieldNames.Unidad));
-                    objQuery.Append(string.Format(StringResources.GetString(87658138), (object)objFieldNames.ValorUnitario));
-                    objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.Clave, (object)objFieldNames.ClaveProdServ, (object)objFieldNames.ClaveUnidad));
-                    objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.DescuentoC, (object)objFieldNames.Tras_Base, (object)objFieldNames.Tras_Impuesto));
-                    objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.Tras_TipoFactor, (object)objFieldNames.Tras_TasaoCuota, (object)objFieldNames.Tras_Importe));
-                    objQuery.Append(string.Format(StringResources.GetString(87705974), (object)objFieldNames.Tras_Iva, (object)objFieldNames.Tras_IEPS));
-                    objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.Ret_Base, (object)objFieldNames.Ret_Impuesto, (object)objFieldNames.Ret_TipoFactor));
-                    objQuery.Append(string.Format(StringResources.GetString(87705959), (object)objFieldNames.Ret_TasaoCuota, (object)objFieldNames.Ret_Importe));
-                    objQuery.AppendLine(string.Format(StringResources.GetString(87705940), (object)GLOBAL.gUsuario.Iniciales));
-                    objQuery.Append(string.Format(StringResources.GetString(87706004), (object)comprobanteDetalleInfo.Cantidad, (object)Funciones.sqlEscape(comprobanteDetalleInfo.Descripcion)));
-                    objQuery.Append(string.Format(StringResources.GetString(87705991), (object)comprobanteDetalleInfo.Importe, (object)(!string.IsNullOrEmpty(comprobanteDetalleInfo.NoIdentificacion) ? Funciones.sqlEscape(comprobanteDetalleInfo.NoIdentificacion) : "null"), (object)Funciones.sqlEscape(Convert.ToString(comprobanteDetalleInfo.Unidad))));
-                    objQuery.Append(string.Format(StringResources.GetString(87658138), (object)comprobanteDetalleInfo.valorUnitario));
-                    objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(Convert.ToString(comprobanteDetalleInfo.Clave)), (object)Funciones.sqlEscape(Convert.ToString(comprobanteDetalleInfo.ClaveProdServ)), (object)Funciones.sqlEscape(Convert.ToString(comprobanteDetalleInfo.ClaveUnidad))));
-                    objQuery.Append(string.Format(StringResources.GetString(87705665), (object)comprobanteDetalleInfo.DescuentoC, (object)comprobanteDetalleInfo.Tras_Base, (object)comprobanteDetalleInfo.Tras_Impuesto));
-                    objQuery.Append(string.Format(StringResources.GetString(87706108), (object)comprobanteDetalleInfo.Tras_TipoFactor, (object)comprobanteDetalleInfo.Tras_TasaoCuota, (object)comprobanteDetalleInfo.Tras_Importe));
-                    objQuery.Append(string.Format(StringResources.GetString(87705974), (object)comprobanteDetalleInfo.Tras_Iva, (object)comprobanteDetalleInfo.Tras_IEPS));
-                    objQuery.Append(string.Format(StringResources.GetString(87705991), (object)comprobanteDetalleInfo.Ret_Base, (object)comprobanteDetalleInfo.Ret_Impuesto, (object)comprobanteDetalleInfo.Ret_TipoFactor));
-                    objQuery.Append(string.Format(StringResources.GetString(87706091), (object)comprobanteDetalleInfo.Ret_TasaoCuota, (object)comprobanteDetalleInfo.Ret_Importe));
+                    objQuery.AppendLine(string.Format(StringResources.GetString(87711373), StringResources.GetString(87615373)));
+                    objQuery.AppendLine(string.Format(StringResources.GetString(87705804), ComprobanteDetailTableName));
+                    objQuery.Append(string.Format(StringResources.GetString(87705974), objFieldNames.Cantidad, objFieldNames.Descripcion));
+                    objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.Importe, objFieldNames.NoIdentificacion, objFieldNames.Unidad));
+                    objQuery.Append(string.Format(StringResources.GetString(87658138), objFieldNames.ValorUnitario));
+                    objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.Clave, objFieldNames.ClaveProdServ, objFieldNames.ClaveUnidad));
+                    objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.DescuentoC, objFieldNames.Tras_Base, objFieldNames.Tras_Impuesto));
+                    objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.Tras_TipoFactor, objFieldNames.Tras_TasaoCuota, objFieldNames.Tras_Importe));
+                    objQuery.Append(string.Format(StringResources.GetString(87705974), objFieldNames.Tras_Iva, objFieldNames.Tras_IEPS));
+                    objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.Ret_Base, objFieldNames.Ret_Impuesto, objFieldNames.Ret_TipoFactor));
+                    objQuery.Append(string.Format(StringResources.GetString(87705959), objFieldNames.Ret_TasaoCuota, objFieldNames.Ret_Importe));
+                    objQuery.AppendLine(string.Format(StringResources.GetString(87705940), GLOBAL.gUsuario.Iniciales));
+                    objQuery.Append(string.Format(StringResources.GetString(87706004), comprobanteDetalleInfo.Cantidad, Funciones.sqlEscape(comprobanteDetalleInfo.Descripcion)));
+                    objQuery.Append(string.Format(StringResources.GetString(87705991), comprobanteDetalleInfo.Importe, (!string.IsNullOrEmpty(comprobanteDetalleInfo.NoIdentificacion) ? Funciones.sqlEscape(comprobanteDetalleInfo.NoIdentificacion) : "null"), Funciones.sqlEscape(Convert.ToString(comprobanteDetalleInfo.Unidad))));
+                    objQuery.Append(string.Format(StringResources.GetString(87658138), comprobanteDetalleInfo.valorUnitario));
+                    objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(Convert.ToString(comprobanteDetalleInfo.Clave)), Funciones.sqlEscape(Convert.ToString(comprobanteDetalleInfo.ClaveProdServ)), Funciones.sqlEscape(Convert.ToString(comprobanteDetalleInfo.ClaveUnidad))));
+                    objQuery.Append(string.Format(StringResources.GetString(87705665), comprobanteDetalleInfo.DescuentoC, comprobanteDetalleInfo.Tras_Base, comprobanteDetalleInfo.Tras_Impuesto));
+                    objQuery.Append(string.Format(StringResources.GetString(87706108), comprobanteDetalleInfo.Tras_TipoFactor, comprobanteDetalleInfo.Tras_TasaoCuota, comprobanteDetalleInfo.Tras_Importe));
+                    objQuery.Append(string.Format(StringResources.GetString(87705974), comprobanteDetalleInfo.Tras_Iva, comprobanteDetalleInfo.Tras_IEPS));
+                    objQuery.Append(string.Format(StringResources.GetString(87705991), comprobanteDetalleInfo.Ret_Base, comprobanteDetalleInfo.Ret_Impuesto, comprobanteDetalleInfo.Ret_TipoFactor));
+                    objQuery.Append(string.Format(StringResources.GetString(87706091), comprobanteDetalleInfo.Ret_TasaoCuota, comprobanteDetalleInfo.Ret_Importe));
                     objQuery.AppendLine(StringResources.GetString(87711527));
-                    objQuery.AppendLine(string.Format(StringResources.GetString(87711499), (object)ImpuestosProductoTableName, (object)StringResources.GetString(87750192)));
+                    objQuery.AppendLine(string.Format(StringResources.GetString(87711499), ImpuestosProductoTableName, StringResources.GetString(87750192)));
                     if (comprobanteDetalleInfo.Impuesto != null && comprobanteDetalleInfo.Impuesto.Count > 0)
                     {
                         foreach (CLS_ImpuestoProducto_Info impuestoProductoInfo in comprobanteDetalleInfo.Impuesto)
                         {
                             if (impuestoProductoInfo.IdDetalle == comprobanteDetalleInfo.Id)
                             {
-                                objQuery.AppendLine(string.Format(StringResources.GetString(87711582), (object)StringResources.GetString(87678777)));
-                                objQuery.Append(string.Format(StringResources.GetString(87706545), (object)ImpuestosProductoTableName));
+                                objQuery.AppendLine(string.Format(StringResources.GetString(87711582), StringResources.GetString(87678777)));
+                                objQuery.Append(string.Format(StringResources.GetString(87706545), ImpuestosProductoTableName));
                                 objQuery.Append(string.Format(StringResources.GetString(87711702), new object[] { objFieldNames.Base, objFieldNames.Importe, objFieldNames.Impuesto, objFieldNames.TasaOCuota }));
-                                objQuery.Append(string.Format(StringResources.GetString(87711688), (object)objFieldNames.Tipo, (object)objFieldNames.TipoFactor, (object)StringResources.GetString(87750192)));
-                                objQuery.Append(string.Format(StringResources.GetString(87710759), (object)GLOBAL.gUsuario.Iniciales));
+                                objQuery.Append(string.Format(StringResources.GetString(87711688), objFieldNames.Tipo, objFieldNames.TipoFactor, StringResources.GetString(87750192)));
+                                objQuery.Append(string.Format(StringResources.GetString(87710759), GLOBAL.gUsuario.Iniciales));
                                 objQuery.Append(string.Format(StringResources.GetString(87710840), new object[] { impuestoProductoInfo.Base, impuestoProductoInfo.Importe, impuestoProductoInfo.Impuesto, impuestoProductoInfo.TasaOCuota, impuestoProductoInfo.Tipo, impuestoProductoInfo.TipoFactor }));
                                 objQuery.AppendLine(StringResources.GetString(87733561));
                             }
@@ -333,7 +333,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             objQuery.AppendLine("Select * from " + ImpuestosRetenidosTableName + " where 1 = 2");
             foreach (LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.CLS_ImpuestosTrasladosInfo trasladadosInfo in ImpuestosTrasladados)
             {
-                objQuery.AppendLine(string.Format(StringResources.GetString(87707154), (object)StringResources.GetString(87619196)));
+                objQuery.AppendLine(string.Format(StringResources.GetString(87707154), StringResources.GetString(87619196)));
                 objQuery.AppendLine(StringResources.GetString(87707301) + ImpuestosTrasladadosTableName + StringResources.GetString(87707286));
                 objQuery.Append(StringResources.GetString(87707294));
                 objQuery.Append(StringResources.GetString(87707381));
@@ -349,7 +349,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             }
             foreach (LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.CLS_ImpuestosRetencionesInfo retencionesInfo in ImpuestosRetenidos)
             {
-                objQuery.AppendLine(string.Format(StringResources.GetString(87707154), (object)StringResources.GetString(87617814)));
+                objQuery.AppendLine(string.Format(StringResources.GetString(87707154), StringResources.GetString(87617814)));
                 objQuery.AppendLine(StringResources.GetString(87707301) + ImpuestosRetenidosTableName + StringResources.GetString(87707286));
                 objQuery.AppendLine(StringResources.GetString(87707294));
                 objQuery.AppendLine(StringResources.GetString(87707381));
@@ -377,23 +377,23 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     objQuery.AppendLine(StringResources.GetString(87706762));
                     objQuery.AppendLine(StringResources.GetString(87706846));
                     objQuery.AppendLine(StringResources.GetString(87706915));
-                    objQuery.AppendLine(string.Format(StringResources.GetString(87706993), (object)PagosHeaderTableName));
+                    objQuery.AppendLine(string.Format(StringResources.GetString(87706993), PagosHeaderTableName));
                     objQuery.AppendLine(StringResources.GetString(87707046));
                     objQuery.AppendLine(StringResources.GetString(87707032));
                     objQuery.AppendLine(StringResources.GetString(87707115));
                     objQuery.AppendLine(StringResources.GetString(87704118));
-                    objQuery.AppendLine(string.Format(StringResources.GetString(87704079), (object)ImpuestosPagosHeaderTableName));
+                    objQuery.AppendLine(string.Format(StringResources.GetString(87704079), ImpuestosPagosHeaderTableName));
                     objQuery.AppendLine(StringResources.GetString(87704243));
                     objQuery.AppendLine(StringResources.GetString(87704220));
                     objQuery.AppendLine(StringResources.GetString(87704281));
-                    objQuery.AppendLine(string.Format(StringResources.GetString(87704365), (object)RetencionesPagosHeaderTableName));
-                    objQuery.AppendLine(string.Format(StringResources.GetString(87704365), (object)TrasladosPagosHeaderTableName));
+                    objQuery.AppendLine(string.Format(StringResources.GetString(87704365), RetencionesPagosHeaderTableName));
+                    objQuery.AppendLine(string.Format(StringResources.GetString(87704365), TrasladosPagosHeaderTableName));
                     objQuery.AppendLine(StringResources.GetString(87704422));
                     objQuery.AppendLine(StringResources.GetString(87704495));
                     objQuery.AppendLine(StringResources.GetString(87704476));
                     objQuery.AppendLine(StringResources.GetString(87704568));
-                    objQuery.AppendLine(string.Format(StringResources.GetString(87704515), (object)DoctosPagosHeaderTableName));
-                    objQuery.AppendLine(string.Format(StringResources.GetString(87704515), (object)ImpuestosPagosHeaderTableName));
+                    objQuery.AppendLine(string.Format(StringResources.GetString(87704515), DoctosPagosHeaderTableName));
+                    objQuery.AppendLine(string.Format(StringResources.GetString(87704515), ImpuestosPagosHeaderTableName));
                     objQuery.AppendLine(StringResources.GetString(87703580));
                     objQuery.AppendLine(StringResources.GetString(87589905));
                     objQuery.AppendLine(StringResources.GetString(87703658));
@@ -401,63 +401,63 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     objQuery.AppendLine("Select * from " + PagosHeaderTableName + StringResources.GetString(87703727));
                     foreach (CLS_PagoSATInfo pagoSatInfo in Pagos)
                     {
-                        objQuery.AppendLine(string.Format(StringResources.GetString(87703796), (object)StringResources.GetString(87614466)));
-                        objQuery.AppendLine(string.Format(StringResources.GetString(87703814), (object)PagosHeaderTableName));
-                        objQuery.Append(string.Format(StringResources.GetString(87706622), (object)StringResources.GetString(87703884), (object)StringResources.GetString(87703999), (object)StringResources.GetString(87703977)));
-                        objQuery.Append(string.Format(StringResources.GetString(87706622), (object)StringResources.GetString(87703936), (object)StringResources.GetString(87573636), (object)StringResources.GetString(87704062)));
-                        objQuery.Append(string.Format(StringResources.GetString(87706622), (object)StringResources.GetString(87704020), (object)StringResources.GetString(87704007), (object)StringResources.GetString(87705140)));
-                        objQuery.Append(string.Format(StringResources.GetString(87706622), (object)StringResources.GetString(87705132), (object)StringResources.GetString(87578972), (object)StringResources.GetString(87574088)));
-                        objQuery.Append(string.Format(StringResources.GetString(87706622), (object)StringResources.GetString(87705114), (object)StringResources.GetString(87705213), (object)StringResources.GetString(87705172)));
-                        objQuery.Append(string.Format(StringResources.GetString(87705959), (object)StringResources.GetString(87705153), (object)StringResources.GetString(87705276)));
-                        objQuery.AppendLine(string.Format(StringResources.GetString(87705259), (object)GLOBAL.gUsuario.Iniciales));
-                        objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.CadPago) ? pagoSatInfo.CadPago : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.CertPago) ? pagoSatInfo.CertPago : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.CtaBeneficiario) ? pagoSatInfo.CtaBeneficiario : string.Empty)));
-                        objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.CtaOrdenante) ? pagoSatInfo.CtaOrdenante : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.FechaPago) ? pagoSatInfo.FechaPago : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.FormaDePagoP) ? pagoSatInfo.FormaDePagoP : string.Empty)));
-                        objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.MonedaP) ? pagoSatInfo.MonedaP : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.Monto) ? pagoSatInfo.Monto : "0"), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.NomBancoOrdExt) ? pagoSatInfo.NomBancoOrdExt : string.Empty)));
-                        objQuery.Append(string.Format(StringResources.GetString(87705318), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.NumOperacion) ? pagoSatInfo.NumOperacion : string.Empty), (object)StringResources.GetString(87705305), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.RFC) ? pagoSatInfo.RFC : string.Empty)));
-                        objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.RfcEmisorCtaBen) ? pagoSatInfo.RfcEmisorCtaBen : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.RfcEmisorCtaOrd) ? pagoSatInfo.RfcEmisorCtaOrd : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.SelloPago) ? pagoSatInfo.SelloPago : string.Empty)));
-                        objQuery.Append(string.Format(StringResources.GetString(87705288), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.TipoCadPago) ? pagoSatInfo.TipoCadPago : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.TipoCambioP) ? pagoSatInfo.TipoCambioP : "1")));
+                        objQuery.AppendLine(string.Format(StringResources.GetString(87703796), StringResources.GetString(87614466)));
+                        objQuery.AppendLine(string.Format(StringResources.GetString(87703814), PagosHeaderTableName));
+                        objQuery.Append(string.Format(StringResources.GetString(87706622), StringResources.GetString(87703884), StringResources.GetString(87703999), StringResources.GetString(87703977)));
+                        objQuery.Append(string.Format(StringResources.GetString(87706622), StringResources.GetString(87703936), StringResources.GetString(87573636), StringResources.GetString(87704062)));
+                        objQuery.Append(string.Format(StringResources.GetString(87706622), StringResources.GetString(87704020), StringResources.GetString(87704007), StringResources.GetString(87705140)));
+                        objQuery.Append(string.Format(StringResources.GetString(87706622), StringResources.GetString(87705132), StringResources.GetString(87578972), StringResources.GetString(87574088)));
+                        objQuery.Append(string.Format(StringResources.GetString(87706622), StringResources.GetString(87705114), StringResources.GetString(87705213), StringResources.GetString(87705172)));
+                        objQuery.Append(string.Format(StringResources.GetString(87705959), StringResources.GetString(87705153), StringResources.GetString(87705276)));
+                        objQuery.AppendLine(string.Format(StringResources.GetString(87705259), GLOBAL.gUsuario.Iniciales));
+                        objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.CadPago) ? pagoSatInfo.CadPago : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.CertPago) ? pagoSatInfo.CertPago : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.CtaBeneficiario) ? pagoSatInfo.CtaBeneficiario : string.Empty)));
+                        objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.CtaOrdenante) ? pagoSatInfo.CtaOrdenante : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.FechaPago) ? pagoSatInfo.FechaPago : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.FormaDePagoP) ? pagoSatInfo.FormaDePagoP : string.Empty)));
+                        objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.MonedaP) ? pagoSatInfo.MonedaP : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.Monto) ? pagoSatInfo.Monto : "0"), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.NomBancoOrdExt) ? pagoSatInfo.NomBancoOrdExt : string.Empty)));
+                        objQuery.Append(string.Format(StringResources.GetString(87705318), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.NumOperacion) ? pagoSatInfo.NumOperacion : string.Empty), StringResources.GetString(87705305), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.RFC) ? pagoSatInfo.RFC : string.Empty)));
+                        objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.RfcEmisorCtaBen) ? pagoSatInfo.RfcEmisorCtaBen : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.RfcEmisorCtaOrd) ? pagoSatInfo.RfcEmisorCtaOrd : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.SelloPago) ? pagoSatInfo.SelloPago : string.Empty)));
+                        objQuery.Append(string.Format(StringResources.GetString(87705288), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.TipoCadPago) ? pagoSatInfo.TipoCadPago : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(pagoSatInfo.TipoCambioP) ? pagoSatInfo.TipoCambioP : "1")));
                         objQuery.AppendLine(StringResources.GetString(87705380));
                         foreach (CLS_DoctoRelacionadoSATInfo relacionadoSatInfo in pagoSatInfo.Documentos)
                         {
-                            objQuery.AppendLine(string.Format(StringResources.GetString(87705431), (object)StringResources.GetString(87614563)));
-                            objQuery.AppendLine(string.Format(StringResources.GetString(87703814), (object)DoctosPagosHeaderTableName));
-                            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)objFieldNames.Folio, (object)StringResources.GetString(87705571), (object)StringResources.GetString(87705566)));
-                            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)StringResources.GetString(87705547), (object)StringResources.GetString(87704614), (object)StringResources.GetString(87704600)));
-                            objQuery.Append(string.Format(StringResources.GetString(87706622), (object)StringResources.GetString(87562977), (object)StringResources.GetString(87704688), (object)StringResources.GetString(87578972)));
-                            objQuery.Append(string.Format(StringResources.GetString(87705959), (object)objFieldNames.Serie, (object)StringResources.GetString(87562963)));
-                            objQuery.AppendLine(string.Format(StringResources.GetString(87704680), (object)GLOBAL.gUsuario.Iniciales));
-                            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.Folio) ? relacionadoSatInfo.Folio : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.IdDocumento) ? relacionadoSatInfo.IdDocumento : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.ImpPagado) ? relacionadoSatInfo.ImpPagado : "0")));
-                            objQuery.Append(string.Format(StringResources.GetString(87705610), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.ImpSaldoAnt) ? relacionadoSatInfo.ImpSaldoAnt : "0"), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.ImpSaldoInsoluto) ? relacionadoSatInfo.ImpSaldoInsoluto : "0"), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.MetodoDePagoDR) ? relacionadoSatInfo.MetodoDePagoDR : string.Empty)));
-                            objQuery.Append(string.Format(StringResources.GetString(87704736), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.MonedaDR) ? relacionadoSatInfo.MonedaDR : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.NumParcialidad) ? relacionadoSatInfo.NumParcialidad : string.Empty), (object)StringResources.GetString(87704731)));
-                            objQuery.Append(string.Format(StringResources.GetString(87705288), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.Serie) ? relacionadoSatInfo.Serie : string.Empty), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.TipoCambioDR) ? relacionadoSatInfo.TipoCambioDR : "1")));
+                            objQuery.AppendLine(string.Format(StringResources.GetString(87705431), StringResources.GetString(87614563)));
+                            objQuery.AppendLine(string.Format(StringResources.GetString(87703814), DoctosPagosHeaderTableName));
+                            objQuery.Append(string.Format(StringResources.GetString(87706622), objFieldNames.Folio, StringResources.GetString(87705571), StringResources.GetString(87705566)));
+                            objQuery.Append(string.Format(StringResources.GetString(87706622), StringResources.GetString(87705547), StringResources.GetString(87704614), StringResources.GetString(87704600)));
+                            objQuery.Append(string.Format(StringResources.GetString(87706622), StringResources.GetString(87562977), StringResources.GetString(87704688), StringResources.GetString(87578972)));
+                            objQuery.Append(string.Format(StringResources.GetString(87705959), objFieldNames.Serie, StringResources.GetString(87562963)));
+                            objQuery.AppendLine(string.Format(StringResources.GetString(87704680), GLOBAL.gUsuario.Iniciales));
+                            objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.Folio) ? relacionadoSatInfo.Folio : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.IdDocumento) ? relacionadoSatInfo.IdDocumento : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.ImpPagado) ? relacionadoSatInfo.ImpPagado : "0")));
+                            objQuery.Append(string.Format(StringResources.GetString(87705610), Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.ImpSaldoAnt) ? relacionadoSatInfo.ImpSaldoAnt : "0"), Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.ImpSaldoInsoluto) ? relacionadoSatInfo.ImpSaldoInsoluto : "0"), Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.MetodoDePagoDR) ? relacionadoSatInfo.MetodoDePagoDR : string.Empty)));
+                            objQuery.Append(string.Format(StringResources.GetString(87704736), Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.MonedaDR) ? relacionadoSatInfo.MonedaDR : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.NumParcialidad) ? relacionadoSatInfo.NumParcialidad : string.Empty), StringResources.GetString(87704731)));
+                            objQuery.Append(string.Format(StringResources.GetString(87705288), Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.Serie) ? relacionadoSatInfo.Serie : string.Empty), Funciones.sqlEscape(!string.IsNullOrEmpty(relacionadoSatInfo.TipoCambioDR) ? relacionadoSatInfo.TipoCambioDR : "1")));
                             objQuery.AppendLine(StringResources.GetString(87704713));
                         }
                         foreach (CLS_ImpuestosSATInfo impuestosSatInfo in pagoSatInfo.Impuestos)
                         {
-                            objQuery.AppendLine(string.Format(StringResources.GetString(87704891), (object)StringResources.GetString(87614644)));
-                            objQuery.AppendLine(string.Format(StringResources.GetString(87705017), (object)ImpuestosPagosHeaderTableName));
-                            objQuery.Append(string.Format(StringResources.GetString(87706603), (object)StringResources.GetString(87578972), (object)StringResources.GetString(87705062), (object)StringResources.GetString(87705025)));
-                            objQuery.AppendLine(string.Format(StringResources.GetString(87710242), (object)GLOBAL.gUsuario.Iniciales));
-                            objQuery.Append(string.Format(StringResources.GetString(87710316), (object)StringResources.GetString(87704731), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(impuestosSatInfo.TotalImpuestosRetenidos) ? impuestosSatInfo.TotalImpuestosRetenidos : "0"), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(impuestosSatInfo.TotalImpuestosTrasladados) ? impuestosSatInfo.TotalImpuestosTrasladados : "0")));
+                            objQuery.AppendLine(string.Format(StringResources.GetString(87704891), StringResources.GetString(87614644)));
+                            objQuery.AppendLine(string.Format(StringResources.GetString(87705017), ImpuestosPagosHeaderTableName));
+                            objQuery.Append(string.Format(StringResources.GetString(87706603), StringResources.GetString(87578972), StringResources.GetString(87705062), StringResources.GetString(87705025)));
+                            objQuery.AppendLine(string.Format(StringResources.GetString(87710242), GLOBAL.gUsuario.Iniciales));
+                            objQuery.Append(string.Format(StringResources.GetString(87710316), StringResources.GetString(87704731), Funciones.sqlEscape(!string.IsNullOrEmpty(impuestosSatInfo.TotalImpuestosRetenidos) ? impuestosSatInfo.TotalImpuestosRetenidos : "0"), Funciones.sqlEscape(!string.IsNullOrEmpty(impuestosSatInfo.TotalImpuestosTrasladados) ? impuestosSatInfo.TotalImpuestosTrasladados : "0")));
                             objQuery.AppendLine(StringResources.GetString(87710276));
                             foreach (CLS_RetencionSATInfo retencionSatInfo in impuestosSatInfo.Retenciones)
                             {
-                                objQuery.AppendLine(string.Format(StringResources.GetString(87710451), (object)StringResources.GetString(87614608)));
-                                objQuery.AppendLine(string.Format(StringResources.GetString(87705017), (object)RetencionesPagosHeaderTableName));
-                                objQuery.Append(string.Format(StringResources.GetString(87706603), (object)StringResources.GetString(87578972), (object)StringResources.GetString(87710579), (object)StringResources.GetString(87710562)));
-                                objQuery.AppendLine(string.Format(StringResources.GetString(87710556), (object)GLOBAL.gUsuario.Iniciales));
-                                objQuery.Append(string.Format(StringResources.GetString(87710316), (object)StringResources.GetString(87710616), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(retencionSatInfo.Importe) ? retencionSatInfo.Importe : "0"), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(retencionSatInfo.Impuesto) ? retencionSatInfo.Impuesto : string.Empty)));
+                                objQuery.AppendLine(string.Format(StringResources.GetString(87710451), StringResources.GetString(87614608)));
+                                objQuery.AppendLine(string.Format(StringResources.GetString(87705017), RetencionesPagosHeaderTableName));
+                                objQuery.Append(string.Format(StringResources.GetString(87706603), StringResources.GetString(87578972), StringResources.GetString(87710579), StringResources.GetString(87710562)));
+                                objQuery.AppendLine(string.Format(StringResources.GetString(87710556), GLOBAL.gUsuario.Iniciales));
+                                objQuery.Append(string.Format(StringResources.GetString(87710316), StringResources.GetString(87710616), Funciones.sqlEscape(!string.IsNullOrEmpty(retencionSatInfo.Importe) ? retencionSatInfo.Importe : "0"), Funciones.sqlEscape(!string.IsNullOrEmpty(retencionSatInfo.Impuesto) ? retencionSatInfo.Impuesto : string.Empty)));
                                 objQuery.AppendLine(StringResources.GetString(87710710));
                             }
                             foreach (CLS_TrasladoSATInfo clsTrasladoSatInfo in impuestosSatInfo.Traslados)
                             {
-                                objQuery.AppendLine(string.Format(StringResources.GetString(87709740), (object)StringResources.GetString(87614716)));
-                                objQuery.AppendLine(string.Format(StringResources.GetString(87705017), (object)TrasladosPagosHeaderTableName));
-                                objQuery.Append(string.Format(StringResources.GetString(87706622), (object)StringResources.GetString(87578972), (object)StringResources.GetString(87710579), (object)StringResources.GetString(87710562)));
-                                objQuery.Append(string.Format(StringResources.GetString(87705959), (object)StringResources.GetString(87709858), (object)StringResources.GetString(87709854)));
-                                objQuery.AppendLine(string.Format(StringResources.GetString(87709834), (object)GLOBAL.gUsuario.Iniciales));
-                                objQuery.Append(string.Format(StringResources.GetString(87710004), (object)StringResources.GetString(87710616), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(clsTrasladoSatInfo.Importe) ? clsTrasladoSatInfo.Importe : "0"), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(clsTrasladoSatInfo.Impuesto) ? clsTrasladoSatInfo.Impuesto : string.Empty)));
-                                objQuery.Append(string.Format(StringResources.GetString(87705288), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(clsTrasladoSatInfo.TasaOCuota) ? clsTrasladoSatInfo.TasaOCuota : "0"), (object)Funciones.sqlEscape(!string.IsNullOrEmpty(clsTrasladoSatInfo.TipoFactor) ? clsTrasladoSatInfo.TipoFactor : "0")));
+                                objQuery.AppendLine(string.Format(StringResources.GetString(87709740), StringResources.GetString(87614716)));
+                                objQuery.AppendLine(string.Format(StringResources.GetString(87705017), TrasladosPagosHeaderTableName));
+                                objQuery.Append(string.Format(StringResources.GetString(87706622), StringResources.GetString(87578972), StringResources.GetString(87710579), StringResources.GetString(87710562)));
+                                objQuery.Append(string.Format(StringResources.GetString(87705959), StringResources.GetString(87709858), StringResources.GetString(87709854)));
+                                objQuery.AppendLine(string.Format(StringResources.GetString(87709834), GLOBAL.gUsuario.Iniciales));
+                                objQuery.Append(string.Format(StringResources.GetString(87710004), StringResources.GetString(87710616), Funciones.sqlEscape(!string.IsNullOrEmpty(clsTrasladoSatInfo.Importe) ? clsTrasladoSatInfo.Importe : "0"), Funciones.sqlEscape(!string.IsNullOrEmpty(clsTrasladoSatInfo.Impuesto) ? clsTrasladoSatInfo.Impuesto : string.Empty)));
+                                objQuery.Append(string.Format(StringResources.GetString(87705288), Funciones.sqlEscape(!string.IsNullOrEmpty(clsTrasladoSatInfo.TasaOCuota) ? clsTrasladoSatInfo.TasaOCuota : "0"), Funciones.sqlEscape(!string.IsNullOrEmpty(clsTrasladoSatInfo.TipoFactor) ? clsTrasladoSatInfo.TipoFactor : "0")));
                                 objQuery.AppendLine(StringResources.GetString(87709999));
                             }
                         }
@@ -473,7 +473,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 if (Nomina11 != null && Nomina11.Version == "1.1")
                 {
                     string str3 = this.BuildNomina11String(MaestraInfo, ComprobanteHeaderTableName, Nomina11, gReciboSATTablename, ComprobanteNomina);
-                    objQuery.AppendLine(string.Format("{0}", (object)str3));
+                    objQuery.AppendLine(string.Format("{0}", str3));
                 }
                 if (Nomina12 != null && Nomina12.Count >= 1 && Nomina12[0].Version == "1.2")
                 {
@@ -495,7 +495,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 if (ComplementoComercioExteriorList != null && ComplementoComercioExteriorList.Count > 0)
                 {
                     string str1 = this.BuildComplementoComercioExterior(ComplementoComercioExteriorList, htnComercioExt, htnComercioExtMercancia, htnMercanciaDescEspecificas);
-                    objQuery.AppendLine(string.Format("{0}", (object)str1));
+                    objQuery.AppendLine(string.Format("{0}", str1));
                 }
             }
             catch (Exception ex)
