@@ -50,50 +50,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 MaestraInfo.FechaPago = Nomina12[0].FechaPago;
                 MaestraInfo.PeriodicidadPago = Nomina12[0].Receptor.PeriodicidadPago;
                 MaestraInfo.TipoNomina = ComprobanteInfo.Detalle[0].Descripcion;
-                CLS_gMaestraInfo clsGMaestraInfo = MaestraInfo;
-                string format = "{0}-{1}-{2}-{3}-{4}-{5}";
-                object[] objArray = new object[6];
-                objArray[0] = MaestraInfo.RFCReceptor;
-                objArray[1] = Nomina12[0].Receptor.NumEmpleado;
-                int index1 = 2;
-                DateTime dateTime = Nomina12[0].FechaInicialPago;
-                date = dateTime;
-                string str1 = date.ToString("dd-MM-yyyy");
-                objArray[index1] = str1;
-                int index2 = 3;
-                dateTime = Nomina12[0].FechaFinalPago;
-                date = dateTime;
-                string str2 = date.ToString("dd-MM-yyyy");
-                objArray[index2] = str2;
-                objArray[4] = MaestraInfo.uuid.Replace("-", string.Empty);
-                objArray[5] = MaestraInfo.TipoNomina.Replace(" ", string.Empty);
-                string str3 = string.Format(format, objArray);
-                clsGMaestraInfo.ClaveNomina = str3;
+                MaestraInfo.ClaveNomina = string.Format("{0}-{1}-{2}-{3}-{4}-{5}", MaestraInfo.RFCReceptor, Nomina12[0].Receptor.NumEmpleado, Nomina12[0].FechaInicialPago.ToString("dd-MM-yyyy"), Nomina12[0].FechaFinalPago.ToString("dd-MM-yyyy"), MaestraInfo.uuid.Replace("-", string.Empty), MaestraInfo.TipoNomina.Replace(" ", string.Empty));
             }
             else if (Nomina11 != null && (Nomina11.Version == "1.1"))
             {
                 MaestraInfo.FechaPago = Nomina11.FechaPago;
                 MaestraInfo.PeriodicidadPago = Nomina11.PeriodicidadPago;
                 MaestraInfo.TipoNomina = ComprobanteInfo.Detalle[0].Descripcion;
-                CLS_gMaestraInfo clsGMaestraInfo = MaestraInfo;
-                string format = "{0}-{1}-{2}-{3}-{4}-{5}";
-                object[] objArray = new object[6];
-                objArray[0] = MaestraInfo.RFCReceptor;
-                objArray[1] = Nomina11.NumEmpleado;
-                int index1 = 2;
-                DateTime fechaInicialPago = Nomina11.FechaInicialPago;
-                date = fechaInicialPago;
-                string str1 = date.ToString("dd-MM-yyyy");
-                objArray[index1] = str1;
-                int index2 = 3;
-                fechaInicialPago = Nomina11.FechaFinalPago;
-                date = fechaInicialPago;
-                string str2 = date.ToString("dd-MM-yyyy");
-                objArray[index2] = str2;
-                objArray[4] = MaestraInfo.uuid.Replace("-", string.Empty);
-                objArray[5] = MaestraInfo.TipoNomina.Replace(" ", string.Empty);
-                string str3 = string.Format(format, objArray);
-                clsGMaestraInfo.ClaveNomina = str3;
+                MaestraInfo.ClaveNomina = string.Format("{0}-{1}-{2}-{3}-{4}-{5}", MaestraInfo.RFCReceptor, Nomina11.NumEmpleado, Nomina11.FechaInicialPago.ToString("dd-MM-yyyy"), Nomina11.FechaFinalPago.ToString("dd-MM-yyyy"), MaestraInfo.uuid.Replace("-", string.Empty), MaestraInfo.TipoNomina.Replace(" ", string.Empty));
             }
             if (Pagos.Count > 0)
             {
