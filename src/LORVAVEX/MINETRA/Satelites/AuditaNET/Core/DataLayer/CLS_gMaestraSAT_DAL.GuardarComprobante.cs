@@ -27,7 +27,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             DateTime date;
             StringBuilder objQuery = new StringBuilder();
             CLS_gMaestraSATFieldNames objFieldNames;
-            string str = string.Empty;
+            string nomina12Query = string.Empty;
             MaestraInfo.RazonSocialEmisor = MaestraInfo.RazonSocialEmisor != null ? MaestraInfo.RazonSocialEmisor : string.Empty;
             MaestraInfo.RazonSocialReceptor = MaestraInfo.RazonSocialReceptor != null ? MaestraInfo.RazonSocialReceptor : string.Empty;
             MaestraInfo.Serie = MaestraInfo.Serie != null ? MaestraInfo.Serie : string.Empty;
@@ -43,10 +43,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             if (Nomina12 != null && Nomina12.Count >= 1 && Nomina12[0].Version == "1.2")
             {
                 Descuento = Convert.ToDouble(Nomina12[0].TotalDeducciones);
-                double total1 = Convert.ToDouble(Nomina12[0].TotalPercepciones);
-                double total2 = Convert.ToDouble(Nomina12[0].TotalOtrosPagos);
-                Total = total1 + total2 - Descuento;
-                Subtotal = total1 + total2;
+                double totalPercepciones = Convert.ToDouble(Nomina12[0].TotalPercepciones);
+                double totalOtrosPagos = Convert.ToDouble(Nomina12[0].TotalOtrosPagos);
+                Total = totalPercepciones + totalOtrosPagos - Descuento;
+                Subtotal = totalPercepciones + totalOtrosPagos;
                 MaestraInfo.FechaPago = Nomina12[0].FechaPago;
                 MaestraInfo.PeriodicidadPago = Nomina12[0].Receptor.PeriodicidadPago;
                 MaestraInfo.TipoNomina = ComprobanteInfo.Detalle[0].Descripcion;
@@ -65,9 +65,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 MaestraInfo.MontoPago = !string.IsNullOrEmpty(Pagos[0].Monto) ? Convert.ToDecimal(Pagos[0].Monto) : new Decimal();
             }
             date = MaestraInfo.FechaPago;
-            string str4 = date.ToString("yyyy-MM-dd");
+            string fechaPagoTexto = date.ToString("yyyy-MM-dd");
             date = MaestraInfo.FechaPago;
-            string str5 = date.Year != 1 ? string.Format("N'{0}'", str4) : "NULL";
+            string fechaPagoSql = date.Year != 1 ? string.Format("N'{0}'", fechaPagoTexto) : "NULL";
             objFieldNames = new CLS_gMaestraSATFieldNames();
             objQuery.AppendLine("set language 'Español'");
             objQuery.AppendLine("set dateformat dmy");
@@ -102,7 +102,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             objQuery.Append(objFieldNames.ClaveNomina + " = '" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.ClaveNomina)) + "', ");
             objQuery.Append(objFieldNames.TipoNomina + " = '" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.TipoNomina)) + "', ");
             objQuery.Append(objFieldNames.PeriodicidadPago + " = '" + Funciones.sqlEscape(Convert.ToString(MaestraInfo.PeriodicidadPago)) + "', ");
-            objQuery.Append(objFieldNames.FechaPago + " = " + str5 + ", ");
+            objQuery.Append(objFieldNames.FechaPago + " = " + fechaPagoSql + ", ");
             date = MaestraInfo.FechaFacturacion;
             objQuery.Append(objFieldNames.FechaFacturacion + " = '" + date.ToString("yyyy-MM-dd") + "', ");
             objQuery.Append(string.Format(StringResources.GetString(87734184), objFieldNames.CanceladoContabilizado, (MaestraInfo.CanceladoContabilizado ? "1" : "0")));
@@ -154,7 +154,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             objQuery.Append(MaestraInfo.Año + StringResources.GetString(87733473) + MaestraInfo.Mes + "', " + (MaestraInfo.Cancelado ? "1" : "0") + StringResources.GetString(87733473) + Funciones.sqlEscape(MaestraInfo.Moneda) + "', " + MaestraInfo.TipoDeCambio + ", ");
             objQuery.Append("'" + Funciones.sqlEscape(MaestraInfo.Informacion) + "', " + (MaestraInfo.IsValid ? "1" : "0") + StringResources.GetString(87733473) + Funciones.sqlEscape(Convert.ToString(MaestraInfo.ClaveNomina)) + StringResources.GetString(87657673) + Funciones.sqlEscape(Convert.ToString(MaestraInfo.TipoNomina)) + StringResources.GetString(87657673) + Funciones.sqlEscape(Convert.ToString(MaestraInfo.PeriodicidadPago)) + "', ");
             date = MaestraInfo.FechaFacturacion;
-            objQuery.Append(str5 + StringResources.GetString(87733473) + date.ToString("yyyy-MM-dd") + "', " + (MaestraInfo.CanceladoContabilizado ? "1" : "0") + StringResources.GetString(87733473) + Funciones.sqlEscape(MaestraInfo.AcuseCancelado.Replace("'", "''")) + "', " + Descuento + ", " + MaestraInfo.ISHPorcentaje + ", " + MaestraInfo.ISHImporte + ", " + MaestraInfo.Iva + StringResources.GetString(87733473) + Funciones.sqlEscape(Convert.ToString(MaestraInfo.VersionCFDI)) + StringResources.GetString(87657673) + Funciones.sqlEscape(Convert.ToString(MaestraInfo.FormaDePago)) + StringResources.GetString(87657673) + Funciones.sqlEscape(Convert.ToString(MaestraInfo.MetodoDePago)) + "', " + MaestraInfo.MontoPago + StringResources.GetString(87733473) + Funciones.sqlEscape(MaestraInfo.LugarExpedicion) + "', ");
+            objQuery.Append(fechaPagoSql + StringResources.GetString(87733473) + date.ToString("yyyy-MM-dd") + "', " + (MaestraInfo.CanceladoContabilizado ? "1" : "0") + StringResources.GetString(87733473) + Funciones.sqlEscape(MaestraInfo.AcuseCancelado.Replace("'", "''")) + "', " + Descuento + ", " + MaestraInfo.ISHPorcentaje + ", " + MaestraInfo.ISHImporte + ", " + MaestraInfo.Iva + StringResources.GetString(87733473) + Funciones.sqlEscape(Convert.ToString(MaestraInfo.VersionCFDI)) + StringResources.GetString(87657673) + Funciones.sqlEscape(Convert.ToString(MaestraInfo.FormaDePago)) + StringResources.GetString(87657673) + Funciones.sqlEscape(Convert.ToString(MaestraInfo.MetodoDePago)) + "', " + MaestraInfo.MontoPago + StringResources.GetString(87733473) + Funciones.sqlEscape(MaestraInfo.LugarExpedicion) + "', ");
             date = DateTime.Now;
             objQuery.Append(StringResources.GetString(87733480) + date.ToString("yyyy-MM-dd") + StringResources.GetString(87657673) + GLOBAL.gUsuario.Iniciales + StringResources.GetString(87733464));
             objQuery.AppendLine(StringResources.GetString(87733553));
@@ -436,8 +436,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             {
                 if (Nomina11 != null && Nomina11.Version == "1.1")
                 {
-                    string str3 = this.BuildNomina11String(MaestraInfo, ComprobanteHeaderTableName, Nomina11, gReciboSATTablename, ComprobanteNomina);
-                    objQuery.AppendLine(string.Format("{0}", str3));
+                    string nomina11Query = this.BuildNomina11String(MaestraInfo, ComprobanteHeaderTableName, Nomina11, gReciboSATTablename, ComprobanteNomina);
+                    objQuery.AppendLine(string.Format("{0}", nomina11Query));
                 }
                 if (Nomina12 != null && Nomina12.Count >= 1 && Nomina12[0].Version == "1.2")
                 {
@@ -445,8 +445,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     {
                         ComprobanteNomina.total = nominaEntity.TotalPercepciones - nominaEntity.TotalDeducciones + nominaEntity.TotalOtrosPagos;
                         ComprobanteNomina.subTotal = nominaEntity.TotalPercepciones + nominaEntity.TotalOtrosPagos;
-                        str = this.BuildNomina12String(MaestraInfo, ComprobanteHeaderTableName, nominaEntity, gReciboSATTablename, ComprobanteNomina);
-                        objQuery.AppendLine(str);
+                        nomina12Query = this.BuildNomina12String(MaestraInfo, ComprobanteHeaderTableName, nominaEntity, gReciboSATTablename, ComprobanteNomina);
+                        objQuery.AppendLine(nomina12Query);
                     }
                 }
             }
@@ -458,8 +458,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             {
                 if (ComplementoComercioExteriorList != null && ComplementoComercioExteriorList.Count > 0)
                 {
-                    string str1 = this.BuildComplementoComercioExterior(ComplementoComercioExteriorList, htnComercioExt, htnComercioExtMercancia, htnMercanciaDescEspecificas);
-                    objQuery.AppendLine(string.Format("{0}", str1));
+                    string comercioExteriorQuery = this.BuildComplementoComercioExterior(ComplementoComercioExteriorList, htnComercioExt, htnComercioExtMercancia, htnMercanciaDescEspecificas);
+                    objQuery.AppendLine(string.Format("{0}", comercioExteriorQuery));
                 }
             }
             catch (Exception ex)
