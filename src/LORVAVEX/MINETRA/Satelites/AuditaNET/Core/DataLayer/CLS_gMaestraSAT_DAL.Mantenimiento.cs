@@ -18,7 +18,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
     {
       try
       {
-        Guardata.Core.EntityObjects.CLS_gMaestraInfo objectsByUuid = this.GetEntityObjectsByUUID(UUID, (Guardata.Core.EntityObjects.CLS_gMaestraInfo.FieldNames) new CLS_gMaestraSATFieldNames());
+        Guardata.Core.EntityObjects.CLS_gMaestraInfo objectsByUuid = this.GetEntityObjectsByUUID(UUID, new CLS_gMaestraSATFieldNames());
         // A record counts as existing only if one came back and its ID is positive.
         return objectsByUuid != null && objectsByUuid.ID > 0;
       }
@@ -44,11 +44,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
           numericIds.Add(value.ToString());
       }
       // For example, ["7", "abc", "12"] gives "7,12".
-      string str = string.Join(",", (IEnumerable<string>) numericIds);
+      string str = string.Join(",", numericIds);
       string headerTableName = new CLS_MAESTRA().GetHeaderTableName(this.BookName);
       if (string.IsNullOrEmpty(headerTableName))
-        throw new Exception(string.Format("No se ecuentra el libro : {0}", (object) this.BookName));
-      SqlHelper.ExecuteNonQuery(string.Format("UPDATE {0} SET Marcado=0 WHERE ID IN ({1})", (object) headerTableName, (object) str), this.ConnectionString);
+        throw new Exception(string.Format("No se ecuentra el libro : {0}", this.BookName));
+      SqlHelper.ExecuteNonQuery(string.Format("UPDATE {0} SET Marcado=0 WHERE ID IN ({1})", headerTableName, str), this.ConnectionString);
       return true;
     }
 
@@ -58,7 +58,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
       {
         string headerTableName = new CLS_MAESTRA().GetHeaderTableName(this.BookName);
         // When the book has no table, nothing is deleted and 0 is returned.
-        return string.IsNullOrEmpty(headerTableName) ? 0 : SqlHelper.ExecuteNonQuery(string.Format("DELETE FROM {0} WHERE ID={1}", (object) headerTableName, (object) Id), this.ConnectionString);
+        return string.IsNullOrEmpty(headerTableName) ? 0 : SqlHelper.ExecuteNonQuery(string.Format("DELETE FROM {0} WHERE ID={1}", headerTableName, Id), this.ConnectionString);
       }
       catch (Exception ex)
       {
@@ -78,8 +78,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
           return;
         // Converting to DATE drops any time of day. If a stored value cannot convert, the
         // statement fails and the error is rethrown.
-        SqlHelper.ExecuteNonQuery(string.Format("ALTER TABLE {0} ALTER COLUMN {1} DATE", (object) headerTableName, (object) FieldName.FechaIniSAT), this.ConnectionString);
-        SqlHelper.ExecuteNonQuery(string.Format("ALTER TABLE {0} ALTER COLUMN {1} DATE", (object) headerTableName, (object) FieldName.FechaUltSAT), this.ConnectionString);
+        SqlHelper.ExecuteNonQuery(string.Format("ALTER TABLE {0} ALTER COLUMN {1} DATE", headerTableName, FieldName.FechaIniSAT), this.ConnectionString);
+        SqlHelper.ExecuteNonQuery(string.Format("ALTER TABLE {0} ALTER COLUMN {1} DATE", headerTableName, FieldName.FechaUltSAT), this.ConnectionString);
       }
       catch (Exception ex)
       {
@@ -139,7 +139,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
       clsMaestra.ConnectionString = this.ConnectionString;
       // The table name is only checked here. UpdateinBook is given the book name, not the table.
       this.headerTableName = clsMaestra.GetHeaderTableName(this.BookName);
-      return string.IsNullOrWhiteSpace(this.headerTableName) ? 0 : Functions.UpdateinBook(this.BookName, fieldValues, (List<List<CLS_FieldValues>>) null, (long) gMaestraInfo.ID, this.ConnectionString);
+      return string.IsNullOrWhiteSpace(this.headerTableName) ? 0 : Functions.UpdateinBook(this.BookName, fieldValues, null, (long) gMaestraInfo.ID, this.ConnectionString);
     }
 
     /// <summary>
@@ -162,7 +162,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
       this.headerTableName = clsMaestra.GetHeaderTableName(this.BookName);
       if (string.IsNullOrWhiteSpace(this.headerTableName))
         return 0;
-      return Functions.UpdateinBook(this.BookName, fieldValues, (List<List<CLS_FieldValues>>) null, (long) gMaestraInfo.ID, this.ConnectionString);
+      return Functions.UpdateinBook(this.BookName, fieldValues, null, (long) gMaestraInfo.ID, this.ConnectionString);
     }
   }
 }
