@@ -44,11 +44,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
           numericIds.Add(value.ToString());
       }
       // For example, ["7", "abc", "12"] gives "7,12".
-      string str = string.Join(",", numericIds);
+      string idList = string.Join(",", numericIds);
       string headerTableName = new CLS_MAESTRA().GetHeaderTableName(this.BookName);
       if (string.IsNullOrEmpty(headerTableName))
         throw new Exception(string.Format("No se ecuentra el libro : {0}", this.BookName));
-      SqlHelper.ExecuteNonQuery(string.Format("UPDATE {0} SET Marcado=0 WHERE ID IN ({1})", headerTableName, str), this.ConnectionString);
+      SqlHelper.ExecuteNonQuery(string.Format("UPDATE {0} SET Marcado=0 WHERE ID IN ({1})", headerTableName, idList), this.ConnectionString);
       return true;
     }
 
