@@ -444,13 +444,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 
                if(EntityObject!=null)
                 {
-                    CLS_gMaestraInfo result = EntityObject;
-                    return result;
+                    return EntityObject;
                 }
                else
                 {
-                    CLS_gMaestraInfo result = null;
-                    return result;
+                    return null;
                 }               
 
             }
