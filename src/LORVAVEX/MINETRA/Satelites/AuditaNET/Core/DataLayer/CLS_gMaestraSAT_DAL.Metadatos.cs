@@ -182,8 +182,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 CLS_gMaestraInfo gMaestraInfo = base.GetEntityObjectsByUUID_Estatus(UUID, new CLS_gMaestraSATFieldNames(), conn);
                 if (gMaestraInfo != null)
                 {
-                    CLS_gMaestraInfo gMaestraInfoReturn = (CLS_gMaestraInfo)gMaestraInfo;
-                    return gMaestraInfoReturn;
+                    return gMaestraInfo;
                 }
                 return null;
             }
