@@ -31,8 +31,6 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 
                 foreach (var nomina in Nomina12)
                 {
-                    var n = nomina;
-
                     query = new StringBuilder(StringResources.a(87710192));
                     query.AppendLine();
                     query.AppendLine(StringResources.a(87710149));
@@ -56,15 +54,15 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     MaestraInfo.ClaveNomina = MaestraInfo.ClaveNomina ?? string.Empty;
                     MaestraInfo.TipoNomina = MaestraInfo.TipoNomina ?? string.Empty;
                     MaestraInfo.PeriodicidadPago = MaestraInfo.PeriodicidadPago ?? string.Empty;
-                    MaestraInfo.Subtotal = Convert.ToDouble(n.TotalPercepciones + n.TotalOtrosPagos);
-                    MaestraInfo.Descuento = Convert.ToDouble(n.TotalDeducciones);
-                    MaestraInfo.Total = Convert.ToDouble(n.TotalPercepciones + n.TotalOtrosPagos - n.TotalDeducciones);
-                    if (n.Receptor != null && n.Version == StringResources.a(87573357))
+                    MaestraInfo.Subtotal = Convert.ToDouble(nomina.TotalPercepciones + nomina.TotalOtrosPagos);
+                    MaestraInfo.Descuento = Convert.ToDouble(nomina.TotalDeducciones);
+                    MaestraInfo.Total = Convert.ToDouble(nomina.TotalPercepciones + nomina.TotalOtrosPagos - nomina.TotalDeducciones);
+                    if (nomina.Receptor != null && nomina.Version == StringResources.a(87573357))
                     {
-                        MaestraInfo.FechaPago = n.FechaPago;
-                        MaestraInfo.PeriodicidadPago = n.Receptor.PeriodicidadPago;
+                        MaestraInfo.FechaPago = nomina.FechaPago;
+                        MaestraInfo.PeriodicidadPago = nomina.Receptor.PeriodicidadPago;
                         MaestraInfo.TipoNomina = ComprobanteInfo.Detalle[0].Descripcion;
-                        MaestraInfo.ClaveNomina = string.Format(StringResources.a(87720560), MaestraInfo.RFCReceptor, n.Receptor.NumEmpleado, n.FechaInicialPago.ToString(StringResources.a(87573455)), n.FechaFinalPago.ToString(StringResources.a(87573455)), MaestraInfo.uuid.Replace(StringResources.a(87678211), string.Empty), MaestraInfo.TipoNomina.Replace(StringResources.a(87647650), string.Empty));
+                        MaestraInfo.ClaveNomina = string.Format(StringResources.a(87720560), MaestraInfo.RFCReceptor, nomina.Receptor.NumEmpleado, nomina.FechaInicialPago.ToString(StringResources.a(87573455)), nomina.FechaFinalPago.ToString(StringResources.a(87573455)), MaestraInfo.uuid.Replace(StringResources.a(87678211), string.Empty), MaestraInfo.TipoNomina.Replace(StringResources.a(87647650), string.Empty));
                     }
 
                     var fechaPago = MaestraInfo.FechaPago.ToString(StringResources.a(87612144));
@@ -277,12 +275,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
 
                     try
                     {
-                        if (n.Receptor != null && n.Version == StringResources.a(87573357))
+                        if (nomina.Receptor != null && nomina.Version == StringResources.a(87573357))
                         {
-                            ComprobanteNomina.total = n.TotalPercepciones + n.TotalOtrosPagos - n.TotalDeducciones;
-                            ComprobanteNomina.subTotal = n.TotalPercepciones + n.TotalOtrosPagos;
+                            ComprobanteNomina.total = nomina.TotalPercepciones + nomina.TotalOtrosPagos - nomina.TotalDeducciones;
+                            ComprobanteNomina.subTotal = nomina.TotalPercepciones + nomina.TotalOtrosPagos;
 
-                            string nominaString = BuildNomina12String(MaestraInfo, ComprobanteHeaderTableName, n, gReciboSATTablename, ComprobanteNomina);
+                            string nominaString = BuildNomina12String(MaestraInfo, ComprobanteHeaderTableName, nomina, gReciboSATTablename, ComprobanteNomina);
                             query.AppendLine(nominaString);
                         }
                     }
