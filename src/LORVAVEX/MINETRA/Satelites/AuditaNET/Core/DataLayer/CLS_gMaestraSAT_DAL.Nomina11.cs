@@ -19,8 +19,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
         {
             DataRow drow;
 
-            CLS_ReciboSAT_DAL cLS_ReciboSAT = new CLS_ReciboSAT_DAL();
-            drow = cLS_ReciboSAT.FillRecibo11SAT(Nomina11, ComprobanteNomina, MaestraInfo.uuid).Rows[0];
+            CLS_ReciboSAT_DAL reciboSatDal = new CLS_ReciboSAT_DAL();
+            drow = reciboSatDal.FillRecibo11SAT(Nomina11, ComprobanteNomina, MaestraInfo.uuid).Rows[0];
 
             StringBuilder sbCPNA = new StringBuilder();
             StringBuilder sbITED = new StringBuilder();
