@@ -238,11 +238,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     }
                     else
                     {
-                        int num2 = base.gMaestraDAL.Insert(gMaestraInfo, new CLS_gMaestraSATFieldNames());
-                        num = num2;
-                        if (num2 > 0 && !string.IsNullOrEmpty(FullFileName))
+                        num = base.gMaestraDAL.Insert(gMaestraInfo, new CLS_gMaestraSATFieldNames());
+                        if (num > 0 && !string.IsNullOrEmpty(FullFileName))
                         {
-                            gMaestraInfo.ID = num2;
+                            gMaestraInfo.ID = num;
                             // Replace is case-sensitive, so only an upper-case ".PDF" becomes
                             // ".pdf"; any other casing is looked up as given. A missing file skips
                             // the attachment without error.
