@@ -223,7 +223,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         /// </summary>
         public override int Save(CLS_gMaestraInfo gMaestraInfo, string FullFileName, LORVAVEX.PROCNASA.DataAccess.CLS_SqlCommandWithTransaction Transaction)
         {
-            int num = 0;
+            int newId = 0;
             int result;
             try
             {
@@ -238,41 +238,41 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     }
                     else
                     {
-                        num = base.gMaestraDAL.Insert(gMaestraInfo, new CLS_gMaestraSATFieldNames());
-                        if (num > 0 && !string.IsNullOrEmpty(FullFileName))
+                        newId = base.gMaestraDAL.Insert(gMaestraInfo, new CLS_gMaestraSATFieldNames());
+                        if (newId > 0 && !string.IsNullOrEmpty(FullFileName))
                         {
-                            gMaestraInfo.ID = num;
+                            gMaestraInfo.ID = newId;
                             // Replace is case-sensitive, so only an upper-case ".PDF" becomes
                             // ".pdf"; any other casing is looked up as given. A missing file skips
                             // the attachment without error.
                             if (File.Exists(FullFileName.Replace(".PDF", ".pdf")))
                             {
 #pragma warning disable CS0618 // Type or member is obsolete
-                                CLS_FileAttach cLS_FileAttach = new CLS_FileAttach();
+                                CLS_FileAttach fileAttach = new CLS_FileAttach();
 #pragma warning restore CS0618 // Type or member is obsolete
                                 // The attachment is saved through its own object with this
                                 // connection string, outside the Transaction passed in.
-                                cLS_FileAttach.ConnectionString = this.ConnectionString;
-                                CLS_FileAttachInfo cLS_FileAttachInfo = new CLS_FileAttachInfo();
-                                cLS_FileAttachInfo.AttachDate = DateTime.Now.Date;
+                                fileAttach.ConnectionString = this.ConnectionString;
+                                CLS_FileAttachInfo fileAttachInfo = new CLS_FileAttachInfo();
+                                fileAttachInfo.AttachDate = DateTime.Now.Date;
                                 // Links the attachment to the row just inserted.
-                                cLS_FileAttachInfo.IdSec = num;
-                                cLS_FileAttachInfo.ProgramSec = "AUDITANET";
+                                fileAttachInfo.IdSec = newId;
+                                fileAttachInfo.ProgramSec = "AUDITANET";
                                 // Keeps only the last path segment, so "C:\in\A.PDF" is stored as
                                 // "A.pdf".
-                                cLS_FileAttachInfo.FileName = FullFileName
+                                fileAttachInfo.FileName = FullFileName
                                     .Split(new char[]
                                     {
                                     Path.DirectorySeparatorChar
                                     }).Last().Replace(".PDF", ".pdf");
                                 // Reads the whole file into memory; the same case-adjusted path as
                                 // the existence check is used.
-                                cLS_FileAttachInfo.FileData = File.ReadAllBytes(FullFileName.Replace(".PDF", ".pdf"));
-                                cLS_FileAttachInfo.ContentType = "Documentos PDF,application/pdf";
-                                int num3 = cLS_FileAttach.Save(cLS_FileAttachInfo);
-                                if (num3 > 0)
+                                fileAttachInfo.FileData = File.ReadAllBytes(FullFileName.Replace(".PDF", ".pdf"));
+                                fileAttachInfo.ContentType = "Documentos PDF,application/pdf";
+                                int attachmentId = fileAttach.Save(fileAttachInfo);
+                                if (attachmentId > 0)
                                 {
-                                    gMaestraInfo.IdPDF = num3;
+                                    gMaestraInfo.IdPDF = attachmentId;
                                 }
                             }
                             // Runs whenever the insert succeeded and a file name was given, even
@@ -282,12 +282,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                         }
                         // The new ID, or 0 when the insert returned 0 or less. The caller tells a
                         // failed insert apart by this value.
-                        result = num;
+                        result = newId;
                     }
                 }
                 else
                 {
-                    result = num;
+                    result = newId;
                 }
             }
             catch (Exception ex)
