@@ -55,8 +55,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 // A fresh DAL, not gMaestraDAL, so whatever SetIsMisatix configured on
                 // gMaestraDAL is not used here. The same holds for every method that creates its
                 // own CLS_gMaestraSAT_DAL.
-                CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                return cLS_GMaestraSAT_DAL.GetComprobantesConPagosNotas(Anio, Mes, DateDay);
+                CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                return gMaestraSATDAL.GetComprobantesConPagosNotas(Anio, Mes, DateDay);
             }
             catch (Exception ex)
             {
@@ -308,16 +308,16 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
             {
                 if (gMaestraInfo != null)
                 {
-                    CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                    gMaestraInfo.ID = cLS_GMaestraSAT_DAL.GetIDByUUID(gMaestraInfo.uuid);
+                    CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                    gMaestraInfo.ID = gMaestraSATDAL.GetIDByUUID(gMaestraInfo.uuid);
                     if (gMaestraInfo.ID > 0)
                     {
-                        cLS_GMaestraSAT_DAL.UpdataMetadata(gMaestraInfo);
+                        gMaestraSATDAL.UpdataMetadata(gMaestraInfo);
                         result = gMaestraInfo.ID;
                     }
                     else
                     {
-                        result = cLS_GMaestraSAT_DAL.InsertMetadata(gMaestraInfo);
+                        result = gMaestraSATDAL.InsertMetadata(gMaestraInfo);
                     }
                 }
                 else
@@ -338,8 +338,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         {
             try
             {
-                CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                return cLS_GMaestraSAT_DAL.GetEntityObjectsByUUID(UUID, conn);
+                CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                return gMaestraSATDAL.GetEntityObjectsByUUID(UUID, conn);
             }
             catch (Exception ex)
             {
@@ -351,8 +351,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         {
             try
             {
-                CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                return cLS_GMaestraSAT_DAL.GetEntityObjectsByUUID_Estatus(UUID, conn);
+                CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                return gMaestraSATDAL.GetEntityObjectsByUUID_Estatus(UUID, conn);
             }
             catch (Exception ex)
             {
@@ -364,8 +364,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         {
             try
             {
-                CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                return cLS_GMaestraSAT_DAL.GetDTComprobantesAutotimbrados();
+                CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                return gMaestraSATDAL.GetDTComprobantesAutotimbrados();
             }
             catch (Exception ex)
             {
@@ -377,8 +377,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         {
             try
             {
-                CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                cLS_GMaestraSAT_DAL.ActualizarFechaEstatusSAT(gMaestraInfo);
+                CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                gMaestraSATDAL.ActualizarFechaEstatusSAT(gMaestraInfo);
             }
             catch (Exception ex)
             {
