@@ -511,15 +511,15 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
             string maestraOutputFileName = gMaestraInfo.uuid;
             try
             {
-                CLS_GeneralConfig_Info cLS_GeneralConfig_Info = new CLS_GeneralConfig_BAL().GetGeneralConfigInfo();
+                CLS_GeneralConfig_Info generalConfigInfo = new CLS_GeneralConfig_BAL().GetGeneralConfigInfo();
 
-                if (cLS_GeneralConfig_Info != null
-                    && !string.IsNullOrEmpty(cLS_GeneralConfig_Info.FormatOutputName))
+                if (generalConfigInfo != null
+                    && !string.IsNullOrEmpty(generalConfigInfo.FormatOutputName))
                 {
                     DataTable dt = new CLS_gMaestraSAT_DAL().GetEntityObject(gMaestraInfo.ID);
                     if (dt != null && dt.Rows.Count > 0)
                     {
-                        maestraOutputFileName = cLS_GeneralConfig_Info.FormatOutputName;
+                        maestraOutputFileName = generalConfigInfo.FormatOutputName;
 
                         foreach (DataColumn col in dt.Columns)
                         {
