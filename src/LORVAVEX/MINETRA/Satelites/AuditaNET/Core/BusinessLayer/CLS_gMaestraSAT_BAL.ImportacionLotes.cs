@@ -56,7 +56,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 {
                     gMaestraInfo.XML = ioxml.ReadTextFile(file.FullName);
                     var gComprobanteInfo =
-                        CLS_IoXMLBAL.CreategComprobanteObject((CLS_gComprobanteInfo)null, gMaestraInfo);
+                        CLS_IoXMLBAL.CreategComprobanteObject(null, gMaestraInfo);
                     Guardata.Core.EntityObjects.cfdv3_3.Comprobante cz = new Guardata.Core.EntityObjects.cfdv3_3.Comprobante();
                     var c = new Guardata.Core.EntityObjects.cfdv3_2.Comprobante();
                     // Only the exact text "3.3" takes the 3.3 path. Any other version, including
