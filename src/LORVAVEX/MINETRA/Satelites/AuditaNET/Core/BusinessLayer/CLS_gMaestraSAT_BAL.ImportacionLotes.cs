@@ -69,8 +69,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                         gMaestraInfo = ioxml.GetXMLInfo3_3(gMaestraInfo, cz, BitacoraInfo);
                         //Actualiza datos del objeto gcomprobante con los datos del comprobante 33
                         ioxml.SetTrasladosLocales33(cz);
-                        var gComp = ioxml.CreategComprobanteObject3_3(gComprobanteInfo, cz, file.FullName);
-                        gComprobanteInfo = gComp;
+                        gComprobanteInfo = ioxml.CreategComprobanteObject3_3(gComprobanteInfo, cz, file.FullName);
                        
                     }
                     else
@@ -83,8 +82,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                         ioxml.SetImpuestoISH(ref gMaestraInfo, c);
                         //Actualiza datos del objeto gcomprobante con los datos del comprobante 32
                         ioxml.SetTrasladosLocales33(cz);
-                        var gComp = CLS_IoXMLBAL.CreategComprobanteObject(gComprobanteInfo, c, file.FullName);
-                        gComprobanteInfo = gComp;
+                        gComprobanteInfo = CLS_IoXMLBAL.CreategComprobanteObject(gComprobanteInfo, c, file.FullName);
                     }
 
                     // Recupera información de impuestos
