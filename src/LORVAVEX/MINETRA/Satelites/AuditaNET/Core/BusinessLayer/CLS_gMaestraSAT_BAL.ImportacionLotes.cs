@@ -57,32 +57,32 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     gMaestraInfo.XML = ioxml.ReadTextFile(file.FullName);
                     var gComprobanteInfo =
                         CLS_IoXMLBAL.CreategComprobanteObject(null, gMaestraInfo);
-                    Guardata.Core.EntityObjects.cfdv3_3.Comprobante cz = new Guardata.Core.EntityObjects.cfdv3_3.Comprobante();
-                    var c = new Guardata.Core.EntityObjects.cfdv3_2.Comprobante();
+                    Guardata.Core.EntityObjects.cfdv3_3.Comprobante comprobante33 = new Guardata.Core.EntityObjects.cfdv3_3.Comprobante();
+                    var comprobante32 = new Guardata.Core.EntityObjects.cfdv3_2.Comprobante();
                     // Only the exact text "3.3" takes the 3.3 path. Any other version, including
                     // an unrecognised one, is loaded as 3.2.
                     var version = GetVersionComprobante(gMaestraInfo.XML);
                     if (version == "3.3")
                     {
-                        cz = Guardata.Core.EntityObjects.cfdv3_3.Comprobante.LoadFromFile(file.FullName);
+                        comprobante33 = Guardata.Core.EntityObjects.cfdv3_3.Comprobante.LoadFromFile(file.FullName);
                         //Actualiza datos del objeto gMaestra con los datos del comprobante 33
-                        gMaestraInfo = ioxml.GetXMLInfo3_3(gMaestraInfo, cz, BitacoraInfo);
+                        gMaestraInfo = ioxml.GetXMLInfo3_3(gMaestraInfo, comprobante33, BitacoraInfo);
                         //Actualiza datos del objeto gcomprobante con los datos del comprobante 33
-                        ioxml.SetTrasladosLocales33(cz);
-                        gComprobanteInfo = ioxml.CreategComprobanteObject3_3(gComprobanteInfo, cz, file.FullName);
+                        ioxml.SetTrasladosLocales33(comprobante33);
+                        gComprobanteInfo = ioxml.CreategComprobanteObject3_3(gComprobanteInfo, comprobante33, file.FullName);
                        
                     }
                     else
                     {
                         //carga objeto comprobante v3.2
-                        c = Guardata.Core.EntityObjects.cfdv3_2.Comprobante.LoadFromFile(file.FullName);
+                        comprobante32 = Guardata.Core.EntityObjects.cfdv3_2.Comprobante.LoadFromFile(file.FullName);
                         //Actualiza datos del objeto gMaestra con los datos del comprobante 32
-                        gMaestraInfo = ioxml.GetXMLInfo(gMaestraInfo, c, BitacoraInfo);
+                        gMaestraInfo = ioxml.GetXMLInfo(gMaestraInfo, comprobante32, BitacoraInfo);
                         // Only the 3.2 path calls SetImpuestoISH.
-                        ioxml.SetImpuestoISH(ref gMaestraInfo, c);
+                        ioxml.SetImpuestoISH(ref gMaestraInfo, comprobante32);
                         //Actualiza datos del objeto gcomprobante con los datos del comprobante 32
-                        ioxml.SetTrasladosLocales33(cz);
-                        gComprobanteInfo = CLS_IoXMLBAL.CreategComprobanteObject(gComprobanteInfo, c, file.FullName);
+                        ioxml.SetTrasladosLocales33(comprobante33);
+                        gComprobanteInfo = CLS_IoXMLBAL.CreategComprobanteObject(gComprobanteInfo, comprobante32, file.FullName);
                     }
 
                     // Recupera información de impuestos
@@ -111,13 +111,13 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                         if (version == "3.3")
                         {
                             compRec.Complemento = new Guardata.Core.EntityObjects.cfdv3_2.ComprobanteComplemento();
-                            compRec.Complemento.Any = cz.Complemento.Any;
+                            compRec.Complemento.Any = comprobante33.Complemento.Any;
                             compRec.Emisor = new Guardata.Core.EntityObjects.cfdv3_2.ComprobanteEmisor();
-                            compRec.Emisor.rfc = cz.Emisor.Rfc;
-                            compRec.Emisor.nombre = cz.Emisor.Nombre;
+                            compRec.Emisor.rfc = comprobante33.Emisor.Rfc;
+                            compRec.Emisor.nombre = comprobante33.Emisor.Nombre;
                             compRec.Receptor = new Guardata.Core.EntityObjects.cfdv3_2.ComprobanteReceptor();
-                            compRec.Receptor.rfc = cz.Receptor.Rfc;
-                            compRec.Receptor.nombre = cz.Receptor.Nombre;
+                            compRec.Receptor.rfc = comprobante33.Receptor.Rfc;
+                            compRec.Receptor.nombre = comprobante33.Receptor.Nombre;
                             // Every address field is set to an empty string rather than left null,
                             // because the 3.3 data copied here has no receptor address.
                             compRec.Receptor.Domicilio = new Guardata.Core.EntityObjects.cfdv3_2.t_Ubicacion();
@@ -131,19 +131,19 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                             compRec.Receptor.Domicilio.estado = string.Empty;
                             compRec.Receptor.Domicilio.pais = string.Empty;
                             compRec.Receptor.Domicilio.codigoPostal = string.Empty;
-                            compRec.serie = cz.Serie;
-                            compRec.folio = cz.Folio;
-                            compRec.Moneda = cz.Moneda;
+                            compRec.serie = comprobante33.Serie;
+                            compRec.folio = comprobante33.Folio;
+                            compRec.Moneda = comprobante33.Moneda;
                             // The 3.2 field holds text, so the 3.3 exchange rate is converted with
                             // ToString.
-                            compRec.TipoCambio = cz.TipoCambio.ToString();
-                            compRec.metodoDePago = cz.MetodoPago;
-                            compRec.condicionesDePago = cz.CondicionesDePago;
-                            compRec.formaDePago = cz.FormaPago;
-                            compRec.subTotal = cz.SubTotal;
-                            compRec.total = cz.Total;
+                            compRec.TipoCambio = comprobante33.TipoCambio.ToString();
+                            compRec.metodoDePago = comprobante33.MetodoPago;
+                            compRec.condicionesDePago = comprobante33.CondicionesDePago;
+                            compRec.formaDePago = comprobante33.FormaPago;
+                            compRec.subTotal = comprobante33.SubTotal;
+                            compRec.total = comprobante33.Total;
                             compRec.Conceptos = new List<Guardata.Core.EntityObjects.cfdv3_2.ComprobanteConcepto>();
-                            foreach (Guardata.Core.EntityObjects.cfdv3_3.ComprobanteConcepto row in cz.Conceptos)
+                            foreach (Guardata.Core.EntityObjects.cfdv3_3.ComprobanteConcepto row in comprobante33.Conceptos)
                             {
                                 Guardata.Core.EntityObjects.cfdv3_2.ComprobanteConcepto crow = new Guardata.Core.EntityObjects.cfdv3_2.ComprobanteConcepto();
                                 crow.cantidad = row.Cantidad;
@@ -155,11 +155,11 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                                 crow.valorUnitario = row.ValorUnitario;
                                 compRec.Conceptos.Add(crow);
                             }
-                            compRec.Conceptos[0].descripcion = cz.Conceptos[0].Descripcion;
+                            compRec.Conceptos[0].descripcion = comprobante33.Conceptos[0].Descripcion;
                         }
                         else
                         {
-                            compRec = c;
+                            compRec = comprobante32;
                         }
                         CLS_BookDataset bookDataset = null;
                         var cadena = string.Empty;
