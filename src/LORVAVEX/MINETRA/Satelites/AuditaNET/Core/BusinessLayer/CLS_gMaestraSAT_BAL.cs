@@ -55,8 +55,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 // A fresh DAL, not gMaestraDAL, so whatever SetIsMisatix configured on
                 // gMaestraDAL is not used here. The same holds for every method that creates its
                 // own CLS_gMaestraSAT_DAL.
-                CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                return cLS_GMaestraSAT_DAL.GetComprobantesConPagosNotas(Anio, Mes, DateDay);
+                CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                return gMaestraSATDAL.GetComprobantesConPagosNotas(Anio, Mes, DateDay);
             }
             catch (Exception ex)
             {
@@ -223,7 +223,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         /// </summary>
         public override int Save(CLS_gMaestraInfo gMaestraInfo, string FullFileName, LORVAVEX.PROCNASA.DataAccess.CLS_SqlCommandWithTransaction Transaction)
         {
-            int num = 0;
+            int newId = 0;
             int result;
             try
             {
@@ -238,42 +238,41 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     }
                     else
                     {
-                        int num2 = base.gMaestraDAL.Insert(gMaestraInfo, new CLS_gMaestraSATFieldNames());
-                        num = num2;
-                        if (num2 > 0 && !string.IsNullOrEmpty(FullFileName))
+                        newId = base.gMaestraDAL.Insert(gMaestraInfo, new CLS_gMaestraSATFieldNames());
+                        if (newId > 0 && !string.IsNullOrEmpty(FullFileName))
                         {
-                            gMaestraInfo.ID = num2;
+                            gMaestraInfo.ID = newId;
                             // Replace is case-sensitive, so only an upper-case ".PDF" becomes
                             // ".pdf"; any other casing is looked up as given. A missing file skips
                             // the attachment without error.
                             if (File.Exists(FullFileName.Replace(".PDF", ".pdf")))
                             {
 #pragma warning disable CS0618 // Type or member is obsolete
-                                CLS_FileAttach cLS_FileAttach = new CLS_FileAttach();
+                                CLS_FileAttach fileAttach = new CLS_FileAttach();
 #pragma warning restore CS0618 // Type or member is obsolete
                                 // The attachment is saved through its own object with this
                                 // connection string, outside the Transaction passed in.
-                                cLS_FileAttach.ConnectionString = this.ConnectionString;
-                                CLS_FileAttachInfo cLS_FileAttachInfo = new CLS_FileAttachInfo();
-                                cLS_FileAttachInfo.AttachDate = DateTime.Now.Date;
+                                fileAttach.ConnectionString = this.ConnectionString;
+                                CLS_FileAttachInfo fileAttachInfo = new CLS_FileAttachInfo();
+                                fileAttachInfo.AttachDate = DateTime.Now.Date;
                                 // Links the attachment to the row just inserted.
-                                cLS_FileAttachInfo.IdSec = num;
-                                cLS_FileAttachInfo.ProgramSec = "AUDITANET";
+                                fileAttachInfo.IdSec = newId;
+                                fileAttachInfo.ProgramSec = "AUDITANET";
                                 // Keeps only the last path segment, so "C:\in\A.PDF" is stored as
                                 // "A.pdf".
-                                cLS_FileAttachInfo.FileName = FullFileName
+                                fileAttachInfo.FileName = FullFileName
                                     .Split(new char[]
                                     {
                                     Path.DirectorySeparatorChar
                                     }).Last().Replace(".PDF", ".pdf");
                                 // Reads the whole file into memory; the same case-adjusted path as
                                 // the existence check is used.
-                                cLS_FileAttachInfo.FileData = File.ReadAllBytes(FullFileName.Replace(".PDF", ".pdf"));
-                                cLS_FileAttachInfo.ContentType = "Documentos PDF,application/pdf";
-                                int num3 = cLS_FileAttach.Save(cLS_FileAttachInfo);
-                                if (num3 > 0)
+                                fileAttachInfo.FileData = File.ReadAllBytes(FullFileName.Replace(".PDF", ".pdf"));
+                                fileAttachInfo.ContentType = "Documentos PDF,application/pdf";
+                                int attachmentId = fileAttach.Save(fileAttachInfo);
+                                if (attachmentId > 0)
                                 {
-                                    gMaestraInfo.IdPDF = num3;
+                                    gMaestraInfo.IdPDF = attachmentId;
                                 }
                             }
                             // Runs whenever the insert succeeded and a file name was given, even
@@ -283,12 +282,12 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                         }
                         // The new ID, or 0 when the insert returned 0 or less. The caller tells a
                         // failed insert apart by this value.
-                        result = num;
+                        result = newId;
                     }
                 }
                 else
                 {
-                    result = num;
+                    result = newId;
                 }
             }
             catch (Exception ex)
@@ -309,16 +308,16 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
             {
                 if (gMaestraInfo != null)
                 {
-                    CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                    gMaestraInfo.ID = cLS_GMaestraSAT_DAL.GetIDByUUID(gMaestraInfo.uuid);
+                    CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                    gMaestraInfo.ID = gMaestraSATDAL.GetIDByUUID(gMaestraInfo.uuid);
                     if (gMaestraInfo.ID > 0)
                     {
-                        cLS_GMaestraSAT_DAL.UpdataMetadata(gMaestraInfo);
+                        gMaestraSATDAL.UpdataMetadata(gMaestraInfo);
                         result = gMaestraInfo.ID;
                     }
                     else
                     {
-                        result = cLS_GMaestraSAT_DAL.InsertMetadata(gMaestraInfo);
+                        result = gMaestraSATDAL.InsertMetadata(gMaestraInfo);
                     }
                 }
                 else
@@ -339,8 +338,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         {
             try
             {
-                CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                return cLS_GMaestraSAT_DAL.GetEntityObjectsByUUID(UUID, conn);
+                CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                return gMaestraSATDAL.GetEntityObjectsByUUID(UUID, conn);
             }
             catch (Exception ex)
             {
@@ -352,8 +351,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         {
             try
             {
-                CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                return cLS_GMaestraSAT_DAL.GetEntityObjectsByUUID_Estatus(UUID, conn);
+                CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                return gMaestraSATDAL.GetEntityObjectsByUUID_Estatus(UUID, conn);
             }
             catch (Exception ex)
             {
@@ -365,8 +364,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         {
             try
             {
-                CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                return cLS_GMaestraSAT_DAL.GetDTComprobantesAutotimbrados();
+                CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                return gMaestraSATDAL.GetDTComprobantesAutotimbrados();
             }
             catch (Exception ex)
             {
@@ -378,8 +377,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         {
             try
             {
-                CLS_gMaestraSAT_DAL cLS_GMaestraSAT_DAL = new CLS_gMaestraSAT_DAL();
-                cLS_GMaestraSAT_DAL.ActualizarFechaEstatusSAT(gMaestraInfo);
+                CLS_gMaestraSAT_DAL gMaestraSATDAL = new CLS_gMaestraSAT_DAL();
+                gMaestraSATDAL.ActualizarFechaEstatusSAT(gMaestraInfo);
             }
             catch (Exception ex)
             {
@@ -512,15 +511,15 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
             string maestraOutputFileName = gMaestraInfo.uuid;
             try
             {
-                CLS_GeneralConfig_Info cLS_GeneralConfig_Info = new CLS_GeneralConfig_BAL().GetGeneralConfigInfo();
+                CLS_GeneralConfig_Info generalConfigInfo = new CLS_GeneralConfig_BAL().GetGeneralConfigInfo();
 
-                if (cLS_GeneralConfig_Info != null
-                    && !string.IsNullOrEmpty(cLS_GeneralConfig_Info.FormatOutputName))
+                if (generalConfigInfo != null
+                    && !string.IsNullOrEmpty(generalConfigInfo.FormatOutputName))
                 {
                     DataTable dt = new CLS_gMaestraSAT_DAL().GetEntityObject(gMaestraInfo.ID);
                     if (dt != null && dt.Rows.Count > 0)
                     {
-                        maestraOutputFileName = cLS_GeneralConfig_Info.FormatOutputName;
+                        maestraOutputFileName = generalConfigInfo.FormatOutputName;
 
                         foreach (DataColumn col in dt.Columns)
                         {
