@@ -1015,12 +1015,12 @@ AND GMeastra.[07Status] = -2
 
                     if ( Campo == "0" ) //Creado
                     {
-                        filtro = "";
+                        filtro = "WHERE 1 = 1";
 
                         if ( Origen == "0" )
                             FiltroOrigen = "";
                         else
-                            FiltroOrigen = string.Format ( "WHERE GProv.[44CORREO] != '" + EscapeSqlValue ( Origen ) + "' " );
+                            FiltroOrigen = string.Format ( "AND GProv.[44CORREO] != '" + EscapeSqlValue ( Origen ) + "' " );
                     }
                     else //Modificado
                     {
