@@ -176,15 +176,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
             objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorPais, Funciones.sqlEscape(ComprobanteInfo.EmisorPais)));
             objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorRazonSocial, Funciones.sqlEscape(ComprobanteInfo.EmisorRazonSocial)));
             objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorRFC, Funciones.sqlEscape(ComprobanteInfo.EmisorRFC)));
-            StringBuilder stringBuilder21 = objQuery;
-            string format1 = "{0} = '{1}', ";
-            string emisorRegimenFiscal = objFieldNames.EmisorRegimenFiscal;
-            string format2 = "dd-MM-yyyy HH:mm:ss";
-            date = ComprobanteInfo.FechaTimbrado;
-            string str6 = date.ToString(format2);
-            object[] objArray1 = new object[2]{ emisorRegimenFiscal, str6 };
-            string str7 = string.Format(format1, objArray1);
-            stringBuilder21.Append(str7);
+            objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.EmisorRegimenFiscal, ComprobanteInfo.FechaTimbrado.ToString("dd-MM-yyyy HH:mm:ss")));
             objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.Folio, Funciones.sqlEscape(Convert.ToString(ComprobanteInfo.Folio))));
             objQuery.Append(string.Format("{0} = '{1}', ", objFieldNames.FormaDePago, Funciones.sqlEscape(ComprobanteInfo.FormaDePago)));
             objQuery.Append(string.Format(StringResources.GetString(87706266), objFieldNames.FormaDePagoLey));
