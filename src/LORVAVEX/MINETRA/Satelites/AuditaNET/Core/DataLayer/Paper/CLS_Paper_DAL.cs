@@ -343,16 +343,16 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper
                     {
                         if ((string.IsNullOrEmpty(Excluir)))
                         {
-                            CONSULTA = string.Format(EXECUTE_COMMAND_GENERAL, FechaInicial, FechaFinal, Status, Tipo, CampoFecha, Incluir, Excluir, Inter_Ini, Inter_Fin);
+                            CONSULTA = string.Format(EXECUTE_COMMAND_GENERAL, EscaparTexto(FechaInicial), EscaparTexto(FechaFinal), EscaparTexto(Status), EscaparTexto(Tipo), EscaparTexto(CampoFecha), EscaparTexto(Incluir), EscaparTexto(Excluir), EscaparTexto(Inter_Ini), EscaparTexto(Inter_Fin));
                         }
                     }
                     if ((!(string.IsNullOrEmpty(Incluir))))
                     {
-                        CONSULTA = string.Format(EXECUTE_COMMAND_RAPIDO, FechaInicial, FechaFinal, Status, Tipo, CampoFecha, Incluir, Excluir, Inter_Ini, Inter_Fin);
+                        CONSULTA = string.Format(EXECUTE_COMMAND_RAPIDO, EscaparTexto(FechaInicial), EscaparTexto(FechaFinal), EscaparTexto(Status), EscaparTexto(Tipo), EscaparTexto(CampoFecha), EscaparTexto(Incluir), EscaparTexto(Excluir), EscaparTexto(Inter_Ini), EscaparTexto(Inter_Fin));
                     }
                     else if ((!(string.IsNullOrEmpty(Excluir))))
                     {
-                        CONSULTA = string.Format(EXECUTE_COMMAND_LENTO, FechaInicial, FechaFinal, Status, Tipo, CampoFecha, Incluir, Excluir, Inter_Ini, Inter_Fin);
+                        CONSULTA = string.Format(EXECUTE_COMMAND_LENTO, EscaparTexto(FechaInicial), EscaparTexto(FechaFinal), EscaparTexto(Status), EscaparTexto(Tipo), EscaparTexto(CampoFecha), EscaparTexto(Incluir), EscaparTexto(Excluir), EscaparTexto(Inter_Ini), EscaparTexto(Inter_Fin));
                     }
 
                     Resultado = LORVAVEX.PROCNASA.DataAccess.SqlHelper.ExecuteDatatable(CONSULTA, CONFIG.SystemConnectionString, 200000);
