@@ -122,6 +122,17 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
+        public void GetXMLInfo3_3_KeepsTheCentsOfAWithheldTaxInTheMillions()
+        {
+            string file = Factura33("1F2E3D4C-0024-4A5B-8C7D-000000000024");
+            File.WriteAllText(file, File.ReadAllText(file).Replace(@"<cfdi:Retencion Impuesto=""001"" Importe=""100.00""/>", @"<cfdi:Retencion Impuesto=""001"" Importe=""1234567.89""/>"));
+            var io = new CLS_IoXML_BAL { DalvatixInfo = new CLS_CompaniaInfo { Rfc = "AAA010101AAA" } };
+            Leer(io, file);
+
+            Assert.Equal(1234567.89, Assert.Single(io.GetImpuestosRetenidos()).importe);
+        }
+
+        [Fact]
         public void GetXMLInfo3_3_KeepsTheDocumentsAndTaxesOfEveryPago()
         {
             const string pagos = @"

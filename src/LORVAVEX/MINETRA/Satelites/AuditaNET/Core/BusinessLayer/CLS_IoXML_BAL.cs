@@ -345,7 +345,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         {
           var impuesto = comprobante.Impuestos.Retenciones[i].impuesto;
           var impuestoEtiqueta = impuesto.ToString();
-          float importe = float.Parse(comprobante.Impuestos.Retenciones[i].importe.ToString());
+          double importe = double.Parse(comprobante.Impuestos.Retenciones[i].importe.ToString());
 
           var ImpuestosRetenido = new CLS_ImpuestosRetencionesInfo();
           {
@@ -1029,7 +1029,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
               ImpuestosRetenido.Id = 0;
               ImpuestosRetenido.IdComprobante = 0;
               ImpuestosRetenido.impuesto = impuestoEtiqueta;
-              ImpuestosRetenido.importe = float.Parse(importe);
+              ImpuestosRetenido.importe = double.Parse(importe);
             }
             ImpuestosRetenidos.Add(ImpuestosRetenido);
           }
@@ -1761,7 +1761,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 impuestosRetenidosinfoIMSS.IdComprobante = 0;
                 impuestosRetenidosinfoIMSS.impuesto = "IMSS";
                 impuestosRetenidosinfoIMSS.importe =
-                  Convert.ToSingle(impuestolocal[
+                  Convert.ToDouble(impuestolocal[
                     "Importe"]);
                 ImpuestosRetenidos.Add(
                   impuestosRetenidosinfoIMSS);
@@ -1774,7 +1774,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 impuestosRetenidosinfo.impuesto =
                   impuestolocal["ImpLocRetenido"].ToString().ToUpper();
                 impuestosRetenidosinfo.importe =
-                  Convert.ToSingle(impuestolocal[
+                  Convert.ToDouble(impuestolocal[
                     "Importe"]);
                 ImpuestosRetenidos.Add(
                   impuestosRetenidosinfo);

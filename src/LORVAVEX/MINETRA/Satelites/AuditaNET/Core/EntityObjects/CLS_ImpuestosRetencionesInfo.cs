@@ -49,11 +49,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
             }
         }
 
-        /// <summary>
-        /// Single precision keeps about 7 significant digits. For example, 1234567.89 is held as
-        /// 1234567.875, so large amounts lose cents.
-        /// </summary>
-        public float importe
+        public double importe
         {
             get
             {
@@ -68,6 +64,6 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
         private int _Id;
         private int _IdComprobante;
         private string _impuesto;
-        private float _importe;
+        private double _importe;
     }
 }
