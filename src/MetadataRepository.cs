@@ -58,7 +58,7 @@ internal sealed class MetadataRepository
     {
         List<LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer.CLS_FieldValues> fieldValues;
         DateTime Fecha;
-        float conTotal;
+        double conTotal;
         int iResult = -1;
         ///CONSTRUIMOS LOS CAMPOS DE FORMA MANUAL
         try
@@ -88,7 +88,7 @@ internal sealed class MetadataRepository
                 conTotal = pCFDI.Monto;
 
                 // The amount is written in round-trip form with the invariant culture, so all
-                // float digits are kept and the decimal separator is always a point.
+                // digits are kept and the decimal separator is always a point.
                 fieldValues.Add(new LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer.CLS_FieldValues(AppConstants.Fields.CLS_fase_documentofac_con_iva, conTotal.ToString("R", CultureInfo.InvariantCulture), LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.TEXTO));
                 //EFECTO CFDi
                 fieldValues.Add(new LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer.CLS_FieldValues(AppConstants.Fields.CLS_fase_documentofac_pitch, pCFDI.EfectoComprobante, LORVAVEX.MINETRA.CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.TEXTO));
@@ -128,7 +128,7 @@ internal sealed class MetadataRepository
     {
         List<LORVAVEX.MINETRA.CoreFoundation.Common.DataLayer.CLS_FieldValues> fieldValues;
         DateTime Fecha;
-        float conTotal;
+        double conTotal;
         int iResult = -1;
         try
         {

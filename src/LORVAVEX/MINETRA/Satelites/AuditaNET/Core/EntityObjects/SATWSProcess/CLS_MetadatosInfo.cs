@@ -128,12 +128,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATWSProcess
             }
         }
 
-        /// <summary>
-        /// Single holds about seven significant digits. For example, 123456.78 is stored as
-        /// 123456.78125, so amounts with many digits do not read back exactly.
-        /// </summary>
-        private Single _monto;
-        public Single Monto
+        private double _monto;
+        public double Monto
         {
             get
             {
