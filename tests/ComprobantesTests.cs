@@ -122,14 +122,16 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
-        public void GetXMLInfo3_3_KeepsTheCentsOfAWithheldTaxInTheMillions()
+        public void GetXMLInfo3_3_KeepsTheCentsOfTaxesInTheMillions()
         {
             string file = Factura33("1F2E3D4C-0024-4A5B-8C7D-000000000024");
-            File.WriteAllText(file, File.ReadAllText(file).Replace(@"<cfdi:Retencion Impuesto=""001"" Importe=""100.00""/>", @"<cfdi:Retencion Impuesto=""001"" Importe=""1234567.89""/>"));
+            File.WriteAllText(file, File.ReadAllText(file).Replace(@"<cfdi:Retencion Impuesto=""001"" Importe=""100.00""/>", @"<cfdi:Retencion Impuesto=""001"" Importe=""1234567.89""/>")
+                .Replace(@"<cfdi:Traslado Impuesto=""002"" TipoFactor=""Tasa"" TasaOCuota=""0.160000"" Importe=""160.00""/>", @"<cfdi:Traslado Impuesto=""002"" TipoFactor=""Tasa"" TasaOCuota=""0.160000"" Importe=""7654321.09""/>"));
             var io = new CLS_IoXML_BAL { DalvatixInfo = new CLS_CompaniaInfo { Rfc = "AAA010101AAA" } };
             Leer(io, file);
 
             Assert.Equal(1234567.89, Assert.Single(io.GetImpuestosRetenidos()).importe);
+            Assert.Equal(7654321.09, Assert.Single(io.GetImpuestosTrasladados()).importe);
         }
 
         [Fact]

@@ -324,11 +324,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         {
           var impuesto = comprobante.Impuestos.Traslados[i].impuesto;
           var impuestoEtiqueta = impuesto.ToString();
-          // Values go through ToString and float.Parse, and both steps use the current culture.
-          // float keeps about seven significant digits, so an amount of 1234567.89 is stored as
-          // 1234568.
+          // Values go through ToString and Parse, and both steps use the current culture.
           float tasa = float.Parse(comprobante.Impuestos.Traslados[i].tasa.ToString());
-          float importe = float.Parse(comprobante.Impuestos.Traslados[i].importe.ToString());
+          double importe = double.Parse(comprobante.Impuestos.Traslados[i].importe.ToString());
 
           var ImpuestosTrasladado = new CLS_ImpuestosTrasladosInfo();
           {
@@ -981,9 +979,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
               tasa = 0;
             }
 
-            // The same float round trip as in 3.2 applies to rates and amounts, so large amounts
-            // keep only about seven significant digits.
-            float importe = float.Parse(comprobante.Impuestos.Traslados[i].Importe.ToString());
+            double importe = double.Parse(comprobante.Impuestos.Traslados[i].Importe.ToString());
 
             var ImpuestosTrasladado = new CLS_ImpuestosTrasladosInfo();
             {
@@ -1849,7 +1845,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     ImpuestosTrasladosinfoIMSS.IdComprobante = 0;
                     ImpuestosTrasladosinfoIMSS.impuesto = "ISH";
                     ImpuestosTrasladosinfoIMSS.importe =
-                      Convert.ToSingle(impuestolocal[
+                      Convert.ToDouble(impuestolocal[
                         "Importe"]);
                     ImpuestosTrasladosinfoIMSS.tasa = 0;
                     ImpuestosTrasladados.Add(
@@ -1865,7 +1861,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                       impuestolocal["ImpLocTrasladado"].
                         ToString().ToUpper();
                     ImpuestosTrasladosinfo.importe =
-                      Convert.ToSingle(impuestolocal[
+                      Convert.ToDouble(impuestolocal[
                         "Importe"]);
                     ImpuestosTrasladosinfo.tasa = 0;
                     ImpuestosTrasladados.Add(
@@ -1923,7 +1919,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                   ImpuestosTrasladosinfoIMSS.IdComprobante = 0;
                   ImpuestosTrasladosinfoIMSS.impuesto = "ISH";
                   ImpuestosTrasladosinfoIMSS.importe =
-                    Convert.ToSingle(impuestolocal[
+                    Convert.ToDouble(impuestolocal[
                       "Importe"]);
                   ImpuestosTrasladados.Add(
                     ImpuestosTrasladosinfoIMSS);
@@ -1938,7 +1934,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     impuestolocal["ImpLocTrasladado"].ToString().
                       ToUpper();
                   ImpuestosTrasladosinfo.importe =
-                    Convert.ToSingle(impuestolocal[
+                    Convert.ToDouble(impuestolocal[
                       "Importe"]);
                   ImpuestosTrasladados.Add(
                     ImpuestosTrasladosinfo);

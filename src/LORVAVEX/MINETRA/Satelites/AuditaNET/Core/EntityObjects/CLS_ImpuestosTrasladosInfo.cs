@@ -68,10 +68,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
             }
         }
 
-        /// <summary>
-        /// Same 7-digit limit as the withheld amount: 1234567.89 becomes 1234567.875.
-        /// </summary>
-        public float importe
+        public double importe
         {
             get
             {
@@ -99,7 +96,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects
         private int _IdComprobante;
         private string _impuesto;
         private float _tasa;
-        private float _importe;
+        private double _importe;
         private string _tipoFactor;
     }
 }
