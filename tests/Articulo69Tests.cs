@@ -121,6 +121,17 @@ namespace AuditaNETCore.Tests
             bal.DeleteByRFC(rfcs[1]);
         }
 
+        /// <summary>The listed RFCs among a comma-separated list of RFCs.</summary>
+        [Fact]
+        public void GetBoletinadosRFC_GivesTheListedRfcsOfAList()
+        {
+            var bal = new CLS_Articulo69BAL();
+            bal.Save(new CLS_Articulo69Info { RFC = "BOL010101BO1", RazonSocial = "Boletinado", IsArticulo69 = true, Tipo = "Exigibles", EstatusInvestigacion = "NINI", Persona = "M", Origen = "1", FechaInicial = new DateTime(2019, 3, 3) });
+
+            Assert.Equal("BOL010101BO1", Assert.Single(bal.GetBoletinadosRFC("BOL010101BO1,NOL020202NL2").Rows.Cast<DataRow>())["08RFC"]);
+            bal.DeleteByRFC("BOL010101BO1");
+        }
+
         /// <summary>A supplier's RFC validated a second time on the same screen, which keeps the tables of the first validation.</summary>
         [Fact]
         public void ValidateRFCProveedor_OfAnRfcNotInTheList_RunsAgainOnTheSameInstance()

@@ -3078,7 +3078,11 @@ WHERE (l.[23ES_ARTICULO_69] is not NULL OR p.[01GlobalId] is NOT NULL) {2}
 
                 if ( !string.IsNullOrEmpty ( this._BookSAT ) )
                 {
-                    DataTable dt = SqlHelper.ExecuteDatatable ( string.Format ( CLS_MAESTRA.SCRP_TBLBOLETINADORFC , this._BookSAT , RFCs ) , ConnectionString );
+                    string[] listaRFC = RFCs.Split ( ',' );
+                    Hashtable parametros = new Hashtable ();
+                    for ( int i = 0 ; i < listaRFC.Length ; i++ )
+                        parametros.Add ( "@RFC" + i , listaRFC[i].Trim ().Trim ( '\'' ) );
+                    DataTable dt = SqlHelper.ExecuteDatatable ( string.Format ( CLS_MAESTRA.SCRP_TBLBOLETINADORFC , this._BookSAT , string.Join ( "," , listaRFC.Select ( ( r , i ) => "@RFC" + i ) ) ) , parametros , ConnectionString , 30 );
 
                     if ( dt != null )
                     {
