@@ -1,4 +1,7 @@
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer;
+using LORVAVEX.PROCNASA.BusinessLayer;
+using LORVAVEX.PROCNASA.DataAccess;
+using LORVAVEX.PROCNASA.GLOBAL;
 using Xunit;
 
 namespace AuditaNETCore.Tests
@@ -24,6 +27,8 @@ namespace AuditaNETCore.Tests
             Assert.Equal("/tmp/zips-prueba", read.DownloadZipPath);
             Assert.True(read.VisualizarResumen);
             Assert.Equal("secreto", read.ContrasenaSAT);
+            // The password is stored encrypted.
+            Assert.Equal("secreto", CLS_Encryption.Decrypt(SqlHelper.ExecuteDatatable("SELECT PassSAT FROM SATBrowserConfig WHERE Id = " + read.Id, CONFIG.SystemConnectionString).Rows[0][0].ToString()));
             // A second record is deleted by its id (the first stays).
             Assert.Equal(1, bal.Delete(new LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.CLS_GeneralConfig_DAL().Insert(read)));
         }

@@ -318,10 +318,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("MostrarImpuestos", (GeneralConfigInfo.MostrarImpuestos ? 1 : 0).ToString(), CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Int));
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("MostrarImpuestosSum", (GeneralConfigInfo.MostrarImpuestosSum ? 1 : 0).ToString(), CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Int));
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("MostrarImpuestosDet", (GeneralConfigInfo.MostrarImpuestosDet ? 1 : 0).ToString(), CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Int));
-                    // PassSAT is sent exactly as ContrasenaSAT holds it, because nothing in this
-                    // method transforms the value. The reader accepts the column in either form
-                    // through its fallback to the stored text.
-                    lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("PassSAT", GeneralConfigInfo.ContrasenaSAT, CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Text));
+                    // PassSAT is stored encrypted, as the reader decrypts it; an empty password
+                    // stays empty. The reader still accepts a plain text column through its
+                    // fallback to the stored text.
+                    lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("PassSAT", string.IsNullOrEmpty(GeneralConfigInfo.ContrasenaSAT) ? GeneralConfigInfo.ContrasenaSAT : PROCNASA.BusinessLayer.CLS_Encryption.Encrypt(GeneralConfigInfo.ContrasenaSAT), CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Text));
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("FormatOutputName", GeneralConfigInfo.FormatOutputName, CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.String));
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("Espirit", (GeneralConfigInfo.ImportarEspirit ? 1 : 0).ToString(), CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Int));
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("IDProyEspirit", GeneralConfigInfo.IDProyEspirit, CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.String));
@@ -401,7 +401,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("MostrarImpuestosSum", (GeneralConfigInfo.MostrarImpuestosSum ? 1 : 0).ToString(), CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Int));
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("MostrarImpuestosDet", (GeneralConfigInfo.MostrarImpuestosDet ? 1 : 0).ToString(), CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Int));
 
-                    lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("PassSAT", GeneralConfigInfo.ContrasenaSAT, CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Text));
+                    lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("PassSAT", string.IsNullOrEmpty(GeneralConfigInfo.ContrasenaSAT) ? GeneralConfigInfo.ContrasenaSAT : PROCNASA.BusinessLayer.CLS_Encryption.Encrypt(GeneralConfigInfo.ContrasenaSAT), CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Text));
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("FormatOutputName", GeneralConfigInfo.FormatOutputName, CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.String));
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("Espirit", (GeneralConfigInfo.ImportarEspirit ? 1 : 0).ToString(), CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.Int));
                     lstFieldValues.Add(new CoreFoundation.Common.DataLayer.CLS_FieldValues("IDProyEspirit", GeneralConfigInfo.IDProyEspirit, CoreFoundation.eBOOK.DataLayer.ModEnums.FieldType.String));
