@@ -32,5 +32,16 @@ namespace AuditaNETCore.Tests
             // A second record is deleted by its id (the first stays).
             Assert.Equal(1, bal.Delete(new LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.CLS_GeneralConfig_DAL().Insert(read)));
         }
+
+        [Fact]
+        public void UpdateFieldVisualizarResumen_StoresTheGivenValue()
+        {
+            var bal = new CLS_GeneralConfig_BAL();
+            bal.GetGeneralConfigInfo();
+            bal.UpdateFieldVisualizarResumen(false);
+            Assert.False(new CLS_GeneralConfig_BAL().GetGeneralConfigInfo().VisualizarResumen);
+            bal.UpdateFieldVisualizarResumen(true);
+            Assert.True(new CLS_GeneralConfig_BAL().GetGeneralConfigInfo().VisualizarResumen);
+        }
     }
 }

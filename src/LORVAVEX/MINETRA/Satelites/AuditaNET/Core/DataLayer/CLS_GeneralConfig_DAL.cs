@@ -461,7 +461,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                 try
                 {
                     // There is no WHERE clause, so every row in SATBrowserConfig is affected.
-                    String strSQL = string.Format("UPDATE {0} SET {1}=0", "SATBrowserConfig", "VisualizarResumen", Enabled);
+                    String strSQL = string.Format("UPDATE {0} SET {1}={2}", "SATBrowserConfig", "VisualizarResumen", Enabled ? 1 : 0);
                     intRes = PROCNASA.DataAccess.SqlHelper.ExecuteNonQuery(strSQL, ConnectionString);
                 }
                 catch
