@@ -184,6 +184,8 @@ namespace AuditaNETCore.Tests
             Assert.Equal(new CLS_ReportBAL().GetReport("ClientesFacturas").Id, guardado.SourceId);
             Assert.Equal(new[] { "Descripción del cliente", "Enviar estado de cuenta" },
                 new CLS_Button().FindBy(new CLS_ButtonInfo { IdConfiguracion = subset.Id }).Select(b => b.Prompt).OrderBy(p => p));
+            Assert.EndsWith("-iOutputFormatId=" + new CLS_gComproanteSAT_BAL().GetOrCreateDefaultFormatPrint(),
+                new CLS_Button().FindBy(new CLS_ButtonInfo { IdConfiguracion = subset.Id, Prompt = "Enviar estado de cuenta" }).Single().ExeParameters);
 
             var proveedores = new CLS_Proveedores_BAL();
             int proveedor = proveedores.createDefaultSubset().Id;

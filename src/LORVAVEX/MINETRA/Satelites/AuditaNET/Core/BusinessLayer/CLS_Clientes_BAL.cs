@@ -482,7 +482,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     infoClass.ConsoftOptionType = CoreFoundation.Estuder.EntityObjects.CLS_OptionTypeInfo.eConsoftElement.eProcnasa;
                     infoClass.Description = "Con esto puede acceder al enviar el estado de cuentd";
                     infoClass.ExeFullPath = $@"[LORVAVEX.CONSOFT.ConsoftProcnasa]MostrarReporteEstadoCuenta()";
-                    infoClass.ExeParameters = @"-c -v copy -iBDCode / // 
+                    infoClass.ExeParameters = $@"-c -v copy -iBDCode / // 
                                                              -iLogin/-iPassword/-iBookCode/-iCRecordCode -iQRecordCode=q_Codigo-iCRecordDescription=NoDocumento -iQRecordDescription=EstadoCuenta -iOutputFormatId={FormatPrintId}";
                     infoClass.Order = 2;
                     string iconFilePath = GetFilePath(CoreLogic.Constants.CLS_CONSOFT_ICON20X20);
