@@ -10,6 +10,7 @@ using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects;
 using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.Complementos.Pagos;
+using LORVAVEX.MINETRA.Satelites.AuditaNET.Core.EntityObjects.SATProcess;
 using LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects;
 using cfdv3_3 = LORVAVEX.MINETRA.Satelites.Guardata.Core.EntityObjects.cfdv3_3;
 using static LORVAVEX.MINETRA.Satelites.Guardata.Core.BusinessLayer.CLS_gMaestraBAL;
@@ -212,6 +213,18 @@ namespace AuditaNETCore.Tests
             Assert.True(CLS_SATProcess_DAL.IsImportReceivedFinished(id));
             Assert.False(CLS_SATProcess_DAL.CanLaunchResult(id + 1));
             Assert.Equal("Buscando CFDI", CLS_SATProcess_DAL.GetCommentsProcess(id));
+        }
+
+        [Fact]
+        public void InsertProcess_StoresTheProcessWithItsFlags_AndGivesItsId()
+        {
+            new CLS_SATProcess_BAL().CreateTablesSATProcess();
+            DateTime hoy = DateTime.Today;
+            int id = CLS_SATProcess_DAL.InsertProcess(new CLS_SATProcess_Info { ProcessUser = "admin", InitialDate = hoy, FinalDate = hoy, StartOn = hoy, EndOn = hoy, SaveInvoice = true });
+
+            DataRow proceso = SqlHelper.ExecuteDatatable("SELECT SaveInvoice, SaveReceived FROM SATProcess WHERE Id = " + id, CONFIG.CONN_STRING_BOOK).Rows[0];
+            Assert.True((bool)proceso["SaveInvoice"]);
+            Assert.False((bool)proceso["SaveReceived"]);
         }
 
         [Fact]

@@ -207,7 +207,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                             strValue += string.Format("'{0}',", Convert.ToString(item.GetValue(SATProcess, null)).Replace("'", "''"));
 
                         if (item.PropertyType == typeof(bool))
-                            strValue += string.Format("{0},", item.GetValue(SATProcess, null).ToString().ToUpper() == "TRUE" ? "" : "");
+                            strValue += string.Format("{0},", item.GetValue(SATProcess, null).ToString().ToUpper() == "TRUE" ? "1" : "0");
 
                         if (item.PropertyType == typeof(int))
                             strValue += string.Format("{0},", item.GetValue(SATProcess, null).ToString());
@@ -219,7 +219,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 strValue = strValue.Substring(0, strValue.Length - 1);
 
                 string query = string.Format("INSERT into [{0}] ({1}) values ({2});", ProcessTableName, strIn, strValue);
-                query += string.Format("SELECT @@IDENTITY FROM [{0}] WHERE [{0}].{1}); ", ProcessTableName, strIn, strValue);
+                query += string.Format("SELECT @@IDENTITY FROM [{0}] WHERE [{0}].Id = @@IDENTITY; ", ProcessTableName);
                 ProccesId = Convert.ToInt32(SqlHelper.ExecuteDatatable(query, Procnasa.GLOBAL.CONFIG.CONN_STRING_BOOK).Rows[0][0].ToString());
             }
             catch
