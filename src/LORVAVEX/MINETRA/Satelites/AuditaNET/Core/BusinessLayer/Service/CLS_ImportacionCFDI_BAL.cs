@@ -381,6 +381,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Service
                 return;
 
             _clsSolicitudInfo = _clsSolicitud_bal.GetEntityObject(_requestId, PROCNASA.GLOBAL.CONFIG.CONN_STRING_BOOK);
+            _blRequestPriority = _clsSolicitudInfo != null && _clsSolicitudInfo.PrioridadEnCola > 0;
         }
 
         /// <summary>
