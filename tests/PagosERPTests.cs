@@ -94,6 +94,34 @@ namespace AuditaNETCore.Tests
             }
         }
 
+        /// <summary>Con la moneda del documento distinta a la timbrada, la diferencia del importe pagado va a su columna y no a la de la factura.</summary>
+        [Fact]
+        public void CargarReporte_MonedaDRDistinta_DiferenciaDelPagadoEnSuColumna()
+        {
+            string uuid = Guid.NewGuid().ToString().ToUpper(), factura = Guid.NewGuid().ToString().ToUpper();
+            DatosSAT.Pago(DatosSAT.Maestra(uuid, "0", "AAA010101AAA", "EEE010101EEE", new DateTime(2023, 3, 15, 10, 0, 0), 0, "Pago"), "2023-03-15T12:00:00", "MXN", "480.00", new[] { factura, "480.00", "480.00" });
+            var bal = new CLS_PagosERP_BAL();
+            var pago = Pago("PAG-USD", "EEE010101EEE", 500);
+            pago.UUIDPago = uuid;
+            pago.UUIDFactura = factura;
+            pago.RFCEmisor = "AAA010101AAA";
+            pago.MonedaDR = "USD";
+            pago.ImporteFactura = 480;
+            bal.Save(pago);
+            try
+            {
+                new CLS_ConfigERP_BAL().FillDefaultDatabase();
+                bal.VerifyDefaultStored();
+                DataRow fila = Assert.Single(bal.CargarReporte("2023-03-01", "2023-03-31", "Renovacion", "").Tables["General"].Select("DoctoPago = 'PAG-USD'"));
+                Assert.Equal(20m, Convert.ToDecimal(fila["DiferenciaImportePagado"]));
+                Assert.Equal(0m, Convert.ToDecimal(fila["DiferenciaImporteFactura"]));
+            }
+            finally
+            {
+                bal.DeletePagoByDoctoPago("PAG-USD");
+            }
+        }
+
         /// <summary>The SAT payments of the ERP screen: each stamped payment CFDI of the period, with the date, amount and currency of its payment complement.</summary>
         [Fact]
         public void CargarPagosSAT_GivesTheStampedPaymentsOfThePeriod_WithTheirComplement()

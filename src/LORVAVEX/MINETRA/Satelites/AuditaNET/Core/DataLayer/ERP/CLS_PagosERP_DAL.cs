@@ -789,7 +789,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                                     decimal _importePagado = _TipoCambioDR > 0 ? _TipoCambioDR * importePagado : importePagado;
                                     decimal _importePagadoSAT = TipoCambioPagoSAT > 0 ? TipoCambioPagoSAT * importePagadoSAT : importePagadoSAT;
 
-                                    Row[AuditaNetConstants._DiferenciaValoresAI.Name] = Math.Abs(_importePagado - _importePagadoSAT);
+                                    Row[AuditaNetConstants._DiferenciaValoresAH.Name] = Math.Abs(_importePagado - _importePagadoSAT);
                                     if (_importePagado != _importePagadoSAT && (_diff < Math.Abs(_importePagado - _importePagadoSAT)))//Si hay diferncia y excede la tolerancia
                                     {
                                         tempError += AuditaNetConstants.WS_MessageErrorImportePagado;
