@@ -145,27 +145,27 @@ namespace AuditaNETCore.Tests
             Assert.Equal(antes, CONFIG.SystemConnectionString);
         }
 
-        /// <summary>Lleva los pagos del libro a la tabla lkbERPPagos del ERP externo (conexión en \\Archivos\\CFDI.XML) con SqlBulkCopy.</summary>
-        [Fact]
-        public void CompareERPPaymentTableWithExternalERPTable_CopiaLosPagosALaTablaExterna()
+        /// <summary>
+        /// Lleva los pagos del libro a la tabla lkbERPPagos del ERP externo (conexión en \\Archivos\\CFDI.XML) con SqlBulkCopy;
+        /// si esa tabla falta, la crea con StrutureTableExternal (los pagos propios del ERP se leen de la tabla Proveedor).
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CompareERPPaymentTableWithExternalERPTable_CopiaLosPagosALaTablaExterna(bool tablaExistente)
         {
             string erp = "Erp" + Guid.NewGuid().ToString("N").Substring(0, 8);
             SqlHelper.ExecuteNonQuery("CREATE DATABASE [" + erp + "]", CONFIG.SystemConnectionString);
             string servidor = new System.Data.SqlClient.SqlConnectionStringBuilder(CONFIG.SystemConnectionString).DataSource;
             string externa = "Data Source=" + servidor + ";Initial Catalog=" + erp + ";User ID=sa;Password=x;";
             var bal = new CLS_PagosERP_BAL();
-            // La tabla propia del ERP: las columnas de StrutureTableExternal (cuyo CREATE TABLE no corre en
-            // SQL Server: le faltan comas y repite Folio_DocOrigen_CFDI) más Observaciones, que el copiado llena.
-            var columnas = new System.Collections.Generic.List<string>();
-            foreach (string linea in bal.StrutureTableExternal().ToString().Split('\n'))
-                if (linea.Contains(" ") && !linea.StartsWith("Folio_DocORigen_CFDI") && !linea.StartsWith("CREATE"))
-                    columnas.Add(linea.Trim().TrimStart('(', ' ').TrimEnd(',').Replace("MontoPago float)", "MontoPago float"));
-            SqlHelper.ExecuteNonQuery("CREATE TABLE lkbERPPagos (" + string.Join(", ", columnas) + ", Observaciones varchar(255))", externa);
+            string proveedor = tablaExistente ? "lkbERPPagos" : "PagosDelERP";
+            SqlHelper.ExecuteNonQuery(tablaExistente ? bal.StrutureTableExternal().ToString() : "CREATE TABLE PagosDelERP (Folio_DocOrigen_CFDI varchar(255))", externa);
 
             var conexion = new DataTable("Conexion");
             foreach (var c in new[] { "server machine", "Password Database", "Name Database", "User name SQL", "Proveedor" })
                 conexion.Columns.Add(c);
-            conexion.Rows.Add(CLS_Encryption.Encrypt(servidor), CLS_Encryption.Encrypt("x"), CLS_Encryption.Encrypt(erp), CLS_Encryption.Encrypt("sa"), CLS_Encryption.Encrypt("lkbERPPagos"));
+            conexion.Rows.Add(CLS_Encryption.Encrypt(servidor), CLS_Encryption.Encrypt("x"), CLS_Encryption.Encrypt(erp), CLS_Encryption.Encrypt("sa"), CLS_Encryption.Encrypt(proveedor));
             var ds = new DataSet("Configuracion");
             ds.Tables.Add(conexion);
             string archivo = Path.GetFullPath("\\Archivos\\CFDI.XML");

@@ -1044,11 +1044,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP
             StrudctureTable.AppendLine("Especialidad varchar(255),");
             StrudctureTable.AppendLine("RFC varchar(255),");
             StrudctureTable.AppendLine("Correlacion_UUID_CFDI varchar(255),");
-            StrudctureTable.AppendLine("Folio_DocORigen_CFDI varchar(255)");
-            StrudctureTable.AppendLine("Correlacion_UUID_SAT varchar(255)");
-            StrudctureTable.AppendLine("Folio_DocOrigen_SAT varchar(255)");
-            StrudctureTable.AppendLine("DoctoPago varchar(255)");
-            StrudctureTable.AppendLine("Serie varchar(255)");
+            StrudctureTable.AppendLine("Correlacion_UUID_SAT varchar(255),");
+            StrudctureTable.AppendLine("Folio_DocOrigen_SAT varchar(255),");
+            StrudctureTable.AppendLine("DoctoPago varchar(255),");
+            StrudctureTable.AppendLine("Serie varchar(255),");
             StrudctureTable.AppendLine("Folio varchar(255),");
             StrudctureTable.AppendLine("RazonSocial varchar(1000),");
             StrudctureTable.AppendLine("FechaPago_DoctoERP Date,");
@@ -1070,6 +1069,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP
             StrudctureTable.AppendLine("UUID_ERP varchar(255),");
             StrudctureTable.AppendLine("UUID_SAT varchar(255),");
             StrudctureTable.AppendLine("RFC_CtaOrigen varchar(255),");
+            StrudctureTable.AppendLine("Observaciones varchar(255),");
             StrudctureTable.AppendLine("MontoPago float)");
             return StrudctureTable;
         }
