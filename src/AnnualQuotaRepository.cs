@@ -108,8 +108,8 @@ sealed class AnnualQuotaRepository
                 List<CLS_FieldValues> fieldsValues = new List<CLS_FieldValues>();
                 fieldsValues.Add(new CLS_FieldValues("ANIO", cuotaDiesel.Anio.ToString(), ModEnums.FieldType.Int));
                 fieldsValues.Add(new CLS_FieldValues("MES", cuotaDiesel.Mes.ToString(), ModEnums.FieldType.Int));
-                fieldsValues.Add(new CLS_FieldValues("CUOTA", cuotaDiesel.Cuota.ToString(), ModEnums.FieldType.Int));
-                fieldsValues.Add(new CLS_FieldValues("PRECIODIESEL", cuotaDiesel.PrecioDiesel.ToString(), ModEnums.FieldType.Int));
+                fieldsValues.Add(new CLS_FieldValues("CUOTA", cuotaDiesel.Cuota.ToString(), ModEnums.FieldType.Decimal));
+                fieldsValues.Add(new CLS_FieldValues("PRECIODIESEL", cuotaDiesel.PrecioDiesel.ToString(), ModEnums.FieldType.Decimal));
                 // The row is selected by cuotaDiesel.Id. All four columns are overwritten with the
                 // object's values.
                 return Functions.UpdateinBook("CATCUOTADIESEL", fieldsValues,null,cuotaDiesel.Id, GetConnectionString());
