@@ -59,10 +59,10 @@ internal sealed partial class BookNameFilters
             // outer catch records it.
             DataRow configRow = FetchExistingTable().Rows[0];
             // These fields and importUtil below are filled from the same config row.
-            importClient = Convert.ToBoolean(configRow["Producto"]);
+            importClient = Convert.ToBoolean(configRow["TipoCliente"]);
             importSupplier = Convert.ToBoolean(configRow["Proveedor"]);
             importEmployee = Convert.ToBoolean(configRow["Empleado"]);
-            importProduct = Convert.ToBoolean(configRow["TipoCliente"]);
+            importProduct = Convert.ToBoolean(configRow["Producto"]);
             importSupplierProduct = Convert.ToBoolean(configRow["ProveedorProducto"]);
             importEmployeeConcept = Convert.ToBoolean(configRow["ConceptoNom"]);
             importFinished = Convert.ToBoolean(configRow["FacturasRecibidasSAT"]);
@@ -72,8 +72,8 @@ internal sealed partial class BookNameFilters
             {
                 CallBack = new CLS_BackgroundCallBack(),
                 CompanyInfo = companiaInfo,
-                ImportClient = Convert.ToBoolean(configRow["Producto"]),
-                ImportProduct = Convert.ToBoolean(configRow["TipoCliente"]),
+                ImportClient = Convert.ToBoolean(configRow["TipoCliente"]),
+                ImportProduct = Convert.ToBoolean(configRow["Producto"]),
                 ImportSupplier = Convert.ToBoolean(configRow["Proveedor"]),
                 ImportSupplierProduct = Convert.ToBoolean(configRow["ProveedorProducto"]),
                 ImportEmployee = Convert.ToBoolean(configRow["Empleado"]),
