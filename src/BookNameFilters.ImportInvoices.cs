@@ -220,9 +220,10 @@ internal sealed partial class BookNameFilters
 			// The lookup runs at call time, so it always sees the BooksList rebuilt at the start
 			// of the current pass. A key missing from the list makes the access throw.
 			Func<string, DataTable> bookTable = cve => satProcessDal.BooksList.Find((CLS_SATProcess_DAL.SATBooks b) => b.Cve == cve).DataContent;
-			// A whole pass is repeated until InsertBooksSAT returns an empty string. Each pass
-			// rebuilds the book tables, resets every counter and reads the file again. A pass that
-			// loads nothing yields an empty result, so a failed file ends the loop after one pass.
+			// A whole pass is repeated while InsertBooksSAT returns an error, until both flags
+			// re-read after each pass are set. Each pass rebuilds the book tables, resets every
+			// counter and reads the file again. A pass that loads nothing yields an empty result,
+			// so a failed file ends the loop after one pass.
 			do
 			{
 				satProcessDal.BooksList = new List<CLS_SATProcess_DAL.SATBooks>();
@@ -750,7 +751,7 @@ internal sealed partial class BookNameFilters
 					System.Threading.Thread.Sleep(10000);
 				}
 			}
-			while (insertResult != string.Empty);
+			while (insertResult != string.Empty && (!this.importPending || !this.importFinished));
 		}
 		catch (Exception ex)
 		{
