@@ -94,6 +94,34 @@ namespace AuditaNETCore.Tests
             }
         }
 
+        /// <summary>Con la moneda del documento distinta a la timbrada, la diferencia del importe pagado va a su columna y no a la de la factura.</summary>
+        [Fact]
+        public void CargarReporte_MonedaDRDistinta_DiferenciaDelPagadoEnSuColumna()
+        {
+            string uuid = Guid.NewGuid().ToString().ToUpper(), factura = Guid.NewGuid().ToString().ToUpper();
+            DatosSAT.Pago(DatosSAT.Maestra(uuid, "0", "AAA010101AAA", "EEE010101EEE", new DateTime(2023, 3, 15, 10, 0, 0), 0, "Pago"), "2023-03-15T12:00:00", "MXN", "480.00", new[] { factura, "480.00", "480.00" });
+            var bal = new CLS_PagosERP_BAL();
+            var pago = Pago("PAG-USD", "EEE010101EEE", 500);
+            pago.UUIDPago = uuid;
+            pago.UUIDFactura = factura;
+            pago.RFCEmisor = "AAA010101AAA";
+            pago.MonedaDR = "USD";
+            pago.ImporteFactura = 480;
+            bal.Save(pago);
+            try
+            {
+                new CLS_ConfigERP_BAL().FillDefaultDatabase();
+                bal.VerifyDefaultStored();
+                DataRow fila = Assert.Single(bal.CargarReporte("2023-03-01", "2023-03-31", "Renovacion", "").Tables["General"].Select("DoctoPago = 'PAG-USD'"));
+                Assert.Equal(20m, Convert.ToDecimal(fila["DiferenciaImportePagado"]));
+                Assert.Equal(0m, Convert.ToDecimal(fila["DiferenciaImporteFactura"]));
+            }
+            finally
+            {
+                bal.DeletePagoByDoctoPago("PAG-USD");
+            }
+        }
+
         /// <summary>The SAT payments of the ERP screen: each stamped payment CFDI of the period, with the date, amount and currency of its payment complement.</summary>
         [Fact]
         public void CargarPagosSAT_GivesTheStampedPaymentsOfThePeriod_WithTheirComplement()
@@ -117,27 +145,27 @@ namespace AuditaNETCore.Tests
             Assert.Equal(antes, CONFIG.SystemConnectionString);
         }
 
-        /// <summary>Lleva los pagos del libro a la tabla lkbERPPagos del ERP externo (conexión en \\Archivos\\CFDI.XML) con SqlBulkCopy.</summary>
-        [Fact]
-        public void CompareERPPaymentTableWithExternalERPTable_CopiaLosPagosALaTablaExterna()
+        /// <summary>
+        /// Lleva los pagos del libro a la tabla lkbERPPagos del ERP externo (conexión en \\Archivos\\CFDI.XML) con SqlBulkCopy;
+        /// si esa tabla falta, la crea con StrutureTableExternal (los pagos propios del ERP se leen de la tabla Proveedor).
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CompareERPPaymentTableWithExternalERPTable_CopiaLosPagosALaTablaExterna(bool tablaExistente)
         {
             string erp = "Erp" + Guid.NewGuid().ToString("N").Substring(0, 8);
             SqlHelper.ExecuteNonQuery("CREATE DATABASE [" + erp + "]", CONFIG.SystemConnectionString);
             string servidor = new System.Data.SqlClient.SqlConnectionStringBuilder(CONFIG.SystemConnectionString).DataSource;
             string externa = "Data Source=" + servidor + ";Initial Catalog=" + erp + ";User ID=sa;Password=x;";
             var bal = new CLS_PagosERP_BAL();
-            // La tabla propia del ERP: las columnas de StrutureTableExternal (cuyo CREATE TABLE no corre en
-            // SQL Server: le faltan comas y repite Folio_DocOrigen_CFDI) más Observaciones, que el copiado llena.
-            var columnas = new System.Collections.Generic.List<string>();
-            foreach (string linea in bal.StrutureTableExternal().ToString().Split('\n'))
-                if (linea.Contains(" ") && !linea.StartsWith("Folio_DocORigen_CFDI") && !linea.StartsWith("CREATE"))
-                    columnas.Add(linea.Trim().TrimStart('(', ' ').TrimEnd(',').Replace("MontoPago float)", "MontoPago float"));
-            SqlHelper.ExecuteNonQuery("CREATE TABLE lkbERPPagos (" + string.Join(", ", columnas) + ", Observaciones varchar(255))", externa);
+            string proveedor = tablaExistente ? "lkbERPPagos" : "PagosDelERP";
+            SqlHelper.ExecuteNonQuery(tablaExistente ? bal.StrutureTableExternal().ToString() : "CREATE TABLE PagosDelERP (Folio_DocOrigen_CFDI varchar(255))", externa);
 
             var conexion = new DataTable("Conexion");
             foreach (var c in new[] { "server machine", "Password Database", "Name Database", "User name SQL", "Proveedor" })
                 conexion.Columns.Add(c);
-            conexion.Rows.Add(CLS_Encryption.Encrypt(servidor), CLS_Encryption.Encrypt("x"), CLS_Encryption.Encrypt(erp), CLS_Encryption.Encrypt("sa"), CLS_Encryption.Encrypt("lkbERPPagos"));
+            conexion.Rows.Add(CLS_Encryption.Encrypt(servidor), CLS_Encryption.Encrypt("x"), CLS_Encryption.Encrypt(erp), CLS_Encryption.Encrypt("sa"), CLS_Encryption.Encrypt(proveedor));
             var ds = new DataSet("Configuracion");
             ds.Tables.Add(conexion);
             string archivo = Path.GetFullPath("\\Archivos\\CFDI.XML");
