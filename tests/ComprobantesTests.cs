@@ -240,6 +240,22 @@ namespace AuditaNETCore.Tests
             Assert.False((bool)proceso["SaveReceived"]);
         }
 
+        /// <summary>The status writers store the message and the end time on the process asked, and answer true.</summary>
+        [Fact]
+        public void AddMssgToProcess_AndSetEndTimeToProcces_WriteTheProcessRow()
+        {
+            new CLS_SATProcess_BAL().CreateTablesSATProcess();
+            DateTime hoy = DateTime.Today;
+            int id = CLS_SATProcess_DAL.InsertProcess(new CLS_SATProcess_Info { ProcessUser = "admin", InitialDate = hoy, FinalDate = hoy, StartOn = hoy, EndOn = hoy });
+
+            Assert.True(CLS_SATProcess_DAL.AddMssgToProcess(id, "Descarga terminada"));
+            Assert.True(CLS_SATProcess_DAL.SetEndTimeToProcces(id, hoy.AddHours(18)));
+            DataRow proceso = SqlHelper.ExecuteDatatable("SELECT LastComments, EndOn, ImportFinished FROM SATProcess WHERE Id = " + id, CONFIG.CONN_STRING_BOOK).Rows[0];
+            Assert.Equal("Descarga terminada", proceso["LastComments"]);
+            Assert.Equal(hoy.AddHours(18), (DateTime)proceso["EndOn"]);
+            Assert.True((bool)proceso["ImportFinished"]);
+        }
+
         [Fact]
         public void RegistroDescargados_Insert_ThenReadsTheEntriesBackByIdAndByMonth_AndDeletesOne()
         {

@@ -364,16 +364,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             try
             {
                 string Query = string.Empty;
-                Query += string.Format("LOCK TABLE [{0}] ", ProcessTableName);
-                Query += string.Format("START TRANSACTION; ", ProcessTableName);
+                Query += string.Format("BEGIN TRANSACTION; ", ProcessTableName);
                 Query += string.Format("UPDATE [{1}] set [Cookie] = '{3}' WHERE Id = {2}; ", ProcessTableName, ProcessTableName, ProccesId, (cookie ?? string.Empty).Replace("'", "''"));
                 Query += string.Format("SELECT ProcessUser From [{0}] WHERE Id = {1}; ", ProcessTableName, ProccesId);
-                Query += string.Format("END; ", ProcessTableName);
-                Query += string.Format("UNLOCK TABLE [{0}] ", ProcessTableName);
-                Query += string.Format("END; ", ProcessTableName);
-                Query += string.Format("UNLOCK TABLE [{0}] ", ProcessTableName);
-                Query += string.Format("END; ", ProcessTableName);
-                Query += string.Format("UNLOCK TABLE [{0}] ", ProcessTableName);
+                Query += string.Format("COMMIT; ", ProcessTableName);
                 dtBook = SqlHelper.ExecuteDatatable(Query, Procnasa.GLOBAL.CONFIG.CONN_STRING_BOOK);
                 if (dtBook != null)
                 {
@@ -398,16 +392,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             try
             {
                 bool Resultado = Convert.ToBoolean(SqlHelper.ExecuteScalar(string.Concat(
-                        string.Format("LOCK TABLE [{0}] ", ProcessTableName),
-                        string.Format("START TRANSACTION; ", ProcessTableName),
+                        string.Format("BEGIN TRANSACTION; ", ProcessTableName),
                         string.Format("Update [{1}] set [SearchFinished] = 1, LastComments = '{3}' WHERE Id = {2}; ", ProcessTableName, ProcessTableName, ProccesId, (StringLimit(comments, 100, "") ?? string.Empty).Replace("'", "''")),
                         string.Format("SELECT 1; ", ProcessTableName),
-                        string.Format("END; ", ProcessTableName),
-                        string.Format("UNLOCK TABLE [{0}] ", ProcessTableName),
-                        string.Format("END; ", ProcessTableName),
-                        string.Format("UNLOCK TABLE [{0}] ", ProcessTableName),
-                        string.Format("END; ", ProcessTableName),
-                        string.Format("UNLOCK TABLE [{0}] ", ProcessTableName)), Procnasa.GLOBAL.CONFIG.CONN_STRING_BOOK));
+                        string.Format("COMMIT; ", ProcessTableName)), Procnasa.GLOBAL.CONFIG.CONN_STRING_BOOK));
                 WordBook = Resultado;
             }
             catch (Exception ex)
@@ -423,20 +411,14 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             bool WordBook = false;
             try
             {
-                bool Resultado = Convert.ToBoolean(SqlHelper.ExecuteScalar(string.Format("LOCK TABLE [{0}] ", ProcessTableName)
-                        + string.Format("START TRANSACTION; ", ProcessTableName)
-                        + string.Format("Update [{0}] set [EndOn] = '{2}' WHERE Id = {1}; ", ProcessTableName, ProcessTableName, EndTime.ToString("yyyy-MM-dd HH:mm:ss"))
+                bool Resultado = Convert.ToBoolean(SqlHelper.ExecuteScalar(string.Format("BEGIN TRANSACTION; ", ProcessTableName)
+                        + string.Format("Update [{0}] set [EndOn] = '{2}' WHERE Id = {1}; ", ProcessTableName, ProccesId, EndTime.ToString("yyyy-MM-dd HH:mm:ss"))
                         + string.Format("Update [{3}] set [DownloadFinished] = 1 WHERE ProcessId = {1} AND [DownloadFinished] = 0; ", ProcessTableName, ProccesId, ProcessTableName, CFDITableName)
                         + string.Format("Update [{3}] set [FinishedImport] = 1 WHERE ProcessId = {1} AND [FinishedImport] = 0; ", ProcessTableName, ProccesId, ProcessTableName, CFDITableName)
                         + string.Format("Update [{0}CANC] set [FinishedImport] = 1 WHERE ProcessId = {1} AND [FinishedImport] = 0; ", ProcessTableName, ProccesId, ProcessTableName, CFDITableName)
                         + string.Format("Update [{0}] set [ImportFinished] = 1, ImportFinished2 = 1 WHERE Id = {1}; ", ProcessTableName, ProccesId, ProcessTableName)
                         + string.Format("SELECT 1; ", ProcessTableName)
-                        + string.Format("END; ", ProcessTableName)
-                        + string.Format("UNLOCK TABLE [{0}] ", ProcessTableName)
-                        + string.Format("END; ", ProcessTableName)
-                        + string.Format("UNLOCK TABLE [{0}] ", ProcessTableName)
-                        + string.Format("END; ", ProcessTableName)
-                        + string.Format("UNLOCK TABLE [{0}] ", ProcessTableName), Procnasa.GLOBAL.CONFIG.CONN_STRING_BOOK));
+                        + string.Format("COMMIT; ", ProcessTableName), Procnasa.GLOBAL.CONFIG.CONN_STRING_BOOK));
                 WordBook = Resultado;
             }
             catch (Exception ex)
@@ -453,16 +435,10 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             try
             {
                 bool Resultado = Convert.ToBoolean(SqlHelper.ExecuteScalar(string.Concat(
-                        string.Format("LOCK TABLE [{0}] ", ProcessTableName),
-                        string.Format("START TRANSACTION; ", ProcessTableName),
+                        string.Format("BEGIN TRANSACTION; ", ProcessTableName),
                         string.Format("UPDATE [{1}] set [LastComments] = '{3}' WHERE Id = {2}; ", ProcessTableName, ProcessTableName, ProccesId, (StringLimit(Mssg, 400, "") ?? string.Empty).Replace("'", "''")),
                         string.Format("SELECT 1; ", ProcessTableName),
-                        string.Format("END; ", ProcessTableName),
-                        string.Format("UNLOCK TABLE [{0}] ", ProcessTableName),
-                        string.Format("END; ", ProcessTableName),
-                        string.Format("UNLOCK TABLE [{0}] ", ProcessTableName),
-                        string.Format("END; ", ProcessTableName),
-                        string.Format("UNLOCK TABLE [{0}] ", ProcessTableName)), Procnasa.GLOBAL.CONFIG.CONN_STRING_BOOK));
+                        string.Format("COMMIT; ", ProcessTableName)), Procnasa.GLOBAL.CONFIG.CONN_STRING_BOOK));
                 WordBook = Resultado;
             }
             catch (Exception ex)
@@ -497,14 +473,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
                 }
 
                 bool Resultado = Convert.ToBoolean(SqlHelper.ExecuteNonQuery(string.Concat(
-                        string.Format("LOCK TABLE [{0}] ", ProcessTableName),
-                        string.Format("START TRANSACTION; ", ProcessTableName),
+                        string.Format("BEGIN TRANSACTION; ", ProcessTableName),
                         string.Format("Update [{1}] set [Status] = '{4}' WHERE ProcessId = {2} {3}; ", ProcessTableName, CFDITableName, SessionId, sUUID, (Status ?? string.Empty).Replace("'", "''")),
-                        string.Format("END; ", ProcessTableName),
-                        string.Format("UNLOCK TABLE [{0}] ", ProcessTableName),
-                        string.Format("END; ", ProcessTableName),
-                        string.Format("UNLOCK TABLE [{0}] ", ProcessTableName),
-                        string.Format("UNLOCK TABLE [{0}] ", ProcessTableName)), Procnasa.GLOBAL.CONFIG.CONN_STRING_BOOK));
+                        string.Format("COMMIT; ", ProcessTableName)), Procnasa.GLOBAL.CONFIG.CONN_STRING_BOOK));
                 WordBook = Resultado;
             }
             catch (Exception ex)
