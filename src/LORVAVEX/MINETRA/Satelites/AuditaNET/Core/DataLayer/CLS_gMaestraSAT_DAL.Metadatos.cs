@@ -433,9 +433,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                     _sWherePro = String.Format("AND (( CONVERT(datetime,{0}) >= CONVERT(datetime,'{1}') AND CONVERT(datetime,{0}) <= CONVERT(datetime,'{2}')) AND TipoComprobante='{3}') ", TablaFecha, EscapeSqlValue(FHAINI), EscapeSqlValue(FHAFIN), EscapeSqlValue(TipoComprobante));
                 }
                 query.AppendLine("SELECT c.RFCEmisor, c.RFCReceptor, c.uuid, c.Id, [Campo 1] = c.Id, FechaFacturacion, c.Año, c.Cancelado, FechaUltimaValidacion, FechaCancelacion ");
-                // The table is fixed to Comprobantes_e2019, and the date range only filters within
-                // it.
-                query.AppendLine("FROM Comprobantes_e2019 c");
+                // The table is the one of FHAINI's year (Comprobantes_e<year>), and the date range
+                // only filters within it.
+                query.AppendLine("FROM Comprobantes_e" + Convert.ToDateTime(FHAINI).Year + " c");
                 // Only cancelled invoices qualify, and only where the last validation stamp
                 // differs from the cancellation stamp. When both were written by
                 // ActualizarFechaEstatusSAT they carry whole seconds, so equality needs the same
