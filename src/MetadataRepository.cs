@@ -313,9 +313,44 @@ internal sealed class MetadataRepository
                 //RFC PAC
                 if (dr[AppConstants.Fields.CLS_fase_documentofac_name_serv] != null)
                 {
-                    // Only id, UUID, the two names, the two RFCs and the PAC are read back. Dates,
-                    // amount, effect and status keep the defaults of a new CLS_MetadatosInfo.
                     resultCFDI.RFCPac = dr[AppConstants.Fields.CLS_fase_documentofac_name_serv].ToString();
+                }
+
+                //FECHA EMISION
+                if (dr[AppConstants.Fields.CLS_fase_documentofac_py8b] != DBNull.Value)
+                {
+                    resultCFDI.FechaEmision = Convert.ToDateTime(dr[AppConstants.Fields.CLS_fase_documentofac_py8b]);
+                }
+
+                //FECHA CERTIFICACION
+                if (dr[AppConstants.Fields.CLS_fase_documentofac_CLS_fec_con] != DBNull.Value)
+                {
+                    resultCFDI.FechaCertificacionSat = Convert.ToDateTime(dr[AppConstants.Fields.CLS_fase_documentofac_CLS_fec_con]);
+                }
+
+                //MONTO
+                if (dr[AppConstants.Fields.CLS_fase_documentofac_con_iva] != DBNull.Value)
+                {
+                    // Written in round-trip form with the invariant culture, so it is read back the same way.
+                    resultCFDI.Monto = double.Parse(dr[AppConstants.Fields.CLS_fase_documentofac_con_iva].ToString(), CultureInfo.InvariantCulture);
+                }
+
+                //EFECTO CFDi
+                if (dr[AppConstants.Fields.CLS_fase_documentofac_pitch] != null)
+                {
+                    resultCFDI.EfectoComprobante = dr[AppConstants.Fields.CLS_fase_documentofac_pitch].ToString();
+                }
+
+                //ESTATUS
+                if (dr[AppConstants.Fields.CLS_fase_documentofac_pax2] != null)
+                {
+                    resultCFDI.Estatus = dr[AppConstants.Fields.CLS_fase_documentofac_pax2].ToString();
+                }
+
+                //FECHA CANCELACION
+                if (dr[AppConstants.Fields.CLS_fase_documentofac_ingresos_hasta] != DBNull.Value)
+                {
+                    resultCFDI.FechaCancelacion = Convert.ToDateTime(dr[AppConstants.Fields.CLS_fase_documentofac_ingresos_hasta]);
                 }
                 return resultCFDI;
             }
