@@ -207,18 +207,7 @@ internal sealed partial class BookNameFilters
                         }
                         else
                         {
-                            // A failed 3.2 load is swallowed. onlyCFDI then stays the empty
-                            // Comprobante created above, and that empty object is what GetXMLInfo
-                            // receives.
-                            try
-                            {
-                                onlyCFDI = cfdv3_2.Comprobante.LoadFromFile(fileName);
-                            }
-                            catch
-                            {
-
-                            }
-
+                            onlyCFDI = cfdv3_2.Comprobante.LoadFromFile(fileName);
                             gMaestraInfo = ioXML.GetXMLInfo(gMaestraInfo, onlyCFDI, bitacoraInfo);
                             ioXML.SetImpuestoISH(ref gMaestraInfo, onlyCFDI);
                             gComprobanteInfo = CLS_IoXMLBAL.CreategComprobanteObject(gComprobanteInfo, onlyCFDI, fileName);
