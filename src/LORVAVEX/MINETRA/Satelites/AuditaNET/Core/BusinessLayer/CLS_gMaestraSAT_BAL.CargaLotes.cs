@@ -23,8 +23,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         /// Renumbers the imported rows from local ids to ids taken from the DAL folios, then
         /// bulk-loads every table and calls UpdateLock on each. The id columns must hold integer
         /// text. An empty or DBNull cell gives an empty string, and Convert.ToInt32 then throws
-        /// before anything is inserted. A load failure is only logged, and the method still returns
-        /// normally.
+        /// before anything is inserted. A load failure is logged and thrown again to the caller.
         /// </summary>
         public void Processdts(DataTable dtGmaestrasat, DataTable dtComprobantesH, DataTable dtComprobantesD,DataTable dtImpuestosTras, DataTable dtImpuestosRet, DataTable dtPagos, DataTable dtPagosDocs, DataTable dtPagosImpuestos, DataTable dtPagosTraslados, DataTable dtPagosRetenciones, DataTable dtBitacora, DataTable dtRecibos, int idmaestra, int idcomprob, int idimptras, int idimpret, int idpago, int idpagodoc, int idpagoimp, int idpagoimpret, int idpagoimptras, int idbitacora, int idrecibo)
         {
@@ -166,6 +165,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                 BITACORAINFO.Usuario = gUsuario.Login;
                 BITACORAINFO.Evento = "El Origen Tuvo error al guardar";
                 BITACORA_BAL.Save(BITACORAINFO);
+                throw;
             }
         }
 
