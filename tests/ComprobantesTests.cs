@@ -95,6 +95,27 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
+        public void ImportComprobante_Of32Invoice_KeepsItsLocalTransferTaxes()
+        {
+            const string uuid = "1F2E3D4C-0039-4A5B-8C7D-000000000039";
+            string file = Path.Combine(empresa.Carpeta, uuid + ".xml");
+            File.WriteAllText(file, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<cfdi:Comprobante xmlns:cfdi=""http://www.sat.gob.mx/cfd/3"" xmlns:tfd=""http://www.sat.gob.mx/TimbreFiscalDigital"" xmlns:implocal=""http://www.sat.gob.mx/implocal"" version=""3.2"" serie=""B"" folio=""8"" fecha=""2017-03-10T09:00:00"" formaDePago=""Pago en una sola exhibicion"" subTotal=""500.00"" descuento=""0"" Moneda=""MXN"" total=""595.00"" tipoDeComprobante=""ingreso"" metodoDePago=""03"" LugarExpedicion=""Monterrey"">
+  <cfdi:Emisor rfc=""AAA010101AAA"" nombre=""Empresa Ejemplo""/>
+  <cfdi:Receptor rfc=""BBB020202BB2"" nombre=""Cliente Ejemplo""/>
+  <cfdi:Conceptos><cfdi:Concepto cantidad=""1"" unidad=""noche"" descripcion=""Hospedaje"" valorUnitario=""500.00"" importe=""500.00""/></cfdi:Conceptos>
+  <cfdi:Impuestos totalImpuestosTrasladados=""80.00""><cfdi:Traslados><cfdi:Traslado impuesto=""IVA"" tasa=""16.00"" importe=""80.00""/></cfdi:Traslados></cfdi:Impuestos>
+  <cfdi:Complemento><tfd:TimbreFiscalDigital version=""1.0"" UUID=""" + uuid + @""" FechaTimbrado=""2017-03-10T09:05:00"" selloCFD="""" noCertificadoSAT="""" selloSAT=""""/>
+    <implocal:ImpuestosLocales version=""1.0"" TotaldeRetenciones=""0.00"" TotaldeTraslados=""15.00""><implocal:TrasladosLocales ImpLocTrasladado=""ISH"" TasadeTraslado=""3.00"" Importe=""15.00""/></implocal:ImpuestosLocales></cfdi:Complemento>
+</cfdi:Comprobante>");
+            var info = new CLS_gMaestraInfo();
+            var bitacora = new CLS_BitacoraInfo();
+            new CLS_gMaestraSAT_BAL().ImportComprobante(ref info, ref bitacora, new CLS_CompaniaInfo { Rfc = "AAA010101AAA" }, new FileInfo(file), null);
+
+            Assert.Contains(CLS_IoXML_BAL.ImpuestosTrasladados, t => t.impuesto == "ISH" && t.importe == 15.0);
+        }
+
+        [Fact]
         public void GetXMLInfo3_3_ReadsTheTypeTaxesAndPaymentComplement_OfAReceivedInvoice()
         {
             const string pago = @"

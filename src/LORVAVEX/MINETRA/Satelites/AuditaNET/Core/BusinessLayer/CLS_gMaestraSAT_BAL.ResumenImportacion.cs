@@ -392,7 +392,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                     {
                         objV32 = cfdv3_2.Comprobante.LoadFromFile(file.FullName);
                         gMaestraInfo = ioXMLBAL.GetXMLInfo(gMaestraInfo, objV32, BitacoraInfo);
-                        ioXMLBAL.SetTrasladosLocales33(obj);
+                        ioXMLBAL.SetTrasladosLocales32(objV32);
                         ioXMLBAL.SetImpuestoISH(ref gMaestraInfo, objV32);
                         gComprobanteInfo = CLS_IoXMLBAL.CreategComprobanteObject(gComprobanteInfo, objV32, file.FullName);
                         
