@@ -157,6 +157,29 @@ namespace AuditaNETCore.Tests
         }
 
         [Fact]
+        public void GetXMLInfo3_3_FilesAnInvoiceStampedLateOnNewYearsEve_UnderThatYear()
+        {
+            string file = Factura33("1F2E3D4C-0048-4A5B-8C7D-000000000048");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("2019-01-15T10:3", "2018-12-31T23:3"));
+            // The stamp's text has no offset: it is Mexican local time, read here on a machine in Mexico City.
+            string tz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "America/Mexico_City");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                CLS_gMaestraInfo info = Leer(new CLS_IoXML_BAL { DalvatixInfo = new CLS_CompaniaInfo { Rfc = "AAA010101AAA" } }, file);
+
+                Assert.Equal(new DateTime(2018, 12, 31, 23, 31, 12), info.FechaTimbrado);
+                Assert.Equal(2018, info.Año);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", tz);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        [Fact]
         public void GetXMLInfo3_3_KeepsTheDocumentsAndTaxesOfEveryPago()
         {
             const string pagos = @"

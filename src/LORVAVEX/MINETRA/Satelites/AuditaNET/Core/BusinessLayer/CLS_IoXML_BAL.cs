@@ -198,10 +198,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         DateTime OfflineTimbrado = DateTime.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaTimbrado"].ToString());
         if (!string.IsNullOrEmpty(OfflineTimbrado.ToString("yyyy-MM-ddTHH:mm:ss")))
         {
-          // DateTimeOffset.Parse honours an offset written in the text, and UtcDateTime converts
-          // the result to UTC. Text without an offset is read as local time. Example:
-          // "2017-05-10T12:00:00-05:00" is stored as 17:00 UTC on the same day.
-          gMaestraInfo.FechaTimbrado = DateTimeOffset.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaTimbrado"].ToString()).UtcDateTime;
+          // DateTime keeps the clock time written in the text, the issuer's local time, whatever
+          // the machine's time zone. Example: "2017-01-31T20:00:00" stays on January 31.
+          gMaestraInfo.FechaTimbrado = DateTimeOffset.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaTimbrado"].ToString()).DateTime;
         }
         else
         {
@@ -210,7 +209,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
         DateTime OfflineFacturacion = DateTime.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaFacturacion"].ToString());
         if (!string.IsNullOrEmpty(OfflineFacturacion.ToString("yyyy-MM-ddTHH:mm:ss")))
         {
-          gMaestraInfo.FechaFacturacion = DateTimeOffset.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaFacturacion"].ToString()).UtcDateTime;
+          gMaestraInfo.FechaFacturacion = DateTimeOffset.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaFacturacion"].ToString()).DateTime;
         }
         else
         {
@@ -239,8 +238,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
 
         var FechaComprobante = default(DateTime);
         // A TipoFecha of "Generación", or an empty TipoFecha, picks the stamp date. Any other
-        // value picks the invoice date. Year and month are taken from the UTC value, so an invoice
-        // stamped 2017-01-31T20:00:00-06:00 is filed under February 2017.
+        // value picks the invoice date. Year and month are those of the date as written, so an
+        // invoice stamped 2017-01-31T20:00:00 is filed under January 2017.
         FechaComprobante = string.Equals(generalConfig.TipoFecha, "Generación")
                            ? Convert.ToDateTime(gMaestraInfo.FechaTimbrado)
                            : string.IsNullOrEmpty(generalConfig.TipoFecha)
@@ -829,7 +828,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
           DateTime OfflineTimbrado = DateTime.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaTimbrado"].ToString());
           if (!string.IsNullOrEmpty(OfflineTimbrado.ToString("yyyy-MM-ddTHH:mm:ss")))
           {
-            gMaestraInfo.FechaTimbrado = DateTimeOffset.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaTimbrado"].ToString()).UtcDateTime;
+            gMaestraInfo.FechaTimbrado = DateTimeOffset.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaTimbrado"].ToString()).DateTime;
           }
           else
           {
@@ -838,7 +837,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
           DateTime OfflineFacturacion = DateTime.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaFacturacion"].ToString());
           if (!string.IsNullOrEmpty(OfflineFacturacion.ToString("yyyy-MM-ddTHH:mm:ss")))
           {
-            gMaestraInfo.FechaFacturacion = DateTimeOffset.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaFacturacion"].ToString()).UtcDateTime;
+            gMaestraInfo.FechaFacturacion = DateTimeOffset.Parse(ActualDataSet.Tables["CFDI"].Rows[0]["FechaFacturacion"].ToString()).DateTime;
           }
           else
           {
@@ -864,8 +863,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
           }
 
           var FechaComprobante = default(DateTime);
-          // Same date rule as the 3.2 overload, including the possible month shift caused by the
-          // UTC conversion.
+          // Same date rule as the 3.2 overload.
           FechaComprobante = string.Equals(generalConfig.TipoFecha, "Generación")
                              ? Convert.ToDateTime(gMaestraInfo.FechaTimbrado)
                              : string.IsNullOrEmpty(generalConfig.TipoFecha)
