@@ -81,7 +81,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer
                         // Only the 3.2 path calls SetImpuestoISH.
                         ioxml.SetImpuestoISH(ref gMaestraInfo, comprobante32);
                         //Actualiza datos del objeto gcomprobante con los datos del comprobante 32
-                        ioxml.SetTrasladosLocales33(comprobante33);
+                        ioxml.SetTrasladosLocales32(comprobante32);
                         gComprobanteInfo = CLS_IoXMLBAL.CreategComprobanteObject(gComprobanteInfo, comprobante32, file.FullName);
                     }
 
