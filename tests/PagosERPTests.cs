@@ -177,6 +177,8 @@ namespace AuditaNETCore.Tests
                 pago.FolioFactura = "88";
                 bal.Save(pago);
                 bal.compareERPPaymentTableWithExternalERPTable("");
+                // A second run finds the payment by its invoice folio and doesn't copy it again.
+                bal.compareERPPaymentTableWithExternalERPTable("");
                 DataTable copiados = SqlHelper.ExecuteDatatable("SELECT * FROM lkbERPPagos WHERE DoctoPago = 'PAG-EXT'", externa);
                 Assert.Equal(1, copiados.Rows.Count);
                 Assert.Equal("DDD010101DDD", copiados.Rows[0]["RFC"].ToString());

@@ -904,15 +904,15 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP
                 CLS_EventLog.WriteToEventLog("----------------COMIENZA PROCESO DE COMPARACION ERP PAGOS AUDITANET ----------------", "CFDi de Nomina Para Empleados", EventLogEntryType.Information, "Comienza obtención de información ERP de pagos");
                 foreach (DataRow DR in Erp.Rows)
                 {
-                    if ((loandaERP.Rows.Count <= 0) || ((loandaERP.Rows.Count > 0) && (loandaERP.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["CodigoPostal"].ToString()))).Length == 0))
+                    if ((loandaERP.Rows.Count <= 0) || ((loandaERP.Rows.Count > 0) && (loandaERP.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["Folio_DocOrigen_CFDI"].ToString()))).Length == 0))
                     {
-                        if ((dFacturaNoEnTablaExter.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["CodigoPostal"].ToString()))).Length == 0)
+                        if ((dFacturaNoEnTablaExter.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["Folio_DocOrigen_CFDI"].ToString()))).Length == 0)
                         {
                             // The new row is created before the last check. If that check finds a
                             // match, the row is never added and is simply dropped.
                             DataRow Newrow = TablaTemporal.NewRow();
 
-                            if ((dFacturaSATy.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["CodigoPostal"].ToString()))).Length == 0)
+                            if ((dFacturaSATy.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["Folio_DocOrigen_CFDI"].ToString()))).Length == 0)
                             {
                                 Newrow["Cliente"] = DR["Cliente"].ToString();
                                 Newrow["Especialidad"] = DR["Especialidad"].ToString();

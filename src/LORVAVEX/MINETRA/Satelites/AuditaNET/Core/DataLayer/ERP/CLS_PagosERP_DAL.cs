@@ -1815,7 +1815,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                     _SqlBulkCopy.DestinationTableName = nameTable;
                     _SqlBulkCopy.BatchSize = dt.Rows.Count;
                     _SqlBulkCopy.BulkCopyTimeout = 9999;
-                    _SqlBulkCopy.WriteToServer(dt);
+                    _SqlBulkCopy.WriteToServer(dt, DataRowState.Added);
                     _SqlBulkCopy.Close();
                 }
             }
