@@ -173,7 +173,7 @@ namespace AuditaNETCore.Tests
             ds.WriteXml(archivo);
             try
             {
-                var pago = Pago("PAG-EXT", "DDD010101DDD", 750);
+                var pago = Pago("PAG-EXT", "DDD010101DDD", 750.25);
                 pago.FolioFactura = "88";
                 bal.Save(pago);
                 bal.compareERPPaymentTableWithExternalERPTable("");
@@ -182,7 +182,7 @@ namespace AuditaNETCore.Tests
                 DataTable copiados = SqlHelper.ExecuteDatatable("SELECT * FROM lkbERPPagos WHERE DoctoPago = 'PAG-EXT'", externa);
                 Assert.Equal(1, copiados.Rows.Count);
                 Assert.Equal("DDD010101DDD", copiados.Rows[0]["RFC"].ToString());
-                Assert.Equal(750.0, Convert.ToDouble(copiados.Rows[0]["MontoPago"]));
+                Assert.Equal(750.25, Convert.ToDouble(copiados.Rows[0]["MontoPago"]));
             }
             finally
             {

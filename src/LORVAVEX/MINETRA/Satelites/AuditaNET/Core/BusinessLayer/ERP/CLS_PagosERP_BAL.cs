@@ -985,12 +985,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP
                                 Newrow["Observaciones"] = DR["Observaciones"].ToString();
                                 try
                                 {
-                                    // Convert.ToInt32 rounds to the nearest integer, with halves
-                                    // going to the even neighbour: 1234.56 becomes 1235, 10.5
-                                    // becomes 10 and 11.5 becomes 12. DBNull, or a value beyond
-                                    // 2,147,483,647, throws, and the empty catch leaves MontoPago
-                                    // unset while the row is still added.
-                                    Newrow["MontoPago"] = Convert.ToInt32(DR["MontoPago"]);
+                                    // DBNull throws, and the empty catch leaves MontoPago unset
+                                    // while the row is still added.
+                                    Newrow["MontoPago"] = Convert.ToDouble(DR["MontoPago"]);
                                 }
                                 catch (Exception) { }
 
