@@ -1516,6 +1516,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                 catch (Exception exDelete)
                 {
                     Console.WriteLine(exDelete.Message);
+                    throw;
                 }
             }
             catch (Exception ex)
@@ -1590,6 +1591,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                 catch (Exception exDelete)
                 {
                     Console.WriteLine(exDelete.Message);
+                    throw;
                 }
             }
             catch (Exception ex)
