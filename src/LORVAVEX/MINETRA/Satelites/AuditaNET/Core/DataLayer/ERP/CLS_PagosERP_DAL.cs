@@ -1805,7 +1805,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                 table.Rows.Add(Data);
             }
             catch (Exception)
-            { }
+            {
+                throw;
+            }
         }
 
         public void insertBulkExterna(string nameTable, DataTable dt, string ConnectionStringExterna)
