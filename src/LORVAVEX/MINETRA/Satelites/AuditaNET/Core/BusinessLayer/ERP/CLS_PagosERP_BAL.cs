@@ -904,15 +904,15 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP
                 CLS_EventLog.WriteToEventLog("----------------COMIENZA PROCESO DE COMPARACION ERP PAGOS AUDITANET ----------------", "CFDi de Nomina Para Empleados", EventLogEntryType.Information, "Comienza obtención de información ERP de pagos");
                 foreach (DataRow DR in Erp.Rows)
                 {
-                    if ((loandaERP.Rows.Count <= 0) || ((loandaERP.Rows.Count > 0) && (loandaERP.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["CodigoPostal"].ToString()))).Length == 0))
+                    if ((loandaERP.Rows.Count <= 0) || ((loandaERP.Rows.Count > 0) && (loandaERP.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["Folio_DocOrigen_CFDI"].ToString()))).Length == 0))
                     {
-                        if ((dFacturaNoEnTablaExter.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["CodigoPostal"].ToString()))).Length == 0)
+                        if ((dFacturaNoEnTablaExter.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["Folio_DocOrigen_CFDI"].ToString()))).Length == 0)
                         {
                             // The new row is created before the last check. If that check finds a
                             // match, the row is never added and is simply dropped.
                             DataRow Newrow = TablaTemporal.NewRow();
 
-                            if ((dFacturaSATy.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["CodigoPostal"].ToString()))).Length == 0)
+                            if ((dFacturaSATy.Select(string.Format("Folio_DocOrigen_CFDI= '{0}'", DR["Folio_DocOrigen_CFDI"].ToString()))).Length == 0)
                             {
                                 Newrow["Cliente"] = DR["Cliente"].ToString();
                                 Newrow["Especialidad"] = DR["Especialidad"].ToString();
@@ -985,12 +985,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.ERP
                                 Newrow["Observaciones"] = DR["Observaciones"].ToString();
                                 try
                                 {
-                                    // Convert.ToInt32 rounds to the nearest integer, with halves
-                                    // going to the even neighbour: 1234.56 becomes 1235, 10.5
-                                    // becomes 10 and 11.5 becomes 12. DBNull, or a value beyond
-                                    // 2,147,483,647, throws, and the empty catch leaves MontoPago
-                                    // unset while the row is still added.
-                                    Newrow["MontoPago"] = Convert.ToInt32(DR["MontoPago"]);
+                                    // DBNull throws, and the empty catch leaves MontoPago unset
+                                    // while the row is still added.
+                                    Newrow["MontoPago"] = Convert.ToDouble(DR["MontoPago"]);
                                 }
                                 catch (Exception) { }
 

@@ -1516,6 +1516,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                 catch (Exception exDelete)
                 {
                     Console.WriteLine(exDelete.Message);
+                    throw;
                 }
             }
             catch (Exception ex)
@@ -1590,6 +1591,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                 catch (Exception exDelete)
                 {
                     Console.WriteLine(exDelete.Message);
+                    throw;
                 }
             }
             catch (Exception ex)
@@ -1803,7 +1805,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                 table.Rows.Add(Data);
             }
             catch (Exception)
-            { }
+            {
+                throw;
+            }
         }
 
         public void insertBulkExterna(string nameTable, DataTable dt, string ConnectionStringExterna)
@@ -1815,7 +1819,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.ERP
                     _SqlBulkCopy.DestinationTableName = nameTable;
                     _SqlBulkCopy.BatchSize = dt.Rows.Count;
                     _SqlBulkCopy.BulkCopyTimeout = 9999;
-                    _SqlBulkCopy.WriteToServer(dt);
+                    _SqlBulkCopy.WriteToServer(dt, DataRowState.Added);
                     _SqlBulkCopy.Close();
                 }
             }
