@@ -137,6 +137,20 @@ namespace AuditaNETCore.Tests
             Assert.Empty(dal.CargarNivelesContactos(2, "MX16", "PC16").Rows);
         }
 
+        /// <summary>A contact loaded by its Id, edited and updated: the change lands on that contact.</summary>
+        [Fact]
+        public void Directorio_GetEntityObject_ThenUpdate_ChangesTheLoadedContact()
+        {
+            var dal = new CLS_PDirectorio_DAL();
+            int id = dal.Insert(new CLS_PDirectorio_Info { NivelDeEscalacion = "1", Contacto = "Luis Paper", Correo = "luis@empresa.mx" });
+
+            CLS_PDirectorio_Info leido = dal.GetEntityObject(id);
+            leido.Contacto = "Luisa Paper";
+            dal.Update(leido);
+
+            Assert.Equal("Luisa Paper", dal.GetEntityObject(id).Contacto);
+        }
+
         [Fact]
         public void ErroresPaper_DefaultErrores_FillsTheCatalogueOnce_AndValidarErrores_FindsAKey()
         {

@@ -69,6 +69,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.Paper.Catalogos
             CLS_PDirectorio_Info obj = new CLS_PDirectorio_Info();
             try
             {
+                if (row["Id"] != DBNull.Value)
+                    obj.Id = Convert.ToInt32(row["Id"]);
+
                 if (row["NivelDeEscalacion"] != DBNull.Value)
                     obj.NivelDeEscalacion = row["NivelDeEscalacion"].ToString();
 
