@@ -965,8 +965,8 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
         /// <summary>
         /// Writes the detailed report: one worksheet per table in dsResultados, and for each result
         /// row a block with that row under its own header, followed by its invoices under theirs.
-        /// It returns false and writes no file on a null argument, a blank name or any exception,
-        /// so callers learn only success or failure.
+        /// It returns false and writes no file on a null argument or a blank name. An exception
+        /// reaches the caller with its message, and no file is written.
         /// </summary>
         private bool CreateWorkbook(DataSet dsResultados, DataSet dsFacturas, string path, string fileName)
         {
@@ -978,7 +978,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
                     int sheetIndex = 0;
                     int currentRow = 0;
                     // Only 26 letters are available, so a table with more than 26 columns throws
-                    // here, and the method returns false.
+                    // here, and the workbook is not written.
                     char[] columnLetters = "ABCDEFGHIJKLMNOPQRSTUVWXYZ".ToCharArray();
                     int headerRow = 0;
 
@@ -1088,16 +1088,16 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
 
                 return false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return false;
+                throw new Exception(ex.Message);
             }
         }
 
         /// <summary>
         /// Writes the general report: each table in dsResultados goes to its own sheet at A1 with a
-        /// bold grey header row. It returns false and writes no file on a null argument, a blank
-        /// name or any exception.
+        /// bold grey header row. It returns false and writes no file on a null argument or a blank
+        /// name. An exception reaches the caller with its message.
         /// </summary>
         private bool CreateWorkbook(DataSet dsResultados, string path, string fileName)
         {
@@ -1122,7 +1122,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
                             range.CopyFromDataTable(table, SetDataFlags.None);
 
                             // Same 26-column limit as the detailed workbook: more columns throw,
-                            // and the method returns false.
+                            // and the workbook is not written.
                             string headerRange = string.Format("A1:{0}1", columnLetters[table.Columns.Count - 1].ToString());
                             range[headerRange].Font.Bold = true;
                             range[headerRange].Interior.Color = System.Drawing.Color.LightGray;
@@ -1146,9 +1146,9 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.BusinessLayer.Articulo69
 
                 return false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return false;
+                throw new Exception(ex.Message);
             }
         }
         #endregion
