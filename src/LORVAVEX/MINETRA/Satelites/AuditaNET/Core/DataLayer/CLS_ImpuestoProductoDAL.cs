@@ -1453,10 +1453,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer
                                                     }
                                                     if (concp.Impuestos.Retenciones != null && concp.Impuestos.Retenciones.Count > 0)
                                                     {
-                                                        // Withheld taxes are saved only for concepts without
-                                                        // transferred taxes. Otherwise the row message gets
-                                                        // a note and no retention row is built.
-                                                        if (concp.Impuestos.Traslados != null && 0 < concp.Impuestos.Traslados.Count)
+                                                        if (0 == concp.Impuestos.Retenciones.Count)
                                                         {
                                                             if (!resultadoDevolver.Contains("La cantidad es mayor a 0"))
                                                             {
