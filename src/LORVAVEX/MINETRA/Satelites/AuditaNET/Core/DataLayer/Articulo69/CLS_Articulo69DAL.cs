@@ -1824,7 +1824,7 @@ AND GMeastra.[07Status] = -2
                         if ( Origen == "0" )
                             FiltroOrigen = "";
                         else
-                            FiltroOrigen = string.Format ( "WHERE GProv.[44CORREO] != '" + EscapeSqlValue ( Origen ) + "' " );
+                            FiltroOrigen = string.Format ( "AND GProv.[44CORREO] != '" + EscapeSqlValue ( Origen ) + "' " );
                     }
                     else //Modificado
                     {
