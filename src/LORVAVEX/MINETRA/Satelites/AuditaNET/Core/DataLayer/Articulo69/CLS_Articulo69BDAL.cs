@@ -1525,7 +1525,7 @@ Where CFDI.Fecha >= @FechaInicio
                         group by emi.IdCFDI,{0},emi.RFC,emi.RFCREC,ResFis,fisjur,rec.Nombre,Diferencia,emi.PaisEmisorDefinicion,
                         emi.conceptos,Serie,NoFactura,tipocambio,TotPesos,em.nombre,em.Nombre,em.Tipo,m.Nombe,Descripcion,trp.FechaSaldoFavorUlt,emi.FechaTimbrado,emi.Fecha,emi.FechaCancelacion,emi.RazSoc
                         ,trp.Tipo,trp.idcfdi,trp.EsCanceladaSAT,h.Descripcion
-                        having COUNT(*) = 0
+                        having COUNT(*) > 0
 						union all
 						select {0} selec,trp.FechaSaldoFavorUlt,trp.FechaTimbrado,emi.RazSoc,emi.rfc,emi.Rfcrec,emi.Rfcrec as m,em.Nombre [Nombre Emisor],rec.Nombre [Nombre Receptor],emi.Conceptos, emi.serie, emi.NoFactura,
 						emi.tipocambio, emi.totpesos, 0 cuantos,0 TotalComplemento, 0 Total67, 0 RetIVA67, null [Descripcion],				
