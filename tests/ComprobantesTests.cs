@@ -284,6 +284,22 @@ namespace AuditaNETCore.Tests
             Assert.False((bool)proceso["SaveReceived"]);
         }
 
+        /// <summary>A result page's CFDI rows are copied to SATProcessCFDI, and a copy that fails reaches the caller instead of being dropped.</summary>
+        [Fact]
+        public void InsertCFDI_CopiesThePageRows_AndReportsACopyThatFails()
+        {
+            new CLS_SATProcess_BAL().CreateTablesSATProcess();
+            CLS_SATProcess.SATProcessCFDI = null;
+            CLS_SATProcess.VerifySATProcessCFDIColumns();
+            DataTable pagina = CLS_SATProcess.SATProcessCFDI;
+            pagina.Rows.Add(9037, "1F2E3D4C-0037-4A5B-8C7D-000000000001", "https://sat/descarga/1", 1, 0, 0, 0, DBNull.Value);
+            CLS_SATProcess_DAL.InsertCFDI(pagina);
+            Assert.Equal(1, SqlHelper.ExecuteDatatable("SELECT UUID FROM SATProcessCFDI WHERE SessionId = 9037", CONFIG.CONN_STRING_BOOK).Rows.Count);
+
+            pagina.Rows[0]["UUID"] = "1F2E3D4C-0037-4A5B-8C7D-000000000001.xml.bak";
+            Assert.ThrowsAny<Exception>(() => CLS_SATProcess_DAL.InsertCFDI(pagina));
+        }
+
         /// <summary>The status writers store the message and the end time on the process asked, and answer true.</summary>
         [Fact]
         public void AddMssgToProcess_AndSetEndTimeToProcces_WriteTheProcessRow()

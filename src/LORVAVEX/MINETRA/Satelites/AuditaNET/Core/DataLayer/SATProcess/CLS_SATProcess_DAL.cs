@@ -150,6 +150,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             }
             catch (Exception e)
             {
+                throw;
             }
             finally
             {
@@ -168,7 +169,7 @@ namespace LORVAVEX.MINETRA.Satelites.AuditaNET.Core.DataLayer.SATProcess
             }
             catch (SqlException e)
             {
-
+                throw;
             }
             finally
             {
